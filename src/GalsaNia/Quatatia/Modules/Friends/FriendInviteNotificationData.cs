@@ -1,0 +1,9 @@
+namespace GalsaNia.Quatatia.Modules.Friends
+{
+    using GalsaNia.Quatatia.Modules.Notifications;
+
+    public class FriendInviteNotificationData : BackendNotificationData
+    {
+        public int InviteId { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Payment;
+
+/// <summary>
+/// Carries no data; receivers react only to the fact that a payment was cancelled.
+/// </summary>
+public class PaymentCanceledMessage : MessageBase
+{
+	public PaymentCanceledMessage(object sender) : base(sender)
+	{
+	}
+}
