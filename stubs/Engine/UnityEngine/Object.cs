@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		static int _nextId = 1;
 		internal bool _destroyed;
-		readonly int _id = _nextId++;
+		readonly int _id = System.Threading.Interlocked.Increment(ref _nextId);
 
 		public string name { get; set; }
 

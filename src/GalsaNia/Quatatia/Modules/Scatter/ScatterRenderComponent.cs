@@ -13,6 +13,7 @@ namespace GalsaNia.Quatatia.Modules.Scatter
     using GalsaNia.Quatatia.ValueObjects;
 
     using UnityEngine;
+    using Random = System.Random;
 
     /// <summary>
     /// Plants decoration in BorderSize rings around the park rectangle, reusing deactivated objects
