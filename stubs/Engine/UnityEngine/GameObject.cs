@@ -12,11 +12,17 @@ namespace UnityEngine
 
 		static readonly List<GameObject> _scene = new List<GameObject>();
 
-		internal static GameObject[] SceneObjects() => _scene.ToArray();
+		internal static GameObject[] SceneObjects()
+		{
+			lock (_scene) return _scene.ToArray();
+		}
 
 		internal static IEnumerable<GameObject> Roots() => SceneObjects().Where(g => g.transform.parent == null);
 
-		internal static void ClearScene() => _scene.Clear();
+		internal static void ClearScene()
+		{
+			lock (_scene) _scene.Clear();
+		}
 
 		#endregion
 
@@ -46,7 +52,8 @@ namespace UnityEngine
 			t.Attach(this);
 			ComponentList.Add(t);
 			if (parent != null) t.SetParent(parent, false);
-			if (!asset) _scene.Add(this);
+			if (asset) return;
+			lock (_scene) _scene.Add(this);
 		}
 
 		public Transform transform => (Transform)ComponentList[0];
@@ -273,7 +280,7 @@ namespace UnityEngine
 			transform.SetParent(null, false);
 			foreach (Component c in ComponentList) c._destroyed = true;
 			_destroyed = true;
-			_scene.Remove(this);
+			lock (_scene) _scene.Remove(this);
 		}
 	}
 }
