@@ -1,0 +1,80 @@
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Resources;
+
+namespace GalsaNia.Core.Service
+{
+	/// <summary>
+	/// The program's settings (the config XML of src/Resources) and the place where every service
+	/// and manager is bound to the interface its callers ask the locator for.
+	/// </summary>
+	public class ServiceConfig : IConfig
+	{
+		#region Private Members
+
+		private IGraphSerializer _root;
+
+		#endregion
+
+
+		#region Public Members
+
+		public void LoadConfig( string xml )
+		{
+			_root = new XmlGraphSerializerFactory().CreateSerializer( "config", xml );
+		}
+
+		public void LoadConfig( IGraphSerializer config )
+		{
+			_root = config;
+		}
+
+		public string GetValue( string path )
+		{
+			IGraphSerializer node = _root == null ? null : _root.GetChildNode( path );
+			return node == null ? null : node.Text;
+		}
+
+		/// <summary>
+		/// Binds the interfaces to the classes that implement them, and configures every
+		/// configurable the locator creates from now on with this config.
+		/// </summary>
+		public virtual void ConfigureServiceLocator( ServiceManager locator )
+		{
+			locator.Activated += OnActivated;
+
+			#region Core
+
+			locator.Bind<IMessageBus, MessageBus>();
+			locator.Bind<IUpdater, Updater>();
+			locator.Bind<IInitializer, Initializer>();
+
+			#endregion
+		}
+
+		/// <summary>
+		/// Registers the loaders of the data files the manifest names (graph loaders such as the
+		/// game object and component definitions) with the manifest loader.
+		/// </summary>
+		public virtual void RegisterManifestLoaders( IServiceLocator locator )
+		{
+			// The manifest loader (IManifestLoader, branch web) registers its graph loaders here.
+		}
+
+		#endregion
+
+
+		#region Private
+
+		private void OnActivated( object service )
+		{
+			var configurable = service as IConfigurable;
+			if ( configurable != null )
+			{
+				configurable.Configure( this );
+			}
+		}
+
+		#endregion
+	}
+}
