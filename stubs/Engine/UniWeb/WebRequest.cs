@@ -1,0 +1,112 @@
+// Stand-in for the global WebRequest wrapper over UniWeb's HTTP.Request (used by UniWebMessageQueue):
+// a real HTTP POST (GET when data is null) with HttpClient, gzip on request, cookies in HTTP.Request.cookies.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+public class WebRequest
+{
+	static readonly HttpClient Client = new HttpClient(new HttpClientHandler
+	{
+		UseCookies = false,
+		AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate
+	});
+
+	readonly string _uri;
+	readonly byte[] _data;
+	string _cookie;
+
+	public WebRequest(string uri, byte[] data)
+	{
+		_uri = uri;
+		_data = data;
+	}
+
+	public Dictionary<string, string> RequestHeaders { get; } = new Dictionary<string, string>();
+
+	/// <summary>Gzip the request body (Content-Encoding: gzip).</summary>
+	public bool Gzip { get; set; }
+
+	/// <summary>Null on success, else the failure text.</summary>
+	public string Error { get; private set; }
+
+	/// <summary>Answer headers with upper-case names; repeated headers joined by "; ".</summary>
+	public Dictionary<string, string> ResponseHeaders { get; } = new Dictionary<string, string>();
+
+	public string Result { get; private set; }
+
+	/// <summary>Adds these name=value pairs to the Cookie header (after the cookies of HTTP.Request.cookies).</summary>
+	public void BuildCookie(Dictionary<string, string> cookies)
+	{
+		_cookie = cookies == null ? null : string.Join("; ", cookies.Select(c => c.Key.Trim() + "=" + c.Value));
+	}
+
+	/// <summary>Starts the request; yield the result from a coroutine: it ends when the answer is in.</summary>
+	public IEnumerator Send()
+	{
+		Task task = SendAsync();
+		return Wait(task);
+	}
+
+	static IEnumerator Wait(Task task)
+	{
+		while (!task.IsCompleted)
+			yield return null;
+	}
+
+	async Task SendAsync()
+	{
+		try
+		{
+			var uri = new Uri(_uri);
+			var message = new HttpRequestMessage(_data == null ? HttpMethod.Get : HttpMethod.Post, uri);
+			if (_data != null)
+			{
+				byte[] body = _data;
+				if (Gzip)
+				{
+					var ms = new MemoryStream();
+					using (var gz = new GZipStream(ms, CompressionLevel.Optimal, true))
+						gz.Write(_data, 0, _data.Length);
+					body = ms.ToArray();
+				}
+				message.Content = new ByteArrayContent(body);
+				if (Gzip)
+					message.Content.Headers.ContentEncoding.Add("gzip");
+			}
+			foreach (var h in RequestHeaders)
+				if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value))
+					message.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
+			string cookie = HTTP.Request.cookies.GetCookieHeader(uri);
+			if (!string.IsNullOrEmpty(_cookie))
+				cookie = string.IsNullOrEmpty(cookie) ? _cookie : cookie + "; " + _cookie;
+			if (!string.IsNullOrEmpty(cookie))
+				message.Headers.TryAddWithoutValidation("Cookie", cookie);
+
+			using (var response = await Client.SendAsync(message).ConfigureAwait(false))
+			{
+				foreach (var h in response.Headers.Concat(response.Content.Headers))
+					ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join("; ", h.Value);
+				if (response.Headers.TryGetValues("Set-Cookie", out var setCookies))
+					foreach (var c in setCookies)
+					{
+						try { HTTP.Request.cookies.SetCookies(uri, c); }
+						catch (CookieException) { }
+					}
+				Result = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+				if (!response.IsSuccessStatusCode)
+					Error = "HTTP " + (int)response.StatusCode + " " + response.ReasonPhrase;
+			}
+		}
+		catch (Exception e)
+		{
+			Error = string.IsNullOrEmpty(e.Message) ? e.GetType().Name : e.Message;
+		}
+	}
+}
