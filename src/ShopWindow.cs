@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using kame;
 
 using GalsaNia.Core.DataBinding;
 using GalsaNia.Core.Game.Input;
@@ -35,8 +34,6 @@ using GalsaNia.Quatatia.Will;
 
 using UnityEngine;
 
-using Assets.Scripts.ViewModels;
-using LaySpecial;
 
 /// <seealso cref="BaseWindow" />
 public class ShopWindow : BaseWindow<ShopWindowAction>, IFilteredCardList {

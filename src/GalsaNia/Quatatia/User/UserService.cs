@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using UniExtensions;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Auth.DataTransfers;
 using GalsaNia.Quatatia.WebServices;

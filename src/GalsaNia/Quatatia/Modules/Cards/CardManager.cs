@@ -36,7 +36,6 @@ using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Messages;
 using GalsaNia.Quatatia.ValueObjects;
 using Newtonsoft.Json.Linq;
-using VO;
 
 namespace GalsaNia.Quatatia.Modules.Cards
 {

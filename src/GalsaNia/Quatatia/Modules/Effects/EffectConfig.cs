@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Effects;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 namespace GalsaNia.Quatatia.Modules.Effects
 {

@@ -1,7 +1,6 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using UnityEngine;
-using UI.NGUI;
 
 using GalsaNia.Quatatia.Services;
 

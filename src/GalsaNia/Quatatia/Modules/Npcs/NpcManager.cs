@@ -22,7 +22,6 @@ using GalsaNia.Quatatia.Modules.Cards;
 
 using Galsania.Quatatia.WebServices.DataTransfer;
 
-using Eppy;
 using UnityEngine;
 
 
