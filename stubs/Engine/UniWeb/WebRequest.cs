@@ -20,7 +20,7 @@ public class WebRequest
 
 	readonly string _uri;
 	readonly byte[] _data;
-	string _cookie;
+	Dictionary<string, string> _cookies;
 
 	public WebRequest(string uri, byte[] data)
 	{
@@ -41,10 +41,11 @@ public class WebRequest
 
 	public string Result { get; private set; }
 
-	/// <summary>Adds these name=value pairs to the Cookie header (after the cookies of HTTP.Request.cookies).</summary>
+	/// <summary>Adds these name=value pairs to the Cookie header, after the cookies of HTTP.Request.cookies
+	/// (a name the jar already sends is not repeated).</summary>
 	public void BuildCookie(Dictionary<string, string> cookies)
 	{
-		_cookie = cookies == null ? null : string.Join("; ", cookies.Select(c => c.Key.Trim() + "=" + c.Value));
+		_cookies = cookies == null ? null : new Dictionary<string, string>(cookies);
 	}
 
 	/// <summary>Starts the request; yield the result from a coroutine: it ends when the answer is in.</summary>
@@ -83,11 +84,12 @@ public class WebRequest
 			foreach (var h in RequestHeaders)
 				if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value))
 					message.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
-			string cookie = HTTP.Request.cookies.GetCookieHeader(uri);
-			if (!string.IsNullOrEmpty(_cookie))
-				cookie = string.IsNullOrEmpty(cookie) ? _cookie : cookie + "; " + _cookie;
-			if (!string.IsNullOrEmpty(cookie))
-				message.Headers.TryAddWithoutValidation("Cookie", cookie);
+			var jar = HTTP.Request.cookies.GetCookies(uri);
+			var pairs = jar.Select(c => c.Name + "=" + c.Value).ToList();
+			if (_cookies != null)
+				pairs.AddRange(_cookies.Where(c => jar[c.Key.Trim()] == null).Select(c => c.Key.Trim() + "=" + c.Value));
+			if (pairs.Count > 0)
+				message.Headers.TryAddWithoutValidation("Cookie", string.Join("; ", pairs));
 
 			using (var response = await Client.SendAsync(message).ConfigureAwait(false))
 			{
