@@ -13,7 +13,6 @@ namespace GalsaNia.Quatatia.WebServices
     using GalsaNia.Quatatia.Modules.Error;
     using GalsaNia.Core.Service;
     using GalsaNia.Core.Messages;
-    using GalsaNia.Core.Util;
     using GalsaNia.Quatatia.Modules.Notifications.Messages;
     using GalsaNia.Quatatia.Services;
 

@@ -2,7 +2,7 @@ using System.Linq;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Utils;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Modules.Booster;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Notifications;

@@ -1,6 +1,6 @@
 namespace GalsaNia.Quatatia.Modules.Cards.Payment
 {
-    using GalsaNia.Core.WebServices.RemoteServices;
+    using static GalsaNia.Core.WebServices.RemoteServices;
     using GalsaNia.Quatatia.Payment;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;

@@ -3,7 +3,6 @@ using System.Linq;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.DataBinding;
-using GalsaNia.Core.Ressources;
 using GalsaNia.Core.Modules;
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Cards;
