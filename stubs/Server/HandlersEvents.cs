@@ -1,0 +1,132 @@
+// Stand-in for the backend's "bargain", "events", "seasonalEvents", "voting" and "social" services.
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServerStub
+{
+	public class EventHandlers
+	{
+		private readonly GameServer _s;
+		private readonly Random _random = new Random();
+		private State St => _s.State;
+
+		public EventHandlers(GameServer server) { _s = server; }
+
+		public void Register()
+		{
+			var bargain = (JObject)St.Game["bargain"];
+			_s.Register("bargain", "getCurrentBargain", c => Bargain(bargain));
+			_s.Register("bargain", "buyBargain", c =>
+			{
+				var card = St.Card((int)bargain["card_id"]);
+				int amount = Math.Max(1, c.Int(0, 1));
+				int price = (int)Math.Ceiling((int)card["price"] * amount * (float)bargain["faktor"]);
+				if (St.Pay(c.Me, (string)card["currency"], price) == null)
+					St.AddCards(c.Me, (int)card["id"], amount);
+				var data = (JObject)card.DeepClone();
+				data.Merge(St.CardState(c.Me, (int)card["id"]));
+				return new JObject { ["balance"] = St.Balance(c.Me), ["data"] = data };
+			});
+
+			_s.Register("events", "getCurrentEvents", c => St.Game["mini_events"]);
+
+			const string E = "seasonalEvents";
+			_s.Register(E, "getSeasonalEvents", c => St.Game["seasonal_events"]);
+			_s.Register(E, "getSeasonalEventProgress", c => St.Game["seasonal_events"].FirstOrDefault());
+			_s.Register(E, "buySeasonalEvent", c =>
+			{
+				int cardId = c.Int(0), amount = Math.Max(1, c.Int(1, 1));
+				var ev = St.Game["seasonal_events"].FirstOrDefault(x => x["buyable"].Any(b => (int)b["card_id"] == cardId)) ?? throw new RpcException(-32602, "card " + cardId + " is in no seasonal event");
+				var card = St.Card(cardId);
+				var buyable = ev["buyable"].First(b => (int)b["card_id"] == cardId);
+				if ((int)buyable["buyed_total"] + amount <= (int)buyable["max_total"] && St.Pay(c.Me, (string)card["currency"], (int)card["price"] * amount) == null)
+				{
+					St.AddCards(c.Me, cardId, amount);
+					buyable["buyed"] = (int)buyable["buyed"] + amount;
+					buyable["buyed_total"] = (int)buyable["buyed_total"] + amount;
+					ev["progress"] = (int)ev["progress"] + amount * ev["Cards"].Where(x => (int)x["card_id"] == cardId).Sum(x => (int)x["Value"]);
+				}
+				var data = (JObject)card.DeepClone();
+				data.Merge(St.CardState(c.Me, cardId));
+				return new JObject { ["data"] = new JObject { ["card"] = data, ["event"] = ev }, ["balance"] = St.Balance(c.Me) };
+			});
+			_s.Register(E, "getShopDayEvent", c => St.Game["shop_day_event"]);
+			_s.Register(E, "redeemReward", c => new JObject { ["result"] = false, ["balance"] = St.Balance(c.Me) });
+			_s.Register(E, "getCalendarEvents", c => St.Game["calendar_events"]);
+			_s.Register(E, "openCalendarEntry", c =>
+			{
+				var calendar = St.Game["calendar_events"].FirstOrDefault(x => x["Entries"].Any(en => (int)en["Id"] == c.Int(0)));
+				var answer = PaymentHandler.Answer(St, c.Me, calendar == null ? "Invalid" : null);
+				answer["Data"] = new JObject { ["calendar"] = calendar ?? new JObject { ["Id"] = 0, ["Entries"] = new JArray() } };
+				return answer;
+			});
+
+			_s.Register("social", "likeFacebookPage", c => !string.IsNullOrEmpty(c.Str(0)));
+			_s.Register("social", "uploadFacebookScreenshot", c => new JObject { ["result"] = !string.IsNullOrEmpty(c.Str(0)) });
+
+			const string V = "voting";
+			_s.Register(V, "getTopList", c => Page(c, St.Users.SelectMany(u => u.Screenshots).OrderByDescending(x => (int)x["votes"])));
+			_s.Register(V, "getWinnersList", c => Page(c, St.Users.SelectMany(u => u.Screenshots).Where(x => (int)x["votes"] > 0).OrderByDescending(x => (int)x["votes"])));
+			_s.Register(V, "getRandomScreenshots", c => new JArray(Others(c).OrderBy(_ => _random.Next()).Take(5).Select(x => Screenshot(c, x))));
+			_s.Register(V, "getRandomScreenshot", c =>
+			{
+				var pick = Others(c).OrderBy(_ => _random.Next()).FirstOrDefault();
+				return pick == null ? new JObject { ["user_id"] = 0 } : Screenshot(c, pick);
+			});
+			_s.Register(V, "getScreenshot", c =>
+			{
+				var shot = St.UserById(c.Int(0)).Screenshots.LastOrDefault();
+				return shot == null ? new JObject { ["user_id"] = 0 } : Screenshot(c, shot);
+			});
+			_s.Register(V, "uploadScreenshot", c =>
+			{
+				var shot = new JObject
+				{
+					["user_id"] = c.Me.Id, ["username"] = c.Me.Username, ["message"] = c.Str(1) ?? "", ["votes"] = 0,
+					["date"] = (double)State.Now, ["voters"] = new JArray(),
+				};
+				c.Me.Screenshots.Clear();
+				c.Me.Screenshots.Add(shot);
+				return new JObject { ["result"] = true, ["data"] = Screenshot(c, shot) };
+			});
+			_s.Register(V, "voteScreenshot", c =>
+			{
+				var shot = St.UserById(c.Int(0)).Screenshots.LastOrDefault();
+				if (shot != null && !shot["voters"].Any(v => (int)v == c.Me.Id))
+				{
+					shot["votes"] = (int)shot["votes"] + c.Int(1, 1);
+					((JArray)shot["voters"]).Add(c.Me.Id);
+				}
+				return true;
+			});
+			_s.Register(V, "getRewards", c => St.Game["voting"]["rewards"]);
+			_s.Register(V, "getNextRestart", c => St.Game["voting"]["next_restart"]);
+			_s.Register(V, "getTopic", c => new JObject { ["topic"] = St.Game["voting"]["topic"] });
+		}
+
+		private static JObject Bargain(JObject b) => new JObject
+		{
+			["Id"] = b["Id"], ["card_id"] = b["card_id"], ["faktor"] = b["faktor"], ["new"] = true,
+			["timer_delta_time"] = b["duration"], ["next_bargain_delta_time"] = b["duration"],
+		};
+
+		private System.Collections.Generic.IEnumerable<JObject> Others(Call c) =>
+			St.Users.Where(u => u != c.Me).SelectMany(u => u.Screenshots);
+
+		private JArray Page(Call c, System.Collections.Generic.IEnumerable<JObject> shots) =>
+			new JArray(shots.Skip(c.Int(0)).Take(c.Int(1, 20)).Select(x => Screenshot(c, x)));
+
+		/// <summary>A screenshot as VotingUserData; the image URLs point at the CDN (a blank image unless a file is there).</summary>
+		private static JObject Screenshot(Call c, JObject shot)
+		{
+			string url = c.BaseUrl + "assets/voting/screenshots/" + shot["user_id"];
+			return new JObject
+			{
+				["user_id"] = shot["user_id"], ["username"] = shot["username"], ["message"] = shot["message"], ["votes"] = shot["votes"],
+				["date"] = shot["date"], ["voted"] = shot["voters"].Any(v => (int)v == c.User?.Id),
+				["imageData"] = url + ".png", ["thumbnailData"] = url + "_thumb.png", ["shareUrl"] = url + ".png",
+			};
+		}
+	}
+}

@@ -1,0 +1,289 @@
+// Stand-in for the backend's "park" service: prototypes, park contents, visitor simulation and
+// executeBatch (placing, moving, removing and using park objects).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServerStub
+{
+	public class ParkHandler
+	{
+		private readonly GameServer _s;
+		private State St => _s.State;
+
+		public ParkHandler(GameServer server) { _s = server; }
+
+		/// <summary>Action suffix -> (park list, prototype list, template id field of the object).</summary>
+		private static readonly Dictionary<string, (string list, string protos, string idField)> Kinds = new Dictionary<string, (string, string, string)>
+		{
+			["Animal"] = ("animals", "animals", "animal_id"),
+			["Decoration"] = ("decorations", "decorations", "decoration_id"),
+			["Enclosure"] = ("enclosures", "enclosures", "enclosure_type_id"),
+			["Landmark"] = ("landmarks", "landmarks", "landmark_id"),
+			["Building"] = ("buildings", "buildings", "building_id"),
+			["EnclosureObject"] = ("EnclosureObjects", "enclosureObjects", "enclosure_object_type_id"),
+		};
+
+		public void Register()
+		{
+			const string S = "park";
+			_s.Register(S, "getGamePrototypes", c => St.Prototypes);
+			_s.Register(S, "getCompleteParkOfUser", c =>
+			{
+				var u = c.P(0) == null ? c.Me : St.UserById(c.Int(0));
+				var o = new JObject { ["park"] = St.ParkOf(u), ["path"] = u.Park["path"] ?? new JObject() };
+				((JObject)o["park"]).Remove("path");
+				foreach (var list in State.ParkLists)
+					o[list] = new JArray(u.Objects[list].Select(x => Out(list, x)));
+				return o;
+			});
+			_s.Register(S, "getForeignParkState", c =>
+			{
+				var u = c.P(0) == null ? c.Me : St.UserById(c.Int(0));
+				var (current, moods) = Visitors(u);
+				return new JObject
+				{
+					["park_id"] = u.Id, ["visitors_total"] = (int)u.Statistics.GetValueOrDefault("visitors_total") + current,
+					["visitors_max"] = current + 20, ["visitors_current"] = current,
+					["visitors_very_happy"] = moods[0], ["visitors_happy"] = moods[1], ["visitors_neutral"] = moods[2],
+					["visitors_sad"] = moods[3], ["visitors_angry"] = moods[4],
+				};
+			});
+			_s.Register(S, "getParkSimulation", c =>
+			{
+				var u = c.Me;
+				var (current, moods) = Visitors(u);
+				var o = new JObject
+				{
+					["visitors"] = current, ["alltime_max_visitors"] = current, ["total_visitors"] = current, ["new_visitors"] = 0,
+					["income_modifier"] = 1.0, ["park_income"] = (int)St.Game["park_income_base"] + (int)St.Game["park_income_per_animal"] * u.Objects["animals"].Count,
+					["animal_need_modifier"] = 1.0, ["plant_decay"] = 0.0, ["trash_in_park"] = 0.0, ["trash_fill_modifier"] = 1.0, ["trimness_factor"] = 1.0,
+					["absence_employee_work"] = new JObject(),
+					["happiness"] = new JObject { ["veryhappy"] = moods[0], ["happy"] = moods[1], ["neutral"] = moods[2], ["sad"] = moods[3], ["angry"] = moods[4] },
+				};
+				foreach (var need in new[] { "food", "trash", "toilet", "souvenir", "decoration", "animal" })
+					o["unhappy_visitors_" + need] = 0;
+				foreach (var need in new[] { "food", "trash", "toilet", "souvenir", "decoration", "animal", "administration", "transport", "breeding" })
+					o["coverage_" + need] = 100;
+				return o;
+			});
+			_s.Register(S, "executeBatch", c =>
+			{
+				var results = new JArray();
+				foreach (JObject entry in c.P(0) as JArray ?? new JArray())
+					results.Add(Execute(c.Me, entry));
+				return new JObject { ["batch_id"] = c.P(2), ["batch"] = results };
+			});
+			_s.Register(S, "rechargeLandmark", c =>
+			{
+				var (_, lm) = St.FindObject(c.Me, c.Int(0));
+				var proto = St.Prototype("landmarks", (int)lm["landmark_id"]);
+				if (St.Pay(c.Me, (string)proto["charge_currency"], (int)proto["charge_price"]) == null)
+					lm["charges_left"] = proto["charges"];
+				return new JObject { ["data"] = new JObject { ["id"] = lm["id"], ["charges_left"] = lm["charges_left"]?.ToString() ?? "" } };
+			});
+		}
+
+		/// <summary>Visitors grow with the park's animals and decorations; most of them are happy.</summary>
+		private static (int, int[]) Visitors(User u)
+		{
+			int current = 5 + 5 * u.Objects["animals"].Count + u.Objects["decorations"].Count;
+			int veryHappy = current / 2, happy = current / 4, sad = current / 10;
+			return (current, new[] { veryHappy, happy, current - veryHappy - happy - sad, sad, 0 });
+		}
+
+		/// <summary>An object as the client reads it: time stamps (keys starting "_") turned into deltas.</summary>
+		private static JObject Out(string list, JObject o)
+		{
+			var copy = new JObject(o.Properties().Where(p => !p.Name.StartsWith("_")));
+			if (list == "landmarks")
+				copy["reward_delta_time"] = Math.Max(0, (long)o["_reward_at"] - State.Now);
+			if (list == "Npcs")
+				copy["cooldown_expires_delta"] = Math.Max(0, (long)o["_cooldown_at"] - State.Now);
+			return copy;
+		}
+
+		private JObject Execute(User u, JObject e)
+		{
+			string action = (string)e["action"] ?? "";
+			var r = new JObject { ["action"] = action, ["success"] = true, ["granted_xp"] = 0 };
+			string verb = new[] { "create", "update", "remove" }.FirstOrDefault(action.StartsWith);
+			if (verb != null && Kinds.TryGetValue(action.Substring(verb.Length), out var kind))
+			{
+				if (verb == "create")
+				{
+					var proto = St.Prototype(kind.protos, (int)e["prototype_id"]);
+					var o = new JObject { ["id"] = St.NewId(), [kind.idField] = proto["id"] };
+					int cardId = (int)proto["card_id"];
+					o["_card"] = cardId;
+					Copy(e, o);
+					Init(u, kind.list, proto, o);
+					u.Objects[kind.list].Add(o);
+					if (St.CountOf(u, cardId) > 0)
+						St.AddCards(u, cardId, -1);
+					r["card"] = St.CardState(u, cardId);
+					r["granted_xp"] = St.GrantXp(u, (int)St.Card(cardId)["placement_xp"]);
+					r["data"] = Out(kind.list, o);
+				}
+				else
+				{
+					var (list, o) = St.FindObject(u, (int)e["id"]);
+					if (verb == "update")
+						Copy(e, o);
+					else
+					{
+						u.Objects[list].Remove(o);
+						int cardId = (int)o["_card"];
+						St.AddCards(u, cardId, 1);
+						r["card"] = St.CardState(u, cardId);
+					}
+					r["data"] = Out(list, o);
+				}
+				return r;
+			}
+			switch (action)
+			{
+				case "createEnclosureAttachement":
+				{
+					var (_, enclosure) = St.FindObject(u, (int)e["enclosure_id"]);
+					enclosure["attachement_count"] = e["attachement_count"];
+					enclosure["game_object_data"] = e["game_object_data"];
+					r["data"] = new JObject { ["id"] = St.NewId(), ["enclosure_id"] = enclosure["id"], ["attachement_count"] = e["attachement_count"] };
+					return r;
+				}
+				case "collectPark":
+				{
+					int money = St.ParkMoney(u);
+					u.Money += money;
+					u.ParkMoneySince = State.Now;
+					u.Statistics["collected_money_park"] = u.Statistics.GetValueOrDefault("collected_money_park") + 1;
+					r["balance"] = new JObject { ["balance_change"] = money, ["balance_premium_change"] = 0 };
+					return r;
+				}
+				case "collectLandmarkReward":
+				{
+					var (_, lm) = St.FindObject(u, (int)e["id"]);
+					var proto = St.Prototype("landmarks", (int)lm["landmark_id"]);
+					int? charges = (int?)lm["charges_left"];
+					if (charges == 0 || (long)lm["_reward_at"] > State.Now)
+						r["success"] = false;
+					else
+					{
+						lm["charges_left"] = charges - 1;
+						lm["_reward_at"] = State.Now + (int)proto["reward_duration"];
+						u.Money += (int)proto["reward_money"];
+						r["rewards"] = Rewards(("money", proto["reward_money"]));
+					}
+					r["data"] = Out("landmarks", lm);
+					return r;
+				}
+				case "addNpc":
+				{
+					int cardId = (int)e["card_id"];
+					var proto = St.Prototypes["Npcs"].Cast<JObject>().First(p => (int)p["card_id"] == cardId);
+					var npc = new JObject { ["id"] = St.NewId(), ["cell_x"] = 0, ["cell_y"] = 0, ["flipped"] = false, ["npc_id"] = proto["id"], ["_cooldown_at"] = 0L, ["_card"] = cardId };
+					u.Objects["Npcs"].Add(npc);
+					St.AddCards(u, cardId, -1);
+					var card = (JObject)St.Card(cardId).DeepClone();
+					card.Merge(St.CardState(u, cardId));
+					r["card"] = card;
+					r["npc"] = Out("Npcs", npc);
+					return r;
+				}
+				case "removeNpc":
+				{
+					var (_, npc) = St.FindObject(u, (int)e["id"]);
+					u.Objects["Npcs"].Remove(npc);
+					r["npc"] = Out("Npcs", npc);
+					return r;
+				}
+				case "useNpc":
+				{
+					var (_, npc) = St.FindObject(u, (int)e["id"]);
+					var proto = St.Prototype("Npcs", (int)npc["npc_id"]);
+					if ((long)npc["_cooldown_at"] > State.Now)
+						r["success"] = false;
+					else
+					{
+						npc["_cooldown_at"] = State.Now + (int)proto["cooldown"];
+						u.Money += (int)proto["reward_money"];
+						r["rewards"] = Rewards(("money", proto["reward_money"]));
+					}
+					r["npc"] = Out("Npcs", npc);
+					return r;
+				}
+				case "handleManyAnimalCare":
+				case "handleManyAnimalFood":
+				case "handleManyAnimalFun":
+				{
+					string need = action.Substring("handleManyAnimal".Length).ToLowerInvariant();
+					int xp = 0;
+					var changed = new JArray();
+					foreach (var instance in e["instances"] ?? new JArray())
+					{
+						var (_, animal) = St.FindObject(u, (int)instance["id"]);
+						animal["current_" + need] = 100.0;
+						float perNeed = (float)St.Prototype("animals", (int)animal["animal_id"])["need_xp"];
+						xp += (int)Math.Round(perNeed * St.Const("xp_animal_need_" + need + "_factor") * St.Const("xp_animal_need_faktor"));
+						changed.Add(Out("animals", animal));
+					}
+					r["objects"] = new JObject { ["animals"] = changed };
+					r["granted_xp"] = St.GrantXp(u, xp);
+					return r;
+				}
+				case "handleDecorations":
+				{
+					var changed = new JArray();
+					foreach (var instance in e["instances"] ?? new JArray())
+					{
+						var (_, deco) = St.FindObject(u, (int)instance["id"]);
+						deco["current_water"] = 100.0;
+						changed.Add(Out("decorations", deco));
+					}
+					r["objects"] = new JObject { ["decorations"] = changed };
+					r["granted_xp"] = St.GrantXp(u, (int)Math.Round(changed.Count * St.Const("xp_water_plants_factor")));
+					return r;
+				}
+			}
+			Console.WriteLine("[server] executeBatch: unknown action " + action + " answered with success=false");
+			r["success"] = false;
+			return r;
+		}
+
+		private static JObject Rewards(params (string type, JToken value)[] rewards) =>
+			new JObject { ["rewards"] = new JArray(rewards.Select(x => new JObject { ["type"] = x.type, ["value"] = x.value })) };
+
+		/// <summary>Copies the entry's fields (all but "action" and "id") onto the object; an animal's enclosure_id is its enclosure_instance_id.</summary>
+		private static void Copy(JObject entry, JObject o)
+		{
+			foreach (var p in entry.Properties().Where(p => p.Name != "action" && p.Name != "id"))
+				o[p.Name == "enclosure_id" && o["animal_id"] != null ? "enclosure_instance_id" : p.Name] = p.Value.DeepClone();
+		}
+
+		/// <summary>Starting values of a new object of the given list.</summary>
+		private void Init(User u, string list, JObject proto, JObject o)
+		{
+			switch (list)
+			{
+				case "animals":
+					o["current_food"] = o["current_care"] = o["current_fun"] = 100.0;
+					o["name"] = St.Card((int)proto["card_id"])["name"];
+					o["gender"] ??= "male";
+					break;
+				case "decorations":
+					o["current_water"] = 100.0;
+					break;
+				case "enclosures":
+					o["attachement_count"] ??= 0;
+					break;
+				case "landmarks":
+					o["park_id"] = u.Id;
+					o["charges_left"] = proto["charges"];
+					o["reward_duration"] = proto["reward_duration"];
+					o["_reward_at"] = 0L;
+					break;
+			}
+		}
+	}
+}

@@ -1,0 +1,159 @@
+// Stand-in for the backend's card trading: "trade" (slots, offers) and the trade payments of
+// "Payment" (insertTradeOffer, acceptTradeOffer, accelerateTradeSlot).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServerStub
+{
+	/// <summary>
+	/// An offer puts one card of its owner into escrow (out of the library) in one of the owner's
+	/// trade slots, asking for another card (or any card). Accepting swaps the two cards.
+	/// </summary>
+	public class TradeHandler
+	{
+		private readonly GameServer _s;
+		private State St => _s.State;
+
+		public TradeHandler(GameServer server) { _s = server; }
+
+		public void Register()
+		{
+			_s.Register("trade", "getTradeSlots", c => new JArray(c.Me.TradeSlots.Select(Slot)));
+			_s.Register("trade", "getOffers", c =>
+			{
+				var wanted = (c.P(3) as JArray)?.Select(t => (int)t).ToList();
+				var mine = (c.P(4) as JArray)?.Select(t => (int)t).ToList();
+				var offers = St.Offers.Where(o => (int)o["user_id"] != c.Me.Id
+					&& ((int?)o["friend_id"] ?? -1) is var f && (f == -1 || f == c.Me.Id)
+					&& (wanted == null || wanted.Count == 0 || wanted.Contains((int)o["offer_card"]))
+					&& (mine == null || mine.Count == 0 || o["request_card"].Type == JTokenType.Null || mine.Contains((int)o["request_card"])));
+				return new JArray(offers.Select(Offer));
+			});
+			_s.Register("trade", "getInsertPrice", c => new JObject { ["Price"] = St.Game["trade_insert_price"], ["Identifier"] = St.Game["trade_insert_price"]["Identifier"] });
+			_s.Register("trade", "cancelOffer", c =>
+			{
+				var offer = TakeOffer(c.Int(0), o => (int)o["user_id"] == c.Me.Id);
+				St.AddCards(c.Me, (int)offer["offer_card"], 1);
+				return St.CardState(c.Me, (int)offer["offer_card"]);
+			});
+			_s.Register("trade", "declineOffer", c =>
+			{
+				var offer = TakeOffer(c.Int(0), o => (int?)o["friend_id"] == c.Me.Id);
+				var owner = St.UserById((int)offer["user_id"]);
+				St.AddCards(owner, (int)offer["offer_card"], 1);
+				St.Notify(owner, 113, new JObject { ["offered_card"] = offer["offer_card"], ["requested_card"] = offer["request_card"], ["username"] = c.Me.Username });
+				return true;
+			});
+
+			_s.Register("Payment", "insertTradeOffer", c =>
+			{
+				int offerCard = c.Int(0), requestCard = c.Int(1), friendId = c.Int(4, -1);
+				var u = c.Me;
+				var match = St.Offers.FirstOrDefault(o => (int)o["user_id"] != u.Id && (requestCard == 0 || (int)o["offer_card"] == requestCard)
+					&& (o["request_card"].Type == JTokenType.Null || (int)o["request_card"] == offerCard)
+					&& (friendId == -1 || (int)o["user_id"] == friendId));
+				var slot = u.TradeSlots.FirstOrDefault(s => (string)s["Identifier"] == c.Str(2) && s["offer_id"].Type == JTokenType.Null)
+					?? u.TradeSlots.FirstOrDefault(s => s["offer_id"].Type == JTokenType.Null && (long)s["_busy_until"] <= State.Now);
+				string failure = St.CountOf(u, offerCard) < 1 || match == null && (slot == null || c.P(5)?.Value<bool>() == true) ? "Invalid" : null;
+				var price = St.Game["trade_insert_price"];
+				failure ??= St.Pay(u, ((string)price["Currency"]).ToLowerInvariant(), (int)price["Price"]);
+				if (failure != null)
+					return PaymentHandler.Answer(St, u, failure);
+				St.AddCards(u, offerCard, -1);
+				if (match != null)
+				{
+					St.Offers.Remove(match);
+					return Traded(u, match, offerCard);
+				}
+				var offer = new JObject { ["Id"] = St.NewId(), ["user_id"] = u.Id, ["offer_card"] = offerCard, ["friend_id"] = friendId };
+				offer["request_card"] = requestCard == 0 ? JValue.CreateNull() : requestCard;
+				St.Offers.Add(offer);
+				slot["offer_id"] = offer["Id"];
+				if (friendId != -1)
+					St.Notify(St.UserById(friendId), 112, new JObject { ["offer_card"] = offerCard, ["request_card"] = requestCard, ["friend"] = new JObject { ["username"] = u.Username } });
+				return PaymentHandler.Answer(St, u, null, new JObject { ["Data"] = new JObject { ["traded"] = false, ["lost_card"] = St.CardState(u, offerCard) } });
+			});
+			_s.Register("Payment", "acceptTradeOffer", c =>
+			{
+				var offer = St.Offers.FirstOrDefault(o => (int)o["Id"] == c.Int(0));
+				int give = offer == null ? 0 : offer["request_card"].Type == JTokenType.Null ? c.Int(2) : (int)offer["request_card"];
+				var slot = c.Me.TradeSlots.FirstOrDefault(s => (string)s["Identifier"] == c.Str(3)) ?? c.Me.TradeSlots.FirstOrDefault();
+				if (offer == null || St.CountOf(c.Me, give) < 1 || slot != null && (long)slot["_busy_until"] > State.Now)
+					return PaymentHandler.Answer(St, c.Me, "Invalid");
+				St.Offers.Remove(offer);
+				St.AddCards(c.Me, give, -1);
+				if (slot != null)
+					slot["_busy_until"] = State.Now + (int)St.Game["trade_slot_cooldown"];
+				return Traded(c.Me, offer, give);
+			});
+			_s.Register("Payment", "accelerateTradeSlot", c =>
+			{
+				var slot = c.Me.TradeSlots.First(s => (int)s["Id"] == c.Int(0));
+				double minutes = Math.Ceiling(Math.Max(0, (long)slot["_busy_until"] - State.Now) / 60.0);
+				int cost = (int)Math.Ceiling(St.Const("trade_slot_accelerate_fac") * Math.Pow(minutes, St.Const("trade_slot_accelerate_pow")));
+				string failure = St.Pay(c.Me, "premium", cost);
+				if (failure == null)
+					slot["_busy_until"] = 0L;
+				return PaymentHandler.Answer(St, c.Me, failure, new JObject { ["Data"] = Slot(slot) });
+			});
+		}
+
+		/// <summary>The swap: the user already gave <paramref name="given"/>; the offer's owner gets it and the user gets the offered card.</summary>
+		private JObject Traded(User u, JObject offer, int given)
+		{
+			var owner = St.UserById((int)offer["user_id"]);
+			int gained = (int)offer["offer_card"];
+			St.AddCards(u, gained, 1);
+			St.AddCards(owner, given, 1);
+			foreach (var s in owner.TradeSlots.Where(s => (int?)s["offer_id"] == (int)offer["Id"]))
+				s["offer_id"] = JValue.CreateNull();
+			St.Notify(owner, 110, new JObject { ["lost_card"] = gained, ["gained_card"] = given, ["friend"] = new JObject { ["username"] = u.Username } });
+			u.Statistics["trades"] = u.Statistics.GetValueOrDefault("trades") + 1;
+			var data = new JObject { ["traded"] = true, ["lost_card"] = St.CardState(u, given), ["gained_card"] = St.CardState(u, gained) };
+			return PaymentHandler.Answer(St, u, null, new JObject { ["Data"] = data });
+		}
+
+		private JObject TakeOffer(int id, Func<JObject, bool> allowed)
+		{
+			var offer = St.Offers.FirstOrDefault(o => (int)o["Id"] == id && allowed(o)) ?? throw new RpcException(-32602, "no such offer " + id);
+			St.Offers.Remove(offer);
+			foreach (var s in St.Users.SelectMany(u => u.TradeSlots).Where(s => (int?)s["offer_id"] == id))
+				s["offer_id"] = JValue.CreateNull();
+			return offer;
+		}
+
+		/// <summary>An offer as getOffers lists it: offer_id/request_id are card ids (request_id null = any card).</summary>
+		private JObject Offer(JObject o)
+		{
+			var owner = St.UserById((int)o["user_id"]);
+			return new JObject
+			{
+				["Id"] = o["Id"], ["offer_id"] = o["offer_card"], ["request_id"] = o["request_card"], ["user_id"] = owner.Id,
+				["Username"] = owner.Username, ["IsPersonalOffer"] = (int?)o["friend_id"] > 0, ["State"] = "open", ["ExpirationDeltaTime"] = 86400,
+			};
+		}
+
+		/// <summary>A slot: Id, Identifier, OccupiedDeltaTime (cooldown seconds), Price, and its offer's fields when it holds one.</summary>
+		private JObject Slot(JObject s)
+		{
+			var o = new JObject
+			{
+				["Id"] = s["Id"], ["Identifier"] = s["Identifier"], ["Price"] = St.Game["trade_insert_price"],
+				["OccupiedDeltaTime"] = Math.Max(0, (long)s["_busy_until"] - State.Now),
+			};
+			var offer = St.Offers.FirstOrDefault(x => (int?)s["offer_id"] == (int)x["Id"]);
+			if (offer != null)
+			{
+				o.Merge(Offer(offer));
+				o["Id"] = s["Id"];
+				o["trade_id"] = offer["Id"];
+				o["offer_card"] = new JObject { ["card_id"] = offer["offer_card"] };
+				if (offer["request_card"].Type != JTokenType.Null)
+					o["request_card"] = new JObject { ["card_id"] = offer["request_card"] };
+			}
+			return o;
+		}
+	}
+}
