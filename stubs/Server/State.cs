@@ -1,5 +1,5 @@
 // Stand-in for the game backend's database: users, card catalog, parks, trades, in memory,
-// seeded from the JSON files in data/ (see data/README.md).
+// seeded from the JSON files in data/ (described in data/README.md).
 using System;
 using System.Collections.Generic;
 using System.IO;
