@@ -14,7 +14,7 @@ namespace UnityEngine
 
 		public GameObject gameObject => _gameObject;
 		public Transform transform => _gameObject?.transform;
-		public new string name { get => _gameObject?.name; set => _gameObject.name = value; }
+		public override string name { get => _gameObject?.name; set => _gameObject.name = value; }
 		public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
 
 		public T GetComponent<T>() => _gameObject.GetComponent<T>();

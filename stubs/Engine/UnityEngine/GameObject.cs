@@ -79,7 +79,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		internal const int MaxPlaceholderDepth = 4;
+		internal const int MaxPlaceholderDepth = 3;
 
 		internal GameObject CreatePlaceholderChild(string childName)
 		{
@@ -133,6 +133,10 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				if (GetComponent(required.m_Type0) == null) AddComponent(required.m_Type0);
+			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.Attach(this);
 			ComponentList.Add(c);

@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal bool _destroyed;
 		readonly int _id = System.Threading.Interlocked.Increment(ref _nextId);
 
-		public string name { get; set; }
+		public virtual string name { get; set; }
 
 		public int GetInstanceID() => _id;
 

@@ -37,6 +37,7 @@ namespace UnityEngine
 				_commands.Enqueue("quit");
 			}) { IsBackground = true, Name = "device-input" };
 			reader.Start();
+			SendToAll("OnApplicationFocus", true);
 			while (!_quit)
 			{
 				double start = Time.Clock.Elapsed.TotalSeconds;

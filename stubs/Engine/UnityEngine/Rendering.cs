@@ -1,10 +1,19 @@
 // Stand-in for UnityEngine's render-side components (Camera, Renderer, SpriteRenderer, ParticleSystem, Animation,
 // AudioSource, Collider, TextMesh ...): plain components that keep the values set on them; nothing is drawn.
+using System;
+
 namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public static Camera main => Object.FindObjectOfType<Camera>();
+		public static Camera main
+		{
+			get
+			{
+				Camera[] cameras = Object.FindObjectsOfType<Camera>();
+				return Array.Find(cameras, c => c.tag == "MainCamera") ?? Array.Find(cameras, c => c.enabled);
+			}
+		}
 		public float orthographicSize { get; set; } = 5f;
 		public bool orthographic { get; set; } = true;
 		public RenderTexture targetTexture { get; set; }

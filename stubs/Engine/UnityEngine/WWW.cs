@@ -40,7 +40,11 @@ namespace UnityEngine
 			try
 			{
 				HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, address);
-				if (postData != null) request.Content = new ByteArrayContent(postData);
+				if (postData != null)
+				{
+					request.Content = new ByteArrayContent(postData);
+					request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+				}
 				if (headers != null)
 				{
 					foreach (var pair in headers)
