@@ -19,6 +19,20 @@ public static class NGUITools
 		return go;
 	}
 
+	/// <summary>Adds (or refits) a BoxCollider around the widgets of go.</summary>
+	public static BoxCollider AddWidgetCollider(GameObject go)
+	{
+		if (go == null)
+			return null;
+		var box = go.GetComponent<BoxCollider>();
+		if (box == null)
+			box = go.AddComponent<BoxCollider>();
+		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(go.transform);
+		box.center = b.center;
+		box.size = new Vector3(b.size.x, b.size.y, 0f);
+		return box;
+	}
+
 	/// <summary>Detaches a GameObject from its parent, then destroys it.</summary>
 	public static void Destroy(Object obj)
 	{
