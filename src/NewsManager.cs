@@ -1,7 +1,6 @@
 using System;
 
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Common;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cards;

@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using GalsaNia.Core.Comon;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.UI;
 using GalsaNia.Quatatia.Common;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;

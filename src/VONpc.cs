@@ -1,6 +1,5 @@
 using System;
 
-using GalsaNia.Core.Common;
 using GalsaNia.Core.Game.Entities.Components;
 
 using GalsaNia.Quatatia.Common;

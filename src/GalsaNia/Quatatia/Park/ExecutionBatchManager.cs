@@ -19,7 +19,6 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Messages;
 using GalsaNia.Quatatia.WebServices;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Tracking;
 
 namespace GalsaNia.Quatatia.Park
 {

@@ -1,7 +1,6 @@
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Service.Loaders;
 using GalsaNia.Core.Utils;
 using GalsaNia.Quatatia.Modules.Jobs;
 using GalsaNia.Quatatia.Park.EntityModules;

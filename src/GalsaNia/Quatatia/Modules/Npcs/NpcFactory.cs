@@ -1,5 +1,4 @@
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Common;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Components;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Common;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;

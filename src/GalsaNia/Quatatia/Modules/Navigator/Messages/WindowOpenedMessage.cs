@@ -1,5 +1,4 @@
 using System;
-using GalsaNia.Core.Common;
 using GalsaNia.Core.Messages;
 
 namespace GalsaNia.Quatatia.Modules.Navigator.Messages

@@ -1,6 +1,5 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Navigation;
 using GalsaNia.Quatatia.Common;
 using GalsaNia.Quatatia.Modules.Notifications;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using GalsaNia.Core.DataBinding;
-using GalsaNia.Core.Modules;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;

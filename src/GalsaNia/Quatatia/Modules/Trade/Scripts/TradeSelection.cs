@@ -4,7 +4,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.DataBinding;
 using GalsaNia.Core.Ressources;
-using GalsaNia.Core.Modules;
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
