@@ -3,7 +3,11 @@ using System.Linq;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.DataBinding;
+<<<<<<< HEAD
 using GalsaNia.Core.Modules;
+=======
+using GalsaNia.Core.Ressources;
+>>>>>>> core
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
