@@ -1,6 +1,7 @@
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Resources;
+using GalsaNia.Core.WebServices;
 
 namespace GalsaNia.Core.Service
 {
@@ -50,6 +51,15 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IInitializer, Initializer>();
 
 			#endregion
+
+
+			#region Web services and resources
+
+			locator.Bind<IRemoteServices, RemoteServices>();
+			locator.Bind<IResourceManager, ResourceManager>();
+			locator.Bind<IManifestLoader, ManifestLoader>();
+
+			#endregion
 		}
 
 		/// <summary>
@@ -58,7 +68,8 @@ namespace GalsaNia.Core.Service
 		/// </summary>
 		public virtual void RegisterManifestLoaders( IServiceLocator locator )
 		{
-			// The manifest loader (IManifestLoader, branch web) registers its graph loaders here.
+			IManifestLoader manifestLoader = locator.GetService<IManifestLoader>();
+			manifestLoader.AddGraphLoader( locator.GetService<SpriteArrayRepository>() );
 		}
 
 		#endregion
