@@ -3,14 +3,6 @@ using System.Linq;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.DataBinding;
-<<<<<<< HEAD
-<<<<<<< HEAD
-using GalsaNia.Core.Modules;
-=======
-using GalsaNia.Core.Ressources;
->>>>>>> core
-=======
->>>>>>> web
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
