@@ -1,5 +1,6 @@
 using GalsaNia.Core.Utils;
 using GalsaNia.Quatatia.Modules.Jobs;
+using GalsaNia.Quatatia.WebServices;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using GalsaNia.Core.Game;
+using GalsaNia.Core.Game.Entities;
+
+namespace GalsaNia.Quatatia.Modules.Influence
+{
+	/// <summary>
+	/// Influence sources by cell. Only sources whose entity is in a park (has an entity manager)
+	/// count, so removed objects stop influencing at once.
+	/// </summary>
+	public class InfluenceMap : IInfluenceMap
+	{
+		private readonly Dictionary<IGameEntityModule, List<Cell>> _cellsBySource = new Dictionary<IGameEntityModule, List<Cell>>();
+		private readonly Dictionary<IGameEntityModule, InfluenceData> _dataBySource = new Dictionary<IGameEntityModule, InfluenceData>();
+		private readonly Dictionary<Cell, List<IGameEntityModule>> _sourcesByCell = new Dictionary<Cell, List<IGameEntityModule>>();
+
+		public void SetSource(IGameEntityModule source, InfluenceData data, IEnumerable<Cell> cells)
+		{
+			RemoveSource(source);
+			_dataBySource[source] = data;
+			var list = cells.Distinct().ToList();
+			_cellsBySource[source] = list;
+			foreach (var cell in list)
+			{
+				List<IGameEntityModule> sources;
+				if (!_sourcesByCell.TryGetValue(cell, out sources))
+				{
+					sources = new List<IGameEntityModule>();
+					_sourcesByCell[cell] = sources;
+				}
+
+				sources.Add(source);
+			}
+		}
+
+		public void RemoveSource(IGameEntityModule source)
+		{
+			List<Cell> cells;
+			if (_cellsBySource.TryGetValue(source, out cells))
+			{
+				foreach (var cell in cells)
+				{
+					_sourcesByCell[cell].Remove(source);
+				}
+
+				_cellsBySource.Remove(source);
+				_dataBySource.Remove(source);
+			}
+		}
+
+		public IInfluenceData GetInfluence(Cell cell)
+		{
+			var result = new InfluenceData();
+			List<IGameEntityModule> sources;
+			if (_sourcesByCell.TryGetValue(cell, out sources))
+			{
+				foreach (var source in sources.Where(each => each.Owner != null && each.Owner.EntityManager != null))
+				{
+					var data = _dataBySource[source];
+					foreach (var jobType in data.JobTypes)
+					{
+						result[jobType] = result[jobType] + data[jobType];
+					}
+				}
+			}
+
+			return result;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace GalsaNia.Quatatia.Park.Simulation
+{
+	/// <summary>
+	/// Follows the park simulation: AdvanceSimulation on each new server park state (sim tick),
+	/// UpdateSimulation on each game tick.
+	/// </summary>
+	public interface ISimulationListener
+	{
+		void AdvanceSimulation(ParkState state);
+
+		void UpdateSimulation();
+	}
+}
