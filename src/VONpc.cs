@@ -1,8 +1,6 @@
 using System;
 
-using GalsaNia.Core.Game.Entities.Components;
 
-using GalsaNia.Quatatia.Common;
 using GalsaNia.Quatatia.ValueObjects;
 
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 namespace GalsaNia.Quatatia.ValueObjects
 {
     using System;
-    using Galsania.Quatatia.WebServices.Batches;
     using GalsaNia.Quatatia.Park.Simulation;
     using Newtonsoft.Json;
     using UnityEngine;

@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Effects;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Effects

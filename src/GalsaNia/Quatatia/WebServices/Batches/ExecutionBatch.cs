@@ -4,8 +4,6 @@ namespace Galsania.Quatatia.WebServices.Batches
     using System.Collections.Generic;
     using Galsania.Quatatia.WebServices.DataTransfer;
     using GalsaNia.Quatatia.Input.Scripts;
-    using GalsaNia.Quatatia.Map;
-    using GalsaNia.Quatatia.Modules.Modals;
     using GalsaNia.Core.WebServices;
     using GalsaNia.Quatatia.WebServices;
 

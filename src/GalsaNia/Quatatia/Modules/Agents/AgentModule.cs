@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Park;
+
+namespace GalsaNia.Quatatia.Modules.Agents
+{
+	/// <summary>
+	/// Moves an agent (visitor, helper) through its job queue: the running job is updated every
+	/// tick; when it is done the next one starts, and an empty queue is refilled by the behaviours
+	/// in their order. It stops when its entity leaves its entity manager.
+	/// </summary>
+	public class AgentModule : IGameEntityModule, IUpdatable
+	{
+		#region Fields
+
+		private readonly Queue<IBehaviourJob> _jobs = new Queue<IBehaviourJob>();
+		private IBehaviourJob _currentJob;
+		private GameEntity _owner;
+
+		#endregion
+
+		#region Constructors
+
+		public AgentModule(IEnumerable<IAgentBehaviour> behaviours)
+		{
+			Behaviours = new List<IAgentBehaviour>(behaviours);
+		}
+
+		#endregion
+
+		#region Properties
+
+		public IEnumerable<IAgentBehaviour> Behaviours { get; private set; }
+
+		/// <summary>
+		/// The animator of the agent's view; null while it has none (jobs then run without).
+		/// </summary>
+		public IAnimator Animator { get; set; }
+
+		public GameEntity Owner
+		{
+			get { return _owner; }
+			set
+			{
+				_owner = value;
+				if (_owner != null && ServiceLocator.Instance != null)
+				{
+					SetUpdater(ServiceLocator.Instance.GetService<IUpdater>());
+				}
+			}
+		}
+
+		#endregion
+
+		#region IUpdatable
+
+		public void SetUpdater(IUpdater updater)
+		{
+			updater.AddUpdatable(this);
+		}
+
+		public bool TimedUpdate(float dtime)
+		{
+			if (_owner == null || _owner.EntityManager == null)
+			{
+				// Not in a park (yet); keep waiting until it is added.
+				return _owner != null;
+			}
+
+			if (_currentJob != null && _currentJob.IsDone(_owner, Animator))
+			{
+				_currentJob = null;
+			}
+
+			if (_currentJob == null)
+			{
+				if (_jobs.Count == 0)
+				{
+					foreach (var behaviour in Behaviours)
+					{
+						behaviour.FillQueue(_jobs, _owner, dtime);
+					}
+				}
+
+				if (_jobs.Count > 0)
+				{
+					_currentJob = _jobs.Dequeue();
+					_currentJob.Start(_owner, Animator);
+				}
+			}
+
+			if (_currentJob != null)
+			{
+				_currentJob.Update(_owner, Animator, dtime);
+			}
+
+			return true;
+		}
+
+		#endregion
+	}
+}

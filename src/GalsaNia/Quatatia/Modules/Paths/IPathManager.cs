@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using GalsaNia.Core.Game;
+using GalsaNia.Quatatia.ValueObjects;
+
+namespace GalsaNia.Quatatia.Modules.Paths
+{
+	/// <summary>
+	/// The paths (ground) of one park within the park's bounds.
+	/// </summary>
+	public interface IPathManager
+	{
+		/// <summary>
+		/// The attachment (ground) templates the paths are built from.
+		/// </summary>
+		void SetTemplates(IEnumerable<VOAttachementTemplate> templates);
+
+		void ResizePark(int cellX, int cellY, int cellWidth, int cellHeight);
+
+		/// <summary>
+		/// Whether any of the cells lies on a path or outside the park.
+		/// </summary>
+		bool IsBlocked(IEnumerable<Cell> cells);
+
+		void DeInitialize();
+	}
+}
