@@ -4,6 +4,8 @@ using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Agents;
+using GalsaNia.Quatatia.Modules.Paths;
 using Xunit;
 
 public class ParkTests
@@ -54,5 +56,37 @@ public class ParkTests
 		Place(manager, "GameObject", 0, 0, 1, 1);
 		Assert.Empty(added);
 		Assert.Single(manager.GetEntities());
+	}
+
+	[Fact]
+	public void StrollingVisitorWalksAlongThePathOnly()
+	{
+		var bus = new MessageBus();
+		var manager = new EntityManager(bus);
+		var network = new PathNetwork(bus, manager);
+		for (int x = 10; x < 13; x++)
+		{
+			Place(manager, EntityManager.GroundLayer, x, 20, 1, 1);
+		}
+		Place(manager, "GameObject", 13, 20, 1, 1);
+		var visitor = new GameEntity();
+		visitor.Spatial = new SimpleSpatialModule(visitor);
+		visitor.Spatial.MoveTo(Cell.GetCell(10, 20));
+		var agent = new AgentModule(new IAgentBehaviour[] { new StrollBehaviour(network) })
+		{
+			Animator = new UnityEngine.GameObject("visitor").AddComponent<LegacyAnimator>()
+		};
+		visitor.AddModule(agent);
+		manager.AddEntity(visitor);
+
+		var cells = new HashSet<Cell>();
+		for (int i = 0; i < 400; i++)
+		{
+			agent.TimedUpdate(0.1f);
+			cells.Add(visitor.Spatial.Cell);
+		}
+
+		Assert.Contains(Cell.GetCell(12, 20), cells);
+		Assert.All(cells, cell => Assert.True(cell.Y == 20 && cell.X >= 10 && cell.X <= 12, cell.ToString()));
 	}
 }

@@ -116,6 +116,15 @@ namespace GalsaNia.Core.Application
 
 		protected abstract void InitializeSelf();
 
+		/// <summary>
+		/// Tears the service down (DeInitializeSelf); it counts as not initialized afterwards.
+		/// </summary>
+		public void DeInitialize()
+		{
+			DeInitializeSelf();
+			IsInitializedSelf = false;
+		}
+
 		protected virtual void DeInitializeSelf()
 		{
 		}

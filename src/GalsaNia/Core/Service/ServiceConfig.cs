@@ -2,6 +2,10 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.WebServices;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Quatatia.Modules.Influence;
+using GalsaNia.Quatatia.Modules.Jobs;
+using GalsaNia.Quatatia.Services;
 
 namespace GalsaNia.Core.Service
 {
@@ -58,6 +62,15 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IRemoteServices, RemoteServices>();
 			locator.Bind<IResourceManager, ResourceManager>();
 			locator.Bind<IManifestLoader, ManifestLoader>();
+
+			#endregion
+
+
+			#region Park
+
+			locator.Bind<IGameEntityFactory, GameEntityFactory>();
+			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
+			locator.Bind<IInfluenceMap, InfluenceMap>();
 
 			#endregion
 		}

@@ -36,7 +36,7 @@ namespace GalsaNia.Quatatia.Park.Simulation
 			}
 		}
 
-		public GameEntityWobbleModule(Vector3 magnitude, float duration)
+		public GameEntityWobbleModule(Vector3 magnitude, float duration = 0.1f)
 		{
 			Magnitude = magnitude;
 			Duration = duration;
