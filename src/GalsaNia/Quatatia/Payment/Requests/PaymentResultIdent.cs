@@ -7,6 +7,6 @@ namespace GalsaNia.Quatatia.Payment.Requests
 	public enum PaymentResultIdent
 	{
 		Success,
-		Failure
+		Failed
 	}
 }
