@@ -26,8 +26,6 @@ using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Messages;
-using GalsaNia.Quatatia.Payment.Messages.State;
-using GalsaNia.Quatatia.Payment.State;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.Will;

@@ -1,6 +1,5 @@
 using System;
 using GalsaNia.Core.Util;
-using GalsaNia.Quatatia.Inventory.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.AnimalScreen.MainWindow.FeedUI.Helper;
-using GalsaNia.Quatatia.Inventory;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Park;

@@ -2,7 +2,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia;
-using GalsaNia.Quatatia.Inventory;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Park;
