@@ -6,7 +6,6 @@ namespace GalsaNia.Quatatia.Helper
 
     using GalsaNia.Core.WebServices;
     using GalsaNia.Quatatia.WebServices;
-    using GalsaNia.Quatatia.WebServices.Responses;
 
     using UnityEngine;
 
