@@ -1,0 +1,18 @@
+// Plays the engine's part of starting the game: builds the scene the game expects, then runs the
+// frame loop, which reads device commands (tree, click, send, type, key, wait, quit) from stdin.
+using UnityEngine;
+
+namespace GameHost
+{
+	public static partial class Program
+	{
+		public static void Main( string[] args )
+		{
+			BuildScene();
+			Player.Run();
+		}
+
+		/// <summary>Builds the scene (Scene.cs); nothing while Bootstrap is not in the build.</summary>
+		static partial void BuildScene();
+	}
+}

@@ -1,0 +1,110 @@
+// The scene the game expects, built as the engine would load it from the editor: the Bootstrap object
+// (inactive until its components and fields are in place, so Awake finds them), its camera, sound
+// sources and admin login panel, then the HUD components the game's jobs start from. HUD art comes
+// from prefabs that are not here, so each HUD object is a blank placeholder whose widget fields the
+// engine fills with blank placeholder widgets.
+using Alvario.Modules.Notifications;
+using UnityEngine;
+
+namespace GameHost
+{
+	public static partial class Program
+	{
+		static partial void BuildScene()
+		{
+			Scene.Build();
+		}
+	}
+
+	public static class Scene
+	{
+		/// <summary>Text the admin panel's URL input shows while empty.</summary>
+		public const string UrlHint = "server url";
+
+		public static Bootstrap Build()
+		{
+			var uiRoot = new GameObject( "UI Root" );
+
+			var camera = new GameObject( "Camera" );
+			camera.transform.parent = uiRoot.transform;
+			camera.AddComponent<Camera>();
+
+			var sounds = new GameObject( "SoundEffects" );
+			sounds.AddComponent<AudioSource>();
+			sounds.AddComponent<AudioSource>();
+
+			var go = new GameObject( "Bootstrap" );
+			go.SetActive( false );
+			go.AddComponent<UnityLogger>();
+			go.AddComponent<UniWebMessageQueue>();
+			go.AddComponent<WWWResourceLoader>();
+			go.AddComponent<ResourcesResourceLoader>();
+			go.AddComponent<AllResourcesResourceLoader>();
+			go.AddComponent<NotificationModule>();
+			var bootstrap = go.AddComponent<Bootstrap>();
+			bootstrap.NguiCamera = camera;
+			bootstrap.SoundEffectSource = sounds;
+			bootstrap.FakeDeviceLanguage = SystemLanguage.German;
+			bootstrap.AdminLoginPanel = BuildAdminLogin( uiRoot.transform );
+
+			// The debug panel records requests from the first one on, so it exists before Bootstrap wakes.
+			var debugPanel = Hud<DebugPanel>( uiRoot.transform, "DebugPanel" );
+			debugPanel.Background.SetActive( false );
+
+			go.SetActive( true );
+
+			var hud = new GameObject( "HUD" );
+			hud.transform.parent = uiRoot.transform;
+			Hud<ScrollButtonBehaviour>( hud.transform, "ScrollButtons" );
+			Hud<MenuButtons>( hud.transform, "MenuButtons" );
+			Hud<BalanceWidget>( hud.transform, "BalanceWidget" );
+			Hud<VisitorCountLabel>( hud.transform, "VisitorCountLabel" );
+			Hud<BargainButton>( hud.transform, "BargainButton" );
+			Hud<BlackFridayButton>( hud.transform, "BlackFridayButton" );
+			Hud<SeasonEventButton>( hud.transform, "SeasonEventButton" );
+			Hud<LevelChallengeButton>( hud.transform, "LevelChallengeButton" );
+			Hud<FirstPremiumWidget>( hud.transform, "FirstPremiumWidget" );
+			Hud<CrossPromoButton>( hud.transform, "CrossPromoButton" );
+			return bootstrap;
+		}
+
+		/// <summary>
+		/// The desktop build's login panel: device id, language, live toggle and the server URL input.
+		/// Inactive until Bootstrap.Start shows it.
+		/// </summary>
+		static Transform BuildAdminLogin( Transform parent )
+		{
+			var panel = new GameObject( "AdminLoginPanel" );
+			panel.transform.parent = parent;
+			panel.SetActive( false );
+			var login = panel.AddComponent<AdminLogin>();
+			login.DeviceIdLabel = Child<UILabel>( panel, "DeviceIdLabel" );
+			login.DeviceIdLabel.text = string.Empty;
+			login.DropDownList = Child<UIPopupList>( panel, "DropDownList" );
+			login.DropDownList.items.AddRange( new[] { "German", "English" } );
+			login.DropDownList.value = "German";
+			login.LangugeLabel = Child<UILabel>( panel, "LanguageLabel" );
+			login.LangugeLabel.text = "German";
+			login.liveToggle = Child<UIToggle>( panel, "LiveToggle" );
+			login.FakeUrl = Child<UIInput>( panel, "FakeUrl" );
+			login.FakeUrl.label = Child<UILabel>( login.FakeUrl.gameObject, "Label" );
+			login.FakeUrl.defaultText = UrlHint;
+			return panel.transform;
+		}
+
+		static T Child<T>( GameObject parent, string name ) where T : Component
+		{
+			var go = new GameObject( name );
+			go.transform.parent = parent.transform;
+			return go.AddComponent<T>();
+		}
+
+		static T Hud<T>( Transform parent, string name ) where T : Component
+		{
+			var go = Object.Instantiate( GameObject.CreatePlaceholder( name ) );
+			go.name = name;
+			go.transform.parent = parent;
+			return go.AddComponent<T>();
+		}
+	}
+}
