@@ -23,7 +23,7 @@ namespace GameHost
 
 		public static Bootstrap Build()
 		{
-			var uiRoot = new GameObject( "UI Root" );
+			var uiRoot = new GameObject( "UIRoot" );
 
 			var camera = new GameObject( "Camera" );
 			camera.transform.parent = uiRoot.transform;
