@@ -60,6 +60,13 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IManifestLoader, ManifestLoader>();
 
 			#endregion
+
+
+			#region Levels, rewards and settings
+
+			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+
+			#endregion
 		}
 
 		/// <summary>
