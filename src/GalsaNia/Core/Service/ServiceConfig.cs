@@ -73,6 +73,13 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IInfluenceMap, InfluenceMap>();
 
 			#endregion
+
+
+			#region Levels, rewards and settings
+
+			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+
+			#endregion
 		}
 
 		/// <summary>
