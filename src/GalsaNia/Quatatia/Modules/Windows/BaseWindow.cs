@@ -1,6 +1,4 @@
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Game;
-using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Windows

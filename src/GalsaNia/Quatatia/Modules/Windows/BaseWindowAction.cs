@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Game;
 
 namespace GalsaNia.Quatatia.Modules.Windows
 {
