@@ -21,7 +21,7 @@ namespace GalsaNia.Quatatia.Modules.Error
         /// </summary>
         protected override void ProcessData(ErrorNotificationData data)
         {
-            this.afb = data;
+            this._data = data;
 
             this.Title.text = data.Title;
             this.Content.text = data.Content;
