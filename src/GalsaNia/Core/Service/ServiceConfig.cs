@@ -66,11 +66,17 @@ namespace GalsaNia.Core.Service
 			#endregion
 
 
+<<<<<<< HEAD
 			#region Park
 
 			locator.Bind<IGameEntityFactory, GameEntityFactory>();
 			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
 			locator.Bind<IInfluenceMap, InfluenceMap>();
+=======
+			#region Levels, rewards and settings
+
+			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+>>>>>>> levels
 
 			#endregion
 		}
