@@ -55,16 +55,17 @@ namespace GameHost
 
 			var hud = new GameObject( "HUD" );
 			hud.transform.parent = uiRoot.transform;
-			Hud<ScrollButtonBehaviour>( hud.transform, "ScrollButtons" );
+			// The side column finds its buttons among its children.
+			Transform column = Hud<ScrollButtonBehaviour>( hud.transform, "ScrollButtons" ).transform;
 			Hud<MenuButtons>( hud.transform, "MenuButtons" );
 			Hud<BalanceWidget>( hud.transform, "BalanceWidget" );
 			Hud<VisitorCountLabel>( hud.transform, "VisitorCountLabel" );
-			Hud<BargainButton>( hud.transform, "BargainButton" );
+			Hud<BargainButton>( column, "BargainButton" );
 			Hud<BlackFridayButton>( hud.transform, "BlackFridayButton" );
 			Hud<SeasonEventButton>( hud.transform, "SeasonEventButton" );
-			Hud<LevelChallengeButton>( hud.transform, "LevelChallengeButton" );
+			Hud<LevelChallengeButton>( column, "LevelChallengeButton" );
 			Hud<FirstPremiumWidget>( hud.transform, "FirstPremiumWidget" );
-			Hud<CrossPromoButton>( hud.transform, "CrossPromoButton" );
+			Hud<CrossPromoButton>( column, "CrossPromoButton" );
 			return bootstrap;
 		}
 

@@ -7,7 +7,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Networking.WebRequests;
 using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 

@@ -1,11 +1,8 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Common;
 using GalsaNia.Quatatia.Modules.Notifications;
 
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Core.Loca;
-using GalsaNia.Quatatia.Services.Core.Networking;
 
 using UnityEngine;
 
