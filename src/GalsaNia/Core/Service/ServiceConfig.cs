@@ -67,16 +67,29 @@ namespace GalsaNia.Core.Service
 
 
 <<<<<<< HEAD
+<<<<<<< HEAD
+=======
+>>>>>>> start
 			#region Park
 
 			locator.Bind<IGameEntityFactory, GameEntityFactory>();
 			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
 			locator.Bind<IInfluenceMap, InfluenceMap>();
+<<<<<<< HEAD
 =======
 			#region Levels, rewards and settings
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
 >>>>>>> levels
+=======
+
+			#endregion
+
+
+			#region Levels, rewards and settings
+
+			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+>>>>>>> start
 
 			#endregion
 		}
