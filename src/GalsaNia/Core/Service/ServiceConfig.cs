@@ -66,22 +66,11 @@ namespace GalsaNia.Core.Service
 			#endregion
 
 
-<<<<<<< HEAD
-<<<<<<< HEAD
-=======
->>>>>>> start
 			#region Park
 
 			locator.Bind<IGameEntityFactory, GameEntityFactory>();
 			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
 			locator.Bind<IInfluenceMap, InfluenceMap>();
-<<<<<<< HEAD
-=======
-			#region Levels, rewards and settings
-
-			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
->>>>>>> levels
-=======
 
 			#endregion
 
@@ -89,7 +78,6 @@ namespace GalsaNia.Core.Service
 			#region Levels, rewards and settings
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
->>>>>>> start
 
 			#endregion
 		}
