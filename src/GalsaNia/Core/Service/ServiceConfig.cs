@@ -2,6 +2,7 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.WebServices;
+using GalsaNia.Quatatia.Modules.Tasks;
 
 namespace GalsaNia.Core.Service
 {
@@ -58,6 +59,13 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IRemoteServices, RemoteServices>();
 			locator.Bind<IResourceManager, ResourceManager>();
 			locator.Bind<IManifestLoader, ManifestLoader>();
+
+			#endregion
+
+
+			#region Tasks, statistics, achievements, tutorial, booster
+
+			locator.Bind<ITaskFactory, TaskFactory>();
 
 			#endregion
 		}

@@ -1,0 +1,20 @@
+namespace GalsaNia.Quatatia.Modules.Tutorial
+{
+	/// <summary>
+	/// The tutorial the player is in, if any.
+	/// </summary>
+	public interface ITutorialManager
+	{
+		bool InTutorial { get; }
+
+		/// <summary>
+		/// The first unfinished tutorial; null when none.
+		/// </summary>
+		TutorialProgress Current { get; }
+
+		/// <summary>
+		/// The player did the current step: the tutorial moves on.
+		/// </summary>
+		void FinishStep();
+	}
+}

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Tutorial.Messages;
+
+namespace GalsaNia.Quatatia.Modules.Tutorial
+{
+	/// <summary>
+	/// Follows the tutorial progress (seeded by the start data): the first unfinished tutorial is
+	/// the current one; on each new step its step actions run and the tutorial providers refresh.
+	/// </summary>
+	public class TutorialManager : InitializableService, ITutorialManager
+	{
+		private readonly TutorialService _service;
+		private string _shownStep;
+
+		public TutorialManager(IMessageBus bus, TutorialService service) : base(bus)
+		{
+			_service = service;
+			_service.getTutorialProgress.OnComplete += OnProgressReceived;
+			_service.finishTutorialStep.OnComplete += OnProgressReceived;
+		}
+
+		public bool InTutorial
+		{
+			get { return Current != null; }
+		}
+
+		public TutorialProgress Current { get; private set; }
+
+		public void FinishStep()
+		{
+			if (Current != null)
+			{
+				_service.FinishTutorialStep(Current.Id);
+			}
+		}
+
+		/// <summary>
+		/// Once the park is there, because step actions focus park objects and open windows.
+		/// </summary>
+		public override InitPriority Priority
+		{
+			get { return InitPriority.NEUTRAL; }
+		}
+
+		protected override void InitializeSelf()
+		{
+			_service.GetTutorialProgress();
+		}
+
+		private void OnProgressReceived(List<TutorialProgress> progress)
+		{
+			Current = progress == null ? null : progress.FirstOrDefault(each => !each.Finished);
+			string step = Current == null ? null : Current.Id + "/" + Current.Step;
+			// A step's actions run once, also when the same progress is read again.
+			if (step != null && step != _shownStep && Current.Actions != null)
+			{
+				foreach (var pair in Current.Actions)
+				{
+					new TutorialStepAction(_bus) { Name = pair.Key, Value = pair.Value }.execute();
+				}
+			}
+			_shownStep = step;
+			_bus.Publish(new RefreshTutorialProviderMessage(this, step));
+			IsInitializedSelf = true;
+		}
+	}
+}
