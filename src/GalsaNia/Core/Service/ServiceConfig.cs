@@ -76,6 +76,13 @@ namespace GalsaNia.Core.Service
 			#endregion
 
 
+			#region Levels, rewards and settings
+
+			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+
+			#endregion
+
+
 			#region Tasks, statistics, achievements, tutorial, booster
 
 			locator.Bind<ITaskFactory, TaskFactory>();
