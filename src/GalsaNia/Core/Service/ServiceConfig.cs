@@ -5,6 +5,7 @@ using GalsaNia.Core.WebServices;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Influence;
 using GalsaNia.Quatatia.Modules.Jobs;
+using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Services;
 
 namespace GalsaNia.Core.Service
@@ -78,6 +79,13 @@ namespace GalsaNia.Core.Service
 			#region Levels, rewards and settings
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+
+			#endregion
+
+
+			#region Tasks, statistics, achievements, tutorial, booster
+
+			locator.Bind<ITaskFactory, TaskFactory>();
 
 			#endregion
 		}
