@@ -7,7 +7,7 @@ namespace GalsaNia.Quatatia.Modules.Cards
 	/// A card of the catalog together with the player's holding of it (count, last use, manual
 	/// unlock).
 	/// </summary>
-	public interface ICard
+	public interface ICard : GalsaNia.Quatatia.Modules.Trade.ITradable
 	{
 		#region Catalog
 

@@ -19,7 +19,7 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
         public UILabel TradeType;
         public UILabel TradeInfo;
         public UIButton CancelButton;
-        public Payment.Scripts.CurrencyLabel CurrencyLabel;
+        public GalsaNia.Quatatia.Payment.Scripts.CurrencyLabel CurrencyLabel;
         public UILabel SkipCooldownButtonLabel;
         
         public UILabel Upperlabel;

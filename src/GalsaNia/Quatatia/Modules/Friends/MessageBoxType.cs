@@ -1,0 +1,8 @@
+namespace GalsaNia.Quatatia.Modules.Friends
+{
+	public enum MessageBoxType
+	{
+		Inbox,
+		Outbox
+	}
+}
