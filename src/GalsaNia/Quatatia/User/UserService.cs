@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 
 using GalsaNia.Core.WebServices;
-using GalsaNia.Quatatia.Auth.DataTransfers;
 using GalsaNia.Quatatia.WebServices;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.DataTransfer;
-using GalsaNia.Quatatia.SceneManagement.DataTransfer;
 using GalsaNia.Quatatia.Modules.Rewards.DataTransfer;
 using GalsaNia.Quatatia.Modules.Notifications.DataTransfer;
 using GalsaNia.Quatatia.Modules.Statistics.DataTransfer;
 using GalsaNia.Quatatia.Modules.Statistics;
-using GalsaNia.Quatatia.Payment.DataTransfers;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Preloading.ValueObjects;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
