@@ -75,6 +75,13 @@ namespace GalsaNia.Core.Service
 			#endregion
 
 
+			#region Start: sound
+
+			locator.Bind<GalsaNia.Quatatia.Modules.Sound.ISoundManager, GalsaNia.Quatatia.Modules.Sound.SoundManager>();
+
+			#endregion
+
+
 			#region Levels, rewards and settings
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
