@@ -50,6 +50,16 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IInitializer, Initializer>();
 
 			#endregion
+
+			#region Screens
+
+			// The popup manager and the window manager are scene objects made when the game starts,
+			// so popups (e.g. of the version check) and windows open from the first message on.
+			IMessageBus bus = locator.GetService<IMessageBus>();
+			locator.RegisterInstance<PopupManager>( "PopupManager", PopupManager.Create( bus ) );
+			locator.RegisterInstance<Navigator>( "Navigator", Navigator.Create( bus ) );
+
+			#endregion
 		}
 
 		/// <summary>
