@@ -1,6 +1,11 @@
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Resources;
+using GalsaNia.Core.WebServices;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Quatatia.Modules.Influence;
+using GalsaNia.Quatatia.Modules.Jobs;
+using GalsaNia.Quatatia.Services;
 
 namespace GalsaNia.Core.Service
 {
@@ -51,6 +56,31 @@ namespace GalsaNia.Core.Service
 
 			#endregion
 
+
+			#region Web services and resources
+
+			locator.Bind<IRemoteServices, RemoteServices>();
+			locator.Bind<IResourceManager, ResourceManager>();
+			locator.Bind<IManifestLoader, ManifestLoader>();
+
+			#endregion
+
+
+			#region Park
+
+			locator.Bind<IGameEntityFactory, GameEntityFactory>();
+			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
+			locator.Bind<IInfluenceMap, InfluenceMap>();
+
+			#endregion
+
+
+			#region Levels, rewards and settings
+
+			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+
+			#endregion
+
 			#region Screens
 
 			// The popup manager and the window manager are scene objects made when the game starts,
@@ -68,7 +98,8 @@ namespace GalsaNia.Core.Service
 		/// </summary>
 		public virtual void RegisterManifestLoaders( IServiceLocator locator )
 		{
-			// The manifest loader (IManifestLoader, branch web) registers its graph loaders here.
+			IManifestLoader manifestLoader = locator.GetService<IManifestLoader>();
+			manifestLoader.AddGraphLoader( locator.GetService<SpriteArrayRepository>() );
 		}
 
 		#endregion
