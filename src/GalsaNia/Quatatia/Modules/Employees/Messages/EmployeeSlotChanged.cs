@@ -1,0 +1,17 @@
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.Modules.Employees.Messages
+{
+	/// <summary>
+	/// Published when a slot was unlocked or got a new employee.
+	/// </summary>
+	public class EmployeeSlotChanged : MessageBase
+	{
+		public EmployeeSlotChanged(object sender, IEmployeeSlot slot) : base(sender)
+		{
+			Slot = slot;
+		}
+
+		public IEmployeeSlot Slot { get; private set; }
+	}
+}
