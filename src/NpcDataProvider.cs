@@ -19,11 +19,6 @@ using ContextMenuBaseButtonType = GalsaNia.Quatatia.Input.ContextMenu.ContextMen
 using GalsaNia.Quatatia.Input.Scripts;
 
 using System.Collections.Generic;
-using GalsaNia.Quatatia.Networking.WebRequests;
-using GalsaNia.Quatatia.Games.ZooMobile;
-using GalsaNia.Quatatia.Tracking.GameEvent;
-using GalsaNia.Quatatia.Games.DinosaurPark.Managers.TriggeredEvents;
-using GalsaNia.Quatatia.Network;
 
 /// <summary>
 /// Provider for a park NPC. It tracks the use cooldown, shows the star pin and menu button when the

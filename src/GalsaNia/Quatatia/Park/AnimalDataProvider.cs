@@ -7,7 +7,6 @@ using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;
-using GalsaNia.Quatatia.Input.Scripts.ContextMenuButton;
 using GalsaNia.Quatatia.Modules.Breeding;
 using GalsaNia.Quatatia.Modules.Breeding.Scripts;
 using GalsaNia.Quatatia.Modules.Effects;

@@ -16,6 +16,7 @@ namespace GalsaNia.Quatatia.Park
     using Messages;
     using UnityEngine;
     using User;
+    using Simulation;
     using ValueObjects;
     using Logger = Core.Utils.Logger;
 

@@ -14,20 +14,12 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Modules.Jobs;
 using GalsaNia.Quatatia.Input.ContextMenu;
-using GalsaNia.Quatatia.Input.Interactions.Dictionary;
 using Galsania.Quatatia.WebServices.DataTransfer;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.Modules.Tasks;
-using GalsaNia.Quatatia.Modules.Development;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
-using GalsaNia.Quatatia.Modules.Drag;
-using GalsaNia.Quatatia.Input.Scripts.Cells;
-using GalsaNia.Quatatia.Modules.CellMapping;
-using GalsaNia.Quatatia.Animals;
 using GalsaNia.Quatatia.Park.Simulation;
-using GalsaNia.Quatatia.Park.Simulation.Effects;
-using GalsaNia.Quatatia.Modules.Popup.Messages;
 using GalsaNia.Quatatia.Modules.Achievements;
 
 namespace GalsaNia.Quatatia.Park

@@ -16,15 +16,12 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Modules.Jobs;
 using GalsaNia.Quatatia.Input.ContextMenu;
-using GalsaNia.Quatatia.Input.Interactions.Dictionary;
 using Galsania.Quatatia.WebServices.DataTransfer;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.Modules.Tasks;
-using GalsaNia.Quatatia.Modules.Development;
 using GalsaNia.Quatatia.Modules.Breeding;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Modules.Cards;
-using GalsaNia.Quatatia.Input.Scripts.Cells;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Notifications;
 

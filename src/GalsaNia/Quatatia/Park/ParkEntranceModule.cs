@@ -6,7 +6,6 @@ namespace GalsaNia.Quatatia.Park
     using Core.Game.Entities;
     using Core.Messages;
     using Core.Service;
-    using Games.ZooMobile;
     using Input.ContextMenu;
     using Input.Scripts;
     using Galsania.Quatatia.WebServices.Batches;

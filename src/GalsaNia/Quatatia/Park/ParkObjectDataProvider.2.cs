@@ -1,6 +1,5 @@
 using System;
 using GalsaNia.Core.Game;
-using GalsaNia.Core.Game.Cells;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;

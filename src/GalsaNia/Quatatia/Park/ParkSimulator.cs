@@ -11,7 +11,6 @@ using GalsaNia.Quatatia.WebServices.DataTransfer;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using GalsaNia.Quatatia.Park.Managers;
 using GalsaNia.Core.WebServices;
 
 namespace GalsaNia.Quatatia.Park

@@ -48,7 +48,7 @@ namespace GalsaNia.Core.Game.Entities
 		#region Methods
 
 		/// <summary>
-		/// Adds a module; an IGameEntityModule gets this entity as its Owner.
+		/// Adds a module; a module with a writable GameEntity Owner property gets this entity as its Owner.
 		/// </summary>
 		public void AddModule(object module)
 		{
@@ -58,10 +58,10 @@ namespace GalsaNia.Core.Game.Entities
 			}
 
 			_modules.Add(module);
-			var entityModule = module as IGameEntityModule;
-			if (entityModule != null)
+			var owner = module.GetType().GetProperty("Owner", typeof(GameEntity));
+			if (owner != null && owner.CanWrite)
 			{
-				entityModule.Owner = this;
+				owner.SetValue(module, this, null);
 			}
 		}
 

@@ -1,10 +1,10 @@
 namespace GalsaNia.Core.Game.Entities
 {
 	/// <summary>
-	/// A module that knows its entity; GameEntity.AddModule sets Owner.
+	/// Marks a module of a game entity. A module with a public GameEntity Owner property gets the
+	/// entity it is added to as its Owner (GameEntity.AddModule).
 	/// </summary>
 	public interface IGameEntityModule
 	{
-		GameEntity Owner { get; set; }
 	}
 }

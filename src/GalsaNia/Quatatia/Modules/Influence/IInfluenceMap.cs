@@ -12,9 +12,9 @@ namespace GalsaNia.Quatatia.Modules.Influence
 		/// <summary>
 		/// Sets the cells a source influences (replacing earlier ones of that source).
 		/// </summary>
-		void SetSource(IGameEntityModule source, InfluenceData data, IEnumerable<Cell> cells);
+		void SetSource(InfluenceModule source, InfluenceData data, IEnumerable<Cell> cells);
 
-		void RemoveSource(IGameEntityModule source);
+		void RemoveSource(InfluenceModule source);
 
 		/// <summary>
 		/// The summed influence of every source that reaches the cell.

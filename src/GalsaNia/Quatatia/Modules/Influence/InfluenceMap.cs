@@ -11,11 +11,11 @@ namespace GalsaNia.Quatatia.Modules.Influence
 	/// </summary>
 	public class InfluenceMap : IInfluenceMap
 	{
-		private readonly Dictionary<IGameEntityModule, List<Cell>> _cellsBySource = new Dictionary<IGameEntityModule, List<Cell>>();
-		private readonly Dictionary<IGameEntityModule, InfluenceData> _dataBySource = new Dictionary<IGameEntityModule, InfluenceData>();
-		private readonly Dictionary<Cell, List<IGameEntityModule>> _sourcesByCell = new Dictionary<Cell, List<IGameEntityModule>>();
+		private readonly Dictionary<InfluenceModule, List<Cell>> _cellsBySource = new Dictionary<InfluenceModule, List<Cell>>();
+		private readonly Dictionary<InfluenceModule, InfluenceData> _dataBySource = new Dictionary<InfluenceModule, InfluenceData>();
+		private readonly Dictionary<Cell, List<InfluenceModule>> _sourcesByCell = new Dictionary<Cell, List<InfluenceModule>>();
 
-		public void SetSource(IGameEntityModule source, InfluenceData data, IEnumerable<Cell> cells)
+		public void SetSource(InfluenceModule source, InfluenceData data, IEnumerable<Cell> cells)
 		{
 			RemoveSource(source);
 			_dataBySource[source] = data;
@@ -23,10 +23,10 @@ namespace GalsaNia.Quatatia.Modules.Influence
 			_cellsBySource[source] = list;
 			foreach (var cell in list)
 			{
-				List<IGameEntityModule> sources;
+				List<InfluenceModule> sources;
 				if (!_sourcesByCell.TryGetValue(cell, out sources))
 				{
-					sources = new List<IGameEntityModule>();
+					sources = new List<InfluenceModule>();
 					_sourcesByCell[cell] = sources;
 				}
 
@@ -34,7 +34,7 @@ namespace GalsaNia.Quatatia.Modules.Influence
 			}
 		}
 
-		public void RemoveSource(IGameEntityModule source)
+		public void RemoveSource(InfluenceModule source)
 		{
 			List<Cell> cells;
 			if (_cellsBySource.TryGetValue(source, out cells))
@@ -52,7 +52,7 @@ namespace GalsaNia.Quatatia.Modules.Influence
 		public IInfluenceData GetInfluence(Cell cell)
 		{
 			var result = new InfluenceData();
-			List<IGameEntityModule> sources;
+			List<InfluenceModule> sources;
 			if (_sourcesByCell.TryGetValue(cell, out sources))
 			{
 				foreach (var source in sources.Where(each => each.Owner != null && each.Owner.EntityManager != null))

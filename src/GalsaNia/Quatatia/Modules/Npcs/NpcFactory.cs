@@ -1,7 +1,6 @@
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Game.Entities.Components;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
@@ -9,17 +8,13 @@ using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Modules.Navigator;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Cards;
-using GalsaNia.Quatatia.Ressources;
 using GalsaNia.Quatatia.Modules.Trade;
 using GalsaNia.Quatatia.ValueObjects;
-using GalsaNia.Quatatia.Modules.Speechbubbles;
 using GalsaNia.Quatatia.Modules.Paths;
 using GalsaNia.Quatatia.Modules.Agents;
-using GalsaNia.Quatatia.Common;
 using GalsaNia.Quatatia.Park.EntityModules;
 using UnityEngine;
 using Galsania.Quatatia.WebServices.Batches;
-using GalsaNia.Quatatia.Games.ZooMobile;
 
 namespace GalsaNia.Quatatia.Modules.Npcs
 {

@@ -7,15 +7,11 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Application;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
-using GalsaNia.Quatatia.Modules.Park.PlayerData;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;
-using GalsaNia.Quatatia.Ressources;
-using GalsaNia.Quatatia.Services.Core.Networking;
 using Galsania.Quatatia.WebServices.Batches;
 using GalsaNia.Quatatia.Modules.Cards;
 

@@ -8,7 +8,6 @@ namespace GalsaNia.Quatatia.Modules.Scatter
     using GalsaNia.Core.Game;
     using GalsaNia.Core.Service;
     using GalsaNia.Scripts.Rendering;
-    using GalsaNia.Quatatia.Modules.Scatter.Phase;
     using GalsaNia.Quatatia.Park;
     using GalsaNia.Quatatia.ValueObjects;
 

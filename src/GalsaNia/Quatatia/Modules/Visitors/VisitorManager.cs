@@ -1,7 +1,6 @@
 #region Using Directives
 
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Entities.Components;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;

@@ -9,7 +9,6 @@ using GalsaNia.Quatatia.Modules.Effects;
 	using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Simulation;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Game;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Travel;
-using GalsaNia.Quatatia.Park.ValueObjects;
 using GalsaNia.Quatatia.ValueObjects;
 
 namespace GalsaNia.Quatatia.Park.Factories

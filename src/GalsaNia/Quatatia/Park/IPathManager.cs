@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GalsaNia.Core.Game;
 using GalsaNia.Quatatia.ValueObjects;
 
-namespace GalsaNia.Quatatia.Modules.Paths
+namespace GalsaNia.Quatatia.Park
 {
 	/// <summary>
 	/// The paths (ground) of one park within the park's bounds.

@@ -1,4 +1,6 @@
-namespace GalsaNia.Quatatia.Park.Simulation
+using GalsaNia.Quatatia.Park.Simulation;
+
+namespace GalsaNia.Quatatia.Park.EntityModules
 {
 	/// <summary>
 	/// Follows the park simulation: AdvanceSimulation on each new server park state (sim tick),
