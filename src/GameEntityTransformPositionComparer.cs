@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Quatatia.Modules.Breeding.Scripts;
 using UnityEngine;
 
 /// <summary>
