@@ -5,6 +5,7 @@ using GalsaNia.Core.WebServices;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Influence;
 using GalsaNia.Quatatia.Modules.Jobs;
+using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Services;
 
 namespace GalsaNia.Core.Service
@@ -88,6 +89,10 @@ namespace GalsaNia.Core.Service
 			IMessageBus bus = locator.GetService<IMessageBus>();
 			locator.RegisterInstance<PopupManager>( "PopupManager", PopupManager.Create( bus ) );
 			locator.RegisterInstance<Navigator>( "Navigator", Navigator.Create( bus ) );
+
+			#region Tasks, statistics, achievements, tutorial, booster
+
+			locator.Bind<ITaskFactory, TaskFactory>();
 
 			#endregion
 		}
