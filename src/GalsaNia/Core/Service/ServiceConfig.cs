@@ -90,6 +90,9 @@ namespace GalsaNia.Core.Service
 			locator.RegisterInstance<PopupManager>( "PopupManager", PopupManager.Create( bus ) );
 			locator.RegisterInstance<Navigator>( "Navigator", Navigator.Create( bus ) );
 
+			#endregion
+
+
 			#region Tasks, statistics, achievements, tutorial, booster
 
 			locator.Bind<ITaskFactory, TaskFactory>();
