@@ -65,6 +65,7 @@ namespace GameServerStub
 			new ShopHandler(this).Register();
 			new PaymentHandler(this).Register();
 			new TradeHandler(this).Register();
+			new FriendsHandler(this).Register();
 			new EventHandlers(this).Register();
 		}
 

@@ -28,8 +28,20 @@ namespace GameServerStub
 				var offers = St.Offers.Where(o => (int)o["user_id"] != c.Me.Id
 					&& ((int?)o["friend_id"] ?? -1) is var f && (f == -1 || f == c.Me.Id)
 					&& (wanted == null || wanted.Count == 0 || wanted.Contains((int)o["offer_card"]))
-					&& (mine == null || mine.Count == 0 || o["request_card"].Type == JTokenType.Null || mine.Contains((int)o["request_card"])));
-				return new JArray(offers.Select(Offer));
+					&& (mine == null || mine.Count == 0 || o["request_card"].Type == JTokenType.Null || mine.Contains((int)o["request_card"]))
+					&& (c.P(1)?.Value<bool>() != true || (int?)o["friend_id"] == c.Me.Id)
+					&& (c.P(2)?.Value<bool>() != true || o["request_card"].Type != JTokenType.Null));
+				if (c.P(0)?.Value<bool>() != true)
+					return new JArray(offers.Select(Offer));
+				// Group mode: one entry per offered/requested pair, without an offer id (trade_id 0).
+				return new JArray(offers.GroupBy(o => (string)o["offer_card"] + ":" + (string)o["request_card"]).Select(g =>
+				{
+					var entry = Offer(g.First());
+					entry["Id"] = 0;
+					entry["trade_id"] = 0;
+					entry["Amount"] = g.Count();
+					return entry;
+				}));
 			});
 			_s.Register("trade", "getInsertPrice", c => new JObject { ["Price"] = St.Game["trade_insert_price"], ["Identifier"] = St.Game["trade_insert_price"]["Identifier"] });
 			_s.Register("trade", "cancelOffer", c =>
@@ -124,14 +136,14 @@ namespace GameServerStub
 			return offer;
 		}
 
-		/// <summary>An offer as getOffers lists it: offer_id/request_id are card ids (request_id null = any card).</summary>
+		/// <summary>An offer as getOffers lists it: trade_id is the offer, offer_id/request_id are card ids (request_id null = any card); State "new" while it waits.</summary>
 		private JObject Offer(JObject o)
 		{
 			var owner = St.UserById((int)o["user_id"]);
 			return new JObject
 			{
-				["Id"] = o["Id"], ["offer_id"] = o["offer_card"], ["request_id"] = o["request_card"], ["user_id"] = owner.Id,
-				["Username"] = owner.Username, ["IsPersonalOffer"] = (int?)o["friend_id"] > 0, ["State"] = "open", ["ExpirationDeltaTime"] = 86400,
+				["Id"] = o["Id"], ["trade_id"] = o["Id"], ["offer_id"] = o["offer_card"], ["request_id"] = o["request_card"], ["user_id"] = owner.Id,
+				["Username"] = owner.Username, ["IsPersonalOffer"] = (int?)o["friend_id"] > 0, ["State"] = "new", ["Amount"] = 1, ["ExpirationDeltaTime"] = 86400,
 			};
 		}
 

@@ -60,6 +60,14 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IManifestLoader, ManifestLoader>();
 
 			#endregion
+
+
+			#region Social (friends, ignore list, trade)
+
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Friends.IFriendsManager", "GalsaNia.Quatatia.Modules.Friends.FriendsManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Trade.ITradeManager`1", "GalsaNia.Quatatia.Modules.Trade.CardPartTradeManager", "GalsaNia.Quatatia.Modules.Cards.ICard" );
+
+			#endregion
 		}
 
 		/// <summary>
@@ -76,6 +84,24 @@ namespace GalsaNia.Core.Service
 
 
 		#region Private
+
+		/// <summary>
+		/// Binds by name, for classes that still wait for other areas' types and so may be out of the
+		/// build; a binding whose types are not built is skipped. A generic interface takes its one
+		/// type argument by name.
+		/// </summary>
+		private static void BindBuilt( ServiceManager locator, string interfaceName, string className, string typeArgument = null )
+		{
+			System.Reflection.Assembly assembly = typeof( ServiceConfig ).Assembly;
+			System.Type service = assembly.GetType( interfaceName );
+			System.Type implementation = assembly.GetType( className );
+			System.Type argument = typeArgument == null ? null : assembly.GetType( typeArgument );
+			if ( service == null || implementation == null || ( typeArgument != null && argument == null ) )
+			{
+				return;
+			}
+			locator.Bind( argument == null ? service : service.MakeGenericType( argument ), implementation );
+		}
 
 		private void OnActivated( object service )
 		{

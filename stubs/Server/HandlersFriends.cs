@@ -1,0 +1,294 @@
+// Stand-in for the backend's friends features: "Friends" (friend list, invites, notes, mail,
+// friend jobs, suggestions) and "Ignore" (the users a player has blocked). The second user of
+// data/users.json plays the friend.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServerStub
+{
+	/// <summary>
+	/// Friendships are kept here: an invite is a friendship in state "Invite" until the invited
+	/// player accepts it. A player does up to JobsPerDay friend jobs a day in each friend's park;
+	/// finishing them gives the friend a star (notification 104) and the player XP.
+	/// </summary>
+	public class FriendsHandler
+	{
+		private const int JobsPerDay = 10;
+		private readonly GameServer _s;
+		private State St => _s.State;
+
+		/// <summary>{Id, from, to, State ("Invite"/"Accepted"), notes {userId: text}, Created}.</summary>
+		private readonly List<JObject> _friendships = new List<JObject>();
+		/// <summary>Pairs "a:b" (a &lt; b) whose friendship was removed.</summary>
+		private readonly HashSet<string> _removed = new HashSet<string>();
+		/// <summary>{Id, from, to, Title, Data, Created, read, deleted_from, deleted_to}.</summary>
+		private readonly List<JObject> _mails = new List<JObject>();
+		/// <summary>Blocked user ids per user.</summary>
+		private readonly Dictionary<int, List<int>> _ignores = new Dictionary<int, List<int>>();
+		/// <summary>Friend jobs done: {visitor, owner, date (yyyy-MM-dd), jobs_done}.</summary>
+		private readonly List<JObject> _jobs = new List<JObject>();
+
+		public FriendsHandler(GameServer server) { _s = server; }
+
+		public void Register()
+		{
+			const string F = "Friends";
+			_s.Register(F, "getFriends", c =>
+			{
+				var list = _friendships.Where(f => Involves(f, c.Me.Id)).Select(f => Friend(c.Me, f)).ToList();
+				return new JObject
+				{
+					["offset"] = 0, ["total"] = list.Count, ["friend_jobs"] = list.Where(f => (string)f["State"] == "Accepted").Sum(f => (int)f["jobs_open"]),
+					["data"] = new JArray(list),
+				};
+			});
+			_s.Register(F, "getBuddies", c => new JObject
+			{
+				["friends"] = new JArray(Accepted(c.Me.Id).Select(f => Other(f, c.Me.Id)).Select(o => new JObject
+				{
+					["Id"] = o.Id, ["UserId"] = o.Id, ["Level"] = St.Level(o), ["trading_possible"] = true, ["username"] = o.Username, ["avatar_id"] = 0,
+				})),
+			});
+			_s.Register(F, "getStars", c => c.Me.Statistics.GetValueOrDefault("friend_stars"));
+			_s.Register(F, "validateInvite", c =>
+			{
+				var (state, other) = Validate(c.Me, c.Str(0));
+				return new JObject { ["IsEmail"] = false, ["Username"] = other?.Username ?? c.Str(0), ["State"] = state, ["Email"] = "" };
+			});
+			_s.Register(F, "createInviteByUsername", c =>
+			{
+				var (state, other) = Validate(c.Me, c.Str(0));
+				if (state != "New" && state != "Deleted")
+					return false;
+				var f = new JObject { ["Id"] = St.NewId(), ["from"] = c.Me.Id, ["to"] = other.Id, ["State"] = "Invite", ["notes"] = new JObject(), ["Created"] = DateTime.UtcNow };
+				_friendships.Add(f);
+				_removed.Remove(Pair(c.Me.Id, other.Id));
+				St.Notify(other, 100, new JObject { ["username"] = c.Me.Username, ["user_level"] = St.Level(c.Me).ToString(), ["id"] = f["Id"] });
+				return true;
+			});
+			_s.Register(F, "acceptInvite", c =>
+			{
+				var f = _friendships.FirstOrDefault(x => (int)x["Id"] == c.Int(0) && (int)x["to"] == c.Me.Id && (string)x["State"] == "Invite");
+				if (f == null)
+					return new JObject { ["Success"] = false, ["Reason"] = "Deleted" };
+				if (Accepted(c.Me.Id).Count() >= MaxFriends)
+					return new JObject { ["Success"] = false, ["Reason"] = "Amount" };
+				f["State"] = "Accepted";
+				St.Notify(St.UserById((int)f["from"]), 101, new JObject { ["username"] = c.Me.Username });
+				return new JObject { ["Success"] = true, ["Reason"] = "Accepted" };
+			});
+			_s.Register(F, "declineInvite", c =>
+			{
+				var f = _friendships.FirstOrDefault(x => (int)x["Id"] == c.Int(0) && (int)x["to"] == c.Me.Id && (string)x["State"] == "Invite");
+				if (f == null)
+					return false;
+				_friendships.Remove(f);
+				St.Notify(St.UserById((int)f["from"]), 102, new JObject { ["username"] = c.Me.Username });
+				return true;
+			});
+			_s.Register(F, "removeFriend", c =>
+			{
+				var f = _friendships.FirstOrDefault(x => (int)x["Id"] == c.Int(0) && Involves(x, c.Me.Id));
+				if (f == null)
+					return false;
+				_friendships.Remove(f);
+				var other = Other(f, c.Me.Id);
+				_removed.Add(Pair(c.Me.Id, other.Id));
+				St.Notify(other, 105, new JObject { ["users"] = new JArray(c.Me.Username) });
+				return true;
+			});
+			_s.Register(F, "updateNote", c =>
+			{
+				var f = _friendships.FirstOrDefault(x => (int)x["Id"] == c.Int(0) && Involves(x, c.Me.Id)) ?? throw new RpcException(-32602, "no friend " + c.Int(0));
+				f["notes"][c.Me.Id.ToString()] = c.Str(1) ?? "";
+				return new JObject { ["Id"] = f["Id"], ["Note"] = f["notes"][c.Me.Id.ToString()] };
+			});
+
+			_s.Register(F, "getUnreadMessageCount", c => _mails.Count(m => (int)m["to"] == c.Me.Id && !(bool)m["deleted_to"] && !(bool)m["read"]));
+			_s.Register(F, "getMessages", c => Box(c, "to", "deleted_to", true));
+			_s.Register(F, "getOutboxMessages", c => Box(c, "from", "deleted_from", false));
+			_s.Register(F, "getMessage", c =>
+			{
+				var m = _mails.FirstOrDefault(x => (int)x["Id"] == c.Int(0) && ((int)x["to"] == c.Me.Id || (int)x["from"] == c.Me.Id)) ?? throw new RpcException(-32602, "no message " + c.Int(0));
+				if ((int)m["to"] == c.Me.Id)
+					m["read"] = true;
+				return Mail(m);
+			});
+			_s.Register(F, "createMessage", c => Send(c.Me, FindUser(c.Str(0)), c.Str(1), c.Str(2)));
+			_s.Register(F, "createMultiMessage", c =>
+			{
+				var results = ((JArray)c.P(0)).Select(id => Send(c.Me, St.Users.FirstOrDefault(u => u.Id == (int)id), c.Str(1), c.Str(2))).ToList();
+				return results.FirstOrDefault(r => r != "SUCCESS") ?? "SUCCESS";
+			});
+			_s.Register(F, "deleteMessage", c => Delete(c.Me, c.Int(0)) ? c.Int(0) : 0);
+			_s.Register(F, "deleteMessages", c => new JArray(((JArray)c.P(0)).Select(t => (int)t).Where(id => Delete(c.Me, id))));
+
+			_s.Register(F, "jobDone", c =>
+			{
+				var owner = St.UserById(c.Int(0));
+				if (!Accepted(c.Me.Id).Any(f => Other(f, c.Me.Id).Id == owner.Id))
+					throw new RpcException(-32602, "not a friend: " + owner.Id);
+				var entry = JobsToday(c.Me.Id, owner.Id);
+				int before = (int)entry["jobs_done"], done = Math.Min(JobsPerDay, Math.Max(before, c.Int(1)));
+				entry["jobs_done"] = done;
+				JToken xp = 0;
+				if (done > before)
+					xp = St.GrantXp(c.Me, (done - before) * (int)St.Game["friend_job_xp"]);
+				if (before < JobsPerDay && done >= JobsPerDay)
+				{
+					owner.Statistics["friend_stars"] = owner.Statistics.GetValueOrDefault("friend_stars") + 1;
+					c.Me.Statistics["friend_stars_given"] = c.Me.Statistics.GetValueOrDefault("friend_stars_given") + 1;
+					St.Notify(owner, 104, new JObject { ["users"] = new JArray(new JObject { ["username"] = c.Me.Username, ["count"] = 1 }) });
+				}
+				return new JObject { ["jobs_open"] = JobsPerDay - done, ["jobs_done"] = done, ["granted_xp"] = xp };
+			});
+			_s.Register(F, "getFriendJobs", c => new JArray(_jobs
+				.Where(j => (int)j["visitor"] == c.Me.Id && (int)j["owner"] == c.Int(0) || (int)j["visitor"] == c.Int(0) && (int)j["owner"] == c.Me.Id)
+				.OrderByDescending(j => (string)j["date"])
+				.Select(j => new JObject { ["jobs_done"] = j["jobs_done"], ["date"] = j["date"], ["jobs_done_player"] = (int)j["visitor"] == c.Me.Id })));
+			_s.Register(F, "getFriendSuggestions", c => new JObject
+			{
+				["data"] = new JArray(St.Users.Where(u => u.Id != c.Me.Id && !_friendships.Any(f => Involves(f, c.Me.Id) && Involves(f, u.Id)) && !Blocked(c.Me.Id, u.Id))
+					.Select(u => new JObject { ["Id"] = u.Id, ["username"] = u.Username, ["Level"] = St.Level(u), ["avatar_id"] = 0 })),
+			});
+
+			const string I = "Ignore";
+			_s.Register(I, "getIgnores", c =>
+			{
+				var all = IgnoresOf(c.Me.Id).Select(St.UserById).ToList();
+				int count = c.Int(0), offset = Math.Max(0, Math.Min(c.Int(1), Math.Max(0, all.Count - 1)));
+				var page = all.Skip(offset).Take(count > 0 ? count : all.Count);
+				return new JObject
+				{
+					["success"] = true, ["offset"] = offset, ["total"] = all.Count,
+					["data"] = new JArray(page.Select(u => new JObject { ["Id"] = u.Id, ["UserId"] = u.Id, ["username"] = u.Username, ["Level"] = St.Level(u) })),
+				};
+			});
+			_s.Register(I, "createIgnoreByUsername", c =>
+			{
+				var u = FindUser(c.Str(0));
+				if (u == null || u.Id == c.Me.Id || IgnoresOf(c.Me.Id).Contains(u.Id))
+					return false;
+				IgnoresOf(c.Me.Id).Add(u.Id);
+				return true;
+			});
+			_s.Register(I, "removeIgnore", c => IgnoresOf(c.Me.Id).Remove(c.Int(0)));
+		}
+
+		private int MaxFriends => (int)St.Const("max_friend_amount");
+
+		private static bool Involves(JObject f, int userId) => (int)f["from"] == userId || (int)f["to"] == userId;
+
+		private static string Pair(int a, int b) => Math.Min(a, b) + ":" + Math.Max(a, b);
+
+		private IEnumerable<JObject> Accepted(int userId) => _friendships.Where(f => Involves(f, userId) && (string)f["State"] == "Accepted");
+
+		private User Other(JObject f, int userId) => St.UserById((int)f["from"] == userId ? (int)f["to"] : (int)f["from"]);
+
+		private User FindUser(string name) => name == null ? null : St.Users.FirstOrDefault(u => string.Equals(u.Username, name.Trim(), StringComparison.OrdinalIgnoreCase));
+
+		private List<int> IgnoresOf(int userId) => _ignores.TryGetValue(userId, out var l) ? l : _ignores[userId] = new List<int>();
+
+		private bool Blocked(int a, int b) => IgnoresOf(a).Contains(b) || IgnoresOf(b).Contains(a);
+
+		/// <summary>The invite verdict for a name, in the order the client's states suggest.</summary>
+		private (string state, User other) Validate(User me, string name)
+		{
+			var other = FindUser(name);
+			if (other == null)
+				return ("Unknown", null);
+			if (other.Id == me.Id)
+				return ("User", other);
+			if (Blocked(me.Id, other.Id))
+				return ("Blocked", other);
+			var f = _friendships.FirstOrDefault(x => Involves(x, me.Id) && Involves(x, other.Id));
+			if (f != null)
+				return ((string)f["State"] == "Accepted" ? "Accepted" : "Invite", other);
+			if (Accepted(me.Id).Count() >= MaxFriends)
+				return ("Amount", other);
+			return (_removed.Contains(Pair(me.Id, other.Id)) ? "Deleted" : "New", other);
+		}
+
+		private JObject JobsToday(int visitor, int owner)
+		{
+			string today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+			var entry = _jobs.FirstOrDefault(j => (int)j["visitor"] == visitor && (int)j["owner"] == owner && (string)j["date"] == today);
+			if (entry == null)
+				_jobs.Add(entry = new JObject { ["visitor"] = visitor, ["owner"] = owner, ["date"] = today, ["jobs_done"] = 0 });
+			return entry;
+		}
+
+		/// <summary>A friendship as the player sees it (VOFriend): the other side's account and park, the player's note and jobs today.</summary>
+		private JObject Friend(User me, JObject f)
+		{
+			var other = Other(f, me.Id);
+			int done = (int)JobsToday(me.Id, other.Id)["jobs_done"];
+			var o = new JObject
+			{
+				["Id"] = f["Id"], ["State"] = f["State"], ["Note"] = f["notes"][me.Id.ToString()] ?? "", ["Occupied"] = false,
+				["jobs_done"] = done, ["jobs_open"] = JobsPerDay - done, ["UserId"] = other.Id, ["Level"] = St.Level(other),
+				["ZooSize"] = (int?)other.Park?["Expansions"] ?? 0, ["trading_possible"] = true, ["username"] = other.Username, ["avatar_id"] = 0,
+				["Created"] = f["Created"], ["friend_collected_star"] = (int)JobsToday(other.Id, me.Id)["jobs_done"] >= JobsPerDay,
+			};
+			foreach (var kind in new[] { "animal", "baby" })
+				foreach (var rarity in new[] { "common", "uncommon", "rare", "unique" })
+					o[kind + "_" + rarity] = 0;
+			foreach (var animal in other.Objects.GetValueOrDefault("animals") ?? new List<JObject>())
+			{
+				var card = St.Card((int)animal["_card"]);
+				string key = ((string)card["type"] == "baby" ? "baby_" : "animal_") + (string)card["rarity"];
+				if (o[key] != null)
+					o[key] = (int)o[key] + 1;
+			}
+			return o;
+		}
+
+		private JObject Box(Call c, string side, string deleted, bool inbox)
+		{
+			var all = _mails.Where(m => (int)m[side] == c.Me.Id && !(bool)m[deleted]).OrderByDescending(m => (int)m["Id"]).ToList();
+			int count = c.Int(0), offset = c.Int(1);
+			var o = new JObject
+			{
+				["Offset"] = offset, ["Total"] = all.Count,
+				["Data"] = new JArray(all.Skip(offset).Take(count > 0 ? count : all.Count).Select(Mail)),
+			};
+			if (inbox)
+				o["InboxEnabled"] = true;
+			return o;
+		}
+
+		private JObject Mail(JObject m) => new JObject
+		{
+			["Id"] = m["Id"], ["Sender"] = St.UserById((int)m["from"]).Username, ["Receiver"] = St.UserById((int)m["to"]).Username,
+			["Type"] = (bool)m["read"] ? "Read" : "New", ["Created"] = m["Created"], ["Title"] = m["Title"], ["Data"] = m["Data"],
+		};
+
+		private string Send(User me, User to, string subject, string content)
+		{
+			if (to == null || to.Id == me.Id || Blocked(me.Id, to.Id))
+				return "ERROR_UNKNOWN_RECIPIENT";
+			_mails.Add(new JObject
+			{
+				["Id"] = St.NewId(), ["from"] = me.Id, ["to"] = to.Id, ["Title"] = subject ?? "", ["Data"] = content ?? "", ["Created"] = DateTime.UtcNow,
+				["read"] = false, ["deleted_from"] = false, ["deleted_to"] = false,
+			});
+			return "SUCCESS";
+		}
+
+		private bool Delete(User me, int id)
+		{
+			var m = _mails.FirstOrDefault(x => (int)x["Id"] == id);
+			if (m == null)
+				return false;
+			if ((int)m["to"] == me.Id)
+				m["deleted_to"] = true;
+			else if ((int)m["from"] == me.Id)
+				m["deleted_from"] = true;
+			else
+				return false;
+			return true;
+		}
+	}
+}
