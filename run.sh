@@ -5,7 +5,7 @@
 set -e
 cd "$(dirname "$0")"
 PORT="${PORT:-8080}"
-dotnet build Game.sln -nologo -v:q -clp:ErrorsOnly >&2
+dotnet build Game.sln -nologo -v:q "-clp:ErrorsOnly;NoSummary" >&2
 dotnet stubs/Server/bin/Debug/net10.0/Server.dll "$PORT" >server.log 2>&1 &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null || true' EXIT
