@@ -110,7 +110,7 @@ public class PaymentCommunication : MonoBehaviour
         }
         else
         {
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish<ShowPopupMessage>(new ShowPopupMessage(this, new NotificationConfig(typeof(StandardNotification), new NotificationButton(Loca.Get("alert_button_ok"), null), new StandardNotificationData
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish<ShowPopupMessage>(new ShowPopupMessage(this, new NotificationConfig(typeof(StandardNotification), new[] { new NotificationButton(Loca.Get("alert_button_ok"), null) }, new StandardNotificationData
             {
                 Title   = Loca.Get("payment_headline_error_paymentserver"),
                 Content = Loca.Get("payment_content_paymentserver"),

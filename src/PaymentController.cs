@@ -233,7 +233,7 @@ public class PaymentController : MonoBehaviour, IStoreListener
 	{
 		ServiceLocator.Instance.GetService<IMessageBus>().Publish(new ShowPopupMessage(this, new NotificationConfig(
 			typeof(StandardNotification),
-			new NotificationButton(Loca.Get("alert_button_ok"), null),
+			new[] { new NotificationButton(Loca.Get("alert_button_ok"), null) },
 			new StandardNotificationData
 			{
 				Title = Loca.Get("general_error"),

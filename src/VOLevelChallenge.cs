@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 
-using GalsaNia.Quatatia.Systems.Experience.Challenges;
 
 
 [Serializable]

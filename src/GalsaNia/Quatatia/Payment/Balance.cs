@@ -175,7 +175,7 @@ namespace GalsaNia.Quatatia.Payment
 			{
 				return true;
 			}
-			ServiceLocator.Instance.GetService<IMessageBus>().Publish(new ShowPopupMessage(this, new NotificationConfig(typeof(StandardNotification), new NotificationButton(Loca.Get("alert_button_bank"), OnToBank), new StandardNotificationData
+			ServiceLocator.Instance.GetService<IMessageBus>().Publish(new ShowPopupMessage(this, new NotificationConfig(typeof(StandardNotification), new[] { new NotificationButton(Loca.Get("alert_button_bank"), OnToBank) }, new StandardNotificationData
 			{
 				Title = Loca.Get("purchase_error_balance_" + price.Currency.ToString().ToLower() + "_title"),
 				Content = Loca.Get("purchase_error_balance_" + price.Currency.ToString().ToLower() + "_text"),

@@ -4,7 +4,6 @@ namespace GalsaNia.Quatatia.Modules.Cards
     using System.Linq;
     using GalsaNia.Core.Service;
     using GalsaNia.Core.Util;
-    using GalsaNia.Quatatia.ItemSetSystem;
     using GalsaNia.Quatatia.Modules.Trade;
     using GalsaNia.Quatatia.Park;
 

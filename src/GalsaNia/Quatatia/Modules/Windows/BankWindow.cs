@@ -1,3 +1,4 @@
+using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;

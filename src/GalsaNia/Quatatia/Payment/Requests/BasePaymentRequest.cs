@@ -10,7 +10,6 @@ using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Windows;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Core.Utils;
@@ -141,7 +140,7 @@ namespace GalsaNia.Quatatia.Payment.Requests {
 			if (showPopupMessage != null) {
 				Bus.Publish(showPopupMessage);
 			} else {
-				Bus.Publish<ShowPopupMessage>(new ShowErrorMessage(this, message: message, title: title));
+				Bus.Publish<ShowPopupMessage>(new ShowErrorMessage(this, text: message, title: title));
 			}
 		}
 		

@@ -2,7 +2,6 @@ namespace GalsaNia.Quatatia.Modules.Cards.DataTransfer
 {
     using GalsaNia.Quatatia.Helper;
     using GalsaNia.Quatatia.ValueObjects;
-    using GalsaNia.Quatatia.ItemSetSystem;
     using GalsaNia.Quatatia.Payment;
     using GalsaNia.Quatatia.Modules.Cards;
     using Newtonsoft.Json;

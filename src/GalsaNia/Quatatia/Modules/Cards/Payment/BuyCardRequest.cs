@@ -4,7 +4,6 @@ namespace GalsaNia.Quatatia.Modules.Cards.Payment
     using GalsaNia.Core.Service;
     using GalsaNia.Core.Messages;
     using GalsaNia.Core.WebServices;
-    using GalsaNia.Quatatia.Modules.ZooPoints;
     using GalsaNia.Quatatia.Payment;
     using GalsaNia.Quatatia.Payment.Requests;
     using GalsaNia.Quatatia.Modules.Notifications;

@@ -3,7 +3,6 @@ namespace GalsaNia.Quatatia.Modules.Cards.Payment
     using GalsaNia.Core.WebServices;
     using GalsaNia.Quatatia.Payment;
     using GalsaNia.Quatatia.WebServices;
-    using GalsaNia.Quatatia.Modules.ZooPoints;
     using GalsaNia.Quatatia.Modules.Friends;
 
     /// <summary>

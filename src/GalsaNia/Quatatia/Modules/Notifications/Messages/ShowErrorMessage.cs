@@ -1,7 +1,6 @@
 using GalsaNia.Core.Messages;
 
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Park.AI;
 
 
 namespace GalsaNia.Quatatia.Modules.Notifications.Messages
