@@ -66,6 +66,7 @@ namespace GameServerStub
 			new PaymentHandler(this).Register();
 			new TradeHandler(this).Register();
 			new EventHandlers(this).Register();
+			new BreedingHandlers(this).Register();
 		}
 
 		public void Register(string source, string method, Func<Call, JToken> handler) => _methods[source + "." + method] = handler;
