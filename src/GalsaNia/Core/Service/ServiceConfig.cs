@@ -114,6 +114,16 @@ namespace GalsaNia.Core.Service
 			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Trade.ITradeManager`1", "GalsaNia.Quatatia.Modules.Trade.CardPartTradeManager", "GalsaNia.Quatatia.Modules.Cards.ICard" );
 
 			#endregion
+
+
+			#region Cards and payment
+
+			// One PaymentManager serves both interfaces (the locator keeps one instance per class).
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Cards.ICardManager", "GalsaNia.Quatatia.Modules.Cards.CardManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Payment.IPaymentManager", "GalsaNia.Quatatia.Payment.PaymentManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Payment.IBalanceProvider", "GalsaNia.Quatatia.Payment.PaymentManager" );
+
+			#endregion
 		}
 
 		/// <summary>
