@@ -68,6 +68,7 @@ namespace GameServerStub
 			new FriendsHandler(this).Register();
 			new EventHandlers(this).Register();
 			new TasksHandler(this).Register();
+			new BreedingHandlers(this).Register();
 		}
 
 		public void Register(string source, string method, Func<Call, JToken> handler) => _methods[source + "." + method] = handler;
