@@ -65,8 +65,10 @@ namespace GameServerStub
 			new ShopHandler(this).Register();
 			new PaymentHandler(this).Register();
 			new TradeHandler(this).Register();
+			new FriendsHandler(this).Register();
 			new EventHandlers(this).Register();
 			new BreedingHandlers(this).Register();
+			new TasksHandler(this).Register();
 		}
 
 		public void Register(string source, string method, Func<Call, JToken> handler) => _methods[source + "." + method] = handler;

@@ -2,6 +2,11 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.WebServices;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Quatatia.Modules.Influence;
+using GalsaNia.Quatatia.Modules.Jobs;
+using GalsaNia.Quatatia.Modules.Tasks;
+using GalsaNia.Quatatia.Services;
 
 namespace GalsaNia.Core.Service
 {
@@ -62,9 +67,51 @@ namespace GalsaNia.Core.Service
 			#endregion
 
 
+			#region Park
+
+			locator.Bind<IGameEntityFactory, GameEntityFactory>();
+			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
+			locator.Bind<IInfluenceMap, InfluenceMap>();
+
+			#endregion
+
+
+			#region Start: sound
+
+			locator.Bind<GalsaNia.Quatatia.Modules.Sound.ISoundManager, GalsaNia.Quatatia.Modules.Sound.SoundManager>();
+
+			#endregion
+
+
 			#region Levels, rewards and settings
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+
+			#endregion
+
+
+			#region Screens
+
+			// The popup manager and the window manager are scene objects made when the game starts,
+			// so popups (e.g. of the version check) and windows open from the first message on.
+			IMessageBus bus = locator.GetService<IMessageBus>();
+			locator.RegisterInstance<PopupManager>( "PopupManager", PopupManager.Create( bus ) );
+			locator.RegisterInstance<Navigator>( "Navigator", Navigator.Create( bus ) );
+
+			#endregion
+
+
+			#region Tasks, statistics, achievements, tutorial, booster
+
+			locator.Bind<ITaskFactory, TaskFactory>();
+
+			#endregion
+
+
+			#region Social (friends, ignore list, trade)
+
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Friends.IFriendsManager", "GalsaNia.Quatatia.Modules.Friends.FriendsManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Trade.ITradeManager`1", "GalsaNia.Quatatia.Modules.Trade.CardPartTradeManager", "GalsaNia.Quatatia.Modules.Cards.ICard" );
 
 			#endregion
 		}
@@ -83,6 +130,24 @@ namespace GalsaNia.Core.Service
 
 
 		#region Private
+
+		/// <summary>
+		/// Binds by name, for classes that still wait for other areas' types and so may be out of the
+		/// build; a binding whose types are not built is skipped. A generic interface takes its one
+		/// type argument by name.
+		/// </summary>
+		private static void BindBuilt( ServiceManager locator, string interfaceName, string className, string typeArgument = null )
+		{
+			System.Reflection.Assembly assembly = typeof( ServiceConfig ).Assembly;
+			System.Type service = assembly.GetType( interfaceName );
+			System.Type implementation = assembly.GetType( className );
+			System.Type argument = typeArgument == null ? null : assembly.GetType( typeArgument );
+			if ( service == null || implementation == null || ( typeArgument != null && argument == null ) )
+			{
+				return;
+			}
+			locator.Bind( argument == null ? service : service.MakeGenericType( argument ), implementation );
+		}
 
 		private void OnActivated( object service )
 		{
