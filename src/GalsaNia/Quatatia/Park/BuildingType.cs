@@ -59,6 +59,29 @@ namespace GalsaNia.Quatatia.Park
 			throw new InvalidCastException("Cannot cast " + type + " to BuildingType");
 		}
 
+		/// <summary>
+		/// Compares with a building type's name (a card's parameter); null equals only null.
+		/// </summary>
+		public static bool operator ==(BuildingType type, string name)
+		{
+			return ((object)type == null ? null : type.TypeString) == name;
+		}
+
+		public static bool operator !=(BuildingType type, string name)
+		{
+			return !(type == name);
+		}
+
+		public override bool Equals(object obj)
+		{
+			return ReferenceEquals(this, obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return TypeString.GetHashCode();
+		}
+
 		public override string ToString()
 		{
 			return TypeString;

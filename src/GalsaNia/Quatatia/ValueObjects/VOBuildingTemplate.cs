@@ -1,3 +1,5 @@
+using GalsaNia.Quatatia.Park;
+
 namespace GalsaNia.Quatatia.ValueObjects
 {
     /// <summary>
@@ -10,8 +12,8 @@ namespace GalsaNia.Quatatia.ValueObjects
         }
 
         /// <summary>
-        /// The kind of building, as the names of BuildingType.
+        /// The kind of building (read from its name by BuildingTypeConverter).
         /// </summary>
-        public string building_type { get; set; }
+        public BuildingType building_type { get; set; }
     }
 }

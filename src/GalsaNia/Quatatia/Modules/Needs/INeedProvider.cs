@@ -1,5 +1,6 @@
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Jobs;
+using GalsaNia.Quatatia.Modules.Moods;
 
 namespace GalsaNia.Quatatia.Modules.Needs
 {
@@ -14,6 +15,11 @@ namespace GalsaNia.Quatatia.Modules.Needs
 		/// The need shown in the agent's bubble.
 		/// </summary>
 		JobType BubbleNeed { get; set; }
+
+		/// <summary>
+		/// The agent's mood compared with the other agents of the park (set by the visitor manager).
+		/// </summary>
+		Happyness RelativeHappyness { get; set; }
 
 		float GetHappyness();
 
