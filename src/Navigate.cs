@@ -10,15 +10,15 @@ using GalsaNia.Quatatia.Modules.Windows;
 public class Navigate : MessageBase
 {
 	/// <summary>
-	/// Fade-in defaults to on and the mode to Regular. windowAction may be null.
+	/// Fade-in (a scene change) defaults to on and the mode to Regular. data may be null.
 	/// </summary>
-	public Navigate(object sender, Type windowType, NavigateAction action, WindowMode mode = WindowMode.Regular, BaseWindowAction windowAction = null, bool showFadeIn = true) : base(sender)
+	public Navigate(object sender, Type windowType, NavigateAction action, WindowMode windowMode = WindowMode.Regular, BaseWindowAction data = null, bool sceneChange = true) : base(sender)
 	{
 		ScreenType = windowType;
 		Action = action;
-		Mode = mode;
-		WindowAction = windowAction;
-		ShowFadeIn = showFadeIn;
+		Mode = windowMode;
+		WindowAction = data;
+		ShowFadeIn = sceneChange;
 	}
 
 	public Type ScreenType { get; private set; }

@@ -40,10 +40,9 @@ public class ScreenTests
 		Player.Frame();
 		Assert.Contains("Title", Player.Execute("tree"));
 
-		// A placeholder button carries a UIPlayAnimation, so NotificationButton runs the callback when
-		// the button's press animation ends; NGUI starts it on click, the stand-in does not (yet).
+		// A placeholder button carries a UIPlayAnimation, which the click starts; NotificationButton
+		// runs the callback when it ends.
 		Player.Execute("click PopupManager/StandardNotification/ButtonGrid/Button0");
-		GameObject.Find("PopupManager/StandardNotification/ButtonGrid/Button0").GetComponent<UIPlayAnimation>().Play(true);
 		Assert.True(Player.RunUntil(() => closed.Count > 0, 2));
 
 		Assert.Equal(new[] { "Title" }, pressed);

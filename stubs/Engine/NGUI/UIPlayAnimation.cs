@@ -1,9 +1,12 @@
 // Stand-in for NGUI's UIPlayAnimation: a played animation ends on the next Update and runs onFinished.
+// With the trigger OnClick (NGUI's default) a click on its object plays it forward.
 using System.Collections.Generic;
+using AnimationOrTween;
 using UnityEngine;
 
 public class UIPlayAnimation : MonoBehaviour
 {
+	public Trigger trigger = Trigger.OnClick;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	bool _playing;
@@ -17,6 +20,12 @@ public class UIPlayAnimation : MonoBehaviour
 	{
 		_playing = true;
 		enabled = true;
+	}
+
+	void OnClick()
+	{
+		if (enabled && trigger == Trigger.OnClick)
+			Play(true);
 	}
 
 	void Update()
