@@ -9,7 +9,6 @@ using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Modules.QuestSystem.Scripts;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Trade;
 using Debug = GalsaNia.Core.Utils.Logger;

@@ -7,7 +7,6 @@ using UnityEngine;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.CardConfiguration;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.CardParts.Scripts;
