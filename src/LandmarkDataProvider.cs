@@ -25,6 +25,7 @@ using GalsaNia.Quatatia.WebServices;
 using Galsania.Quatatia.WebServices.DataTransfer;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using GalsaNia.Quatatia.Games.ZooMobile;
 
 /// <summary>
 /// Provides a landmark's reward and recharge behaviour: drives its pins, context menu buttons,

@@ -1,10 +1,12 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Park.Simulation;
+using GalsaNia.Quatatia.Games.ZooMobile;
 
 public class LandmarkFactory : GenericFactory<VOLandmarkTemplate, VOLandmark>
 {

@@ -19,6 +19,7 @@ using ContextMenuBaseButtonType = GalsaNia.Quatatia.Input.ContextMenu.ContextMen
 using GalsaNia.Quatatia.Input.Scripts;
 
 using System.Collections.Generic;
+using GalsaNia.Quatatia.Games.ZooMobile;
 
 /// <summary>
 /// Provider for a park NPC. It tracks the use cooldown, shows the star pin and menu button when the

@@ -17,9 +17,14 @@ namespace GalsaNia.Quatatia.Park
 		void ResizePark(int cellX, int cellY, int cellWidth, int cellHeight);
 
 		/// <summary>
-		/// Whether any of the cells lies on a path or outside the park.
+		/// Makes the park's saved paths ({x:{y:{prototype_id}}}) into ground entities.
 		/// </summary>
-		bool IsBlocked(IEnumerable<Cell> cells);
+		void LoadPaths(VOSortedPaths paths);
+
+		/// <summary>
+		/// Whether the cell lies on a path or outside the park.
+		/// </summary>
+		bool IsBlocked(Cell cell);
 
 		void DeInitialize();
 	}

@@ -23,6 +23,7 @@ namespace GalsaNia.Quatatia.Park
     using User;
     using UnityEngine;
     using ValueObjects;
+    using Games.ZooMobile;
 
     /// <summary>
     /// Entrance of the player's park: holds the gathered visitor money in the park data, shows the

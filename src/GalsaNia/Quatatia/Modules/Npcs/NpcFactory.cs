@@ -15,6 +15,7 @@ using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Park.EntityModules;
 using UnityEngine;
 using Galsania.Quatatia.WebServices.Batches;
+using GalsaNia.Quatatia.Games.ZooMobile;
 
 namespace GalsaNia.Quatatia.Modules.Npcs
 {

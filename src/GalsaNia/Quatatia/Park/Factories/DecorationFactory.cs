@@ -1,6 +1,7 @@
 namespace GalsaNia.Quatatia.Park.Factories
 {
 	using GalsaNia.Core.Game.Entities;
+	using GalsaNia.Core.Game.Entities.Modules;
 	using GalsaNia.Core.Messages;
 	using GalsaNia.Core.Utils;
 using GalsaNia.Quatatia.Modules;

@@ -1,6 +1,7 @@
 namespace GalsaNia.Quatatia.Park.Factories
 {
 	using GalsaNia.Core.Game.Entities;
+	using GalsaNia.Core.Game.Entities.Modules;
 	using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Sound;
 	using GalsaNia.Quatatia.Park.EntityModules;

@@ -1,0 +1,99 @@
+using System;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Npcs;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.Factories;
+using GalsaNia.Quatatia.User;
+using GalsaNia.Quatatia.ValueObjects;
+using GalsaNia.Quatatia.WebServices;
+using GalsaNia.Quatatia.WebServices.DataTransfer;
+
+namespace GalsaNia.Quatatia.Games.ZooMobile
+{
+	/// <summary>
+	/// The player's own park: once park and park state have arrived, every park object becomes an
+	/// entity of the park's entity manager (made by the factory of its kind).
+	/// </summary>
+	public class ZooMobileParkManager : BaseParkManager
+	{
+		#region Private Members
+
+		private static bool _inOwnPark = true;
+
+		#endregion
+
+		#region Constructor
+
+		public ZooMobileParkManager(IGameEntityFactory factory, IMessageBus messageBus, ParkService parkService, IEntityManager entityManager, IUserManager userManager, IPathManager pathManager)
+			: base(factory, messageBus, parkService, pathManager, entityManager, userManager)
+		{
+			messageBus.Subscribe<ParkSwitchedMessage>(OnParkSwitched);
+		}
+
+		#endregion
+
+		#region Public Members
+
+		/// <summary>
+		/// Whether the player is in the own park (false while a friend park is shown).
+		/// </summary>
+		public static bool InOwnPark
+		{
+			get { return _inOwnPark; }
+		}
+
+		#endregion
+
+		#region Protected Methods
+
+		protected override void HandleCompletePark(GetCompleteParkOfUserResponse response, Action callback)
+		{
+			base.HandleCompletePark(response, callback);
+			ResizePark(response.park);
+			_pathManager.LoadPaths(response.path);
+
+			var factoryManager = ServiceLocator.Instance.GetService<IFactoryManager>();
+			foreach (var package in response.GetAllObjectsPackageWise())
+			{
+				foreach (var data in package)
+				{
+					var entity = GetFactory(factoryManager, data).CreateEntity(data);
+					// A definition missing for the object's type makes the factory give null.
+					if (entity != null)
+					{
+						_entityManager.AddEntity(entity);
+					}
+				}
+			}
+
+			if (callback != null)
+			{
+				callback();
+			}
+		}
+
+		#endregion
+
+		#region Private Methods
+
+		private static IQuataTiaEntityFactory GetFactory(IFactoryManager factoryManager, VOParkObject data)
+		{
+			if (data is VOAnimal) return factoryManager.GetFactory<AnimalFactory>();
+			if (data is VOBuilding) return factoryManager.GetFactory<BuildingFactory>();
+			if (data is VODecoration) return factoryManager.GetFactory<DecorationFactory>();
+			if (data is VOEnclosure) return factoryManager.GetFactory<EnclosureFactory>();
+			if (data is VOEnclosureObject) return factoryManager.GetFactory<EnclosureObjectFactory>();
+			if (data is VONpc) return factoryManager.GetFactory<NpcFactory>();
+			return factoryManager.GetFactory<LandmarkFactory>();
+		}
+
+		private void OnParkSwitched(ParkSwitchedMessage message)
+		{
+			_inOwnPark = message.IsOwn;
+		}
+
+		#endregion
+	}
+}
