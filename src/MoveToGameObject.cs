@@ -14,6 +14,17 @@ public class MoveToGameObject : MonoBehaviour
 	/// </summary>
 	public GameObject Target;
 
+	/// <summary>
+	/// The camera that sees the park; Camera.main when unset.
+	/// </summary>
+	public Camera GameCam;
+
+	/// <summary>
+	/// The camera of the UI the element lives in; when set, the screen point is turned into a
+	/// position in its world.
+	/// </summary>
+	public Camera UICam;
+
 	#endregion
 
 
@@ -33,6 +44,11 @@ public class MoveToGameObject : MonoBehaviour
 
 	public void Update()
 	{
+		if (GameCam != null)
+		{
+			_camera = GameCam;
+		}
+
 		if (_camera == null)
 		{
 			_camera = Camera.main;
@@ -44,7 +60,13 @@ public class MoveToGameObject : MonoBehaviour
 
 		Vector3 screen = _camera.WorldToScreenPoint(GetWorldPosition());
 		Vector2 offset = GetScreenSpaceOffset();
-		transform.position = new Vector3(screen.x + offset.x, screen.y + offset.y, transform.position.z);
+		var position = new Vector3(screen.x + offset.x, screen.y + offset.y, 0f);
+		if (UICam != null)
+		{
+			position = UICam.ScreenToWorldPoint(position);
+		}
+
+		transform.position = new Vector3(position.x, position.y, transform.position.z);
 		float scale = Scale;
 		transform.localScale = new Vector3(scale, scale, 1f);
 	}
