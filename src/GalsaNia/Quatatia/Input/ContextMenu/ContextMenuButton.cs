@@ -1,3 +1,4 @@
+using GalsaNia.Quatatia.Modules.ToolTips;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Input.ContextMenu
@@ -20,9 +21,38 @@ namespace GalsaNia.Quatatia.Input.ContextMenu
 
 		#endregion
 
+		#region Fields
+
+		private ContextMenuButtonConfig _config;
+
+		#endregion
+
 		#region Properties
 
-		public ContextMenuButtonConfig Config { get; set; }
+		/// <summary>
+		/// Setting it also puts the config's tooltip text on the button's ToolTip.
+		/// </summary>
+		public ContextMenuButtonConfig Config
+		{
+			get { return _config; }
+			set
+			{
+				_config = value;
+				ToolTip.Text = value != null ? value.ToolTip : null;
+			}
+		}
+
+		/// <summary>
+		/// The tooltip of the button's object (added when it has none).
+		/// </summary>
+		public ToolTip ToolTip
+		{
+			get
+			{
+				var toolTip = GetComponent<ToolTip>();
+				return toolTip != null ? toolTip : gameObject.AddComponent<ToolTip>();
+			}
+		}
 
 		#endregion
 

@@ -9,7 +9,40 @@ namespace GalsaNia.Quatatia.Modules.Cards
 	{
 		public UI2DSprite Image;
 
+		/// <summary>
+		/// Size of a picture set by ImageName relative to its pixel size; read when the name is
+		/// set, so changing it later leaves the shown picture as it is.
+		/// </summary>
+		public float SpriteScaleX = 1f;
+
+		public float SpriteScaleY = 1f;
+
 		private ICard _card;
+
+		private string _imageName;
+
+		/// <summary>
+		/// Shows the picture of that name (not a card's) at its pixel size times SpriteScaleX/Y;
+		/// an empty name, or one not loaded, shows nothing.
+		/// </summary>
+		public string ImageName
+		{
+			get { return _imageName; }
+			set
+			{
+				_imageName = value;
+				if (Image != null)
+				{
+					var frame = string.IsNullOrEmpty(value) ? null : CardUtils.GetImageSpriteByName(value);
+					Image.sprite2D = frame != null ? frame.Sprite : null;
+					if (Image.sprite2D != null)
+					{
+						Image.MakePixelPerfect();
+						Image.SetDimensions(Mathf.RoundToInt(Image.width * SpriteScaleX), Mathf.RoundToInt(Image.height * SpriteScaleY));
+					}
+				}
+			}
+		}
 
 		public ICard Card
 		{
