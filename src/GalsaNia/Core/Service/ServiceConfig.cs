@@ -86,6 +86,10 @@ namespace GalsaNia.Core.Service
 			#region Levels, rewards and settings
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Rewards.IRewardManager", "GalsaNia.Quatatia.Modules.Rewards.RewardManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Breeding.IBreedingManager", "GalsaNia.Quatatia.Modules.Breeding.BreedingManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.CardParts.ICardPartManager", "GalsaNia.Quatatia.Modules.CardParts.CardPartManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Employees.IEmployeeManager", "GalsaNia.Quatatia.Modules.Employees.EmployeeManager" );
 
 			#endregion
 
