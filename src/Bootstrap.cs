@@ -13,7 +13,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
 using GalsaNia.Core.Utils;
 using GalsaNia.Core.WebServices;
-using GalsaNia.Quatatia.Games.ZooMobile;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Achievements;
 using GalsaNia.Quatatia.Modules.Booster;
