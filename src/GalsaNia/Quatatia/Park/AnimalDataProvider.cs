@@ -8,6 +8,7 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Modules.Breeding;
+using GalsaNia.Quatatia.Modules.Breeding.Scripts;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Jobs;
