@@ -89,6 +89,7 @@ namespace GalsaNia.Core.Service
 
 			#endregion
 
+
 			#region Screens
 
 			// The popup manager and the window manager are scene objects made when the game starts,
