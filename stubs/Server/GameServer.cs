@@ -67,8 +67,8 @@ namespace GameServerStub
 			new TradeHandler(this).Register();
 			new FriendsHandler(this).Register();
 			new EventHandlers(this).Register();
-			new TasksHandler(this).Register();
 			new BreedingHandlers(this).Register();
+			new TasksHandler(this).Register();
 		}
 
 		public void Register(string source, string method, Func<Call, JToken> handler) => _methods[source + "." + method] = handler;
