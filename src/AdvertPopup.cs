@@ -2,7 +2,6 @@ using System.Collections;
 
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Common;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using UnityEngine;

@@ -2,11 +2,9 @@ using System.Collections;
 using System.Globalization;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.Notifications.Events;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Analytics;
 using UnityEngine;
 using GalsaNia.Quatatia.Payment;
 

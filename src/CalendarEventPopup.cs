@@ -5,7 +5,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Modules.Notifications.Types;
 using GalsaNia.Quatatia.Modules.Rewards;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Game;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Cards.Scripts;
 using GalsaNia.Quatatia.Modules.Cards.ViewModels;
@@ -11,7 +10,6 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
-using Quatatia.Utils;
 using Logger = GalsaNia.Core.Utils.Logger;
 using GalsaNia.Quatatia.Modules.Cards;
 

@@ -10,7 +10,6 @@ using GalsaNia.Core.Messages;
 
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Networking.WebRequests;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Messages;

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Common;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Settings.Messages;
 using GalsaNia.Quatatia.Modules.Tutorial;
 using GalsaNia.Quatatia.Modules.Tutorial.Messages;
-using GalsaNia.Quatatia.Ressources;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Core.Loca;
-using GalsaNia.Quatatia.Services.Core.Networking;
 
 using UnityEngine;
 

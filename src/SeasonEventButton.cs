@@ -3,7 +3,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Modules.Notifications.Types;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;

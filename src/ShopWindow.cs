@@ -8,7 +8,6 @@ using GalsaNia.Core.DataBinding;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Audio;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Cards.Messages;
@@ -19,7 +18,6 @@ using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Settings;
-using GalsaNia.Quatatia.Modules.Stats;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
 using GalsaNia.Quatatia.Modules.Windows;
@@ -28,7 +26,6 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Messages;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.Will;
 
 using UnityEngine;
 

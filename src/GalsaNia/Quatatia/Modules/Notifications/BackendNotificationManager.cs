@@ -10,7 +10,6 @@ using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Messages;
-using GalsaNia.Quatatia.Utils;
 using Newtonsoft.Json.Linq;
 
 namespace GalsaNia.Quatatia.Modules.Notifications

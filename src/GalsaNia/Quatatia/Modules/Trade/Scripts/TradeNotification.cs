@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Services;
 
 using Loca = GalsaNia.Quatatia.Services.Loca;
-using Messages = GalsaNia.Quatatia.Services.Messages;
 using ICard = GalsaNia.Quatatia.Modules.Cards.ICard;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 

@@ -5,7 +5,6 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
     using GalsaNia.Quatatia.Helper;
     using GalsaNia.Quatatia.Modules.Cards;
     using GalsaNia.Quatatia.Services;
-    using GalsaNia.Quatatia.UI.Scripts;
     using UnityEngine;
 
     /// <summary>

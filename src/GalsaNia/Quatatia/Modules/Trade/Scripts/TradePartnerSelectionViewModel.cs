@@ -5,7 +5,6 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
     using GalsaNia.Quatatia.Helper;
     using GalsaNia.Quatatia.Modules.Friends;
     using GalsaNia.Quatatia.Modules.Friends.Messages;
-    using GalsaNia.Quatatia.UI.Scripts;
     using UnityEngine;
 
     /// <summary>

@@ -6,7 +6,6 @@ using GalsaNia.Core;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Utils;
-using GalsaNia.Quatatia.Modules.PersonalMessages.Scripts;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
