@@ -16,7 +16,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications
 		protected UIButton _button;
 		public INotification Notification;
 		
-		public NotificationButton(string label, NotificationDelegate handler = null, string spriteName="")
+		public NotificationButton(string label = null, NotificationDelegate handler = null, string spriteName="")
 		{
 			this._onClick = handler;
 			this._label = label;

@@ -10,6 +10,8 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Trade.Messages;
 using GalsaNia.Quatatia.Modules.Windows;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
 
 namespace GalsaNia.Quatatia.Modules.Trade.Scripts
 {
