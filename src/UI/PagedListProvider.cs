@@ -6,55 +6,74 @@ using UnityEngine;
 namespace UI
 {
 	/// <summary>
-	/// Shows a list of data as one page of views: new data fills one view per item of the page
-	/// (views are made as needed) through the update delegate and resets and hides the views left over.
+	/// Shows a list of data one page at a time in the item views of a PagedListConfig: UpdateDelegate
+	/// fills an item view with its entry, ResetDelegate clears one that has none.
 	/// </summary>
-	public class PagedListProvider<TData, TView> where TView : Component
+	public class PagedListProvider<TData, TComponent> where TComponent : Component
 	{
 		#region Private Members
 
 		private readonly PagedListConfig _config;
-		private readonly List<TView> _views = new List<TView>();
+		private List<TData> _data = new List<TData>();
+		private int _page;
 
 		#endregion
 
-
 		#region Public Members
 
-		public Action<TView, TData> UpdateDelegate;
-		public Action<TView> ResetDelegate;
+		public Action<TComponent, TData> UpdateDelegate;
+		public Action<TComponent> ResetDelegate;
 
-		public PagedListProvider( PagedListConfig config )
+		#endregion
+
+		#region Constructor
+
+		public PagedListProvider(PagedListConfig config)
 		{
 			_config = config;
+			_config.PageStep += step => ShowPage(_page + step);
 		}
 
-		public void UpdateData( IEnumerable<TData> data )
+		#endregion
+
+		#region Public Methods
+
+		/// <summary>
+		/// Takes the data and shows the page shown before, or the last page if there are fewer now.
+		/// </summary>
+		public void UpdateData(IEnumerable<TData> data)
 		{
-			List<TData> page = ( data ?? Enumerable.Empty<TData>() ).Take( Math.Max( 1, _config.ItemsPerPage ) ).ToList();
-			while ( _views.Count < page.Count )
+			_data = data == null ? new List<TData>() : data.ToList();
+			ShowPage(_page);
+		}
+
+		#endregion
+
+		#region Private Methods
+
+		private void ShowPage(int page)
+		{
+			TComponent[] views = _config.GetComponentsInChildren<TComponent>(true);
+			int size = Math.Max(1, views.Length);
+			int pageCount = Math.Max(1, (_data.Count + size - 1) / size);
+			_page = Mathf.Clamp(page, 0, pageCount - 1);
+
+			for (int i = 0; i < views.Length; i++)
 			{
-				GameObject item = NGUITools.AddChild( _config.Content != null ? _config.Content : _config.gameObject, _config.ItemPrefab );
-				_views.Add( item.GetComponent<TView>() );
-			}
-			for ( int i = 0; i < _views.Count; i++ )
-			{
-				if ( i < page.Count )
+				int index = _page * size + i;
+				if (index < _data.Count)
 				{
-					_views[i].gameObject.SetActive( true );
-					if ( UpdateDelegate != null )
-					{
-						UpdateDelegate( _views[i], page[i] );
-					}
+					UpdateDelegate(views[i], _data[index]);
 				}
 				else
 				{
-					if ( ResetDelegate != null )
-					{
-						ResetDelegate( _views[i] );
-					}
-					_views[i].gameObject.SetActive( false );
+					ResetDelegate(views[i]);
 				}
+			}
+
+			if (_config.PageLabel != null)
+			{
+				_config.PageLabel.text = (_page + 1) + "/" + pageCount;
 			}
 		}
 
