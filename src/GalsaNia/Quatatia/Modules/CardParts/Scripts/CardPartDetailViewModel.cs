@@ -1,45 +1,10 @@
-using GalsaNia.Quatatia.Modules.Cards;
-using UnityEngine;
-
 namespace GalsaNia.Quatatia.Modules.CardParts.Scripts
 {
 	/// <summary>
-	/// One card part in a list (parts overview, trade): its picture, and whether it is the selected one.
+	/// A card in the lists of card parts (parts overview, trade selection): the card view with its
+	/// parts count; the lists select it by Selected.
 	/// </summary>
-	public class CardPartDetailViewModel : ViewModelBehavior
+	public class CardPartDetailViewModel : CardViewModel
 	{
-		#region Public Members
-
-		public CardImage Image;
-		public UIToggle Toggle;
-
-		private ICard _card;
-
-		public ICard Card
-		{
-			get { return _card; }
-			set
-			{
-				_card = value;
-				if ( Image != null )
-				{
-					Image.Card = value;
-				}
-			}
-		}
-
-		public bool Selected
-		{
-			get { return Toggle != null && Toggle.value; }
-			set
-			{
-				if ( Toggle != null )
-				{
-					Toggle.value = value;
-				}
-			}
-		}
-
-		#endregion
 	}
 }
