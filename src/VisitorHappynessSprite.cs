@@ -1,7 +1,6 @@
 using GalsaNia.Core.Service;
 using UnityEngine;
 using System;
-using GalsaNia.Quatatia.Model;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Simulation;
 
