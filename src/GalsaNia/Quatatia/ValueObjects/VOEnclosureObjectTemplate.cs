@@ -10,5 +10,14 @@ namespace GalsaNia.Quatatia.ValueObjects
         }
 
         public string enclosure_object_type { get; set; }
+
+        /// <summary>
+        /// What the object adds to handling an animal's care, food or fun need while it has charges.
+        /// </summary>
+        public int bonus_care { get; set; }
+
+        public int bonus_food { get; set; }
+
+        public int bonus_fun { get; set; }
     }
 }

@@ -33,6 +33,14 @@ namespace GalsaNia.Quatatia.Input.ContextMenu
 			Hide = hide;
 		}
 
+		/// <summary>
+		/// A button without a tooltip of its own.
+		/// </summary>
+		public ContextMenuBaseButtonConfig(BaseButtonType type, bool enabled)
+			: this(type, null, enabled)
+		{
+		}
+
 		#endregion
 
 		#region Properties

@@ -16,7 +16,7 @@ namespace GalsaNia.Quatatia.Input.ContextMenu
 		}
 
 		public ContextMenuButtonConfig(string toolTipKey, string spriteName, ContextMenuButton.ContextMenuButtonClicked onClick,
-			bool enabled = true, string toolTip = null, bool closeOnClick = true, int where = -1,
+			bool enabled = true, string toolTip = null, bool closeOnClick = true, float progress = -1f,
 			ContextMenuButton.ContextMenuButtonClicked clickWhileDisabledDelegate = null)
 		{
 			ToolTipKey = toolTipKey;
@@ -25,7 +25,7 @@ namespace GalsaNia.Quatatia.Input.ContextMenu
 			Enabled = enabled;
 			ToolTip = toolTip;
 			CloseOnClick = closeOnClick;
-			Where = where;
+			Progress = progress;
 			ClickWhileDisabledDelegate = clickWhileDisabledDelegate;
 		}
 
@@ -48,9 +48,9 @@ namespace GalsaNia.Quatatia.Input.ContextMenu
 		public bool CloseOnClick { get; private set; }
 
 		/// <summary>
-		/// The slot the button goes to, -1 for the next free one.
+		/// The fill level (0..1) the button shows, e.g. how satisfied an animal's need is; -1 for none.
 		/// </summary>
-		public int Where { get; private set; }
+		public float Progress { get; private set; }
 
 		public ContextMenuButton.ContextMenuButtonClicked ClickWhileDisabledDelegate { get; private set; }
 
