@@ -86,6 +86,10 @@ namespace GalsaNia.Core.Service
 			#region Levels, rewards and settings
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Rewards.IRewardManager", "GalsaNia.Quatatia.Modules.Rewards.RewardManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Breeding.IBreedingManager", "GalsaNia.Quatatia.Modules.Breeding.BreedingManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.CardParts.ICardPartManager", "GalsaNia.Quatatia.Modules.CardParts.CardPartManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Employees.IEmployeeManager", "GalsaNia.Quatatia.Modules.Employees.EmployeeManager" );
 
 			#endregion
 
@@ -104,6 +108,15 @@ namespace GalsaNia.Core.Service
 			#region Tasks, statistics, achievements, tutorial, booster
 
 			locator.Bind<ITaskFactory, TaskFactory>();
+
+			// By name until the managers compile (they wait for the remote-call classes); then plain binds.
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Statistics.IStatistics", "GalsaNia.Quatatia.Modules.Statistics.Statistics" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Statistics.IStatActionProvider", "GalsaNia.Quatatia.Modules.Statistics.StatActionProvider" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Tasks.IMiniTaskManager", "GalsaNia.Quatatia.Modules.Tasks.MiniTaskManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.StoryTasks.IStoryTaskManager", "GalsaNia.Quatatia.Modules.StoryTasks.StoryTaskManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Achievements.IAchievementManager", "GalsaNia.Quatatia.Modules.Achievements.AchievementManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Tutorial.ITutorialManager", "GalsaNia.Quatatia.Modules.Tutorial.TutorialManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Booster.IBoosterManager", "GalsaNia.Quatatia.Modules.Booster.BoosterManager" );
 
 			#endregion
 
