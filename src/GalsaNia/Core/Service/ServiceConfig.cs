@@ -76,9 +76,15 @@ namespace GalsaNia.Core.Service
 			#endregion
 
 
-			#region Start: sound
+			#region Start: sound, json, localisation, constants, user
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Sound.ISoundManager, GalsaNia.Quatatia.Modules.Sound.SoundManager>();
+			// One UserManager serves both user interfaces (the locator keeps one instance per class).
+			BindBuilt( locator, "GalsaNia.Core.WebServices.IJsonConverter", "JsonDotNetConverter" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Services.ILocalization", "GalsaNia.Quatatia.Services.Localization" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Services.IGameConstants", "GalsaNia.Quatatia.Services.GameConstants" );
+			BindBuilt( locator, "GalsaNia.Quatatia.User.IUserManager", "GalsaNia.Quatatia.User.UserManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.User.IUserLevelProvider", "GalsaNia.Quatatia.User.UserManager" );
 
 			#endregion
 
