@@ -14,9 +14,9 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
 	#region Editor Public Members
 
 	/// <summary>
-	/// Parent of the buttons; one copy of ButtonPrefab is added per NotificationButton.
+	/// Lays out the buttons; one copy of ButtonPrefab is added to it per NotificationButton.
 	/// </summary>
-	public GameObject ButtonGrid;
+	public UITable ButtonContainer;
 	public GameObject ButtonPrefab;
 
 	#endregion
@@ -33,11 +33,18 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
 
 	#endregion
 
-	#region Private Members
+	/// <summary>
+	/// The bound buttons, in order.
+	/// </summary>
+	protected List<NotificationButton> _buttons = new List<NotificationButton>();
 
-	private readonly List<NotificationButton> _buttons = new List<NotificationButton>();
-
-	#endregion
+	/// <summary>
+	/// The popup's data (set by Setup).
+	/// </summary>
+	protected T Data
+	{
+		get { return _data; }
+	}
 
 	#region Public Members
 
@@ -164,11 +171,12 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
 	}
 
 	/// <summary>
-	/// Adds a copy of ButtonPrefab under ButtonGrid and binds the button to it.
+	/// Adds a copy of ButtonPrefab to ButtonContainer and binds the button to it.
 	/// </summary>
 	protected virtual void AddButton(NotificationButton buttonInfo)
 	{
-		GameObject buttonObject = NGUITools.AddChild(ButtonGrid, ButtonPrefab);
+		GameObject buttonObject = NGUITools.AddChild(ButtonContainer.gameObject, ButtonPrefab);
+		ButtonContainer.repositionNow = true;
 		buttonObject.name = "Button" + _buttons.Count;
 		buttonInfo.Notification = this;
 		buttonInfo.Register(buttonObject.GetComponent<UIButton>());

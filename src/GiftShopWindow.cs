@@ -12,6 +12,7 @@ using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
 using Logger = GalsaNia.Core.Utils.Logger;
 using GalsaNia.Quatatia.Modules.Cards;
+using UnityEngine;
 
 /// <summary>
 /// Shop variant that sends selected cards as gifts to the friend from the window action.

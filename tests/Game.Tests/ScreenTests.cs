@@ -42,7 +42,7 @@ public class ScreenTests
 
 		// A placeholder button carries a UIPlayAnimation, which the click starts; NotificationButton
 		// runs the callback when it ends.
-		Player.Execute("click PopupManager/StandardNotification/ButtonGrid/Button0");
+		Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button0");
 		Assert.True(Player.RunUntil(() => closed.Count > 0, 2));
 
 		Assert.Equal(new[] { "Title" }, pressed);

@@ -1,4 +1,5 @@
 // Stand-in for NGUI's UITable: lays out its children in rows and columns sized by their widgets' bounds.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UITable : UIWidgetContainer
@@ -9,6 +10,12 @@ public class UITable : UIWidgetContainer
 	public UIGrid.Sorting sorting = UIGrid.Sorting.None;
 	public bool hideInactive = true;
 	public bool repositionNow;
+
+	/// <summary>The child transforms it lays out, in order.</summary>
+	public List<Transform> children
+	{
+		get { return UIGrid.GetChildList(transform, hideInactive, sorting); }
+	}
 
 	public void Reposition()
 	{

@@ -1,6 +1,7 @@
+using GalsaNia.Quatatia.Modules.Notifications;
 using UnityEngine;
 
-namespace GalsaNia.Quatatia.Modules.Notifications
+namespace GalsaNia.Quatatia.Modules.Cards.Scripts
 {
 	/// <summary>
 	/// Asks how many of a card to buy: the amount starts at one and goes up to what the balance pays
