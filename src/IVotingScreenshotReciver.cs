@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Takes a contest screenshot once the voting manager has loaded it (or found it in its cache).
+/// Receives a contest screenshot that the voting manager has downloaded.
 /// </summary>
 public interface IVotingScreenshotReciver
 {
