@@ -154,7 +154,7 @@ public class CalendarEventEntry : MonoBehaviour
         Color color;
         try
         {
-            if (this.EntryData.CurrentState == VOCalendarEntry.State.Expired)
+            if (this.EntryData.CurrentState == VOCalendarEntry.State.OpenableForPremium)
             {
                 ColorUtility.TryParseHtmlString(Loca.Get("calendar_event_" + this.baseCalendar.Calendar.Skin + "_expired_text_color"), out color);
             }

@@ -100,7 +100,7 @@ public class CalendarEventPopup : AbstractNotification<StandardNotificationData>
             return;
         }
 
-        if (selectedEntry.EntryData.CurrentState == VOCalendarEntry.State.Premium)
+        if (selectedEntry.EntryData.CurrentState == VOCalendarEntry.State.OpenableForPremium)
         {
             PriceDisplay.Price = selectedEntry.EntryData.OpenPrice;
 
@@ -169,7 +169,7 @@ public class CalendarEventPopup : AbstractNotification<StandardNotificationData>
     {
         var activeElements =
             entries.Count(
-                each => !each.Inactive && each.EntryData != null && (each.EntryData.CurrentOpenState == VOCalendarEntry.OpenState.New || each.EntryData.CurrentOpenState == VOCalendarEntry.OpenState.Closed));
+                each => !each.Inactive && each.EntryData != null && (each.EntryData.CurrentOpenState == VOCalendarEntry.OpenState.Openable || each.EntryData.CurrentOpenState == VOCalendarEntry.OpenState.Closed));
        
         if (activeElements > 0)
         {

@@ -7,6 +7,7 @@ using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Rewards;
+using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;
 

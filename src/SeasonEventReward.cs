@@ -2,6 +2,7 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Rewards;
+using GalsaNia.Quatatia.Services;
 using UnityEngine;
 
 /// <summary>

@@ -15,6 +15,11 @@ namespace GalsaNia.Quatatia.Modules.Cards
 
 		ICard GetCardByNameAndType(string cardName, CardType type);
 
+		/// <summary>
+		/// Every card of the catalogue.
+		/// </summary>
+		IEnumerable<ICard> GetCards();
+
 		IEnumerable<ICard> GetShopCards();
 
 		/// <summary>

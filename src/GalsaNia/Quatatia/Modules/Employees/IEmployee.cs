@@ -18,6 +18,11 @@ namespace GalsaNia.Quatatia.Modules.Employees
 
 		float Duration { get; }
 
+		/// <summary>
+		/// Duration in seconds.
+		/// </summary>
+		float DurationSeconds { get; }
+
 		IPrice Price { get; }
 
 		bool IsForFree { get; }

@@ -9,9 +9,9 @@ namespace GalsaNia.Quatatia.Modules.Employees.Messages
 	{
 		public EmployeeSlotChanged(object sender, IEmployeeSlot slot) : base(sender)
 		{
-			Slot = slot;
+			ChangedSlot = slot;
 		}
 
-		public IEmployeeSlot Slot { get; private set; }
+		public IEmployeeSlot ChangedSlot { get; private set; }
 	}
 }
