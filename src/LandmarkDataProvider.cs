@@ -282,7 +282,7 @@ public class LandmarkDataProvider : ParkObjectDataProvider<VOLandmarkTemplate, V
 					Amount = int.Parse(item.Value.ToString()),
 					GameCell = pinCell
 				});
-				ServiceLocator.Instance.GetService<IBalanceProvider>().UpdateBalance(new BalanceChange(int.Parse(item.Value.ToString())));
+				ServiceLocator.Instance.GetService<IBalanceProvider>().UpdateBalance(new BalanceChange(int.Parse(item.Value.ToString()), 0));
 				break;
 			case "randomcard":
 			{

@@ -262,7 +262,7 @@ namespace GalsaNia.Quatatia.Park
 			ICard card = _cards.GetCard(_template.card_id);
 			VOEnclosureObjectTemplate objectTemplate = _enclosureObjectFactory.GetTemplateByEnclosure(this, EnclosureObjectType.DRINKING);
 			
-			_bus.Publish(new Navigate(this, typeof(GalsaNia.Quatatia.Park.ShopWindow), NavigateAction.Show, WindowMode.RessourcesUsable, new ShopWindowAction() 
+			_bus.Publish(new Navigate(this, typeof(ShopWindow), NavigateAction.Show, WindowMode.RessourcesUsable, new ShopWindowAction() 
 			{ 
 				Filter = new CardFilter(CardType.Enclosure | CardType.Enclosure_Object, card.category),
 				CardId = objectTemplate != null ? objectTemplate.card_id : 0
@@ -274,7 +274,7 @@ namespace GalsaNia.Quatatia.Park
 			ICard card = _cards.GetCard(_template.card_id);
 			VOAttachementTemplate attachmentTemplate = _enclosureFactory.GetAttachmentTemplate(this);
 			
-			_bus.Publish(new Navigate(this, typeof(GalsaNia.Quatatia.Park.ShopWindow), NavigateAction.Show, WindowMode.RessourcesUsable, new ShopWindowAction() 
+			_bus.Publish(new Navigate(this, typeof(ShopWindow), NavigateAction.Show, WindowMode.RessourcesUsable, new ShopWindowAction() 
 			{ 
 				Filter = new CardFilter(CardType.Enclosure | CardType.Enclosure_Object | CardType.Enclosure_Attachment, card.category),
 				CardId = attachmentTemplate != null ? attachmentTemplate.card_id : 0
@@ -292,7 +292,7 @@ namespace GalsaNia.Quatatia.Park
 			if (animal != null) 
 				animalCardId = animal.CardId;
 			
-			_bus.Publish(new Navigate(this, typeof(GalsaNia.Quatatia.Park.ShopWindow), NavigateAction.Show, WindowMode.RessourcesUsable, new ShopWindowAction() 
+			_bus.Publish(new Navigate(this, typeof(ShopWindow), NavigateAction.Show, WindowMode.RessourcesUsable, new ShopWindowAction() 
 			{ 
 				Filter = new CardFilter(CardType.Animal, card.category),
 				CardId = animalCardId
