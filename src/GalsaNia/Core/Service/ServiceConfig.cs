@@ -72,6 +72,11 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IGameEntityFactory, GameEntityFactory>();
 			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
 			locator.Bind<IInfluenceMap, InfluenceMap>();
+			locator.Bind<GalsaNia.Core.Game.Input.IInputManager, GalsaNia.Core.Game.Input.InputManager>();
+			// Held out until the park cluster (ParkService, Bootstrap ...) compiles.
+			BindBuilt( locator, "GalsaNia.Quatatia.Park.IInstanceManager", "GalsaNia.Quatatia.Park.InstanceManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Park.IFactoryManager", "GalsaNia.Quatatia.Park.FactoryManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Park.IInitializableFactoryManager", "GalsaNia.Quatatia.Park.FactoryManager" );
 
 			#endregion
 
@@ -153,6 +158,10 @@ namespace GalsaNia.Core.Service
 		{
 			IManifestLoader manifestLoader = locator.GetService<IManifestLoader>();
 			manifestLoader.AddGraphLoader( locator.GetService<SpriteArrayRepository>() );
+			// Park: the game object definitions ("gameobject" nodes) and component definitions
+			// ("gamecomponent" nodes) of the park's objects.
+			manifestLoader.AddGraphLoader( locator.GetService<GalsaNia.Quatatia.Park.GameObjectDefinitionsLoader>() );
+			manifestLoader.AddGraphLoader( locator.GetService<GalsaNia.Quatatia.Park.GameComponentLoader>() );
 		}
 
 		#endregion
