@@ -15,6 +15,8 @@ namespace GalsaNia.Quatatia.Modules.Notifications
 		private string spritename;
 		protected UIButton _button;
 		public INotification Notification;
+
+		public NotificationDelegate Callback { get { return _onClick; } set { _onClick = value; } }
 		
 		public NotificationButton(string label = null, NotificationDelegate handler = null, string spriteName="")
 		{

@@ -18,5 +18,9 @@ namespace GalsaNia.Quatatia.Modules.Notifications
             this.Buttons = buttons;
             this.Data = data;
         }
+
+        public NotificationConfig(Type type, NotificationButton button, INotificationData data) : this(type, new[] { button }, data)
+        {
+        }
     }
 }
