@@ -53,7 +53,7 @@ namespace GalsaNia.Quatatia.Payment
 		{
 		}
 
-		public BalanceChange(int balanceDefault, int balancePremium)
+		public BalanceChange(int balanceDefault, int balancePremium = 0)
 		{
 			_balances = new Dictionary<Currency, int>();
 			UpdateBalanceChange(Currency.Default, balanceDefault);

@@ -16,7 +16,7 @@ namespace GalsaNia.Quatatia.Payment
         {
         }
 
-        public VOPrice(int id, int price, Currency currency, int minLevel, int normalized, string identifier = "")
+        public VOPrice(int id, int price, Currency currency, int minLevel, int normalized = 0, string identifier = "")
         {
             Id        = id;
             Price     = price;

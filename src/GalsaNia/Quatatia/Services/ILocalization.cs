@@ -7,7 +7,7 @@ namespace GalsaNia.Quatatia.Services
 	/// <summary>
 	/// The translation table of the game: loaded from the server by language, read by key.
 	/// </summary>
-	public interface ILocalization
+	public interface ILocalization : GalsaNia.Core.Application.IInitializable
 	{
 		#region Methods
 

@@ -12,7 +12,7 @@ namespace GalsaNia.Quatatia.Modules.Cards
         /// <summary>
         /// Looks up the "&lt;name&gt;_card" picture for the card.
         /// </summary>
-        public static SetAnimationFrame GetCardImageSprite(ICard card)
+        public static SetAnimationFrame GetCardImageSprite(this ICard card)
         {
             string suffix = "_card";
             return GetSprite(card, suffix);

@@ -15,6 +15,11 @@ namespace GalsaNia.Quatatia.Modules.Cards
 
 		ICard GetCardByNameAndType(string cardName, CardType type);
 
+		/// <summary>
+		/// The whole catalog.
+		/// </summary>
+		IEnumerable<ICard> GetCards();
+
 		IEnumerable<ICard> GetShopCards();
 
 		/// <summary>

@@ -46,6 +46,14 @@ namespace GalsaNia.Quatatia.Modules.Cards
 			}
 		}
 
+		/// <summary>
+		/// The player holds the card or has an object of it in the park.
+		/// </summary>
+		public bool IsCollected
+		{
+			get { return Card != null && (Card.Count > 0 || InPark); }
+		}
+
 		#endregion
 	}
 }

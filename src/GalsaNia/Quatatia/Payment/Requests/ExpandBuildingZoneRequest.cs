@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia;
-using GalsaNia.Quatatia.AnimalScreen.MainWindow.FeedUI.Helper;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Park;
@@ -8,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Utils;
-using ProgressBar = GalsaNia.Quatatia.Modules.ProgressBar.ProgressBar;
 
 namespace GalsaNia.Quatatia.Payment.Requests
 {
