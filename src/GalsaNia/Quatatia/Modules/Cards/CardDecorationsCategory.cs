@@ -1,9 +1,11 @@
+using System;
+
 namespace GalsaNia.Quatatia.Modules.Cards
 {
 	/// <summary>
-	/// The category enum of decoration cards (CardUtils.GetCategoryOfCardType returns its type); nothing in
-	/// the game names a member yet.
+	/// Category bits of decoration cards; the values come from the server's catalog.
 	/// </summary>
+	[Flags]
 	public enum CardDecorationsCategory
 	{
 	}
