@@ -1,4 +1,5 @@
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Utils;
 using GalsaNia.Quatatia.Modules.Cards;
