@@ -81,7 +81,7 @@ public class ScreenshotRatingPopup : AbstractNotification<ScreenshotRatingData>,
 
     public void OnRandomScreenshot()
     {
-        manager.GetRandomScreenshot(playSound: false);
+        manager.GetRandomScreenshot(openPopup: false);
     }
 
     public void OnShare()
