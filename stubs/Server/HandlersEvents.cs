@@ -52,12 +52,33 @@ namespace GameServerStub
 				return new JObject { ["data"] = new JObject { ["card"] = data, ["event"] = ev }, ["balance"] = St.Balance(c.Me) };
 			});
 			_s.Register(E, "getShopDayEvent", c => St.Game["shop_day_event"]);
-			_s.Register(E, "redeemReward", c => new JObject { ["result"] = false, ["balance"] = St.Balance(c.Me) });
+			// Exchanges event currency for the reward of that target: the event after redeeming, or null when
+			// the progress is short or no reward has that target.
+			_s.Register(E, "redeemReward", c =>
+			{
+				var ev = St.Game["seasonal_events"].FirstOrDefault(x => (int)x["id"] == c.Int(0));
+				var reward = ev?["Rewards"]?.FirstOrDefault(r => (int)r["Target"] == c.Int(1));
+				if (reward == null || (int)ev["progress"] < c.Int(1))
+					return JValue.CreateNull();
+				ev["progress"] = (int)ev["progress"] - c.Int(1);
+				Grant(c.Me, (string)reward["Reward"]);
+				return ev;
+			});
 			_s.Register(E, "getCalendarEvents", c => St.Game["calendar_events"]);
 			_s.Register(E, "openCalendarEntry", c =>
 			{
 				var calendar = St.Game["calendar_events"].FirstOrDefault(x => x["Entries"].Any(en => (int)en["Id"] == c.Int(0)));
-				var answer = PaymentHandler.Answer(St, c.Me, calendar == null ? "Invalid" : null);
+				var entry = calendar?["Entries"].First(en => (int)en["Id"] == c.Int(0));
+				string failure = entry == null || (string)entry["Status"] == "opened" ? "Invalid" : null;
+				// A door opened with its price (a missed day) costs the open price.
+				if (failure == null && c.P(1)?.Type == JTokenType.Boolean && (bool)c.P(1) && entry["open_price"] is JObject price)
+					failure = St.Pay(c.Me, ((string)price["Currency"] ?? "premium").ToLowerInvariant(), (int)price["Price"]);
+				if (failure == null)
+				{
+					entry["Status"] = "opened";
+					Grant(c.Me, (string)entry["Content"]["Reward"]);
+				}
+				var answer = PaymentHandler.Answer(St, c.Me, failure);
 				answer["Data"] = new JObject { ["calendar"] = calendar ?? new JObject { ["Id"] = 0, ["Entries"] = new JArray() } };
 				return answer;
 			});
@@ -127,6 +148,19 @@ namespace GameServerStub
 				["date"] = shot["date"], ["voted"] = shot["voters"].Any(v => (int)v == c.User?.Id),
 				["imageData"] = url + ".png", ["thumbnailData"] = url + "_thumb.png", ["shareUrl"] = url + ".png",
 			};
+		}
+
+		/// <summary>Grants a season or calendar reward "type:value": a card, money or premium (boosters live with the Booster handler).</summary>
+		private void Grant(User u, string reward)
+		{
+			var parts = reward.Split(':');
+			int value = int.Parse(parts[1]);
+			if (parts[0] == "card")
+				St.AddCards(u, value, 1);
+			else if (parts[0] == "money")
+				u.Money += value;
+			else if (parts[0] == "premium")
+				u.Premium += value;
 		}
 	}
 }
