@@ -4,6 +4,7 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Statistics.DataTransfer;
 using GalsaNia.Quatatia.Modules.Statistics.Messages;
 using GalsaNia.Quatatia.Modules.Tasks;
+using GalsaNia.Quatatia.Modules.Tasks.Messages;
 using GalsaNia.Quatatia.Modules.Tasks.Progress;
 using GalsaNia.Quatatia.Modules.Tasks.Trigger;
 using GalsaNia.Quatatia.User;
@@ -69,13 +70,16 @@ namespace GalsaNia.Quatatia.Modules.Statistics
 		}
 
 		/// <summary>
-		/// The first stat registered for a task type wins.
+		/// The first stat registered for a task type wins. A new task type is announced (the jobs
+		/// add theirs when their park objects load, after the tasks may have been read), so that
+		/// tasks of that type waiting for a handler start.
 		/// </summary>
 		public void AddTaskStat(ITaskStat stat)
 		{
 			if (!_taskStats.ContainsKey(stat.TaskType))
 			{
 				_taskStats.Add(stat.TaskType, stat);
+				_bus.Publish(new RegisterTaskHandlerMessage(this));
 			}
 		}
 

@@ -5,6 +5,7 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.StoryTasks.DataTransfer;
 using GalsaNia.Quatatia.Modules.Tasks;
+using GalsaNia.Quatatia.Modules.Tasks.Messages;
 using GalsaNia.Quatatia.Payment;
 
 namespace GalsaNia.Quatatia.Modules.StoryTasks
@@ -28,6 +29,7 @@ namespace GalsaNia.Quatatia.Modules.StoryTasks
 			_factory = factory;
 			_service.getStoryTasksInfo.OnComplete += OnStoryTasksReceived;
 			_service.finishStoryTask.OnComplete += OnStoryTaskFinished;
+			bus.Subscribe<RegisterTaskHandlerMessage>(OnTaskHandlerRegistered);
 		}
 
 		public IEnumerable<VOStoryTask> Tasks
@@ -63,8 +65,22 @@ namespace GalsaNia.Quatatia.Modules.StoryTasks
 		{
 			ClearTasks();
 			_storyTasks = response == null || response.Tasks == null ? new List<VOStoryTask>() : response.Tasks;
+			StartTasks();
+			IsInitializedSelf = true;
+		}
+
+		/// <summary>
+		/// Starts the story tasks not running yet (also when a handler came or learnt new task
+		/// types after the story tasks were read).
+		/// </summary>
+		private void StartTasks()
+		{
 			foreach (VOStoryTask storyTask in _storyTasks.ToArray())
 			{
+				if (_tasks.ContainsKey(storyTask.Id) || _finishing.Contains(storyTask.Id))
+				{
+					continue;
+				}
 				ITask task = _factory.CreateTask(storyTask.Action, storyTask.Count, storyTask.Progress, storyTask.Target);
 				if (task != null)
 				{
@@ -73,7 +89,11 @@ namespace GalsaNia.Quatatia.Modules.StoryTasks
 					OnTaskChanged(storyTask, task);
 				}
 			}
-			IsInitializedSelf = true;
+		}
+
+		private void OnTaskHandlerRegistered(RegisterTaskHandlerMessage message)
+		{
+			StartTasks();
 		}
 
 		private void OnTaskChanged(VOStoryTask storyTask, ITask task)

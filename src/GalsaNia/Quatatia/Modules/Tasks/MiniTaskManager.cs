@@ -5,6 +5,7 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Rewards.Messages;
 using GalsaNia.Quatatia.Modules.Tasks.DataTransfer;
+using GalsaNia.Quatatia.Modules.Tasks.Messages;
 using GalsaNia.Quatatia.Payment;
 
 namespace GalsaNia.Quatatia.Modules.Tasks
@@ -39,6 +40,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 			_service.getUserTasksAndProgress.OnComplete += OnUserTasksReceived;
 			_service.finishTask.OnComplete += OnTaskFinished;
 			bus.Subscribe<UserTaskGeneratedMessage>(OnUserTaskGenerated);
+			bus.Subscribe<RegisterTaskHandlerMessage>(OnTaskHandlerRegistered);
 		}
 
 		#endregion
@@ -142,6 +144,24 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 				StartTask(userTask);
 			}
 			IsInitializedSelf = true;
+		}
+
+		/// <summary>
+		/// A handler came or learnt new task types: the tasks no handler knew yet start now.
+		/// </summary>
+		private void OnTaskHandlerRegistered(RegisterTaskHandlerMessage message)
+		{
+			if (_catalog == null || _userTasks == null)
+			{
+				return;
+			}
+			foreach (UserTaskAndProgress userTask in _userTasks.ToArray())
+			{
+				if (!_tasks.ContainsKey(userTask.Id) && !_finishing.Contains(userTask.Id))
+				{
+					StartTask(userTask);
+				}
+			}
 		}
 
 		private void StartTask(UserTaskAndProgress userTask)
