@@ -5,7 +5,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Modules.Notifications.Types;
 using GalsaNia.Quatatia.Modules.Rewards;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
@@ -101,7 +100,7 @@ public class CalendarEventPopup : AbstractNotification<StandardNotificationData>
             return;
         }
 
-        if (selectedEntry.EntryData.CurrentState == VOCalendarEntry.State.Premium)
+        if (selectedEntry.EntryData.CurrentState == VOCalendarEntry.State.OpenableForPremium)
         {
             PriceDisplay.Price = selectedEntry.EntryData.OpenPrice;
 
@@ -170,7 +169,7 @@ public class CalendarEventPopup : AbstractNotification<StandardNotificationData>
     {
         var activeElements =
             entries.Count(
-                each => !each.Inactive && each.EntryData != null && (each.EntryData.CurrentOpenState == VOCalendarEntry.OpenState.New || each.EntryData.CurrentOpenState == VOCalendarEntry.OpenState.Closed));
+                each => !each.Inactive && each.EntryData != null && (each.EntryData.CurrentOpenState == VOCalendarEntry.OpenState.Openable || each.EntryData.CurrentOpenState == VOCalendarEntry.OpenState.Closed));
        
         if (activeElements > 0)
         {

@@ -4,10 +4,11 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Cards;
+using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Rewards;
-using GalsaNia.Quatatia.Modules.Windows.Messages;
+using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;
 

@@ -8,7 +8,6 @@ using GalsaNia.Core.DataBinding;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Audio;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Cards.Messages;
@@ -27,7 +26,6 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Messages;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.Will;
 
 using UnityEngine;
 

@@ -76,9 +76,15 @@ namespace GalsaNia.Core.Service
 			#endregion
 
 
-			#region Start: sound
+			#region Start: sound, json, localisation, constants, user
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Sound.ISoundManager, GalsaNia.Quatatia.Modules.Sound.SoundManager>();
+			// One UserManager serves both user interfaces (the locator keeps one instance per class).
+			BindBuilt( locator, "GalsaNia.Core.WebServices.IJsonConverter", "JsonDotNetConverter" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Services.ILocalization", "GalsaNia.Quatatia.Services.Localization" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Services.IGameConstants", "GalsaNia.Quatatia.Services.GameConstants" );
+			BindBuilt( locator, "GalsaNia.Quatatia.User.IUserManager", "GalsaNia.Quatatia.User.UserManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.User.IUserLevelProvider", "GalsaNia.Quatatia.User.UserManager" );
 
 			#endregion
 
@@ -86,6 +92,10 @@ namespace GalsaNia.Core.Service
 			#region Levels, rewards and settings
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Rewards.IRewardManager", "GalsaNia.Quatatia.Modules.Rewards.RewardManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Breeding.IBreedingManager", "GalsaNia.Quatatia.Modules.Breeding.BreedingManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.CardParts.ICardPartManager", "GalsaNia.Quatatia.Modules.CardParts.CardPartManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Employees.IEmployeeManager", "GalsaNia.Quatatia.Modules.Employees.EmployeeManager" );
 
 			#endregion
 
