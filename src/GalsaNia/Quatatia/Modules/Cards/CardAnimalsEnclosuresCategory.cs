@@ -1,9 +1,13 @@
+using System;
+
 namespace GalsaNia.Quatatia.Modules.Cards
 {
 	/// <summary>
-	/// The category enum of animal, enclosure and other non-decoration cards (CardUtils.GetCategoryOfCardType returns its type); nothing in
-	/// the game names a member yet.
+	/// Category bits of every card type but decorations (a card's category, e.g. the enclosure
+	/// kinds 1 to 64 of CardUtils.GetDefaultEnclosureCategoryForAnimal); the values come from the
+	/// server's catalog.
 	/// </summary>
+	[Flags]
 	public enum CardAnimalsEnclosuresCategory
 	{
 	}
