@@ -16,7 +16,7 @@ namespace GalsaNia.Quatatia.Modules.Cards
 		ICard GetCardByNameAndType(string cardName, CardType type);
 
 		/// <summary>
-		/// Every card of the catalogue.
+		/// The whole catalog.
 		/// </summary>
 		IEnumerable<ICard> GetCards();
 
