@@ -3,6 +3,7 @@ namespace GalsaNia.Quatatia.Modules.Employees.Scripts
     using System.Linq;
 
     using GalsaNia.Core.DataBinding;
+    using GalsaNia.Core.Messages;
     using GalsaNia.Quatatia.Helper;
     using GalsaNia.Quatatia.Modules.Cards;
     using GalsaNia.Quatatia.Modules.Employees.Messages;
