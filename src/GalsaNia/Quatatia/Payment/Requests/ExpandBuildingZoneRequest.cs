@@ -52,7 +52,7 @@ namespace GalsaNia.Quatatia.Payment.Requests
             }
             ShowConfirmationPopup(Loca.Get("purchase_expand_building_zone_title"),
                    buyExtensionKey,
-                   "park_extend", buttons.ToArray(),null);
+                   "park_extend", buttons.ToArray(), (NotificationButton.NotificationDelegate)null);
         }
 
         protected override void ValidatePrice()
