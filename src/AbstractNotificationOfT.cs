@@ -25,13 +25,6 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
 
 	protected T _data;
 
-	/// <summary>
-	/// The data the popup was set up with.
-	/// </summary>
-	protected T Data
-	{
-		get { return _data; }
-	}
 	protected NotificationDelegate _onClose;
 
 	/// <summary>
