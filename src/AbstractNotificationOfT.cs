@@ -24,7 +24,6 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
 	#region Protected Members
 
 	protected T _data;
-
 	protected NotificationDelegate _onClose;
 
 	/// <summary>
