@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Rewards;
-using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;
 
