@@ -73,10 +73,9 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
 			locator.Bind<IInfluenceMap, InfluenceMap>();
 			locator.Bind<GalsaNia.Core.Game.Input.IInputManager, GalsaNia.Core.Game.Input.InputManager>();
-			// Held out until the park cluster (ParkService, Bootstrap ...) compiles.
-			BindBuilt( locator, "GalsaNia.Quatatia.Park.IInstanceManager", "GalsaNia.Quatatia.Park.InstanceManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Park.IFactoryManager", "GalsaNia.Quatatia.Park.FactoryManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Park.IInitializableFactoryManager", "GalsaNia.Quatatia.Park.FactoryManager" );
+			locator.Bind<GalsaNia.Quatatia.Park.IInstanceManager, GalsaNia.Quatatia.Park.InstanceManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IFactoryManager, GalsaNia.Quatatia.Park.FactoryManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IInitializableFactoryManager, GalsaNia.Quatatia.Park.FactoryManager>();
 
 			#endregion
 
