@@ -72,13 +72,23 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IGameEntityFactory, GameEntityFactory>();
 			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
 			locator.Bind<IInfluenceMap, InfluenceMap>();
+			locator.Bind<GalsaNia.Core.Game.Input.IInputManager, GalsaNia.Core.Game.Input.InputManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IInstanceManager, GalsaNia.Quatatia.Park.InstanceManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IFactoryManager, GalsaNia.Quatatia.Park.FactoryManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IInitializableFactoryManager, GalsaNia.Quatatia.Park.FactoryManager>();
 
 			#endregion
 
 
-			#region Start: sound
+			#region Start: sound, json, localisation, constants, user
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Sound.ISoundManager, GalsaNia.Quatatia.Modules.Sound.SoundManager>();
+			// One UserManager serves both user interfaces (the locator keeps one instance per class).
+			BindBuilt( locator, "GalsaNia.Core.WebServices.IJsonConverter", "JsonDotNetConverter" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Services.ILocalization", "GalsaNia.Quatatia.Services.Localization" );
+			BindBuilt( locator, "GalsaNia.Quatatia.Services.IGameConstants", "GalsaNia.Quatatia.Services.GameConstants" );
+			BindBuilt( locator, "GalsaNia.Quatatia.User.IUserManager", "GalsaNia.Quatatia.User.UserManager" );
+			BindBuilt( locator, "GalsaNia.Quatatia.User.IUserLevelProvider", "GalsaNia.Quatatia.User.UserManager" );
 
 			#endregion
 
@@ -147,6 +157,10 @@ namespace GalsaNia.Core.Service
 		{
 			IManifestLoader manifestLoader = locator.GetService<IManifestLoader>();
 			manifestLoader.AddGraphLoader( locator.GetService<SpriteArrayRepository>() );
+			// Park: the game object definitions ("gameobject" nodes) and component definitions
+			// ("gamecomponent" nodes) of the park's objects.
+			manifestLoader.AddGraphLoader( locator.GetService<GalsaNia.Quatatia.Park.GameObjectDefinitionsLoader>() );
+			manifestLoader.AddGraphLoader( locator.GetService<GalsaNia.Quatatia.Park.GameComponentLoader>() );
 		}
 
 		#endregion
