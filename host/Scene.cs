@@ -41,6 +41,7 @@ namespace GameHost
 			go.AddComponent<ResourcesResourceLoader>();
 			go.AddComponent<AllResourcesResourceLoader>();
 			go.AddComponent<NotificationModule>();
+			go.AddComponent<DBCache>();
 			var bootstrap = go.AddComponent<Bootstrap>();
 			bootstrap.NguiCamera = camera;
 			bootstrap.SoundEffectSource = sounds;
@@ -57,7 +58,12 @@ namespace GameHost
 			hud.transform.parent = uiRoot.transform;
 			// The side column finds its buttons among its children.
 			Transform column = Hud<ScrollButtonBehaviour>( hud.transform, "ScrollButtons" ).transform;
-			Hud<MenuButtons>( hud.transform, "MenuButtons" );
+			// MenuButtons waits for the trade window; it joins the HUD as soon as it is built.
+			System.Type menuButtons = typeof( Bootstrap ).Assembly.GetType( "MenuButtons" );
+			if ( menuButtons != null )
+			{
+				Hud<Component>( hud.transform, "MenuButtons", menuButtons );
+			}
 			Hud<BalanceWidget>( hud.transform, "BalanceWidget" );
 			Hud<VisitorCountLabel>( hud.transform, "VisitorCountLabel" );
 			Hud<BargainButton>( column, "BargainButton" );
@@ -100,12 +106,12 @@ namespace GameHost
 			return go.AddComponent<T>();
 		}
 
-		static T Hud<T>( Transform parent, string name ) where T : Component
+		static T Hud<T>( Transform parent, string name, System.Type type = null ) where T : Component
 		{
 			var go = Object.Instantiate( GameObject.CreatePlaceholder( name ) );
 			go.name = name;
 			go.transform.parent = parent;
-			return go.AddComponent<T>();
+			return type == null ? go.AddComponent<T>() : (T)go.AddComponent( type );
 		}
 	}
 }

@@ -80,11 +80,15 @@ namespace GalsaNia.Core.Service
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Sound.ISoundManager, GalsaNia.Quatatia.Modules.Sound.SoundManager>();
 			// One UserManager serves both user interfaces (the locator keeps one instance per class).
-			BindBuilt( locator, "GalsaNia.Core.WebServices.IJsonConverter", "JsonDotNetConverter" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Services.ILocalization", "GalsaNia.Quatatia.Services.Localization" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Services.IGameConstants", "GalsaNia.Quatatia.Services.GameConstants" );
-			BindBuilt( locator, "GalsaNia.Quatatia.User.IUserManager", "GalsaNia.Quatatia.User.UserManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.User.IUserLevelProvider", "GalsaNia.Quatatia.User.UserManager" );
+			locator.Bind<IJsonConverter, JsonDotNetConverter>();
+			locator.Bind<GalsaNia.Quatatia.Services.ILocalization, GalsaNia.Quatatia.Services.Localization>();
+			locator.Bind<GalsaNia.Quatatia.Services.IGameConstants, GalsaNia.Quatatia.Services.GameConstants>();
+			locator.Bind<GalsaNia.Quatatia.User.IUserManager, GalsaNia.Quatatia.User.UserManager>();
+			locator.Bind<GalsaNia.Quatatia.User.IUserLevelProvider, GalsaNia.Quatatia.User.UserManager>();
+			// Services that Bootstrap.Create() asks for and no area has bound yet.
+			locator.Bind<GalsaNia.Quatatia.Park.IInstanceManager, GalsaNia.Quatatia.Park.InstanceManager>();
+			locator.Bind<GalsaNia.Core.Game.Input.IInputManager, GalsaNia.Core.Game.Input.InputManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Notifications.IBackendNotificationManager, GalsaNia.Quatatia.Modules.Notifications.BackendNotificationManager>();
 
 			#endregion
 
