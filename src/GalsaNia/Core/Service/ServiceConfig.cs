@@ -72,6 +72,10 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IGameEntityFactory, GameEntityFactory>();
 			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
 			locator.Bind<IInfluenceMap, InfluenceMap>();
+			locator.Bind<GalsaNia.Core.Game.Input.IInputManager, GalsaNia.Core.Game.Input.InputManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IInstanceManager, GalsaNia.Quatatia.Park.InstanceManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IFactoryManager, GalsaNia.Quatatia.Park.FactoryManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IInitializableFactoryManager, GalsaNia.Quatatia.Park.FactoryManager>();
 
 			#endregion
 
@@ -157,6 +161,10 @@ namespace GalsaNia.Core.Service
 		{
 			IManifestLoader manifestLoader = locator.GetService<IManifestLoader>();
 			manifestLoader.AddGraphLoader( locator.GetService<SpriteArrayRepository>() );
+			// Park: the game object definitions ("gameobject" nodes) and component definitions
+			// ("gamecomponent" nodes) of the park's objects.
+			manifestLoader.AddGraphLoader( locator.GetService<GalsaNia.Quatatia.Park.GameObjectDefinitionsLoader>() );
+			manifestLoader.AddGraphLoader( locator.GetService<GalsaNia.Quatatia.Park.GameComponentLoader>() );
 		}
 
 		#endregion
