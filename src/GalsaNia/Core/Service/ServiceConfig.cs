@@ -90,8 +90,6 @@ namespace GalsaNia.Core.Service
 			locator.Bind<GalsaNia.Quatatia.User.IUserManager, GalsaNia.Quatatia.User.UserManager>();
 			locator.Bind<GalsaNia.Quatatia.User.IUserLevelProvider, GalsaNia.Quatatia.User.UserManager>();
 			// Services that Bootstrap.Create() asks for and no area has bound yet.
-			locator.Bind<GalsaNia.Quatatia.Park.IInstanceManager, GalsaNia.Quatatia.Park.InstanceManager>();
-			locator.Bind<GalsaNia.Core.Game.Input.IInputManager, GalsaNia.Core.Game.Input.InputManager>();
 			locator.Bind<GalsaNia.Quatatia.Modules.Notifications.IBackendNotificationManager, GalsaNia.Quatatia.Modules.Notifications.BackendNotificationManager>();
 
 			#endregion
