@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GalsaNia.Quatatia.Modules.Rewards;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using Newtonsoft.Json;
 
@@ -15,6 +16,12 @@ namespace GalsaNia.Quatatia.User
 		public int XpGranted { get; set; }
 
 		public bool LevelUp { get; set; }
+
+		/// <summary>
+		/// Rewards of the level-up (cards, boosters, money ...).
+		/// </summary>
+		[JsonProperty(ItemConverterType = typeof(RewardConverter))]
+		public List<VOReward> Rewards { get; set; }
 
 		public List<int> NewStoryTasks { get; set; }
 
