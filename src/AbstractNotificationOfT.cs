@@ -38,6 +38,14 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
 	/// </summary>
 	protected List<NotificationButton> _buttons = new List<NotificationButton>();
 
+	/// <summary>
+	/// The popup's data (set by Setup).
+	/// </summary>
+	protected T Data
+	{
+		get { return _data; }
+	}
+
 	#region Public Members
 
 	public PopupManager Manager { get; set; }
