@@ -120,14 +120,13 @@ namespace GalsaNia.Core.Service
 
 			locator.Bind<ITaskFactory, TaskFactory>();
 
-			// By name until the managers compile (they wait for the remote-call classes); then plain binds.
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Statistics.IStatistics", "GalsaNia.Quatatia.Modules.Statistics.Statistics" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Statistics.IStatActionProvider", "GalsaNia.Quatatia.Modules.Statistics.StatActionProvider" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Tasks.IMiniTaskManager", "GalsaNia.Quatatia.Modules.Tasks.MiniTaskManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.StoryTasks.IStoryTaskManager", "GalsaNia.Quatatia.Modules.StoryTasks.StoryTaskManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Achievements.IAchievementManager", "GalsaNia.Quatatia.Modules.Achievements.AchievementManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Tutorial.ITutorialManager", "GalsaNia.Quatatia.Modules.Tutorial.TutorialManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Booster.IBoosterManager", "GalsaNia.Quatatia.Modules.Booster.BoosterManager" );
+			locator.Bind<GalsaNia.Quatatia.Modules.Statistics.IStatistics, GalsaNia.Quatatia.Modules.Statistics.Statistics>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Statistics.IStatActionProvider, GalsaNia.Quatatia.Modules.Statistics.StatActionProvider>();
+			locator.Bind<IMiniTaskManager, MiniTaskManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.StoryTasks.IStoryTaskManager, GalsaNia.Quatatia.Modules.StoryTasks.StoryTaskManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Achievements.IAchievementManager, GalsaNia.Quatatia.Modules.Achievements.AchievementManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Tutorial.ITutorialManager, GalsaNia.Quatatia.Modules.Tutorial.TutorialManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Booster.IBoosterManager, GalsaNia.Quatatia.Modules.Booster.BoosterManager>();
 
 			#endregion
 
