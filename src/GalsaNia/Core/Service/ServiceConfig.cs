@@ -129,8 +129,8 @@ namespace GalsaNia.Core.Service
 
 			#region Social (friends, ignore list, trade)
 
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Friends.IFriendsManager", "GalsaNia.Quatatia.Modules.Friends.FriendsManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Trade.ITradeManager`1", "GalsaNia.Quatatia.Modules.Trade.CardPartTradeManager", "GalsaNia.Quatatia.Modules.Cards.ICard" );
+			locator.Bind<GalsaNia.Quatatia.Modules.Friends.IFriendsManager, GalsaNia.Quatatia.Modules.Friends.FriendsManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Trade.ITradeManager<GalsaNia.Quatatia.Modules.Cards.ICard>, GalsaNia.Quatatia.Modules.Trade.CardPartTradeManager>();
 
 			#endregion
 
