@@ -49,12 +49,14 @@ namespace GalsaNia.Quatatia.Park
 		#region Public Methods
 
 		/// <summary>
-		/// A new tile chunk of the enclosure's area, to build the fence from (it is used up).
+		/// A new tile chunk of the enclosure's area, to build the fence from (it is used up). Its
+		/// tiles are relative to the enclosure's anchor (LocalCells), since the fence sections are
+		/// placed under the enclosure's game object.
 		/// </summary>
 		public TileChunk GetChunk()
 		{
 			var occupied = Occupied;
-			return occupied.Count == 0 ? null : new TileChunk(occupied);
+			return occupied.Count == 0 ? null : new TileChunk(Owner.Spatial.LocalCells);
 		}
 
 		#endregion
