@@ -1,12 +1,14 @@
 namespace GalsaNia.Quatatia.Modules.Notifications
 {
 	/// <summary>
-	/// Type ids of backend notifications whose handlers register by name. The number of the voting
-	/// reward is this client's choice (no other type uses it); the server stand-in sends it for the
-	/// rewards of a finished voting round.
+	/// Type ids of server notifications, as the voting manager registers them. The ids are this
+	/// client's and the server stand-in's choice (see BackendNotificationTemplate).
 	/// </summary>
 	public enum BackendNotificationTypes
 	{
-		NOTIFICATION_VOTING_REWARD = 450
+		/// <summary>
+		/// The player's reward of a finished voting round.
+		/// </summary>
+		NOTIFICATION_VOTING_REWARD = 160
 	}
 }
