@@ -17,6 +17,10 @@ namespace GalsaNia.Quatatia.User
 
 		public bool LevelUp { get; set; }
 
+		/// <summary>
+		/// Rewards of the level-up (cards, boosters, money ...).
+		/// </summary>
+		[JsonProperty(ItemConverterType = typeof(RewardConverter))]
 		public List<VOReward> Rewards { get; set; }
 
 		public List<int> NewStoryTasks { get; set; }
