@@ -144,9 +144,9 @@ namespace GalsaNia.Core.Service
 			#region Cards and payment
 
 			// One PaymentManager serves both interfaces (the locator keeps one instance per class).
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Cards.ICardManager", "GalsaNia.Quatatia.Modules.Cards.CardManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Payment.IPaymentManager", "GalsaNia.Quatatia.Payment.PaymentManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Payment.IBalanceProvider", "GalsaNia.Quatatia.Payment.PaymentManager" );
+			locator.Bind<GalsaNia.Quatatia.Modules.Cards.ICardManager, GalsaNia.Quatatia.Modules.Cards.CardManager>();
+			locator.Bind<GalsaNia.Quatatia.Payment.IPaymentManager, GalsaNia.Quatatia.Payment.PaymentManager>();
+			locator.Bind<GalsaNia.Quatatia.Payment.IBalanceProvider, GalsaNia.Quatatia.Payment.PaymentManager>();
 
 			#endregion
 		}
