@@ -2,8 +2,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications
 {
 	/// <summary>
 	/// Type ids of backend notifications whose handlers register by name. The number of the voting
-	/// reward is this client's choice (no other type uses it); the server stand-in sends it for the
-	/// rewards of a finished voting round.
+	/// reward (the rewards of a finished voting round) is this client's choice; no other type uses it.
 	/// </summary>
 	public enum BackendNotificationTypes
 	{
