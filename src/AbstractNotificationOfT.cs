@@ -24,14 +24,6 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
 	#region Protected Members
 
 	protected T _data;
-
-	/// <summary>
-	/// The data the popup was set up with.
-	/// </summary>
-	protected T Data
-	{
-		get { return _data; }
-	}
 	protected NotificationDelegate _onClose;
 
 	/// <summary>
@@ -45,6 +37,14 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
 	/// The bound buttons, in order.
 	/// </summary>
 	protected List<NotificationButton> _buttons = new List<NotificationButton>();
+
+	/// <summary>
+	/// The popup's data (set by Setup).
+	/// </summary>
+	protected T Data
+	{
+		get { return _data; }
+	}
 
 	#region Public Members
 

@@ -1,17 +1,14 @@
 namespace GalsaNia.Quatatia.Helper
 {
 	/// <summary>
-	/// Small checks shared by the views.
+	/// Null checks that also treat a destroyed engine object as null.
 	/// </summary>
 	public static class HelperExtensions
 	{
-		/// <summary>
-		/// True for null, and for an engine object that has been destroyed.
-		/// </summary>
-		public static bool IsNull( object value )
+		public static bool IsNull(object value)
 		{
-			UnityEngine.Object engineObject = value as UnityEngine.Object;
-			return value == null || ( engineObject != null && engineObject == null );
+			var engineObject = value as UnityEngine.Object;
+			return value == null || (engineObject is UnityEngine.Object && engineObject == null);
 		}
 	}
 }
