@@ -72,6 +72,10 @@ namespace GalsaNia.Core.Service
 			locator.Bind<IGameEntityFactory, GameEntityFactory>();
 			locator.Bind<IJobProviderRegistry, JobProviderRegistry>();
 			locator.Bind<IInfluenceMap, InfluenceMap>();
+			locator.Bind<GalsaNia.Core.Game.Input.IInputManager, GalsaNia.Core.Game.Input.InputManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IInstanceManager, GalsaNia.Quatatia.Park.InstanceManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IFactoryManager, GalsaNia.Quatatia.Park.FactoryManager>();
+			locator.Bind<GalsaNia.Quatatia.Park.IInitializableFactoryManager, GalsaNia.Quatatia.Park.FactoryManager>();
 
 			#endregion
 
@@ -80,11 +84,13 @@ namespace GalsaNia.Core.Service
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Sound.ISoundManager, GalsaNia.Quatatia.Modules.Sound.SoundManager>();
 			// One UserManager serves both user interfaces (the locator keeps one instance per class).
-			BindBuilt( locator, "GalsaNia.Core.WebServices.IJsonConverter", "JsonDotNetConverter" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Services.ILocalization", "GalsaNia.Quatatia.Services.Localization" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Services.IGameConstants", "GalsaNia.Quatatia.Services.GameConstants" );
-			BindBuilt( locator, "GalsaNia.Quatatia.User.IUserManager", "GalsaNia.Quatatia.User.UserManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.User.IUserLevelProvider", "GalsaNia.Quatatia.User.UserManager" );
+			locator.Bind<IJsonConverter, JsonDotNetConverter>();
+			locator.Bind<GalsaNia.Quatatia.Services.ILocalization, GalsaNia.Quatatia.Services.Localization>();
+			locator.Bind<GalsaNia.Quatatia.Services.IGameConstants, GalsaNia.Quatatia.Services.GameConstants>();
+			locator.Bind<GalsaNia.Quatatia.User.IUserManager, GalsaNia.Quatatia.User.UserManager>();
+			locator.Bind<GalsaNia.Quatatia.User.IUserLevelProvider, GalsaNia.Quatatia.User.UserManager>();
+			// Services that Bootstrap.Create() asks for and no area has bound yet.
+			locator.Bind<GalsaNia.Quatatia.Modules.Notifications.IBackendNotificationManager, GalsaNia.Quatatia.Modules.Notifications.BackendNotificationManager>();
 
 			#endregion
 
@@ -115,14 +121,13 @@ namespace GalsaNia.Core.Service
 
 			locator.Bind<ITaskFactory, TaskFactory>();
 
-			// By name until the managers compile (they wait for the remote-call classes); then plain binds.
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Statistics.IStatistics", "GalsaNia.Quatatia.Modules.Statistics.Statistics" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Statistics.IStatActionProvider", "GalsaNia.Quatatia.Modules.Statistics.StatActionProvider" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Tasks.IMiniTaskManager", "GalsaNia.Quatatia.Modules.Tasks.MiniTaskManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.StoryTasks.IStoryTaskManager", "GalsaNia.Quatatia.Modules.StoryTasks.StoryTaskManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Achievements.IAchievementManager", "GalsaNia.Quatatia.Modules.Achievements.AchievementManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Tutorial.ITutorialManager", "GalsaNia.Quatatia.Modules.Tutorial.TutorialManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Booster.IBoosterManager", "GalsaNia.Quatatia.Modules.Booster.BoosterManager" );
+			locator.Bind<GalsaNia.Quatatia.Modules.Statistics.IStatistics, GalsaNia.Quatatia.Modules.Statistics.Statistics>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Statistics.IStatActionProvider, GalsaNia.Quatatia.Modules.Statistics.StatActionProvider>();
+			locator.Bind<IMiniTaskManager, MiniTaskManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.StoryTasks.IStoryTaskManager, GalsaNia.Quatatia.Modules.StoryTasks.StoryTaskManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Achievements.IAchievementManager, GalsaNia.Quatatia.Modules.Achievements.AchievementManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Tutorial.ITutorialManager, GalsaNia.Quatatia.Modules.Tutorial.TutorialManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Booster.IBoosterManager, GalsaNia.Quatatia.Modules.Booster.BoosterManager>();
 
 			#endregion
 
@@ -153,6 +158,10 @@ namespace GalsaNia.Core.Service
 		{
 			IManifestLoader manifestLoader = locator.GetService<IManifestLoader>();
 			manifestLoader.AddGraphLoader( locator.GetService<SpriteArrayRepository>() );
+			// Park: the game object definitions ("gameobject" nodes) and component definitions
+			// ("gamecomponent" nodes) of the park's objects.
+			manifestLoader.AddGraphLoader( locator.GetService<GalsaNia.Quatatia.Park.GameObjectDefinitionsLoader>() );
+			manifestLoader.AddGraphLoader( locator.GetService<GalsaNia.Quatatia.Park.GameComponentLoader>() );
 		}
 
 		#endregion
