@@ -98,10 +98,10 @@ namespace GalsaNia.Core.Service
 			#region Levels, rewards and settings
 
 			locator.Bind<GalsaNia.Quatatia.Modules.Settings.ISettingsManager, GalsaNia.Quatatia.Modules.Settings.SettingsManager>();
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Rewards.IRewardManager", "GalsaNia.Quatatia.Modules.Rewards.RewardManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Breeding.IBreedingManager", "GalsaNia.Quatatia.Modules.Breeding.BreedingManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.CardParts.ICardPartManager", "GalsaNia.Quatatia.Modules.CardParts.CardPartManager" );
-			BindBuilt( locator, "GalsaNia.Quatatia.Modules.Employees.IEmployeeManager", "GalsaNia.Quatatia.Modules.Employees.EmployeeManager" );
+			locator.Bind<GalsaNia.Quatatia.Modules.Rewards.IRewardManager, GalsaNia.Quatatia.Modules.Rewards.RewardManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Breeding.IBreedingManager, GalsaNia.Quatatia.Modules.Breeding.BreedingManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.CardParts.ICardPartManager, GalsaNia.Quatatia.Modules.CardParts.CardPartManager>();
+			locator.Bind<GalsaNia.Quatatia.Modules.Employees.IEmployeeManager, GalsaNia.Quatatia.Modules.Employees.EmployeeManager>();
 
 			#endregion
 
