@@ -66,10 +66,12 @@ public class InitializerTests
 		var service = new Service(bus, InitPriority.Game, log);
 		initializer.RegisterInitializable(service, 0);
 		initializer.InitializeAll();
+		initializer.TimedUpdate(0.1f);
 
 		bus.Publish(new DeInitializeApplicationMessage(this));
 		Assert.False(service.IsInitialized);
 		initializer.InitializeAll();
+		initializer.TimedUpdate(0.1f);
 		log.Clear();
 		bus.Publish(new Ping(this));
 

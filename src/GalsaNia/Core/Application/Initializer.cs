@@ -5,8 +5,9 @@ using GalsaNia.Core.Messages;
 namespace GalsaNia.Core.Application
 {
 	/// <summary>
-	/// InitializeAll calls InitPhase(phase) on every registered initializable for each phase of
-	/// InitPriority in order (within a phase by order, then registration). On each update it
+	/// InitializeAll starts on the next update, so the caller's own work (e.g. seeding the start
+	/// data) finishes first; it then calls InitPhase(phase) on every registered initializable for
+	/// each phase of InitPriority in order (within a phase by order, then registration). On each update it
 	/// retries the services still waiting for dependencies, and publishes AllInitializedMessage
 	/// once all registered initializables report IsInitialized. An initializable registered after
 	/// InitializeAll (a service first asked for later) runs all its phases at once;
@@ -20,6 +21,7 @@ namespace GalsaNia.Core.Application
 		private readonly List<Entry>		_entries = new List<Entry>();
 		private          bool				_waitingForAll;
 		private          bool				_started;
+		private          bool				_startPending;
 
 		#endregion
 
@@ -52,14 +54,7 @@ namespace GalsaNia.Core.Application
 
 		public void InitializeAll()
 		{
-			_started = true;
-			_waitingForAll = true;
-			RunPhases( _entries.OrderBy( each => each.Initializable.Priority )
-			                   .ThenBy( each => each.Order )
-			                   .ThenBy( each => each.Index )
-			                   .Select( each => each.Initializable )
-			                   .ToList() );
-			CheckProgress();
+			_startPending = true;
 		}
 
 		#endregion
@@ -74,6 +69,11 @@ namespace GalsaNia.Core.Application
 
 		public bool TimedUpdate( float dtime )
 		{
+			if ( _startPending )
+			{
+				_startPending = false;
+				Start();
+			}
 			CheckProgress();
 			return true;
 		}
@@ -82,6 +82,18 @@ namespace GalsaNia.Core.Application
 
 
 		#region Private
+
+		private void Start()
+		{
+			_started = true;
+			_waitingForAll = true;
+			RunPhases( _entries.OrderBy( each => each.Initializable.Priority )
+			                   .ThenBy( each => each.Order )
+			                   .ThenBy( each => each.Index )
+			                   .Select( each => each.Initializable )
+			                   .ToList() );
+			CheckProgress();
+		}
 
 		private static void RunPhases( IList<IInitializable> initializables )
 		{
@@ -97,6 +109,7 @@ namespace GalsaNia.Core.Application
 		private void OnDeInitializeApplication( DeInitializeApplicationMessage message )
 		{
 			_started = false;
+			_startPending = false;
 			_waitingForAll = false;
 		}
 

@@ -3,6 +3,7 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.WebServices;
+using GalsaNia.Quatatia.Modules.Cards;
 using Newtonsoft.Json.Linq;
 
 namespace GalsaNia.Quatatia.Modules.Breeding
@@ -17,10 +18,20 @@ namespace GalsaNia.Quatatia.Modules.Breeding
 		private readonly BreedingService _service;
 		private readonly List<VOBreedingSlot> _slots = new List<VOBreedingSlot>();
 
-		public BreedingManager(IMessageBus bus, BreedingService service) : base(bus)
+		public BreedingManager(IMessageBus bus, BreedingService service, ICardManager cardManager) : base(bus)
 		{
 			_service = service;
 			_service.getBreedingSlots.OnComplete += GetBreedingSlotsOnComplete;
+			cardManager.RegisterCardInfoHandler(CreateBreedingCardInfo);
+		}
+
+		/// <summary>
+		/// An animal card carries the enclosure space the animal needs; other cards get none.
+		/// </summary>
+		private static ICardInfo CreateBreedingCardInfo(JObject cardInfoToken)
+		{
+			JToken space = cardInfoToken["required_space"];
+			return space == null ? null : new BreedingCardInfo { RequiredSpace = space.ToString() };
 		}
 
 		#region properties

@@ -34,6 +34,23 @@ namespace GalsaNia.Quatatia.Modules.CardParts
 			_payment = payment;
 			_service.getCardParts.OnComplete += GetCardPartsOnComplete;
 			_service.redeemCard.OnComplete += RedeemCardOnComplete;
+			_cardManager.RegisterCardInfoHandler(CreateCardPartInfo);
+		}
+
+		/// <summary>
+		/// Part holdings are looked up in the catalog, so the card manager must be initialised first.
+		/// </summary>
+		protected override IEnumerable<IInitializable> Dependencies
+		{
+			get { return new[] { _cardManager as IInitializable }; }
+		}
+
+		/// <summary>
+		/// A part card carries the card it redeems; other cards get no part information.
+		/// </summary>
+		private static ICardInfo CreateCardPartInfo(JObject cardInfoToken)
+		{
+			return cardInfoToken["redeem_card_id"] == null ? null : RemoteServices.Converter.DeserializeObject<CardPartInfo>(cardInfoToken.ToString());
 		}
 
 		protected override void InitializeSelf()

@@ -32,6 +32,11 @@ namespace GalsaNia.Quatatia.Modules.Cards
 		/// </summary>
 		void RefreshCards();
 
+		/// <summary>
+		/// Adds a builder of card information, run on every card of the catalog when it loads.
+		/// </summary>
+		void RegisterCardInfoHandler(CardInfoHandler handler);
+
 		#endregion
 
 		#region Holdings

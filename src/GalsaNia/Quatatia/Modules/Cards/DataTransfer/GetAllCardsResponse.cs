@@ -5,6 +5,7 @@ namespace GalsaNia.Quatatia.Modules.Cards.DataTransfer
     using System.Collections.Generic;
 
     [System.Serializable]
+    [JsonConverter(typeof(GetAllCardsResponseConverter))]
     public class GetAllCardsResponse
     {   
         public GetAllCardsResponse()
