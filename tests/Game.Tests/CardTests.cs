@@ -48,7 +48,7 @@ public class CardTests : IDisposable
 		return _server.State.LastLogin;
 	}
 
-	[Fact(Skip = "CardManager.ProcessAllCards needs its card info handlers registered (CardPartInfo, BreedingCardInfo); no class registers them yet")]
+	[Fact]
 	public void BoughtCardLandsInTheLibraryAndTheBalanceDrops()
 	{
 		User user = StartGame("cards-buy");
@@ -64,7 +64,7 @@ public class CardTests : IDisposable
 		Assert.Equal(user.Money, balance.Balance.GetBalance(Currency.Default));
 	}
 
-	[Fact(Skip = "CardManager.ProcessAllCards needs its card info handlers registered (CardPartInfo, BreedingCardInfo); no class registers them yet")]
+	[Fact]
 	public void ShortBalanceShowsAPopupAndCallsNoServer()
 	{
 		User user = StartGame("cards-short");

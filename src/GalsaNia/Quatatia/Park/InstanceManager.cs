@@ -58,6 +58,10 @@ namespace GalsaNia.Quatatia.Park
         public InitPriority Priority { get { return InitPriority.Default; } }		
         public virtual void InitPhase(InitPriority phase)
         {
+            if (phase == Priority)
+            {
+                Initialize();
+            }
         }
 
         public bool Switching { get { return _switching; } }
