@@ -169,24 +169,6 @@ namespace GalsaNia.Core.Service
 
 		#region Private
 
-		/// <summary>
-		/// Binds by name, for classes that still wait for other areas' types and so may be out of the
-		/// build; a binding whose types are not built is skipped. A generic interface takes its one
-		/// type argument by name.
-		/// </summary>
-		private static void BindBuilt( ServiceManager locator, string interfaceName, string className, string typeArgument = null )
-		{
-			System.Reflection.Assembly assembly = typeof( ServiceConfig ).Assembly;
-			System.Type service = assembly.GetType( interfaceName );
-			System.Type implementation = assembly.GetType( className );
-			System.Type argument = typeArgument == null ? null : assembly.GetType( typeArgument );
-			if ( service == null || implementation == null || ( typeArgument != null && argument == null ) )
-			{
-				return;
-			}
-			locator.Bind( argument == null ? service : service.MakeGenericType( argument ), implementation );
-		}
-
 		private void OnActivated( object service )
 		{
 			var configurable = service as IConfigurable;
