@@ -154,6 +154,7 @@ namespace GalsaNia.Quatatia.Modules.Cards.DataTransfer
                     if (reader.TokenType == JsonToken.StartObject && cardArray)
                     {
                         card = new VOCard();
+                        card.rawData = new Newtonsoft.Json.Linq.JObject();
                         card.built = null;
                     }
 
