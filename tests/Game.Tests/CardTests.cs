@@ -15,39 +15,8 @@ using Xunit;
 /// <summary>
 /// Shop and card purchases through the started game and the server stand-in.
 /// </summary>
-public class CardTests : IDisposable
+public class CardTests : JobTest
 {
-	private readonly GameServer _server;
-
-	public CardTests()
-	{
-		Player.Reset();
-		_server = new GameServer(0);
-		_server.Start();
-	}
-
-	public void Dispose()
-	{
-		Player.Reset();
-		_server.Stop();
-	}
-
-	private static T Get<T>()
-	{
-		return ServiceLocator.Instance.GetService<T>();
-	}
-
-	private User StartGame(string deviceId)
-	{
-		Scene.Build();
-		Player.Frame();
-		Player.Execute("type UIRoot/AdminLoginPanel/DeviceIdLabel " + deviceId);
-		Player.Execute("type UIRoot/AdminLoginPanel/FakeUrl http://127.0.0.1:" + _server.Port);
-		Player.Execute("key Return");
-		Assert.True(Player.RunUntil(() => ServiceLocator.Instance != null && Get<IInstanceManager>().IsInitialized, 30));
-		return _server.State.LastLogin;
-	}
-
 	[Fact]
 	public void BoughtCardLandsInTheLibraryAndTheBalanceDrops()
 	{

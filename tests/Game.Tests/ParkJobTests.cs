@@ -15,33 +15,13 @@ namespace Game.Tests
 	/// Job 25 through the game's own classes and the server stand-in: a card placed in the own park is
 	/// created by executeBatch, takes the id the server gives, and is part of the saved park after.
 	/// </summary>
-	public class ParkJobTests : IDisposable
+		public class ParkJobTests : JobTest
 	{
-		private readonly GameServer _server;
-
-		public ParkJobTests()
-		{
-			Player.Reset();
-			_server = new GameServer( 0 );
-			_server.Start();
-		}
-
-		public void Dispose()
-		{
-			Player.Reset();
-			_server.Stop();
-		}
-
 		[Fact]
 		public void PlacedDecorationGetsItsIdFromTheServerAndStaysInThePark()
 		{
-			Scene.Build();
-			Player.Frame();
-			Player.Execute( "type UIRoot/AdminLoginPanel/DeviceIdLabel park-test-device" );
-			Player.Execute( "type UIRoot/AdminLoginPanel/FakeUrl http://127.0.0.1:" + _server.Port );
-			Player.Execute( "key Return" );
+			StartGame( "park-test-device" );
 			var instances = ServiceLocator.Instance.GetService<IInstanceManager>();
-			Assert.True( Player.RunUntil( () => instances.IsInitialized, 30 ) );
 
 			// The definition files are not served; the decoration's footprint is given the way the
 			// definition loader hands it over.

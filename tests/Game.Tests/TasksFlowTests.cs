@@ -20,48 +20,15 @@ using Xunit;
 /// Tasks, story tasks, achievements, tutorial step actions and boosters, through the started game
 /// and the server stand-in (its start data: data/tasks.json "new_player").
 /// </summary>
-public class TasksFlowTests : IDisposable
+public class TasksFlowTests : JobTest
 {
-	private readonly GameServer _server;
-
-	public TasksFlowTests()
-	{
-		Player.Reset();
-		_server = new GameServer(0);
-		_server.Start();
-	}
-
-	public void Dispose()
-	{
-		Player.Reset();
-		_server.Stop();
-	}
-
-	private static T Get<T>()
-	{
-		return ServiceLocator.Instance.GetService<T>();
-	}
-
-	/// <summary>
-	/// Logs a new player in through the admin panel and waits for the park.
-	/// </summary>
-	private User StartGame(string deviceId)
-	{
-		Scene.Build();
-		Player.Frame();
-		Player.Execute("type UIRoot/AdminLoginPanel/DeviceIdLabel " + deviceId);
-		Player.Execute("type UIRoot/AdminLoginPanel/FakeUrl http://127.0.0.1:" + _server.Port);
-		Player.Execute("key Return");
-		Assert.True(Player.RunUntil(() => ServiceLocator.Instance != null && Get<IInstanceManager>().IsInitialized, 30));
-		return _server.State.LastLogin;
-	}
-
 	[Fact]
 	public void MiniTaskFollowsTheFedAnimalsAndFinishesWithItsRewardAndTheNextTask()
 	{
 		User user = StartGame("tasks-mini");
 		var tasks = Get<IMiniTaskManager>();
-		Assert.True(Player.RunUntil(() => tasks.UserTasks.Any(each => each.TaskId == 1), 10));
+		// The build task (an animal in the park) is done at the start already.
+		Assert.True(Player.RunUntil(() => tasks.UserTasks.Any(each => each.TaskId == 1) && tasks.UserTasks.All(each => each.TaskId != 4), 10));
 		int money = user.Money;
 
 		Get<IStatistics>().IncrementStat("animals_fed", 4);

@@ -3,6 +3,7 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Rewards.Messages;
 using GalsaNia.Quatatia.Modules.Tasks.DataTransfer;
 using GalsaNia.Quatatia.Modules.Tasks.Messages;
@@ -89,6 +90,14 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 		public override InitPriority Priority
 		{
 			get { return InitPriority.NEUTRAL; }
+		}
+
+		/// <summary>
+		/// The card manager makes the icons of card tasks from its catalog.
+		/// </summary>
+		protected override IEnumerable<IInitializable> Dependencies
+		{
+			get { return new[] { ServiceLocator.Instance.GetService<ICardManager>() as IInitializable }; }
 		}
 
 		protected override void InitializeSelf()

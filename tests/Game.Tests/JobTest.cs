@@ -1,0 +1,62 @@
+using System;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Cards;
+using GalsaNia.Quatatia.Park;
+using GameHost;
+using GameServerStub;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Base of the job tests: a server stand-in of its own, and the game started as the host starts
+/// it (scene, admin panel, the whole start chain) up to the loaded park and card catalog.
+/// </summary>
+public abstract class JobTest : IDisposable
+{
+	protected readonly GameServer _server;
+
+	protected JobTest()
+	{
+		Player.Reset();
+		_server = new GameServer(0);
+		_server.Start();
+	}
+
+	/// <summary>
+	/// Ends the game as its restart does, and forgets the scene objects that keep the first
+	/// instance, so the next test starts a game of its own.
+	/// </summary>
+	public void Dispose()
+	{
+		if (ServiceLocator.Instance != null)
+		{
+			Get<IMessageBus>().Publish(new DeInitializeApplicationMessage(this));
+		}
+		foreach (Type type in new[] { typeof(Bootstrap), typeof(SeasonEventButton) })
+		{
+			type.GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { null });
+		}
+		ServiceLocator.Instance = null;
+		Player.Reset();
+		_server.Stop();
+	}
+
+	protected static T Get<T>()
+	{
+		return ServiceLocator.Instance.GetService<T>();
+	}
+
+	protected User StartGame(string deviceId)
+	{
+		Scene.Build();
+		Player.Frame();
+		Player.Execute("type UIRoot/AdminLoginPanel/DeviceIdLabel " + deviceId);
+		Player.Execute("type UIRoot/AdminLoginPanel/FakeUrl http://127.0.0.1:" + _server.Port);
+		Player.Execute("key Return");
+		Assert.True(Player.RunUntil(() => ServiceLocator.Instance != null && Get<IInstanceManager>().IsInitialized
+			&& ((IInitializable)Get<ICardManager>()).IsInitialized, 30));
+		return _server.State.LastLogin;
+	}
+}
