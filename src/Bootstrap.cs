@@ -416,6 +416,7 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
 		_serviceLocator.GetService<IEmployeeManager>();
 		_serviceLocator.GetService<IStatistics>();
 		_serviceLocator.GetService<IStatActionProvider>();
+		_serviceLocator.GetService<GalsaNia.Quatatia.Modules.Rewards.IRewardManager>();
 		_serviceLocator.GetService<ICardPartManager>();
 		_serviceLocator.GetService<ITradeManager<ICard>>();
 		_serviceLocator.GetService<IBoosterManager>();

@@ -62,14 +62,14 @@ public class SwipeListConfig : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The page object that shows the current page, or null when the list has no pages.
+	/// The page object that shows the current page; a list without page objects is its own page.
 	/// </summary>
 	public GameObject GetCurrentVisiblePage()
 	{
 		List<GameObject> pages = Pages;
 		if (pages.Count == 0)
 		{
-			return null;
+			return gameObject;
 		}
 		int index = _provider == null ? 0 : _provider.CurrentPageIndex;
 		return pages[index % pages.Count];

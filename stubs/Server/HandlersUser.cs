@@ -75,8 +75,9 @@ namespace GameServerStub
 			_s.Register(S, "getLevelInfo", c => St.LevelInfo(c.Me));
 			_s.Register(S, "getLevelUnlockRewards", c => new JObject
 			{
-				["OldLevel"] = St.Level(c.Me),
+				["OldLevel"] = St.Level(c.Me), ["NewLevel"] = St.Level(c.Me) + 1,
 				["Cards"] = new JArray(St.Cards.Where(k => (int)k["level"] == St.Level(c.Me) + 1).Select(k => new JObject { ["id"] = k["id"] })),
+				["Rewards"] = new JArray(St.LevelRewards(St.Level(c.Me) + 1)),
 			});
 			_s.Register(S, "getBalance", c => St.Balance(c.Me));
 			_s.Register(S, "getNotifications", c => new JArray(c.Me.Notifications));

@@ -201,7 +201,30 @@ namespace GameServerStub
 			info["LevelUp"] = (int)info["Level"] > before;
 			info["Rewards"] = new JArray();
 			info["NewStoryTasks"] = new JArray();
+			for (int level = before + 1; level <= (int)info["Level"]; level++)
+				LevelReached(u, level);
 			return info;
+		}
+
+		/// <summary>The reward row of a level (data/game.json "level_rewards"): {Level, Money, Premium}; zeros when none.</summary>
+		public JObject LevelRewards(int level) =>
+			Game["level_rewards"]?.Cast<JObject>().FirstOrDefault(r => (int)r["Level"] == level) ?? new JObject { ["Level"] = level, ["Money"] = 0, ["Premium"] = 0 };
+
+		/// <summary>Grants the level's money and premium and sends the level-up notification (131) with them and the cards the level unlocks.</summary>
+		private void LevelReached(User u, int level)
+		{
+			var row = LevelRewards(level);
+			u.Money += (int)row["Money"];
+			u.Premium += (int)row["Premium"];
+			Notify(u, 131, new JObject
+			{
+				["result"] = new JObject
+				{
+					["new_level"] = level, ["money_granted"] = row["Money"], ["premium_granted"] = row["Premium"],
+					["Cards"] = new JArray(Cards.Where(k => (int)k["level"] == level).Select(k => new JObject { ["id"] = k["id"] })),
+					["Rewards"] = new JArray(),
+				},
+			});
 		}
 
 		#endregion

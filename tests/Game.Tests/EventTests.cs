@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Modules.Cards;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Rewards;
+using GalsaNia.Quatatia.User;
+using GameServerStub;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Level-up rewards, sales, bargain, mini events, news, the first-payment offer and the voting
+/// contest, through the started game and the server stand-in.
+/// </summary>
+public class EventTests : JobTest
+{
+	[Fact]
+	public void LevelUpShowsTheGrantedRewardsThenTheTreasureTeaserAndThePreviewShowsTheNextLevel()
+	{
+		// A device that has not seen the treasure teaser yet.
+		PlayerPrefs.DeleteKey("zoom_treasure_chest_popup");
+		var user = _server.State.UserOfDevice("events-level");
+		user.Xp = _server.State.LevelXp[2] - 10;
+		StartGame("events-level");
+		int money = user.Money;
+		LevelUpPreviewNotificationData preview = null;
+		Get<IMessageBus>().Subscribe<ShowPopupMessage>(message => preview = message.Data as LevelUpPreviewNotificationData ?? preview);
+
+		// Releasing a lion (20 XP) crosses into level 3, the treasure chest's level.
+		((CardManager)Get<ICardManager>()).ReleaseCard(Get<ICardManager>().GetCard(101), 1);
+
+		WaitForPopup<LevelUpNotification>().Close();
+		Assert.Equal(3, Get<IUserLevelProvider>().Level.Level);
+		Assert.Equal(money + 300, user.Money);
+		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Default) == user.Money, 10));
+		WaitForPopup<TreasureTeaserPopup>();
+
+		Get<IRewardManager>().ShowLevelUpPreview();
+		WaitForPopup<LevelUpPreviewNotification>();
+		Assert.Equal(4, preview.PreviewRewards.NewLevel);
+		Assert.Equal(400, preview.PreviewRewards.Rewards.Single().Money);
+	}
+
+	[Fact]
+	public void NewsAndAdvertPopupsOpenFromTheServerAndAreMarkedFetched()
+	{
+		User user = StartGame("events-news");
+		_server.State.Notify(user, 181, new JObject { ["title"] = "News", ["body"] = "Text", ["background"] = "", ["card_id"] = 102, ["payment_url"] = "" });
+		Get<UserService>().GetNotifications();
+
+		var news = WaitForPopup<NewsPopup>();
+		news.OnOkay();
+		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0, 10));
+	}
+
+	/// <summary>Runs frames until a popup of the type is shown; popups shown before it are closed.</summary>
+	private static T WaitForPopup<T>() where T : class
+	{
+		Assert.True(Player.RunUntil(() =>
+		{
+			INotification current = PopupManager.Instance.CurrentPopup;
+			if (current != null && !(current is T))
+			{
+				PopupManager.Instance.CloseCurrentPopup();
+			}
+			return current is T;
+		}, 15), "no " + typeof(T).Name);
+		return (T)PopupManager.Instance.CurrentPopup;
+	}
+}
