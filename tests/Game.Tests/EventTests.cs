@@ -47,19 +47,30 @@ public class EventTests : JobTest
 	}
 
 	[Fact]
-	public void NewsAndAdvertPopupsOpenFromTheServerAndAreMarkedFetched()
+	public void NewsOpensPaymentAndTheAdvertOpensItsShopFilterBothMarkedFetched()
 	{
 		User user = StartGame("events-news");
-		_server.State.Notify(user, 181, new JObject { ["title"] = "News", ["body"] = "Text", ["background"] = "", ["card_id"] = 102, ["payment_url"] = "" });
+		_server.State.Notify(user, 182, new JObject { ["title"] = "Sale", ["body"] = "Gems", ["background"] = "", ["card_id"] = "", ["payment_url"] = "Payment" });
+		_server.State.Notify(user, 183, new JObject
+		{
+			["title"] = "Zebras", ["body"] = "", ["advert_background"] = "images/advert/zebra.png", ["advert_button"] = "images/advert/zebra_button.png",
+			["advert_linktarget"] = "ShopWindow/1/102", ["advert_bgcolor"] = "#ffcc00",
+		});
 		Get<UserService>().GetNotifications();
 
 		var news = WaitForPopup<NewsPopup>();
+		Assert.Equal(2, user.Notifications.Count);
 		news.OnOkay();
-		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0, 10));
+		Assert.True(Player.RunUntil(() => user.Notifications.Count == 1 && PaymentController.Instance.PaymentWindow != null && PaymentController.Instance.PaymentWindow.activeSelf, 10));
+		PaymentController.Instance.Close();
+
+		// Adverts wait 30 seconds before they show.
+		WaitForPopup<AdvertPopup>(40).OnOkay();
+		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Navigator.Instance.CurrentWindow is ShopWindow, 10));
 	}
 
 	/// <summary>Runs frames until a popup of the type is shown; popups shown before it are closed.</summary>
-	private static T WaitForPopup<T>() where T : class
+	private static T WaitForPopup<T>(float seconds = 15) where T : class
 	{
 		Assert.True(Player.RunUntil(() =>
 		{
@@ -69,7 +80,7 @@ public class EventTests : JobTest
 				PopupManager.Instance.CloseCurrentPopup();
 			}
 			return current is T;
-		}, 15), "no " + typeof(T).Name);
+		}, seconds), "no " + typeof(T).Name);
 		return (T)PopupManager.Instance.CurrentPopup;
 	}
 }
