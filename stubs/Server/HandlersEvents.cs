@@ -1,5 +1,6 @@
 // Stand-in for the backend's "bargain", "events", "seasonalEvents", "voting" and "social" services.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -51,7 +52,12 @@ namespace GameServerStub
 				data.Merge(St.CardState(c.Me, cardId));
 				return new JObject { ["data"] = new JObject { ["card"] = data, ["event"] = ev }, ["balance"] = St.Balance(c.Me) };
 			});
-			_s.Register(E, "getShopDayEvent", c => St.Game["shop_day_event"]);
+			// The sale's times in data are seconds from the server's start; they are kept as absolute times.
+			var sale = (JObject)St.Game["shop_day_event"];
+			foreach (var key in new[] { "start", "end", "pay_start", "pay_end" })
+				sale["_" + key] = State.Now + (long)sale[key];
+			sale["_users"] = new JObject();
+			_s.Register(E, "getShopDayEvent", c => ShopDay(c.Me, sale));
 			// Exchanges event currency for the reward of that target: the event after redeeming, or null when
 			// the progress is short or no reward has that target.
 			_s.Register(E, "redeemReward", c =>
@@ -126,16 +132,52 @@ namespace GameServerStub
 			_s.Register(V, "getTopic", c => new JObject { ["topic"] = St.Game["voting"]["topic"] });
 		}
 
+		/// <summary>
+		/// The shop-day sale as VOBlackFriday for the user: its times as deltas from now and the premium the
+		/// user spent since the sale began (or since the user first asked during it). Once the pay time is
+		/// reached the cash back (the tier's percent of that amount) is credited once, with notification 236.
+		/// </summary>
+		private JObject ShopDay(User u, JObject sale)
+		{
+			long now = State.Now;
+			float spent = u.Statistics.GetValueOrDefault("premium_spent");
+			var mine = (JObject)sale["_users"][u.Id.ToString()];
+			if (mine == null && now >= (long)sale["_start"] && now < (long)sale["_end"])
+				sale["_users"][u.Id.ToString()] = mine = new JObject { ["baseline"] = spent, ["paid"] = false };
+			int amount = mine == null ? 0 : (int)(Math.Min(spent, (float)(mine["spent_at_end"] ?? spent)) - (float)mine["baseline"]);
+			if (mine != null && now >= (long)sale["_end"] && mine["spent_at_end"] == null)
+				mine["spent_at_end"] = spent;
+			if (mine != null && now >= (long)sale["_pay_start"] && !(bool)mine["paid"])
+			{
+				var tiers = sale["payback"].OrderBy(t => (int)t["Amount"]).ToList();
+				var tier = tiers.LastOrDefault(t => (int)t["Amount"] <= amount) ?? tiers.FirstOrDefault();
+				int back = tier == null ? 0 : amount * (int)tier["Payback"] / 100;
+				mine["paid"] = true;
+				if (back > 0)
+				{
+					u.Premium += back;
+					St.Notify(u, 236, new JObject { ["amount"] = back, ["type"] = sale["type"] });
+				}
+			}
+			return new JObject
+			{
+				["type"] = sale["type"], ["amount"] = amount, ["payback"] = sale["payback"], ["ColorLocaIdentifier"] = sale["ColorLocaIdentifier"],
+				["startDeltaTime"] = Math.Max(0, (long)sale["_start"] - now), ["endDeltaTime"] = Math.Max(0, (long)sale["_end"] - now),
+				["startPayDeltaTime"] = Math.Max(0, (long)sale["_pay_start"] - now), ["endPayDeltaTime"] = Math.Max(0, (long)sale["_pay_end"] - now),
+				["isActive"] = now >= (long)sale["_start"] && now < (long)sale["_end"],
+			};
+		}
+
 		private static JObject Bargain(JObject b) => new JObject
 		{
 			["Id"] = b["Id"], ["card_id"] = b["card_id"], ["faktor"] = b["faktor"], ["new"] = true,
 			["timer_delta_time"] = b["duration"], ["next_bargain_delta_time"] = b["duration"],
 		};
 
-		private System.Collections.Generic.IEnumerable<JObject> Others(Call c) =>
+		private IEnumerable<JObject> Others(Call c) =>
 			St.Users.Where(u => u != c.Me).SelectMany(u => u.Screenshots);
 
-		private JArray Page(Call c, System.Collections.Generic.IEnumerable<JObject> shots) =>
+		private JArray Page(Call c, IEnumerable<JObject> shots) =>
 			new JArray(shots.Skip(c.Int(0)).Take(c.Int(1, 20)).Select(x => Screenshot(c, x)));
 
 		/// <summary>A screenshot as VotingUserData; the image URLs point at the CDN (a blank image unless a file is there).</summary>

@@ -170,7 +170,10 @@ namespace GameServerStub
 			if ((premium ? u.Premium : u.Money) < amount)
 				return premium ? "BalancePremium" : "Balance";
 			if (premium)
+			{
 				u.Premium -= amount;
+				u.Statistics["premium_spent"] = u.Statistics.GetValueOrDefault("premium_spent") + amount;
+			}
 			else
 				u.Money -= amount;
 			return null;

@@ -5,6 +5,7 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Cards;
+using GalsaNia.Quatatia.Modules.Cards.Payment;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Rewards;
 using GalsaNia.Quatatia.User;
@@ -67,6 +68,28 @@ public class EventTests : JobTest
 		// Adverts wait 30 seconds before they show.
 		WaitForPopup<AdvertPopup>(40).OnOkay();
 		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Navigator.Instance.CurrentWindow is ShopWindow, 10));
+	}
+
+	[Fact]
+	public void SaleCountsPremiumSpendingOnTheHudAndPaysTheCashBackAtPayTime()
+	{
+		var user = _server.State.UserOfDevice("events-sale");
+		user.Xp = _server.State.LevelXp[4];
+		var sale = (JObject)_server.State.Game["shop_day_event"];
+		sale["_end"] = sale["_pay_start"] = State.Now + 15;
+		StartGame("events-sale");
+		var cards = Get<ICardManager>();
+		Assert.True(Player.RunUntil(() => cards.GetShopCards() != null && BlackFridayButton.Instance.CoinsLabel.gameObject.activeSelf, 10));
+
+		// 20 premium for a panda: the lower tier gives 10 percent back.
+		Get<IPaymentManager>().ExecuteRequest(new BuyCardRequest(cards.GetCard(103), 1, Get<CardPaymentService>()));
+		Assert.True(Player.RunUntil(() => BlackFridayButton.Instance.CoinsLabel.text == "2", 10));
+		Player.Execute("click UIRoot/HUD/BlackFridayButton");
+		WaitForPopup<SaleNotification>();
+
+		WaitForPopup<BlackFridayCreditNotification>(30).OnCickConfirmCashBack();
+		Assert.Equal(12, user.Premium);
+		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == 12, 10));
 	}
 
 	/// <summary>Runs frames until a popup of the type is shown; popups shown before it are closed.</summary>
