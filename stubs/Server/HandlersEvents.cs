@@ -16,15 +16,23 @@ namespace GameServerStub
 
 		public void Register()
 		{
+			// Bargains follow each other for "duration" seconds from the server's start.
 			var bargain = (JObject)St.Game["bargain"];
-			_s.Register("bargain", "getCurrentBargain", c => Bargain(bargain));
+			bargain["_epoch"] = State.Now;
+			bargain["_bought"] = new JObject();
+			_s.Register("bargain", "getCurrentBargain", c => Bargain(c.Me, bargain));
 			_s.Register("bargain", "buyBargain", c =>
 			{
 				var card = St.Card((int)bargain["card_id"]);
 				int amount = Math.Max(1, c.Int(0, 1));
-				int price = (int)Math.Ceiling((int)card["price"] * amount * (float)bargain["faktor"]);
+				// Rounded as the client rounds the price it checks (to even).
+				int price = (int)Math.Round((int)card["price"] * amount * (float)bargain["faktor"]);
+				string period = BargainPeriod(bargain).ToString();
 				if (St.Pay(c.Me, (string)card["currency"], price) == null)
+				{
 					St.AddCards(c.Me, (int)card["id"], amount);
+					bargain["_bought"][c.Me.Id + "_" + period] = true;
+				}
 				var data = (JObject)card.DeepClone();
 				data.Merge(St.CardState(c.Me, (int)card["id"]));
 				return new JObject { ["balance"] = St.Balance(c.Me), ["data"] = data };
@@ -168,11 +176,19 @@ namespace GameServerStub
 			};
 		}
 
-		private static JObject Bargain(JObject b) => new JObject
+		private static long BargainPeriod(JObject b) => (State.Now - (long)b["_epoch"]) / (long)b["duration"];
+
+		/// <summary>The current bargain as VOBargain: its time left; "new" until the player bought it.</summary>
+		private static JObject Bargain(User u, JObject b)
 		{
-			["Id"] = b["Id"], ["card_id"] = b["card_id"], ["faktor"] = b["faktor"], ["new"] = true,
-			["timer_delta_time"] = b["duration"], ["next_bargain_delta_time"] = b["duration"],
-		};
+			long period = BargainPeriod(b);
+			long left = (long)b["_epoch"] + (period + 1) * (long)b["duration"] - State.Now;
+			return new JObject
+			{
+				["Id"] = (int)b["Id"] + period, ["card_id"] = b["card_id"], ["faktor"] = b["faktor"],
+				["new"] = b["_bought"][u.Id + "_" + period] == null, ["timer_delta_time"] = left, ["next_bargain_delta_time"] = left,
+			};
+		}
 
 		private IEnumerable<JObject> Others(Call c) =>
 			St.Users.Where(u => u != c.Me).SelectMany(u => u.Screenshots);

@@ -92,6 +92,24 @@ public class EventTests : JobTest
 		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == 12, 10));
 	}
 
+	[Fact]
+	public void BargainShowsTwoMinutesAfterLaunchAndSellsItsCardAtTheFactor()
+	{
+		User user = StartGame("events-bargain");
+		int money = user.Money;
+		int held = _server.State.CountOf(user, 102);
+
+		// The game asks for the bargain two minutes after its launch.
+		WaitForPopup<BargainNotification>(130).OnBuy();
+		Assert.True(BargainButton.Instance.IsEnabled);
+		Player.Execute("click PopupManager/BuyCardNotification/ButtonContainer/Button0");
+
+		// A zebra costs 300; the bargain's factor is 0.5.
+		Assert.True(Player.RunUntil(() => _server.State.CountOf(user, 102) == held + 1 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Default) == money - 150, 10));
+		Assert.Equal(money - 150, user.Money);
+		Assert.Equal(held + 1, Get<ICardManager>().GetCard(102).Count);
+	}
+
 	/// <summary>Runs frames until a popup of the type is shown; popups shown before it are closed.</summary>
 	private static T WaitForPopup<T>(float seconds = 15) where T : class
 	{
