@@ -38,7 +38,18 @@ namespace GameServerStub
 				return new JObject { ["balance"] = St.Balance(c.Me), ["data"] = data };
 			});
 
-			_s.Register("events", "getCurrentEvents", c => St.Game["mini_events"]);
+			// Mini events' times in data are seconds from the server's start; the current ones are sent
+			// with their start and end as deltas from now.
+			foreach (JObject ev in St.Game["mini_events"])
+			{
+				ev["_start"] = State.Now + (long)ev["start"];
+				ev["_end"] = State.Now + (long)ev["end"];
+			}
+			_s.Register("events", "getCurrentEvents", c => new JArray(CurrentMiniEvents(St).Select(ev => new JObject
+			{
+				["Id"] = ev["Id"], ["Name"] = ev["Name"], ["Group"] = ev["Group"], ["Value"] = ev["Value"], ["Value2"] = ev["Value2"],
+				["StartDeltaTime"] = (long)ev["_start"] - State.Now, ["EndDeltaTime"] = (long)ev["_end"] - State.Now,
+			})));
 
 			const string E = "seasonalEvents";
 			_s.Register(E, "getSeasonalEvents", c => St.Game["seasonal_events"]);
@@ -174,6 +185,23 @@ namespace GameServerStub
 				["startPayDeltaTime"] = Math.Max(0, (long)sale["_pay_start"] - now), ["endPayDeltaTime"] = Math.Max(0, (long)sale["_pay_end"] - now),
 				["isActive"] = now >= (long)sale["_start"] && now < (long)sale["_end"],
 			};
+		}
+
+		private static IEnumerable<JObject> CurrentMiniEvents(State st) =>
+			st.Game["mini_events"].Cast<JObject>().Where(ev => ev["_start"] != null && (long)ev["_start"] <= State.Now && State.Now < (long)ev["_end"]);
+
+		/// <summary>
+		/// The XP factor of a current "enclosure_set_animal_xp_factor" mini event (Value: the enclosure type,
+		/// Value2: the factor) for an animal in an enclosure of that type; 1 without one.
+		/// </summary>
+		public static float AnimalXpFactor(State st, User u, JObject animal)
+		{
+			var enclosure = u.Objects["enclosures"].FirstOrDefault(e => (int?)e["id"] == (int?)animal["enclosure_instance_id"]);
+			if (enclosure == null)
+				return 1f;
+			int type = (int)st.Prototype("enclosures", (int)enclosure["prototype_id"])["enclosure_types"];
+			var ev = CurrentMiniEvents(st).FirstOrDefault(e => (string)e["Name"] == "enclosure_set_animal_xp_factor" && (float)e["Value"] == type);
+			return ev == null ? 1f : (float)ev["Value2"];
 		}
 
 		private static long BargainPeriod(JObject b) => (State.Now - (long)b["_epoch"]) / (long)b["duration"];

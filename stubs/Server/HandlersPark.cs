@@ -225,9 +225,11 @@ namespace GameServerStub
 						var (_, animal) = St.FindObject(u, (int)instance["id"]);
 						animal["current_" + need] = 100.0;
 						float perNeed = (float)St.Prototype("animals", (int)animal["animal_id"])["need_xp"];
-						xp += (int)Math.Round(perNeed * St.Const("xp_animal_need_" + need + "_factor") * St.Const("xp_animal_need_faktor"));
+						xp += (int)Math.Round(perNeed * St.Const("xp_animal_need_" + need + "_factor") * St.Const("xp_animal_need_faktor") * EventHandlers.AnimalXpFactor(St, u, animal));
 						changed.Add(Out("animals", animal));
 					}
+					string stat = need == "care" ? "animals_cleaned" : need == "food" ? "animals_fed" : "animals_entertained";
+					u.Statistics[stat] = u.Statistics.GetValueOrDefault(stat) + changed.Count;
 					r["objects"] = new JObject { ["animals"] = changed };
 					r["granted_xp"] = St.GrantXp(u, xp);
 					return r;
@@ -241,6 +243,7 @@ namespace GameServerStub
 						deco["current_water"] = 100.0;
 						changed.Add(Out("decorations", deco));
 					}
+					u.Statistics["plants_watered"] = u.Statistics.GetValueOrDefault("plants_watered") + changed.Count;
 					r["objects"] = new JObject { ["decorations"] = changed };
 					r["granted_xp"] = St.GrantXp(u, (int)Math.Round(changed.Count * St.Const("xp_water_plants_factor")));
 					return r;

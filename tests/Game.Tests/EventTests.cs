@@ -8,6 +8,8 @@ using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Cards.Payment;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Rewards;
+using GalsaNia.Quatatia.Modules.Statistics;
+using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User;
 using GameServerStub;
 using Newtonsoft.Json.Linq;
@@ -108,6 +110,28 @@ public class EventTests : JobTest
 		Assert.True(Player.RunUntil(() => _server.State.CountOf(user, 102) == held + 1 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Default) == money - 150, 10));
 		Assert.Equal(money - 150, user.Money);
 		Assert.Equal(held + 1, Get<ICardManager>().GetCard(102).Count);
+	}
+
+	[Fact]
+	public void MiniEventDoublesTheAnimalCareXpAndTheFedCounterIsTheServers()
+	{
+		var user = _server.State.UserOfDevice("events-mini");
+		user.Objects["animals"][0]["current_food"] = 0.0;
+		StartGame("events-mini");
+		Assert.True(Player.RunUntil(() => Get<MiniEventManager>().CurrentEvents != null, 10));
+		Assert.True(Get<MiniEventManager>().GetEvent("enclosure_set_animal_xp_factor", 1).IsActive());
+		int xp = user.Xp;
+
+		var zebra = Get<IInstanceManager>().Own.EntityManager.GetEntities()
+			.Where(each => each.HasModule<AnimalDataProvider>()).Select(each => each.GetModule<AnimalDataProvider>()).Single();
+		zebra.HandleNeed(AnimalDataProvider.NEED_FOOD, -1);
+
+		// Sent with the lazy batch; the fed counter counts the animals the server reports.
+		Assert.True(Player.RunUntil(() => Get<IStatistics>().GetStat("animals_fed") == 1, 15));
+		Assert.Equal(1, user.Statistics["animals_fed"]);
+		// 6 XP for the zebra's food, doubled by the event for its enclosure's type.
+		Assert.Equal(xp + 12, user.Xp);
+		Assert.True(Player.RunUntil(() => Get<IUserLevelProvider>().Level.Xp == user.Xp, 5));
 	}
 
 	/// <summary>Runs frames until a popup of the type is shown; popups shown before it are closed.</summary>
