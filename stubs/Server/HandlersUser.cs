@@ -115,7 +115,10 @@ namespace GameServerStub
 				};
 			});
 			_s.Register(S, "getPamyentConfig", c => St.Game["payment_config"]);
-			_s.Register(S, "getPamyentOnceConfig", c => St.Game["payment_once_config"]);
+			// The first-payment offer is for players who never paid premium; others get one without cards.
+			_s.Register(S, "getPamyentOnceConfig", c => c.Me.HasPaidPremium
+				? new JObject { ["Name"] = St.Game["payment_once_config"]["Name"], ["Coins"] = 0, ["Cards"] = new JArray() }
+				: St.Game["payment_once_config"]);
 			_s.Register(S, "getLevelChallenge", c =>
 			{
 				var ch = (JObject)St.Game["level_challenge"];

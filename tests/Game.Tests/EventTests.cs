@@ -10,6 +10,7 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Rewards;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
 using GameServerStub;
 using Newtonsoft.Json.Linq;
@@ -132,6 +133,34 @@ public class EventTests : JobTest
 		// 6 XP for the zebra's food, doubled by the event for its enclosure's type.
 		Assert.Equal(xp + 12, user.Xp);
 		Assert.True(Player.RunUntil(() => Get<IUserLevelProvider>().Level.Xp == user.Xp, 5));
+	}
+
+	[Fact]
+	public void FirstPaymentOfferOpensThePaymentWindowAndTheUnpaidPurchaseEndsInTheErrorPopup()
+	{
+		User user = StartGame("events-first-payment");
+		var widget = FirstPremiumWidget.Instance;
+		Assert.True(Player.RunUntil(() => widget.StartPackage.gameObject.activeSelf && widget.Rabbit.gameObject.activeSelf, 15));
+		Assert.Equal(0, PlayerPrefs.GetInt("MFZMobile_firstPaymentDone"));
+
+		Player.Execute("send UIRoot/HUD/FirstPremiumWidget onClickRabbit");
+		WaitForPopup<FirstPremiumPopup>().OnOkay();
+		Assert.True(PaymentController.Instance.PaymentWindow.activeSelf);
+		PaymentController.Instance.Close();
+
+		Player.Execute("send UIRoot/HUD/FirstPremiumWidget OnClickStarterGift");
+		WaitForPopup<BonusActionNotification>().OnClick();
+		Assert.False(widget.StartPackage.gameObject.activeSelf);
+		Assert.Equal(1, PlayerPrefs.GetInt("MFZMobile_firstPaymentDone"));
+		Assert.True(PaymentController.Instance.PaymentWindow.activeSelf);
+
+		// The billing stand-in answers unpaid: the error popup, no premium, and the offer comes back.
+		int premium = user.Premium;
+		PaymentController.Instance.Purchase("premium_pack_small");
+		Assert.Equal(Loca.Get("purchase_fail_unknown"), WaitForPopup<StandardNotification>().GetData().Content);
+		Assert.Equal(premium, user.Premium);
+		Assert.True(widget.gameObject.activeSelf);
+		Assert.True(Player.RunUntil(() => widget.StartPackage.gameObject.activeSelf, 15));
 	}
 
 	/// <summary>Runs frames until a popup of the type is shown; popups shown before it are closed.</summary>
