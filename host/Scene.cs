@@ -72,6 +72,10 @@ namespace GameHost
 			Hud<LevelChallengeButton>( column, "LevelChallengeButton" );
 			Hud<FirstPremiumWidget>( hud.transform, "FirstPremiumWidget" );
 			Hud<CrossPromoButton>( column, "CrossPromoButton" );
+			// The screenshot overlay (hidden until a contest or share screenshot is taken) and the
+			// screenshot camera with the texture it draws into.
+			Hud<ScreenshotOverlay>( uiRoot.transform, "ScreenshotOverlay" ).Background.SetActive( false );
+			Hud<ScreenshotUtil>( uiRoot.transform, "ScreenshotUtil" ).ScreenshotTexture = new RenderTexture( 1200, 675, 16 );
 			return bootstrap;
 		}
 

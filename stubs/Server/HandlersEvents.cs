@@ -111,21 +111,28 @@ namespace GameServerStub
 			_s.Register("social", "likeFacebookPage", c => !string.IsNullOrEmpty(c.Str(0)));
 			_s.Register("social", "uploadFacebookScreenshot", c => new JObject { ["result"] = !string.IsNullOrEmpty(c.Str(0)) });
 
+			// Voting rounds last "round" seconds from the server's start. Each voting call first ends a round
+			// whose time is up: the best screenshots win the premium of "rewards" (by place, notification
+			// 160), become the winners list, and a new round starts without screenshots.
 			const string V = "voting";
-			_s.Register(V, "getTopList", c => Page(c, St.Users.SelectMany(u => u.Screenshots).OrderByDescending(x => (int)x["votes"])));
-			_s.Register(V, "getWinnersList", c => Page(c, St.Users.SelectMany(u => u.Screenshots).Where(x => (int)x["votes"] > 0).OrderByDescending(x => (int)x["votes"])));
-			_s.Register(V, "getRandomScreenshots", c => new JArray(Others(c).OrderBy(_ => _random.Next()).Take(5).Select(x => Screenshot(c, x))));
-			_s.Register(V, "getRandomScreenshot", c =>
+			var voting = (JObject)St.Game["voting"];
+			voting["_end"] = State.Now + (long)voting["round"];
+			voting["_winners"] = new JArray();
+			void Register(string method, Func<Call, JToken> handler) => _s.Register(V, method, c => { EndVotingRound(voting); return handler(c); });
+			Register("getTopList", c => Page(c, St.Users.SelectMany(u => u.Screenshots).OrderByDescending(x => (int)x["votes"])));
+			Register("getWinnersList", c => Page(c, voting["_winners"].Cast<JObject>()));
+			Register("getRandomScreenshots", c => new JArray(Others(c).OrderBy(_ => _random.Next()).Take(5).Select(x => Screenshot(c, x))));
+			Register("getRandomScreenshot", c =>
 			{
 				var pick = Others(c).OrderBy(_ => _random.Next()).FirstOrDefault();
 				return pick == null ? new JObject { ["user_id"] = 0 } : Screenshot(c, pick);
 			});
-			_s.Register(V, "getScreenshot", c =>
+			Register("getScreenshot", c =>
 			{
 				var shot = St.UserById(c.Int(0)).Screenshots.LastOrDefault();
 				return shot == null ? new JObject { ["user_id"] = 0 } : Screenshot(c, shot);
 			});
-			_s.Register(V, "uploadScreenshot", c =>
+			Register("uploadScreenshot", c =>
 			{
 				var shot = new JObject
 				{
@@ -136,7 +143,7 @@ namespace GameServerStub
 				c.Me.Screenshots.Add(shot);
 				return new JObject { ["result"] = true, ["data"] = Screenshot(c, shot) };
 			});
-			_s.Register(V, "voteScreenshot", c =>
+			Register("voteScreenshot", c =>
 			{
 				var shot = St.UserById(c.Int(0)).Screenshots.LastOrDefault();
 				if (shot != null && !shot["voters"].Any(v => (int)v == c.Me.Id))
@@ -146,9 +153,10 @@ namespace GameServerStub
 				}
 				return true;
 			});
-			_s.Register(V, "getRewards", c => St.Game["voting"]["rewards"]);
-			_s.Register(V, "getNextRestart", c => St.Game["voting"]["next_restart"]);
-			_s.Register(V, "getTopic", c => new JObject { ["topic"] = St.Game["voting"]["topic"] });
+			Register("getRewards", c => voting["rewards"]);
+			// The round's end (unix time): the same number for the whole round.
+			Register("getNextRestart", c => voting["_end"]);
+			Register("getTopic", c => new JObject { ["topic"] = voting["topic"] });
 		}
 
 		/// <summary>
@@ -185,6 +193,25 @@ namespace GameServerStub
 				["startPayDeltaTime"] = Math.Max(0, (long)sale["_pay_start"] - now), ["endPayDeltaTime"] = Math.Max(0, (long)sale["_pay_end"] - now),
 				["isActive"] = now >= (long)sale["_start"] && now < (long)sale["_end"],
 			};
+		}
+
+		private void EndVotingRound(JObject voting)
+		{
+			if (State.Now < (long)voting["_end"])
+				return;
+			var ranked = St.Users.SelectMany(u => u.Screenshots).Where(x => (int)x["votes"] > 0).OrderByDescending(x => (int)x["votes"]).ToList();
+			var rewards = voting["rewards"].Select(r => (int)r).ToList();
+			for (int place = 0; place < ranked.Count && place < rewards.Count; place++)
+			{
+				var winner = St.UserById((int)ranked[place]["user_id"]);
+				winner.Premium += rewards[place];
+				St.Notify(winner, 160, new JObject { ["position"] = place + 1, ["amount"] = rewards[place] });
+			}
+			voting["_winners"] = new JArray(ranked.Take(rewards.Count));
+			foreach (var u in St.Users)
+				u.Screenshots.Clear();
+			while ((long)voting["_end"] <= State.Now)
+				voting["_end"] = (long)voting["_end"] + (long)voting["round"];
 		}
 
 		private static IEnumerable<JObject> CurrentMiniEvents(State st) =>

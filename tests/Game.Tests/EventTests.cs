@@ -163,6 +163,39 @@ public class EventTests : JobTest
 		Assert.True(Player.RunUntil(() => widget.StartPackage.gameObject.activeSelf, 15));
 	}
 
+	[Fact]
+	public void VotingTeasesTheRoundsRewardTakesVotesAndRewardsThePlacesAtTheRoundEnd()
+	{
+		// A device that has not seen this round yet.
+		PlayerPrefs.DeleteKey("ZooM_Voting_last_restart");
+		var user = _server.State.UserOfDevice("events-voting");
+		user.Xp = _server.State.LevelXp[6];
+		// Level 7 without the level challenge (its popup is another job).
+		_server.State.Constants["level_challenge_min_level"] = new JArray(99);
+		StartGame("events-voting");
+		var voting = Get<VotingManager>();
+		Assert.True(Player.RunUntil(() => voting.VotingEnabled && voting.GetNextRestart > 0, 15));
+		User friend = _server.State.UserById(2);
+
+		voting.OpenTeaserPopup();
+		Assert.Equal(Loca.Get("label_premium_amount").Replace("%%amount%%", "50"), WaitForPopup<VotingTeaserPopup>().GetData().Content);
+		voting.Vote(friend.Id, 3);
+		Assert.True(Player.RunUntil(() => (int)friend.Screenshots[0]["votes"] == 7, 10));
+
+		// The round ends with the friend's screenshot first and the player's second.
+		user.Screenshots.Add(new JObject { ["user_id"] = user.Id, ["username"] = user.Username, ["message"] = "", ["votes"] = 3, ["date"] = 0.0, ["voters"] = new JArray() });
+		_server.State.Game["voting"]["_end"] = State.Now;
+		int premium = user.Premium;
+		voting.GetOwnScreenshot();
+		Get<UserService>().GetNotifications();
+		WaitForPopup<StandardNotification>();
+		Assert.Equal(premium + 30, user.Premium);
+		Assert.Empty(user.Screenshots);
+		Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button0");
+		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == user.Premium, 10));
+		Assert.True(voting.GetNextRestart < (int)_server.State.Game["voting"]["_end"]);
+	}
+
 	/// <summary>Runs frames until a popup of the type is shown; popups shown before it are closed.</summary>
 	private static T WaitForPopup<T>(float seconds = 15) where T : class
 	{
