@@ -148,6 +148,7 @@ namespace GameServerStub
 				{
 					var (_, enclosure) = St.FindObject(u, (int)e["enclosure_id"]);
 					enclosure["attachement_count"] = e["attachement_count"];
+					u.Statistics["enclosure_extensions"] = u.Statistics.GetValueOrDefault("enclosure_extensions") + 1;
 					enclosure["game_object_data"] = e["game_object_data"];
 					r["data"] = new JObject { ["id"] = St.NewId(), ["enclosure_id"] = enclosure["id"], ["attachement_count"] = e["attachement_count"] };
 					return r;

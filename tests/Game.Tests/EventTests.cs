@@ -114,12 +114,14 @@ public class EventTests : JobTest
 	}
 
 	[Fact]
-	public void MiniEventDoublesTheAnimalCareXpAndTheFedCounterIsTheServers()
+	public void MiniEventDoublesTheAnimalCareXpAndTheFedCounterGoesOnFromTheServers()
 	{
 		var user = _server.State.UserOfDevice("events-mini");
 		user.Objects["animals"][0]["current_food"] = 0.0;
+		user.Statistics["animals_fed"] = 4;
 		StartGame("events-mini");
 		Assert.True(Player.RunUntil(() => Get<MiniEventManager>().CurrentEvents != null, 10));
+		Assert.Equal(4, Get<IStatistics>().GetStat("animals_fed"));
 		Assert.True(Get<MiniEventManager>().GetEvent("enclosure_set_animal_xp_factor", 1).IsActive());
 		int xp = user.Xp;
 
@@ -128,8 +130,8 @@ public class EventTests : JobTest
 		zebra.HandleNeed(AnimalDataProvider.NEED_FOOD, -1);
 
 		// Sent with the lazy batch; the fed counter counts the animals the server reports.
-		Assert.True(Player.RunUntil(() => Get<IStatistics>().GetStat("animals_fed") == 1, 15));
-		Assert.Equal(1, user.Statistics["animals_fed"]);
+		Assert.True(Player.RunUntil(() => Get<IStatistics>().GetStat("animals_fed") == 5, 15));
+		Assert.Equal(5, user.Statistics["animals_fed"]);
 		// 6 XP for the zebra's food, doubled by the event for its enclosure's type.
 		Assert.Equal(xp + 12, user.Xp);
 		Assert.True(Player.RunUntil(() => Get<IUserLevelProvider>().Level.Xp == user.Xp, 5));
