@@ -101,8 +101,6 @@ public class PaymentController : MonoBehaviour, IStoreListener
 		if (PaymentWindow == null)
 		{
 			PaymentWindow = (GameObject)Instantiate(Resources.Load<GameObject>("PaymentGUI"));
-			// The window's behaviour (the package list) is the prefab's PaymentGUI.
-			PaymentWindow.GetComponent<PaymentGUI>();
 		}
 		PaymentWindow.SetActive(true);
 	}

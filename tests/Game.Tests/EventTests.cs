@@ -48,6 +48,7 @@ public class EventTests : JobTest
 		WaitForPopup<LevelUpPreviewNotification>();
 		Assert.Equal(4, preview.PreviewRewards.NewLevel);
 		Assert.Equal(400, preview.PreviewRewards.Rewards.Single().Money);
+		Assert.Empty(_server.State.ErrorReports);
 	}
 
 	[Fact]
@@ -71,6 +72,7 @@ public class EventTests : JobTest
 		// Adverts wait 30 seconds before they show.
 		WaitForPopup<AdvertPopup>(40).OnOkay();
 		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Navigator.Instance.CurrentWindow is ShopWindow, 10));
+		Assert.Empty(_server.State.ErrorReports);
 	}
 
 	[Fact]
@@ -93,6 +95,7 @@ public class EventTests : JobTest
 		WaitForPopup<BlackFridayCreditNotification>(30).OnCickConfirmCashBack();
 		Assert.Equal(12, user.Premium);
 		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == 12, 10));
+		Assert.Empty(_server.State.ErrorReports);
 	}
 
 	[Fact]
@@ -111,6 +114,7 @@ public class EventTests : JobTest
 		Assert.True(Player.RunUntil(() => _server.State.CountOf(user, 102) == held + 1 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Default) == money - 150, 10));
 		Assert.Equal(money - 150, user.Money);
 		Assert.Equal(held + 1, Get<ICardManager>().GetCard(102).Count);
+		Assert.Empty(_server.State.ErrorReports);
 	}
 
 	[Fact]
@@ -135,6 +139,7 @@ public class EventTests : JobTest
 		// 6 XP for the zebra's food, doubled by the event for its enclosure's type.
 		Assert.Equal(xp + 12, user.Xp);
 		Assert.True(Player.RunUntil(() => Get<IUserLevelProvider>().Level.Xp == user.Xp, 5));
+		Assert.Empty(_server.State.ErrorReports);
 	}
 
 	[Fact]
@@ -163,6 +168,7 @@ public class EventTests : JobTest
 		Assert.Equal(premium, user.Premium);
 		Assert.True(widget.gameObject.activeSelf);
 		Assert.True(Player.RunUntil(() => widget.StartPackage.gameObject.activeSelf, 15));
+		Assert.Empty(_server.State.ErrorReports);
 	}
 
 	[Fact]
@@ -172,8 +178,10 @@ public class EventTests : JobTest
 		PlayerPrefs.DeleteKey("ZooM_Voting_last_restart");
 		var user = _server.State.UserOfDevice("events-voting");
 		user.Xp = _server.State.LevelXp[6];
-		// Level 7 without the level challenge (its popup is another job).
+		// Level 7 without the level challenge (its popup is another job); the new recache date makes
+		// the game read the constants again instead of its cached ones.
 		_server.State.Constants["level_challenge_min_level"] = new JArray(99);
+		_server.State.Game["recache_date"] = State.Now;
 		StartGame("events-voting");
 		var voting = Get<VotingManager>();
 		Assert.True(Player.RunUntil(() => voting.VotingEnabled && voting.GetNextRestart > 0, 15));
@@ -196,6 +204,7 @@ public class EventTests : JobTest
 		Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button0");
 		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == user.Premium, 10));
 		Assert.True(voting.GetNextRestart < (int)_server.State.Game["voting"]["_end"]);
+		Assert.Empty(_server.State.ErrorReports);
 	}
 
 	/// <summary>Runs frames until a popup of the type is shown; popups shown before it are closed.</summary>

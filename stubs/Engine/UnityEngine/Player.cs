@@ -134,9 +134,10 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in LiveBehaviours()) Messages.Invoke(mb, message, value);
 		}
 
-		/// <summary>Destroys every object and clears the engine's state (for tests).</summary>
+		/// <summary>Destroys every object and clears the engine's state (for tests); the real-time clock starts again, as at a launch.</summary>
 		public static void Reset()
 		{
+			Time.Clock.Restart();
 			foreach (GameObject root in GameObject.Roots()) root.DestroyTree();
 			GameObject.ClearScene();
 			Coroutines.Clear();
