@@ -23,6 +23,7 @@ namespace GameHost
 
 		public static Bootstrap Build()
 		{
+			Prefabs.Register();
 			var uiRoot = new GameObject( "UIRoot" );
 
 			var camera = new GameObject( "Camera" );
@@ -70,6 +71,7 @@ namespace GameHost
 			Hud<BlackFridayButton>( hud.transform, "BlackFridayButton" );
 			Hud<SeasonEventButton>( hud.transform, "SeasonEventButton" );
 			Hud<LevelChallengeButton>( column, "LevelChallengeButton" );
+			Hud<BreedingTaskButton>( column, "BreedingTaskButton" );
 			Hud<FirstPremiumWidget>( hud.transform, "FirstPremiumWidget" );
 			Hud<CrossPromoButton>( column, "CrossPromoButton" );
 			return bootstrap;

@@ -45,7 +45,7 @@ namespace GameServerStub
 				{
 					_tasks[c.Me.Id]["success"] = done;
 					if (done && task["success_card_id"].Type == JTokenType.Null)
-						_tasks[c.Me.Id]["success_card_id"] = int.Parse((string)task["rewardCards"][0]);
+						_tasks[c.Me.Id]["success_card_id"] = PartId((string)task["rewardCards"][0]);
 				}
 				return Task(c.Me);
 			});
@@ -54,7 +54,7 @@ namespace GameServerStub
 				var task = Task(c.Me);
 				string[] names = { "easy", "medium", "hard" };
 				var option = St.BuyOption("change_breeding_task_reward_" + names[Math.Clamp((int)task["difficulty"], 1, 3) - 1]);
-				if ((bool)task["success"] && task["rewardCards"].Any(r => (string)r == c.Int(0).ToString())
+				if ((bool)task["success"] && task["rewardCards"].Any(r => PartId((string)r) == c.Int(0))
 					&& St.Pay(c.Me, (string)option["currency"], (int)option["price"]) == null)
 					_tasks[c.Me.Id]["success_card_id"] = c.Int(0);
 				return new JObject { ["Balance"] = St.Balance(c.Me) };
@@ -133,6 +133,9 @@ namespace GameServerStub
 
 		private IEnumerable<JObject> Parts() => St.Cards.Cast<JObject>().Where(k => (string)k["type"] == "part");
 
+		/// <summary>The id of the card part a breeding task names as its reward.</summary>
+		private int PartId(string name) => (int)Parts().First(p => (string)p["name"] == name)["id"];
+
 		private JObject Part(int id) => Parts().FirstOrDefault(p => (int)p["id"] == id) ?? throw new RpcException(-32602, "card " + id + " is no card part");
 
 		/// <summary>A new task of the difficulty from data (game.json breeding_tasks); it expires after its duration.</summary>
@@ -152,14 +155,16 @@ namespace GameServerStub
 			};
 		}
 
-		/// <summary>The user's task as the client reads it (id 0 = none): progress counts the user's animals of each kind placed since the start.</summary>
+		/// <summary>The user's task as the client reads it (id 0 = none): progress counts the user's animals of each kind placed since the start; it is due when expired or done.</summary>
 		private JObject Task(User u)
 		{
 			if (!_tasks.TryGetValue(u.Id, out var task))
 				return new JObject { ["id"] = 0, ["difficulty"] = 0, ["expire_delta_time"] = 0, ["counter"] = 0, ["rewardCards"] = new JArray(), ["reward_xp"] = 0, ["receivedRewardCardId"] = 0, ["subTasks"] = new JArray(), ["success"] = false, ["success_card_id"] = null };
 			foreach (var sub in task["subTasks"])
 				sub["progress"] = Math.Min((int)sub["amount"], u.Objects["animals"].Count(a => (int)a["animal_id"] == (int)sub["animal_id"] && (int)a["id"] > (int)task["_start_id"]));
-			task["expire_delta_time"] = Math.Max(0, (long)task["_expires"] - State.Now);
+			// A task whose animals are all there is due: the client asks whether it is finished.
+			bool done = task["subTasks"].All(t => (int)t["progress"] >= (int)t["amount"]);
+			task["expire_delta_time"] = done ? 0 : Math.Max(0, (long)task["_expires"] - State.Now);
 			var answer = (JObject)task.DeepClone();
 			answer.Remove("_start_id");
 			answer.Remove("_expires");

@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Resources and TextAsset: reads files from a `Resources` folder beside the running
-// program (with or without an extension); art that has no file loads as a blank placeholder.
+// program (with or without an extension); art that has no file loads as a blank placeholder, a prefab
+// whose layout the host lays out (Prefabs) loads as that layout.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -10,6 +12,12 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		/// <summary>
+		/// Prefabs the editor would have laid out, by Resources path, built by the program that plays the
+		/// editor's part (the host); any other prefab loads as a blank placeholder.
+		/// </summary>
+		public static readonly Dictionary<string, Func<GameObject>> Prefabs = new Dictionary<string, Func<GameObject>>();
 
 		internal static string FindFile(string path)
 		{
@@ -32,6 +40,10 @@ namespace UnityEngine
 			if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
 			{
 				return new TextAsset(File.ReadAllBytes(file)) { name = name };
+			}
+			if (type == typeof(GameObject) && Prefabs.TryGetValue(path, out Func<GameObject> build))
+			{
+				return build();
 			}
 			return Placeholders.Asset(type, name);
 		}

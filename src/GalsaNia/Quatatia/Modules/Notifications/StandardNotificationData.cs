@@ -22,11 +22,12 @@ namespace GalsaNia.Quatatia.Modules.Notifications
 		public bool ShowInForeignPark { get; set; }
 
 		/// <summary>
-		/// Standard popups wait until the open window is closed.
+		/// Standard popups (confirmations, balance and payment answers) are mostly asked for from
+		/// the open window, so they show over it.
 		/// </summary>
 		public virtual bool ShowWhenWindowOpen
 		{
-			get { return false; }
+			get { return true; }
 		}
 
 		public int Delay { get; set; }
