@@ -87,6 +87,8 @@ public class LevelChallengeManager : InitializableService
 
 	private void GetLevelChallengeOnComplete(VOLevelChallenge response)
 	{
+		// Set first: the popup reads the challenge when it opens.
+		CurrentLevelChallenge = response;
 		if (openPopup)
 		{
 			openPopup = false;
@@ -95,7 +97,6 @@ public class LevelChallengeManager : InitializableService
 				new NotificationButton(Loca.Get("alert_button_ok"))
 			}, new StandardNotificationData())));
 		}
-		CurrentLevelChallenge = response;
 	}
 
 	private NotificationConfig HandleSuccess(VOBackendNotification notification)

@@ -1,4 +1,5 @@
-// Stand-in for the backend's "bargain", "events", "seasonalEvents", "voting" and "social" services.
+// Stand-in for the backend's "bargain", "events", "seasonalEvents", "voting" and "social" services and the
+// user's level challenge (user.getLevelChallenge).
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -10,6 +11,9 @@ namespace GameServerStub
 		private readonly GameServer _s;
 		private readonly Random _random = new Random();
 		private State St => _s.State;
+		/// <summary>Per user: the seasonal events and calendars (game.json), with their progress and opened doors.</summary>
+		private readonly System.Collections.Generic.Dictionary<string, JArray> _events = new System.Collections.Generic.Dictionary<string, JArray>();
+		private readonly System.Collections.Generic.Dictionary<int, JObject> _challenges = new System.Collections.Generic.Dictionary<int, JObject>();
 
 		public EventHandlers(GameServer server) { _s = server; }
 
@@ -32,12 +36,12 @@ namespace GameServerStub
 			_s.Register("events", "getCurrentEvents", c => St.Game["mini_events"]);
 
 			const string E = "seasonalEvents";
-			_s.Register(E, "getSeasonalEvents", c => St.Game["seasonal_events"]);
-			_s.Register(E, "getSeasonalEventProgress", c => St.Game["seasonal_events"].FirstOrDefault());
+			_s.Register(E, "getSeasonalEvents", c => Events(c.Me, "seasonal_events"));
+			_s.Register(E, "getSeasonalEventProgress", c => Events(c.Me, "seasonal_events").FirstOrDefault());
 			_s.Register(E, "buySeasonalEvent", c =>
 			{
 				int cardId = c.Int(0), amount = Math.Max(1, c.Int(1, 1));
-				var ev = St.Game["seasonal_events"].FirstOrDefault(x => x["buyable"].Any(b => (int)b["card_id"] == cardId)) ?? throw new RpcException(-32602, "card " + cardId + " is in no seasonal event");
+				var ev = Events(c.Me, "seasonal_events").FirstOrDefault(x => x["buyable"].Any(b => (int)b["card_id"] == cardId)) ?? throw new RpcException(-32602, "card " + cardId + " is in no seasonal event");
 				var card = St.Card(cardId);
 				var buyable = ev["buyable"].First(b => (int)b["card_id"] == cardId);
 				if ((int)buyable["buyed_total"] + amount <= (int)buyable["max_total"] && St.Pay(c.Me, (string)card["currency"], (int)card["price"] * amount) == null)
@@ -56,7 +60,7 @@ namespace GameServerStub
 			// the progress is short or no reward has that target.
 			_s.Register(E, "redeemReward", c =>
 			{
-				var ev = St.Game["seasonal_events"].FirstOrDefault(x => (int)x["id"] == c.Int(0));
+				var ev = Events(c.Me, "seasonal_events").FirstOrDefault(x => (int)x["id"] == c.Int(0));
 				var reward = ev?["Rewards"]?.FirstOrDefault(r => (int)r["Target"] == c.Int(1));
 				if (reward == null || (int)ev["progress"] < c.Int(1))
 					return JValue.CreateNull();
@@ -64,15 +68,19 @@ namespace GameServerStub
 				Grant(c.Me, (string)reward["Reward"]);
 				return ev;
 			});
-			_s.Register(E, "getCalendarEvents", c => St.Game["calendar_events"]);
+			_s.Register(E, "getCalendarEvents", c => Events(c.Me, "calendar_events"));
+			// Opens an openable door: a "premium_later" door (a missed day) only with its price paid.
 			_s.Register(E, "openCalendarEntry", c =>
 			{
-				var calendar = St.Game["calendar_events"].FirstOrDefault(x => x["Entries"].Any(en => (int)en["Id"] == c.Int(0)));
+				var calendar = Events(c.Me, "calendar_events").FirstOrDefault(x => x["Entries"].Any(en => (int)en["Id"] == c.Int(0)));
 				var entry = calendar?["Entries"].First(en => (int)en["Id"] == c.Int(0));
-				string failure = entry == null || (string)entry["Status"] == "opened" ? "Invalid" : null;
-				// A door opened with its price (a missed day) costs the open price.
-				if (failure == null && c.P(1)?.Type == JTokenType.Boolean && (bool)c.P(1) && entry["open_price"] is JObject price)
-					failure = St.Pay(c.Me, ((string)price["Currency"] ?? "premium").ToLowerInvariant(), (int)price["Price"]);
+				string failure = entry == null || (string)entry["Status"] != "openable" ? "Invalid" : null;
+				if (failure == null && (string)entry["open_status"] == "premium_later")
+				{
+					var price = (JObject)entry["open_price"];
+					bool priceUsed = c.P(1)?.Type == JTokenType.Boolean && (bool)c.P(1);
+					failure = !priceUsed ? "Invalid" : St.Pay(c.Me, ((string)price["Currency"]).ToLowerInvariant(), (int)price["Price"]);
+				}
 				if (failure == null)
 				{
 					entry["Status"] = "opened";
@@ -82,6 +90,41 @@ namespace GameServerStub
 				answer["Data"] = new JObject { ["calendar"] = calendar ?? new JObject { ["Id"] = 0, ["Entries"] = new JArray() } };
 				return answer;
 			});
+
+			// The user's level challenge: reach levelTarget before it runs out. Asked for at start and on
+			// each level-up; the level rise that reaches the target grants its rewards and notification 440
+			// tells the client.
+			_s.Register("user", "getLevelChallenge", c =>
+			{
+				var ch = (JObject)St.Game["level_challenge"];
+				int level = St.Level(c.Me);
+				if (!_challenges.TryGetValue(c.Me.Id, out var mine) || (long)mine["_expires"] <= State.Now)
+				{
+					int target = Math.Min(level + (int)ch["levels"], St.LevelXp.Length);
+					_challenges[c.Me.Id] = mine = new JObject
+					{
+						["challengeId"] = St.NewId(), ["levelStart"] = level, ["levelTarget"] = target,
+						["xpTarget"] = St.LevelXp[target - 1], ["_expires"] = State.Now + (long)ch["duration"], ["_done"] = false,
+					};
+				}
+				var answer = (JObject)mine.DeepClone();
+				answer["timeRemain"] = (long)mine["_expires"] - State.Now;
+				answer["xpRemain"] = Math.Max(0, (int)mine["xpTarget"] - c.Me.Xp);
+				answer.Remove("_expires");
+				answer.Remove("_done");
+				return answer;
+			});
+			St.LevelRose += u =>
+			{
+				if (!_challenges.TryGetValue(u.Id, out var mine) || (bool)mine["_done"] || (long)mine["_expires"] <= State.Now || St.Level(u) < (int)mine["levelTarget"])
+					return;
+				mine["_done"] = true;
+				var rewards = (JObject)St.Game["level_challenge"]["rewards"];
+				u.Premium += (int)rewards["balance_premium_gain"];
+				foreach (var reward in rewards["rewards"])
+					St.AddCards(u, (int)reward["value"], (int)reward["amount"]);
+				St.Notify(u, 440, new JObject { ["challengeId"] = mine["challengeId"], ["rewards"] = rewards.DeepClone() });
+			};
 
 			_s.Register("social", "likeFacebookPage", c => !string.IsNullOrEmpty(c.Str(0)));
 			_s.Register("social", "uploadFacebookScreenshot", c => new JObject { ["result"] = !string.IsNullOrEmpty(c.Str(0)) });
@@ -124,6 +167,14 @@ namespace GameServerStub
 			_s.Register(V, "getRewards", c => St.Game["voting"]["rewards"]);
 			_s.Register(V, "getNextRestart", c => St.Game["voting"]["next_restart"]);
 			_s.Register(V, "getTopic", c => new JObject { ["topic"] = St.Game["voting"]["topic"] });
+		}
+
+		private JArray Events(User u, string list)
+		{
+			string key = u.Id + list;
+			if (!_events.TryGetValue(key, out var events))
+				_events[key] = events = (JArray)St.Game[list].DeepClone();
+			return events;
 		}
 
 		private static JObject Bargain(JObject b) => new JObject

@@ -115,17 +115,6 @@ namespace GameServerStub
 			});
 			_s.Register(S, "getPamyentConfig", c => St.Game["payment_config"]);
 			_s.Register(S, "getPamyentOnceConfig", c => St.Game["payment_once_config"]);
-			_s.Register(S, "getLevelChallenge", c =>
-			{
-				var ch = (JObject)St.Game["level_challenge"];
-				int start = St.Level(c.Me), target = start + (int)ch["levels"];
-				int targetXp = St.LevelXp[Math.Min(target, St.LevelXp.Length) - 1];
-				return new JObject
-				{
-					["challengeId"] = ch["id"], ["timeRemain"] = ch["duration"], ["levelStart"] = start, ["levelTarget"] = target,
-					["xpTarget"] = targetXp, ["xpRemain"] = Math.Max(0, targetXp - c.Me.Xp),
-				};
-			});
 		}
 
 		/// <summary>Codes: 1 ok, -1 no such login, -3 wrong password.</summary>

@@ -191,11 +191,16 @@ namespace GameServerStub
 			};
 		}
 
+		/// <summary>Told of each user whose level rose (level challenges pay out then).</summary>
+		public event Action<User> LevelRose;
+
 		/// <summary>Adds XP and answers it as the client's ReceivedXp (XpGranted, LevelUp, level info).</summary>
 		public JObject GrantXp(User u, int xp)
 		{
 			int before = Level(u);
 			u.Xp += xp;
+			if (Level(u) > before)
+				LevelRose?.Invoke(u);
 			var info = LevelInfo(u);
 			info["XpGranted"] = xp;
 			info["LevelUp"] = (int)info["Level"] > before;

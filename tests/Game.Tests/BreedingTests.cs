@@ -1,4 +1,15 @@
 using System.Linq;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Breeding;
+using GalsaNia.Quatatia.Modules.Breeding.Scripts;
+using GalsaNia.Quatatia.Modules.CardParts;
+using GalsaNia.Quatatia.Modules.CardParts.Messages;
+using GalsaNia.Quatatia.Modules.Cards;
+using GalsaNia.Quatatia.Modules.Employees;
+using GalsaNia.Quatatia.Modules.Employees.Payment;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Payment;
 using GameServerStub;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -55,5 +66,87 @@ public class BreedingTests : JobTest
 		Assert.True(Player.RunUntil(() => _server.State.CountOf(user, 602) == parts + 1, 5));
 		Assert.Equal(xp + 120, user.Xp);
 		Assert.Equal(BreedingTaskManager.BreedingTaskState.ChooseTask, manager.CurrentTaskState);
+	}
+
+	/// <summary>
+	/// Job 23: the breed button of an animal's context menu opens the breeding window for the
+	/// animal's enclosure; the breeding slots come with the start data.
+	/// </summary>
+	[Fact]
+	public void BreedButtonOpensTheBreedingWindowOfTheEnclosure()
+	{
+		StartGame("breed-enclosure");
+		Navigate shown = null;
+		Get<IMessageBus>().Subscribe<Navigate>(message => shown = message);
+		GameEntity zebra = Get<IInstanceManager>().Own.EntityManager.GetEntities().First(each => each.HasModule<AnimalDataProvider>());
+		var animal = zebra.GetModule<AnimalDataProvider>();
+
+		animal.GetSpecialButton().OnClick(null);
+		Player.Frame();
+
+		Assert.IsType<BreedingWindow>(Navigator.Instance.CurrentWindow);
+		Assert.Same(animal.EnclosureEntity, ((BreedingWindowAction)shown.WindowAction).Enclosure);
+		Assert.Equal(new[] { false, true }, Get<IBreedingManager>().Slots.Select(each => each.Locked));
+	}
+
+	/// <summary>
+	/// Job 30: a locked employee slot is bought for its price (from its level on), then an employee
+	/// is hired into a free slot; the manager takes over the changed slots.
+	/// </summary>
+	[Fact]
+	public void EmployeeSlotIsBoughtAndAnEmployeeHired()
+	{
+		_server.State.UserOfDevice("breed-employees").Xp = _server.State.LevelXp[1];
+		User user = StartGame("breed-employees");
+		var employees = Get<IEmployeeManager>();
+		var payment = Get<IPaymentManager>();
+		var service = Get<EmployeePaymentService>();
+		IEmployeeSlot locked = employees.GetEmployeeSlots().Single(each => each.Locked);
+		int premium = user.Premium, money = user.Money;
+
+		payment.ExecuteRequest(new BuyEmployeeSlotRequest(locked, service));
+		Assert.True(Player.RunUntil(() => !locked.Locked, 5));
+		Assert.Equal(premium - 25, user.Premium);
+
+		IEmployee keeper = employees.GetEmployees().First(each => each.Type == "care");
+		IEmployeeSlot free = employees.GetEmployeeSlots().First();
+		payment.ExecuteRequest(new BuyEmployeeRequest(free, keeper, service, Get<ICardManager>()));
+		Assert.True(Player.RunUntil(() => free.Employee == keeper, 5));
+		Assert.Equal(money - 2000, user.Money);
+		Assert.Equal(money - 2000, Get<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+		Assert.Equal(keeper.Id, (int)_server.Invoke("Employees", "getEmployeeSlots", user)[0]["employee_id"]);
+	}
+
+	/// <summary>
+	/// Job 21, as the parts overview runs it: the missing parts of a set are bought, the full set
+	/// is redeemed for its card, and other parts are thrown away.
+	/// </summary>
+	[Fact]
+	public void CardPartsAreCompletedRedeemedAndTrashed()
+	{
+		User seeded = _server.State.UserOfDevice("breed-parts");
+		_server.State.AddCards(seeded, 601, 3);
+		_server.State.AddCards(seeded, 602, 2);
+		User user = StartGame("breed-parts");
+		var parts = Get<ICardPartManager>();
+		var cards = Get<ICardManager>();
+		ICard lionParts = cards.GetCard(601);
+		int premium = user.Premium, lions = cards.GetCard(101).Count;
+
+		parts.CompleteCard(lionParts);
+		Assert.True(Player.RunUntil(() => lionParts.Count == 4, 5));
+		Assert.Equal(premium - 5, user.Premium);
+
+		CardRedeemedMessage redeemed = null;
+		Get<IMessageBus>().Subscribe<CardRedeemedMessage>(message => redeemed = message);
+		parts.RedeemCard(601);
+		Assert.True(Player.RunUntil(() => redeemed != null, 5));
+		Assert.Equal(0, lionParts.Count);
+		Assert.Equal(lions + 1, cards.GetCard(101).Count);
+		Assert.Equal(lions + 1, _server.State.CountOf(user, 101));
+
+		Get<CardService>().TrashCard(cards.GetCard(602), 2);
+		Assert.True(Player.RunUntil(() => cards.GetCard(602).Count == 0, 5));
+		Assert.Equal(0, _server.State.CountOf(user, 602));
 	}
 }

@@ -1,19 +1,23 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 
 namespace GalsaNia.Core.WebServices
 {
 	/// <summary>
 	/// Sends the messages of all services through the web message queue and, on the game's update,
-	/// hands each finished message to the call that queued it.
+	/// hands each finished message to the call that queued it, in the order the calls were queued
+	/// (as over one connection), so a call answered early waits for the calls queued before it.
 	/// </summary>
 	public class RemoteServices : IRemoteServices, IConfigurable, IUpdatable
 	{
 		#region Private Members
 
-		private readonly Dictionary<int, Action<WebMessage>> _pending = new Dictionary<int, Action<WebMessage>>();
+		private readonly SortedDictionary<int, Action<WebMessage>> _pending = new SortedDictionary<int, Action<WebMessage>>();
+		private readonly Dictionary<int, WebMessage> _finished = new Dictionary<int, WebMessage>();
 		private readonly IWebMessageQueue _queue;
 		private int _lastRequestId;
 
@@ -22,11 +26,17 @@ namespace GalsaNia.Core.WebServices
 
 		#region Constructor
 
-		public RemoteServices( IWebMessageQueue queue, IJsonConverter converter )
+		public RemoteServices( IWebMessageQueue queue, IJsonConverter converter, IMessageBus bus )
 		{
 			_queue = queue;
 			Converter = converter;
 			_queue.Init();
+			// A restart drops the running calls (the queue drops their answers too).
+			bus.Subscribe<DeInitializeApplicationMessage>( message =>
+			{
+				_pending.Clear();
+				_finished.Clear();
+			} );
 		}
 
 		#endregion
@@ -80,19 +90,30 @@ namespace GalsaNia.Core.WebServices
 		}
 
 		/// <summary>
-		/// Every finished message is handed to its call; a message nobody waits for is dropped.
+		/// Finished messages are handed to their calls oldest first, each once all calls queued
+		/// before it are finished; a message nobody waits for is dropped.
 		/// </summary>
 		public bool TimedUpdate( float dtime )
 		{
 			while ( _queue.HasNewMessages() )
 			{
 				WebMessage message = _queue.Receive();
-				Action<WebMessage> receiver;
-				if ( _pending.TryGetValue( message.requestId, out receiver ) )
+				if ( _pending.ContainsKey( message.requestId ) )
 				{
-					_pending.Remove( message.requestId );
-					receiver( message );
+					_finished[message.requestId] = message;
 				}
+			}
+			while ( _pending.Count > 0 )
+			{
+				KeyValuePair<int, Action<WebMessage>> oldest = _pending.First();
+				WebMessage message;
+				if ( !_finished.TryGetValue( oldest.Key, out message ) )
+				{
+					break;
+				}
+				_pending.Remove( oldest.Key );
+				_finished.Remove( oldest.Key );
+				oldest.Value( message );
 			}
 			return true;
 		}

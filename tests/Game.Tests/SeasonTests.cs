@@ -1,0 +1,129 @@
+using System.Linq;
+using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Cards;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.User;
+using GameServerStub;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Season jobs through the started game and the server stand-in: the season event (HUD button,
+/// buy popup, reward choice), the calendar doors and the level challenge.
+/// </summary>
+public class SeasonTests : JobTest
+{
+	/// <summary>
+	/// Job 36: the HUD button opens the buy popup; each bought event card brings event currency,
+	/// which the reward choice exchanges for a reward card.
+	/// </summary>
+	[Fact]
+	public void BoughtEventCardsBringCurrencyThatBuysAReward()
+	{
+		User user = StartGame("season-event");
+		var manager = Get<SeasonEventManager>();
+		var cards = Get<ICardManager>();
+		Assert.True(Player.RunUntil(() => manager.GetEvent != null, 5));
+		int money = user.Money;
+		for (int i = 1; i <= 2; i++)
+		{
+			Player.Execute("click UIRoot/HUD/SeasonEventButton");
+			Assert.True(Player.RunUntil(() => Shows<SeasonBuyEventPopup>(), 5));
+			Player.Execute("send PopupManager/SeasonBuyEventPopup OnClick");
+			Assert.True(Player.RunUntil(() => manager.GetEvent.Progress == 10 * i, 5));
+		}
+		Assert.Equal(2, _server.State.CountOf(user, 302));
+		Assert.Equal(money - 2 * 30, user.Money);
+		Assert.Equal(user.Money, Get<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+
+		// The reward choice, as the event's reward popup opens it.
+		VOSeasonEvent seasonEvent = manager.GetEvent;
+		Get<IMessageBus>().Publish(new ShowPopupMessage(this, new NotificationConfig(typeof(SeasonEventChooseRewardPopup), new[] { new NotificationButton(string.Empty, null, string.Empty) },
+			new SeasonEventNotificationData
+			{
+				Event = seasonEvent, Title = "season_summer_title", Rewards = seasonEvent.Rewards,
+				UpperLeftDecoUrl = Bootstrap.CdnUrl + "images/seasonevent/summer/upperleft.png",
+				LowerLeftDecoUrl = Bootstrap.CdnUrl + "images/seasonevent/summer/lowerleft.png",
+				LowerRightDecoUrl = Bootstrap.CdnUrl + "images/seasonevent/summer/lowerright.png",
+			})));
+		Assert.True(Player.RunUntil(() => Shows<SeasonEventChooseRewardPopup>() && Player.Execute("tree").Contains("SeasonEventChooseRewardPopup/ContentParent/RewardPrefab(Clone)"), 5));
+		int oaks = cards.GetCard(301).Count;
+		Player.Execute("send PopupManager/SeasonEventChooseRewardPopup/ContentParent/RewardPrefab(Clone) OnClick");
+		Player.Execute("send PopupManager/SeasonEventChooseRewardPopup OnRedeemReward");
+		Assert.True(Player.RunUntil(() => manager.GetEvent.Progress == 0, 5));
+		Assert.Equal(oaks + 1, _server.State.CountOf(user, 301));
+		Assert.Equal(oaks + 1, cards.GetCard(301).Count);
+	}
+
+	/// <summary>
+	/// Job 37: today's door opens for free and gives its card; a missed day's door asks for its
+	/// premium price first; a door of a later day stays shut.
+	/// </summary>
+	[Fact]
+	public void CalendarDoorsOpenFreeOrForTheirPrice()
+	{
+		User user = StartGame("season-calendar");
+		var manager = Get<SeasonEventManager>();
+		Assert.True(Player.RunUntil(() => manager.CurrentCalendar != null, 5));
+		Player.Execute("send UIRoot/HUD/SeasonEventButton OnClickCalendar");
+		Assert.True(Player.RunUntil(() => Shows<CalendarEventPopup>() && Player.Execute("tree").Contains("DoorsBase/door2 "), 5));
+		int oaks = _server.State.CountOf(user, 301), money = user.Money, premium = user.Premium;
+
+		Player.Execute("send PopupManager/CalendarEventPopup/DoorsBase/door1 OnClick");
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("CalendarEventPopup/RewardPopup "), 5));
+		Assert.Equal(oaks + 1, _server.State.CountOf(user, 301));
+		Player.Execute("send PopupManager/CalendarEventPopup CloseRewardPopup");
+
+		Player.Execute("send PopupManager/CalendarEventPopup/DoorsBase/door3 OnClick");
+		Player.Execute("send PopupManager/CalendarEventPopup/DoorsBase/door2 OnClick");
+		Assert.Contains("CalendarEventPopup/ConfirmPopup ", Player.Execute("tree"));
+		Player.Execute("send PopupManager/CalendarEventPopup OnOpenConfirmed");
+		Assert.True(Player.RunUntil(() => Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == premium - 5, 5));
+		Assert.Equal(premium - 5, user.Premium);
+		Assert.Equal(money + 500, user.Money);
+		Assert.Equal(new[] { "opened", "opened", "closed" }, _server.Invoke("seasonalEvents", "getCalendarEvents", user)[0]["Entries"].Select(e => (string)e["Status"]));
+	}
+
+	/// <summary>
+	/// Job 38: a level-up from level_challenge_min_level on brings the challenge (popup, HUD
+	/// button); reaching its target level grants its rewards and shows the success popup.
+	/// </summary>
+	[Fact]
+	public void LevelChallengeStartsAtALevelUpAndPaysOutAtItsTarget()
+	{
+		_server.State.UserOfDevice("season-challenge").Xp = _server.State.LevelXp[6] - 1;
+		User user = StartGame("season-challenge");
+		var manager = Get<LevelChallengeManager>();
+		var users = Get<IUserLevelProvider>();
+
+		users.GrantedXp(JsonConvert.DeserializeObject<ReceivedXp>(_server.State.GrantXp(user, 1).ToString()));
+		Assert.True(Player.RunUntil(() => manager.CurrentLevelChallenge != null, 5));
+		Assert.Equal(9, manager.CurrentLevelChallenge.TargetLevel);
+		Assert.True(Player.RunUntil(() => Shows<LevelChallengePopup>(), 5));
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("LevelChallengeButton/ButtonGameObject"), 5));
+		Player.Execute("send PopupManager/LevelChallengePopup OnClose");
+
+		int premium = user.Premium, pandas = _server.State.CountOf(user, 103);
+		users.GrantedXp(JsonConvert.DeserializeObject<ReceivedXp>(_server.State.GrantXp(user, _server.State.LevelXp[8] - user.Xp).ToString()));
+		Assert.True(Player.RunUntil(() => Shows<LevelChallengeSuccessPopup>(), 10));
+		Assert.Equal(premium + 10, user.Premium);
+		Assert.Equal(pandas + 1, _server.State.CountOf(user, 103));
+		Assert.Equal(pandas + 1, Get<ICardManager>().GetCard(103).Count);
+	}
+
+	/// <summary>
+	/// Whether the popup of the type is shown; the popups that other parts of the game opened at the
+	/// start (welcome, rating ...) are closed as the player would close them.
+	/// </summary>
+	private static bool Shows<T>()
+	{
+		if (PopupManager.Instance.CurrentPopup != null && !(PopupManager.Instance.CurrentPopup is T))
+		{
+			PopupManager.Instance.CloseCurrentPopup();
+		}
+		return PopupManager.Instance.CurrentPopup is T;
+	}
+}
