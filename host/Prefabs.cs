@@ -1,5 +1,5 @@
 // The prefabs whose layout the game's code relies on, laid out as the editor would have saved them
-// (Resources.Prefabs); every other prefab loads as a blank placeholder.
+// (Resources.AddPrefab); every other prefab loads as a blank placeholder.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,7 +9,7 @@ namespace GameHost
 	{
 		public static void Register()
 		{
-			Resources.Prefabs["Windows/BreedingTaskWindow"] = BreedingTaskWindow;
+			Resources.AddPrefab( "Windows/BreedingTaskWindow", BreedingTaskWindow() );
 		}
 
 		/// <summary>

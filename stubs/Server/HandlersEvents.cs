@@ -1,5 +1,4 @@
-// Stand-in for the backend's "bargain", "events", "seasonalEvents", "voting" and "social" services and the
-// user's level challenge (user.getLevelChallenge).
+// Stand-in for the backend's "bargain", "events", "seasonalEvents", "voting" and "social" services.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -91,7 +90,7 @@ namespace GameServerStub
 				return answer;
 			});
 
-			// The user's level challenge: reach levelTarget before it runs out. Asked for at start and on
+			// The user's level challenge (user.getLevelChallenge): reach levelTarget before it runs out. Asked for at start and on
 			// each level-up; the level rise that reaches the target grants its rewards and notification 440
 			// tells the client.
 			_s.Register("user", "getLevelChallenge", c =>
@@ -169,14 +168,6 @@ namespace GameServerStub
 			_s.Register(V, "getTopic", c => new JObject { ["topic"] = St.Game["voting"]["topic"] });
 		}
 
-		private JArray Events(User u, string list)
-		{
-			string key = u.Id + list;
-			if (!_events.TryGetValue(key, out var events))
-				_events[key] = events = (JArray)St.Game[list].DeepClone();
-			return events;
-		}
-
 		private static JObject Bargain(JObject b) => new JObject
 		{
 			["Id"] = b["Id"], ["card_id"] = b["card_id"], ["faktor"] = b["faktor"], ["new"] = true,
@@ -199,6 +190,15 @@ namespace GameServerStub
 				["date"] = shot["date"], ["voted"] = shot["voters"].Any(v => (int)v == c.User?.Id),
 				["imageData"] = url + ".png", ["thumbnailData"] = url + "_thumb.png", ["shareUrl"] = url + ".png",
 			};
+		}
+
+		/// <summary>The user's own copy of a list of game.json (seasonal_events, calendar_events).</summary>
+		private JArray Events(User u, string list)
+		{
+			string key = u.Id + list;
+			if (!_events.TryGetValue(key, out var events))
+				_events[key] = events = (JArray)St.Game[list].DeepClone();
+			return events;
 		}
 
 		/// <summary>Grants a season or calendar reward "type:value": a card, money or premium (boosters live with the Booster handler).</summary>

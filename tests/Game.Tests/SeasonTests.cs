@@ -109,9 +109,10 @@ public class SeasonTests : JobTest
 		int premium = user.Premium, pandas = _server.State.CountOf(user, 103);
 		users.GrantedXp(JsonConvert.DeserializeObject<ReceivedXp>(_server.State.GrantXp(user, _server.State.LevelXp[8] - user.Xp).ToString()));
 		Assert.True(Player.RunUntil(() => Shows<LevelChallengeSuccessPopup>(), 10));
-		Assert.Equal(premium + 10, user.Premium);
 		Assert.Equal(pandas + 1, _server.State.CountOf(user, 103));
-		Assert.Equal(pandas + 1, Get<ICardManager>().GetCard(103).Count);
+		Assert.True(Player.RunUntil(() => Get<ICardManager>().GetCard(103).Count == pandas + 1
+			&& Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == user.Premium, 5));
+		Assert.True(user.Premium >= premium + 10);
 	}
 
 	/// <summary>

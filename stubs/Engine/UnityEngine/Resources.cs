@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Resources and TextAsset: reads files from a `Resources` folder beside the running
-// program (with or without an extension); art that has no file loads as a blank placeholder, a prefab
-// whose layout the host lays out (Prefabs) loads as that layout.
+// program (with or without an extension); art that has no file loads as a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,12 +12,6 @@ namespace UnityEngine
 	{
 		static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-		/// <summary>
-		/// Prefabs the editor would have laid out, by Resources path, built by the program that plays the
-		/// editor's part (the host); any other prefab loads as a blank placeholder.
-		/// </summary>
-		public static readonly Dictionary<string, Func<GameObject>> Prefabs = new Dictionary<string, Func<GameObject>>();
-
 		internal static string FindFile(string path)
 		{
 			string full = Path.Combine(Root, path.Replace('\\', '/'));
@@ -29,21 +22,26 @@ namespace UnityEngine
 			return Directory.GetFiles(dir).OrderBy(f => f).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == stem);
 		}
 
+		static readonly Dictionary<string, Object> _prefabs = new Dictionary<string, Object>();
+
+		/// <summary>
+		/// Not Unity: gives the prefab at a path a layout of its own (what the editor would have set up), in place of a
+		/// blank placeholder. The host adds the few layouts the game's code needs.
+		/// </summary>
+		public static void AddPrefab(string path, GameObject prefab) => _prefabs[path] = prefab;
+
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 
 		public static Object Load(string path, Type type)
 		{
+			if (_prefabs.TryGetValue(path, out Object prefab) && type.IsInstanceOfType(prefab)) return prefab;
 			string file = FindFile(path);
 			string name = Path.GetFileName(path);
 			if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
 			{
 				return new TextAsset(File.ReadAllBytes(file)) { name = name };
-			}
-			if (type == typeof(GameObject) && Prefabs.TryGetValue(path, out Func<GameObject> build))
-			{
-				return build();
 			}
 			return Placeholders.Asset(type, name);
 		}
