@@ -8,8 +8,10 @@ using GalsaNia.Quatatia.Modules.CardParts.Messages;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Employees;
 using GalsaNia.Quatatia.Modules.Employees.Payment;
+using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Services;
 using GameServerStub;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -39,7 +41,7 @@ public class BreedingTests : JobTest
 		Assert.True(Player.RunUntil(() => manager.CurrentTaskState == BreedingTaskManager.BreedingTaskState.CurrentTask, 5));
 		int premium = user.Premium;
 		Player.Execute("send Navigator/BreedingTaskWindow/CurrentTask OnClickChange");
-		Player.RunUntil(() => Player.Execute("tree").Contains("StandardNotification/ButtonContainer/Button0"), 2);
+		Assert.True(Player.RunUntil(() => Shows(popup => popup.GetData().Title == Loca.Get("notification_reset_breeding_task_title")), 5));
 		Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button0");
 		Assert.True(Player.RunUntil(() => manager.CurrentTask.RestartCounter == 1, 5));
 		Assert.Equal(premium - 5, user.Premium);
@@ -55,7 +57,7 @@ public class BreedingTests : JobTest
 		Assert.Equal(601, manager.CurrentTask.SuccessCardId);
 
 		Player.Execute("send Navigator/BreedingTaskWindow/TaskSuccessful OnChangeReward");
-		Player.RunUntil(() => Player.Execute("tree").Contains("PopupManager/ChangeRewardNotification"), 2);
+		Assert.True(Player.RunUntil(() => Shows(popup => popup is ChangeRewardNotification), 5));
 		Player.Execute("send PopupManager/ChangeRewardNotification OnClick2");
 		Player.Execute("send PopupManager/ChangeRewardNotification OnClickOkay");
 		Assert.True(Player.RunUntil(() => manager.CurrentTask.SuccessCardId == 602, 5));
@@ -66,6 +68,19 @@ public class BreedingTests : JobTest
 		Assert.True(Player.RunUntil(() => _server.State.CountOf(user, 602) == parts + 1, 5));
 		Assert.Equal(xp + 120, user.Xp);
 		Assert.Equal(BreedingTaskManager.BreedingTaskState.ChooseTask, manager.CurrentTaskState);
+	}
+
+	/// <summary>
+	/// Whether the popup is shown; the popups that other parts of the game opened at the start
+	/// (welcome, rating ...) are closed as the player would close them.
+	/// </summary>
+	private static bool Shows(System.Func<INotification, bool> wanted)
+	{
+		if (PopupManager.Instance.CurrentPopup != null && !wanted(PopupManager.Instance.CurrentPopup))
+		{
+			PopupManager.Instance.CloseCurrentPopup();
+		}
+		return PopupManager.Instance.CurrentPopup != null && wanted(PopupManager.Instance.CurrentPopup);
 	}
 
 	/// <summary>
