@@ -148,8 +148,46 @@ public class Navigator : MonoBehaviour
 			animation.onFinished.Add(new EventDelegate(window.OnAnimFinished));
 		}
 
+		Wire(window);
 		_windows[type] = window;
 		return window;
+	}
+
+	/// <summary>
+	/// The editor wiring of the window's prefab, which a blank placeholder prefab lacks: the text
+	/// resource of the prefab's name holds lines "widget-path click method" (a click on the widget
+	/// calls the window's method with the widget) and "widget-path change method" (a change of the
+	/// input's value calls it).
+	/// </summary>
+	private static void Wire(BaseWindow window)
+	{
+		TextAsset wiring = Resources.Load<TextAsset>(PREFAB_PATH + window.GetType().Name);
+		if (wiring == null)
+		{
+			return;
+		}
+		foreach (string line in wiring.text.Split('\n'))
+		{
+			string[] parts = line.Trim().Split(' ');
+			Transform widget = parts.Length == 3 ? window.transform.Find(parts[0]) : null;
+			if (widget == null)
+			{
+				continue;
+			}
+			string method = parts[2];
+			if (parts[1] == "change")
+			{
+				widget.GetComponent<UIInput>().onChange.Add(new EventDelegate(() => window.SendMessage(method)));
+			}
+			else
+			{
+				UIButtonMessage message = widget.gameObject.AddComponent<UIButtonMessage>();
+				// A placeholder widget gets a blank target of its own first.
+				Object.DestroyImmediate(message.target);
+				message.target = window.gameObject;
+				message.functionName = method;
+			}
+		}
 	}
 
 	#endregion

@@ -101,6 +101,8 @@ public class PaymentController : MonoBehaviour, IStoreListener
 		if (PaymentWindow == null)
 		{
 			PaymentWindow = (GameObject)Instantiate(Resources.Load<GameObject>("PaymentGUI"));
+			PaymentWindow.SetActive(false);
+			PaymentWindow.GetComponent<PaymentGUI>();
 		}
 		PaymentWindow.SetActive(true);
 	}

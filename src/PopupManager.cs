@@ -10,7 +10,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// Opens the popups asked for by ShowPopupMessage, one at a time. Waiting popups are queued: the
 /// highest priority goes first, equal priorities in arrival order; a popup waits for its delay and,
-/// unless its data allows otherwise, until no window is open. The popup's object is made from its
+/// unless its data allows otherwise, until no fully modal window is open (a
+/// window that leaves the resources usable lets popups show over it). The popup's object is made from its
 /// prefab (Resources "Popups/" + type name) and gets the popup component; closing it destroys the
 /// object and publishes PopupClosedMessage.
 /// </summary>
@@ -35,7 +36,6 @@ public class PopupManager : MonoBehaviour
 
 	private readonly List<ShowPopupMessage> _queue = new List<ShowPopupMessage>();
 	private IMessageBus _bus;
-	private int _openWindows;
 	private GameObject _currentObject;
 	private Type _currentType;
 
@@ -71,8 +71,6 @@ public class PopupManager : MonoBehaviour
 		Instance = this;
 		_bus = bus;
 		_bus.Subscribe<ShowPopupMessage>(OnShowPopup);
-		_bus.Subscribe<WindowOpenedMessage>(msg => _openWindows++);
-		_bus.Subscribe<WindowClosedMessage>(msg => _openWindows = Math.Max(0, _openWindows - 1));
 	}
 
 	public void CloseCurrentPopup()
@@ -154,7 +152,8 @@ public class PopupManager : MonoBehaviour
 		{
 			return false;
 		}
-		return _openWindows == 0 || msg.Data == null || msg.Data.ShowWhenWindowOpen;
+		bool modalWindow = Navigator.Instance != null && Navigator.Instance.ModalOverlay.gameObject.activeSelf;
+		return !modalWindow || msg.Data == null || msg.Data.ShowWhenWindowOpen;
 	}
 
 	private static PopupPriority GetPriority(ShowPopupMessage msg)

@@ -4,13 +4,21 @@ using UnityEngine;
 /// <summary>
 /// The layout of a swipe list: its pages are the child objects holding a UITable, each with the
 /// same item views. The pages are used in turn (data page i shows on page object i modulo their
-/// number); a swipe moves to the next or the previous page of the bound content provider.
+/// number); a swipe moves to the next or the previous page of the bound content provider. A list
+/// whose prefab has no page objects gets one of ItemsPerPage copies of ItemPrefab.
 /// </summary>
 public class SwipeListConfig : MonoBehaviour
 {
 	#region Editor Public Members
 
 	public SwipeListPager Pager;
+
+	/// <summary>
+	/// The item view, copied into a page built at run time.
+	/// </summary>
+	public GameObject ItemPrefab;
+
+	public int ItemsPerPage = 8;
 
 	#endregion
 
@@ -46,6 +54,29 @@ public class SwipeListConfig : MonoBehaviour
 	#endregion
 
 	#region Public Methods
+
+	/// <summary>
+	/// Builds the one page object of a list that has none: ItemsPerPage copies of ItemPrefab, each
+	/// with an item view of the given type.
+	/// </summary>
+	public void BuildPage(System.Type viewType)
+	{
+		if (Pages.Count > 0 || ItemPrefab == null)
+		{
+			return;
+		}
+		ItemPrefab.SetActive(false);
+		var page = new GameObject("Page");
+		page.transform.parent = transform;
+		page.AddComponent<UITable>();
+		for (int i = 0; i < ItemsPerPage; i++)
+		{
+			var item = (GameObject)Instantiate(ItemPrefab, page.transform);
+			item.name = ItemPrefab.name + i;
+			item.SetActive(true);
+			item.GetComponent(viewType);
+		}
+	}
 
 	/// <summary>
 	/// Binds the provider and shows its current page.

@@ -56,6 +56,7 @@ public class SwipeListContentProvider<TComponent, TData> : ISwipeListContentProv
 	public SwipeListContentProvider(SwipeListConfig config)
 	{
 		_config = config;
+		_config.BuildPage(typeof(TComponent));
 	}
 
 	#endregion

@@ -9,6 +9,8 @@ public class UIInput : MonoBehaviour
 	public UILabel label;
 	public OnReturnKey onReturnKey = OnReturnKey.Default;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
+	/// <summary>Run whenever the value changes.</summary>
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	string _value = "";
 	string _defaultText = "";
@@ -16,7 +18,14 @@ public class UIInput : MonoBehaviour
 	public string value
 	{
 		get { return _value; }
-		set { _value = value ?? ""; ShowText(); }
+		set
+		{
+			string old = _value;
+			_value = value ?? "";
+			ShowText();
+			if (old != _value)
+				EventDelegate.Execute(onChange);
+		}
 	}
 
 	public string defaultText

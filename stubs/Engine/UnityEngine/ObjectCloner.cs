@@ -15,7 +15,8 @@ namespace UnityEngine
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<(Component from, Component to)> pairs = new List<(Component, Component)>();
-			GameObject copy = CopyNode(original, parent, map, pairs);
+			// A copy of a placeholder is a placeholder of its own: its depth counts from its root again.
+			GameObject copy = CopyNode(original, parent, map, pairs, original.isPlaceholder ? original.PlaceholderDepth : 0);
 			copy.name = original.name + "(Clone)";
 			if (parent == null)
 			{
@@ -28,10 +29,10 @@ namespace UnityEngine
 			return copy;
 		}
 
-		static GameObject CopyNode(GameObject source, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
+		static GameObject CopyNode(GameObject source, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs, int rootDepth)
 		{
 			GameObject copy = new GameObject(source.name, false, parent);
-			copy.PlaceholderDepth = source.PlaceholderDepth;
+			copy.PlaceholderDepth = source.isPlaceholder ? source.PlaceholderDepth - rootDepth : source.PlaceholderDepth;
 			copy.layer = source.layer;
 			copy.tag = source.tag;
 			if (!source.activeSelf) copy.SetActive(false);
@@ -49,7 +50,7 @@ namespace UnityEngine
 				map[c] = cc;
 				pairs.Add((c, cc));
 			}
-			foreach (Transform child in st.Children()) CopyNode(child.gameObject, ct, map, pairs);
+			foreach (Transform child in st.Children()) CopyNode(child.gameObject, ct, map, pairs, rootDepth);
 			return copy;
 		}
 

@@ -10,6 +10,8 @@ namespace UnityEngine
 {
 	internal static class Placeholders
 	{
+		const int ArtListLength = 8;
+
 		/// <summary>A placeholder object's answer to GetComponent: a blank T added to it (class Component types only).</summary>
 		internal static Component AddFor(GameObject go, Type type)
 		{
@@ -44,6 +46,17 @@ namespace UnityEngine
 				if (ft.IsArray && IsObjectType(ft.GetElementType()))
 				{
 					if (value == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					continue;
+				}
+				if (ft.IsArray && (typeof(Texture).IsAssignableFrom(ft.GetElementType()) || ft.GetElementType() == typeof(Sprite)))
+				{
+					// A list of art (one picture per entry): blank pictures, as many as a list may show.
+					if (value == null)
+					{
+						Array art = Array.CreateInstance(ft.GetElementType(), ArtListLength);
+						for (int i = 0; i < art.Length; i++) art.SetValue(Asset(ft.GetElementType(), f.Name + i), i);
+						f.SetValue(c, art);
+					}
 					continue;
 				}
 				if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectType(ft.GetGenericArguments()[0]))
