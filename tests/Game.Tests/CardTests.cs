@@ -151,20 +151,25 @@ public class CardTests : JobTest
 	}
 
 	[Fact]
-	public void GiftCardLandsInTheFriendsLibraryAndThePlayerPays()
+	public void GiftShopSendsTheSelectedCardToTheFriendAndThePlayerPays()
 	{
+		// From level 5 on, the shop gathers the presses of 0.3 s into one request: the gift shop's.
+		_server.State.UserOfDevice("cards-gift").Xp = 500;
 		User user = StartGame("cards-gift");
 		User friend = _server.State.Users.First(each => each.DeviceId == "friend");
 		int given = _server.State.CountOf(friend, 101), held = _server.State.CountOf(user, 101), money = user.Money;
-		ShowPopupMessage popup = null;
-		Get<IMessageBus>().Subscribe<ShowPopupMessage>(message => popup = message);
+		var action = new ShopWindowAction { Filter = new CardFilter(CardType.Unknown), Friend = new VOFriend { UserId = friend.Id, Name = friend.Username } };
+		Get<IMessageBus>().Publish(new Navigate(this, typeof(GiftShopWindow), NavigateAction.Show, WindowMode.RessourcesUsable, action, true));
+		Player.RunUntil(() => false, 0.5f);
+		Assert.Contains("Navigator/GiftShopWindow/SwipeListConfig/Page/ItemPrefab0/Title [Transform, UILabel text=\"Lion\"]", Player.Execute("tree"));
 
-		var to = new VOFriend { UserId = friend.Id, Name = friend.Username };
-		Get<IPaymentManager>().ExecuteRequest(new BuyGiftCardRequest(Get<ICardManager>().GetCard(101), 1, to, Get<CardPaymentService>()));
+		Click("Navigator/GiftShopWindow/SwipeListConfig/Page/ItemPrefab0");
+		Click("Navigator/GiftShopWindow/ButtonBuy");
 
 		Assert.True(Player.RunUntil(() => _server.State.CountOf(friend, 101) == given + 1 && Money == money - 500, 10));
 		Assert.Equal(held, _server.State.CountOf(user, 101));
-		Assert.Contains(friend.Username, ((StandardNotificationData)popup.Data).Content);
+		Player.RunUntil(() => false, 0.5f);
+		Assert.Contains("[Transform, UILabel text=\"" + friend.Username + " gets 1x Lion from you.\"]", Player.Execute("tree"));
 	}
 
 	[Fact]

@@ -91,6 +91,10 @@ namespace GalsaNia.Quatatia.Modules.Cards.DataTransfer
                         {
                             card.in_trade = reader.Value.ToString() == "1" ? true : false;
                         }
+                        else if (memPath == "in_giftshop")
+                        {
+                            card.in_giftshop = reader.Value.ToString() == "1" ? true : false;
+                        }
                         else if (memPath == "dimension")
                         {
                             card.Dimension = reader.Value.ToString();
