@@ -7,7 +7,7 @@ using UnityEngine;
 /// Pages a list of data through the item views of a SwipeListConfig. A page holds as many entries
 /// as one page object has item views; UpdateDelegate fills an item view with its entry and
 /// ResetDelegate clears an item view that has none. OnSubsetChanged fires when the current page
-/// changes.
+/// or the data changes.
 /// </summary>
 public class SwipeListContentProvider<TComponent, TData> : ISwipeListContentProvider where TComponent : Component
 {
@@ -64,7 +64,7 @@ public class SwipeListContentProvider<TComponent, TData> : ISwipeListContentProv
 	#region Public Methods
 
 	/// <summary>
-	/// Takes the data and goes to the given page (kept within the pages there are).
+	/// Takes the data and goes to the given page (kept within the pages there are); the subset has changed.
 	/// </summary>
 	public void UpdateData(IEnumerable<TData> data, int startPage = 0)
 	{
@@ -73,6 +73,10 @@ public class SwipeListContentProvider<TComponent, TData> : ISwipeListContentProv
 		if (_config.DataProvider == this)
 		{
 			_config.Refresh();
+		}
+		if (OnSubsetChanged != null)
+		{
+			OnSubsetChanged(this, EventArgs.Empty);
 		}
 	}
 
