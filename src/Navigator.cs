@@ -156,8 +156,8 @@ public class Navigator : MonoBehaviour
 	/// <summary>
 	/// The editor wiring of the window's prefab, which a blank placeholder prefab lacks: the text
 	/// resource of the prefab's name holds lines "widget-path click method" (a click on the widget
-	/// calls the window's method with the widget) and "widget-path change method" (a change of the
-	/// input's value calls it).
+	/// calls the window's method with the widget), "widget-path change method" and "widget-path
+	/// submit method" (a change of the input's value, or its submit, calls it).
 	/// </summary>
 	private static void Wire(BaseWindow window)
 	{
@@ -175,9 +175,11 @@ public class Navigator : MonoBehaviour
 				continue;
 			}
 			string method = parts[2];
-			if (parts[1] == "change")
+			GameObject sender = widget.gameObject;
+			if (parts[1] == "change" || parts[1] == "submit")
 			{
-				widget.GetComponent<UIInput>().onChange.Add(new EventDelegate(() => window.SendMessage(method)));
+				UIInput input = widget.GetComponent<UIInput>();
+				(parts[1] == "change" ? input.onChange : input.onSubmit).Add(new EventDelegate(() => window.SendMessage(method, sender)));
 			}
 			else
 			{
