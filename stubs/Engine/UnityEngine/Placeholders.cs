@@ -48,9 +48,9 @@ namespace UnityEngine
 					if (value == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					continue;
 				}
-				if (ft.IsArray && (typeof(Texture).IsAssignableFrom(ft.GetElementType()) || ft.GetElementType() == typeof(Sprite)))
+				if (ft.IsArray && typeof(Texture).IsAssignableFrom(ft.GetElementType()))
 				{
-					// A list of art (one picture per entry): blank pictures, as many as a list may show.
+					// A list of pictures (one per entry of a list): blank ones, as many as a list may show.
 					if (value == null)
 					{
 						Array art = Array.CreateInstance(ft.GetElementType(), ArtListLength);
