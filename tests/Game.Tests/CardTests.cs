@@ -113,7 +113,7 @@ public class CardTests : JobTest
 	}
 
 	[Fact]
-	public void UnlockButtonUnlocksACardAboveThePlayersLevelForPremium()
+	public void UnlockButtonUnlocksACardAboveThePlayersLevelThenBuyConfirmsItsPremiumPrice()
 	{
 		User user = StartGame("cards-unlock");
 		ICard panda = Get<ICardManager>().GetCard(103);
@@ -127,7 +127,12 @@ public class CardTests : JobTest
 		Assert.True(Player.RunUntil(() => panda.ManuallyUnlocked && Premium == premium - price, 10));
 		Assert.Contains(103, user.UnlockedCards);
 		Assert.Equal(user.Premium, Premium);
-		Assert.Contains(Shop + "ButtonBuy [", Player.Execute("tree"));
+
+		// An unlocked premium card is bought after the amount popup.
+		Click(Shop + "ButtonBuy");
+		Click("PopupManager/BuyCardNotification/ButtonContainer/Button0");
+		Assert.True(Player.RunUntil(() => panda.Count == 1 && Premium == premium - price - 20, 10));
+		Assert.Equal(1, _server.State.CountOf(user, 103));
 	}
 
 	[Fact]
