@@ -52,6 +52,11 @@ namespace GameHost
 			var debugPanel = Hud<DebugPanel>( uiRoot.transform, "DebugPanel" );
 			debugPanel.Background.SetActive( false );
 
+			// The screenshot overlay (hidden until a share or contest screenshot) and the camera it
+			// captures with, drawing into a render texture of the screen's shape.
+			Hud<ScreenshotOverlay>( uiRoot.transform, "ScreenshotOverlay" ).Background.SetActive( false );
+			Hud<ScreenshotUtil>( uiRoot.transform, "ScreenshotUtil" ).ScreenshotTexture = new RenderTexture( 1200, 675, 16 );
+
 			go.SetActive( true );
 
 			var hud = new GameObject( "HUD" );

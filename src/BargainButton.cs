@@ -52,7 +52,9 @@ public class BargainButton : MonoBehaviour, IScrollableButton
         if (set.RemainingTime > 0)
         {
             BackgroundTransform.gameObject.SetActive(true);
-            CardImageSprite.sprite2D = CardUtils.GetCardImageSprite(ServiceLocator.Instance.GetService<ICardManager>().GetCard(set.CardId)).Sprite;
+            // After a restart the start data brings the bargain before the park is loaded again,
+            // and CardUtils gives no picture until then.
+            CardImageSprite.sprite2D = CardUtils.GetCardImageSprite(ServiceLocator.Instance.GetService<ICardManager>().GetCard(set.CardId))?.Sprite;
         }
         else
         {

@@ -1,10 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Settings.Scripts;
+using GalsaNia.Quatatia.Modules.Tasks;
+using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.User;
+using GalsaNia.Quatatia.User.Messages;
 using GameServerStub;
+using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +26,15 @@ public class AccountTests : JobTest
 	private bool ParkLoaded()
 	{
 		return ServiceLocator.Instance != null && Get<IInstanceManager>().IsInitialized;
+	}
+
+	/// <summary>
+	/// The game's user and its loaded park are the given player's.
+	/// </summary>
+	private bool PlayingAs(User user)
+	{
+		return ParkLoaded() && Get<IUserManager>().User != null && Get<IUserManager>().User.Id == user.Id
+			&& Get<IInstanceManager>().Own.ParkManager.ParkData.user_id == user.Id;
 	}
 
 	/// <summary>
@@ -53,7 +71,9 @@ public class AccountTests : JobTest
 		Player.Execute("send PopupManager/" + dialog + " OnClose");
 
 		Assert.True(Player.RunUntil(ParkLoaded, 30));
+		Player.RunUntil(() => false, 2);
 		Assert.DoesNotContain(dialog, Player.Execute("tree"));
+		Assert.Empty(_server.State.ErrorReports);
 	}
 
 	[Fact]
@@ -68,5 +88,146 @@ public class AccountTests : JobTest
 		var report = _server.State.ErrorReports[0]["report"];
 		Assert.StartsWith("NullReferenceException", (string)report["Message"]);
 		Assert.Contains("getLevelInfo", (string)report["LastRequest"]);
+	}
+
+	[Fact]
+	public void AccountLoginSwitchesUserAndBackAndTheNameChanges()
+	{
+		User own = StartGame("account-own");
+		User other = _server.State.UserOfDevice("account-other");
+		other.Login = "other";
+		other.Password = "pw";
+		var users = Get<IUserManager>();
+
+		users.SetAccountData("mine", "secret");
+		Assert.True(Player.RunUntil(() => own.Login == "mine" && own.Password == "secret", 5));
+
+		users.LoginWithUserdata("other", "pw");
+		Assert.False(ParkLoaded());
+		Assert.True(Player.RunUntil(() => PlayingAs(other), 30));
+
+		Get<IUserManager>().SwitchToOriginalAccount();
+		Assert.True(Player.RunUntil(() => PlayingAs(own), 30));
+		Player.RunUntil(() => false, 2);
+		Assert.DoesNotContain("ErrorNotification", Player.Execute("tree"));
+
+		Get<IUserManager>().ChangeUserName("Renamed");
+		Assert.True(Player.RunUntil(() => own.Username == "Renamed" && Get<IUserManager>().User.Username == "Renamed", 5));
+	}
+
+	[Fact]
+	public void AdminOpensTheDebugPanelWithRequestsAndTheirAnswers()
+	{
+		StartGame("admin");
+		Assert.True(Bootstrap.DebugAccess);
+		Assert.DoesNotContain("DebugPanel/Background", Player.Execute("tree"));
+
+		Player.Execute("click GUI/DebugPanel");
+		Player.Frame();
+		string tree = Player.Execute("tree");
+		Assert.Contains("UIRoot/DebugPanel/Background", tree);
+		Assert.Contains("\"method\":\"getLevelInfo\"", tree);
+
+		Player.Execute("click UIRoot/DebugPanel/RequestGrid/EntryPrefab(Clone)");
+		Player.Frame();
+		Assert.Contains("\"result\"", string.Join("", Player.Execute("tree").Split('\n').Where(line => line.Contains("DetailTable"))));
+	}
+
+	[Fact]
+	public void PauseSchedulesTheRemindersAndResumeWelcomesThePlayerBack()
+	{
+		User user = StartGame("pause");
+		var seen = new List<string>();
+		IMessageBus bus = Get<IMessageBus>();
+		bus.Subscribe<GamePausedMessage>(m => seen.Add("paused"));
+		bus.Subscribe<GameResumedMessage>(m => seen.Add("resumed"));
+		bus.Subscribe<PushNotificationMessage>(m => seen.Add(m.Action + " " + m.Type + " " + m.Seconds / 86400));
+		bus.Subscribe<ShowPopupMessage>(m => seen.Add("popup " + (m.Data as StandardNotificationData)?.Title));
+
+		Player.Execute("pause");
+		Assert.Equal(0f, Time.timeScale);
+		Player.Execute("resume");
+
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(new[]
+		{
+			"paused", "Add LoginReminder1 1", "Add LoginReminder2 2", "Add LoginReminder3 3", "Add LoginReminder5 5",
+			"Add LoginReminder7 7", "Add LoginReminder10 10", "Add LoginReminder14 14", "Add LoginReminder60 60",
+			"popup Welcome back!", "resumed", "Cancel All 0", "Clear All 0"
+		}, seen);
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("Good to see you again, " + user.Username + "."), 5));
+		Assert.Empty(_server.State.ErrorReports);
+	}
+
+	/// <summary>
+	/// Closes the popups before the one of the given type, which must come within a few frames.
+	/// </summary>
+	private bool ShowsPopup(string type)
+	{
+		return Player.RunUntil(() =>
+		{
+			INotification current = PopupManager.Instance.CurrentPopup;
+			if (current != null && current.GetType().Name != type)
+			{
+				PopupManager.Instance.CloseCurrentPopup();
+			}
+			return current != null && current.GetType().Name == type;
+		}, 5);
+	}
+
+	[Fact]
+	public void FacebookLikeAndShareEndAtTheSignInWhichGivesNoToken()
+	{
+		User user = StartGame("facebook");
+		var social = new List<string>();
+		_server.Register("social", "likeFacebookPage", c => { social.Add("like"); return true; });
+		_server.Register("social", "uploadFacebookScreenshot", c => { social.Add("upload"); return null; });
+		int toLevel5 = _server.State.LevelXp[4] - user.Xp;
+		var xp = JsonConvert.DeserializeObject<ReceivedXp>(_server.State.GrantXp(user, toLevel5).ToString());
+
+		Get<IMessageBus>().Publish(new XpReceivedMessage(this, xp));
+		Assert.True(ShowsPopup("FacebookLikePopup"));
+		Player.Execute("send PopupManager/FacebookLikePopup OnOkay");
+
+		var miniTasks = Get<IMiniTaskManager>();
+		miniTasks.DoTaskAction(miniTasks.UserTasks.First(each => each.TaskId == 56).Id);
+		Assert.Contains("UIRoot/ScreenshotOverlay/Background", Player.Execute("tree"));
+		Player.Execute("send UIRoot/ScreenshotOverlay TakeScreenshot");
+		Assert.True(ShowsPopup("FacebookSharePopup"));
+		Assert.Contains("50", Player.Execute("tree").Split('\n').First(line => line.Contains("FacebookSharePopup/RewardLabel")));
+		Player.Execute("type PopupManager/FacebookSharePopup/InputTextLabel My zoo");
+		Player.Execute("send PopupManager/FacebookSharePopup Share");
+		Player.RunUntil(() => false, 1);
+
+		Assert.Null(PopupManager.Instance.CurrentPopup);
+		Assert.Empty(social);
+		Assert.False(PlayerPrefs.HasKey("ZooM_DisableFBLike"));
+		Assert.Empty(_server.State.ErrorReports);
+	}
+
+	[Fact]
+	public void InfoPopupOpensTheLocalisedLinks()
+	{
+		StartGame("info");
+		var opened = new List<string>();
+		Application.logMessageReceived += (text, stack, type) =>
+		{
+			if (text.StartsWith("OpenURL: "))
+			{
+				opened.Add(text.Substring(9));
+			}
+		};
+		Player.Execute("send UIRoot/HUD/MenuButtons OpenSettingsWindow");
+		Player.Frame();
+		Player.Execute("send Navigator/SettingsWindow OnInfo");
+		Player.Execute("send Navigator/SettingsWindow OnCloseClicked");
+		Assert.True(ShowsPopup("InfoPopupNotification"));
+
+		foreach (string link in new[] { "OnAGBClick", "OnPrivacyClick", "OnImprintClick", "OnSupport" })
+		{
+			Player.Execute("send PopupManager/InfoPopupNotification " + link);
+		}
+
+		Assert.Equal(new[] { "url_terms", "url_privacy", "url_imprint", "url_support" }.Select(key => (string)_server.State.Loca[key]), opened);
 	}
 }

@@ -1,6 +1,6 @@
 // The engine's frame loop (stands in for the Unity player): runs frames at Application.targetFrameRate,
 // calls the Unity messages and coroutines, and is the device: commands from stdin (tree, click, send,
-// type, key, wait, quit). See CONTRACTS.md "Engine device loop".
+// type, key, wait, pause/resume (the app goes to the background and back), quit). See CONTRACTS.md "Engine device loop".
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -213,11 +213,15 @@ namespace UnityEngine
 					float seconds = float.Parse(rest, CultureInfo.InvariantCulture);
 					RunUntil(() => false, seconds);
 					return "ok: wait " + rest;
+				case "pause":
+				case "resume":
+					SendToAll("OnApplicationPause", verb == "pause");
+					return "ok: " + verb;
 				case "quit":
 					_quit = true;
 					return "ok: quit";
 				default:
-					return "error: unknown command " + verb + " (tree | click PATH | send PATH METHOD | type PATH TEXT | key NAME | wait SECONDS | quit)";
+					return "error: unknown command " + verb + " (tree | click PATH | send PATH METHOD | type PATH TEXT | key NAME | wait SECONDS | pause | resume | quit)";
 			}
 		}
 
