@@ -42,6 +42,7 @@ namespace GameHost
 			go.AddComponent<AllResourcesResourceLoader>();
 			go.AddComponent<NotificationModule>();
 			go.AddComponent<DBCache>();
+			CrossPromotionScene.Add( go );
 			var bootstrap = go.AddComponent<Bootstrap>();
 			bootstrap.NguiCamera = camera;
 			bootstrap.SoundEffectSource = sounds;

@@ -46,6 +46,7 @@ using GalsaNia.BW.Game.Unity.DebugView;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Alvario.Modules.Core;
+using Alvario.Modules.CrossPromotion;
 using Alvario.Modules.Notifications;
 using UnityEngine;
 using Logger = GalsaNia.Core.Utils.Logger;
@@ -201,6 +202,9 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
 		try
 		{
 			ModuleManager.RegisterModule<INotificationModule>(GetComponent<Alvario.Modules.Notifications.INotificationModule>());
+			CrossPromotionModule crossPromotion = ModuleManager.RegisterModule(GetComponent<CrossPromotionModule>());
+			crossPromotion.OnOpenCrossPromotion += OnOpenCrossPromotion;
+			crossPromotion.OnCloseCrossPromotion += OnCloseCrossPromotion;
 		}
 		catch (Exception)
 		{
@@ -281,8 +285,8 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
 	}
 
 	/// <summary>
-	/// Starts from the fake template and points the CDN at FakeUrl + "/assets/" and the endpoint at
-	/// FakeUrl + "/jsonrpc.php".
+	/// Starts from the fake template and points the CDN at FakeUrl + "/assets/", the endpoint at
+	/// FakeUrl + "/jsonrpc.php" and the cross-promotion lists at FakeUrl + "/".
 	/// </summary>
 	private IGraphSerializer LoadFakeConfig()
 	{
@@ -294,6 +298,7 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
 
 		result.GetChildNode( "cdn/baseurl" ).Text = FakeUrl + "/assets/";
 		result.GetChildNode( "remote/endpoint" ).Text = FakeUrl + "/jsonrpc.php";
+		result.GetChildNode( "crosspromo/baseurl" ).Text = FakeUrl + "/";
 		return result;
 	}
 
@@ -946,6 +951,7 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
 
 		CdnUrl = _config.GetValue( "cdn/baseurl" );
 		_debugConsole = _config.GetValue( "debug/console" ) == "true";
+		CrossPromotionModule.ServerUrl = _config.GetValue( "crosspromo/baseurl" );
 
 		Reconfigure();
 		_eventBus = _serviceLocator.GetService<IMessageBus>();

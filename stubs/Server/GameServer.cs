@@ -136,6 +136,8 @@ namespace GameServerStub
 					ServeAsset(ctx, Uri.UnescapeDataString(path.Substring("/assets/".Length)));
 				else if (ctx.Request.HttpMethod == "POST" && path.Contains("jsonrpc.php"))
 					ServeRpc(ctx);
+				else if (ctx.Request.HttpMethod == "GET" && path.EndsWith("/crosspromo"))
+					Reply(ctx, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(CrossPromoHandler.Answer(this, path, ctx.Request.QueryString, "http://" + ctx.Request.Url.Authority + "/")));
 				else
 					Reply(ctx, 404, "text/plain", Encoding.UTF8.GetBytes("not found"));
 			}

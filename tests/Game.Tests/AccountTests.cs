@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Alvario.Modules.Core;
+using Alvario.Modules.CrossPromotion;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Notifications;
@@ -229,5 +231,28 @@ public class AccountTests : JobTest
 		}
 
 		Assert.Equal(new[] { "url_terms", "url_privacy", "url_imprint", "url_support" }.Select(key => (string)_server.State.Loca[key]), opened);
+	}
+
+	[Fact]
+	public void CrossPromotionShowsTheListsOfThisMachineAndCloses()
+	{
+		StartGame("crosspromo");
+
+		Player.Execute("send UIRoot/HUD/ScrollButtons/9999_CrossPromoButton OnOpen");
+		Assert.DoesNotContain("UIRoot/Camera", Player.Execute("tree"));
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("text=\"Keep fish and coral.\""), 5));
+		Assert.Contains("text=\"Grow a farm of your own.\"", Player.Execute("tree"));
+		Assert.DoesNotContain("text=\"This game.\"", Player.Execute("tree"));
+
+		CrossPromotionPopUp popUp = ModuleManager.GetModule<CrossPromotionModule>().PopUp;
+		popUp._MenuButtonPressed(popUp.MenuList[1]);
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("text=\"Discover our other games!\""), 5));
+		Assert.Equal(1, Player.Execute("tree").Split('\n').Count(line => line.Contains("PromoMenu/GridGO/ContainerPrefab(Clone) ")));
+
+		popUp._CloseButtonPressed();
+		Player.Frame();
+		Assert.Contains("UIRoot/Camera", Player.Execute("tree"));
+		Assert.DoesNotContain("CrossPromotionPopUp", Player.Execute("tree"));
+		Assert.Empty(_server.State.ErrorReports);
 	}
 }

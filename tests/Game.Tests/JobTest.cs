@@ -39,6 +39,7 @@ public abstract class JobTest : IDisposable
 			type.GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { null });
 		}
 		ServiceLocator.Instance = null;
+		Alvario.Modules.Core.ModuleManager.UnregisterAllModules();
 		Player.Reset();
 		_server.Stop();
 	}

@@ -85,4 +85,38 @@ public class ScreenTests
 		Assert.Null(Navigator.Instance.CurrentWindow);
 		Assert.DoesNotContain("TestWindow", Player.Execute("tree"));
 	}
+
+	[Fact]
+	public void EscapeAsksBeforeQuittingAndYesEndsTheGame()
+	{
+		Player.Reset();
+		GameHost.Scene.Build();
+		try
+		{
+			Player.Frame();
+			Player.Execute("key Escape");
+			Player.Frame();
+			Assert.Contains("PopupManager/StandardNotification/Title [Transform, UILabel text=\"title_quit_confirm\"]", Player.Execute("tree"));
+
+			Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button1");
+			Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup == null, 2));
+			int running = Time.frameCount;
+			Player.RunUntil(() => false, 0.2f);
+			Assert.True(Time.frameCount > running);
+
+			Player.Execute("key Escape");
+			Player.Frame();
+			Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button0");
+			Player.RunUntil(() => PopupManager.Instance.CurrentPopup == null, 2);
+			int quit = Time.frameCount;
+			Player.RunUntil(() => false, 0.5f);
+			Assert.Equal(quit, Time.frameCount);
+		}
+		finally
+		{
+			typeof(Bootstrap).GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { null });
+			ServiceLocator.Instance = null;
+			Player.Reset();
+		}
+	}
 }

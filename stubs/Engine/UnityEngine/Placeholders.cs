@@ -10,10 +10,13 @@ namespace UnityEngine
 {
 	internal static class Placeholders
 	{
-		/// <summary>A placeholder object's answer to GetComponent: a blank T added to it (class Component types only).</summary>
+		/// <summary>
+		/// A placeholder object's answer to GetComponent: a blank T added to it (class Component types only;
+		/// of the transforms only the UI's RectTransform, beside the object's own transform).
+		/// </summary>
 		internal static Component AddFor(GameObject go, Type type)
 		{
-			if (!type.IsClass || type.IsAbstract || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type)) return null;
+			if (!type.IsClass || type.IsAbstract || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type) || type == typeof(Transform)) return null;
 			return go.AddComponent(type);
 		}
 

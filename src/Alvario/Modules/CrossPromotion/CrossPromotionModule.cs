@@ -20,6 +20,10 @@ namespace Alvario.Modules.CrossPromotion
         {
             get { return PopUpGO.GetComponent<CrossPromotionPopUp>(); }
         }
+        /// <summary>
+        /// Base url of the cross-promotion lists (config key crosspromo/baseurl, ending in "/").
+        /// </summary>
+        public static string ServerUrl;
         public int UserID = 1000034;
         public int GameID = 82;
 

@@ -23,7 +23,7 @@ namespace Alvario.Modules.CrossPromotion
         /// </summary>
         public override void BuildUrlForJsonData()
         {
-            URL = "https://m.promo-server.example/crosspromo";
+            URL = CrossPromotionModule.ServerUrl + "crosspromo";
             URL += "?os=";
             switch (Application.platform)
             {

@@ -36,7 +36,7 @@ namespace Alvario.Modules.CrossPromotion
 
         public override void BuildUrlForJsonData()
         {
-            URL = "http://m.promo-service.example/crosspromo";
+            URL = CrossPromotionModule.ServerUrl + "crosspromo";
 
             URL += "?os=";
             switch (Application.platform)
@@ -63,7 +63,7 @@ namespace Alvario.Modules.CrossPromotion
 
             StartCoroutine(DownloadJsonData(this, gameDescriptionList, URL));
 
-            URL = "http://m.promo-service.example/";
+            URL = CrossPromotionModule.ServerUrl;
             URL += LanguageHelper.GetLanguageCode(Application.systemLanguage).ToLower();
             URL += "/crosspromo?mode=lang";
 
@@ -149,7 +149,7 @@ namespace Alvario.Modules.CrossPromotion
 
                         form.AddField("hash", System.BitConverter.ToString(sha1.ComputeHash(System.Text.Encoding.ASCII.GetBytes(PopUp.CrossPromotionModule.UserID.ToString() + PopUp.CrossPromotionModule.GameID.ToString() + gameDescriptionList.Items[i].id.ToString() + secretHashKey))).Replace("-", string.Empty).ToLower());
 
-                        WWW postRequest = new WWW("http://m.promo-service.example/crosspromo", form);
+                        WWW postRequest = new WWW(CrossPromotionModule.ServerUrl + "crosspromo", form);
                         yield return postRequest;
 
                         Debug.Log("answer: " + postRequest.text);
