@@ -53,6 +53,12 @@ namespace GameServerStub
 		public string AssetsFolder { get; }
 		public State State { get; }
 
+		/// <summary>
+		/// While this file exists, every call but an error report is answered with the error it
+		/// holds, "CODE MESSAGE" (e.g. "28001 Back at 10:00" for maintenance); null = never.
+		/// </summary>
+		public string ErrorFile { get; set; }
+
 		public GameServer(int port = 8080, string dataFolder = null, string assetsFolder = null)
 		{
 			Port = port;
@@ -198,6 +204,11 @@ namespace GameServerStub
 			};
 			string id = env["id"]?.ToString();
 			string key = sessionId + "#" + id;
+			if (ErrorFile != null && File.Exists(ErrorFile) && call.Source != "Util")
+			{
+				string[] error = File.ReadAllText(ErrorFile).Trim().Split(new[] { ' ' }, 2);
+				return (Envelope(id, null, int.Parse(error[0]), error.Length > 1 ? error[1] : "error"), null);
+			}
 			lock (_lock)
 			{
 				if ((bool?)env["resend"] == true && _answered.TryGetValue(key, out var earlier))
