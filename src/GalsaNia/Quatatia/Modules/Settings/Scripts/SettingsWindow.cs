@@ -1,6 +1,7 @@
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Windows;
+using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Messages;
 
@@ -84,7 +85,7 @@ namespace GalsaNia.Quatatia.Modules.Settings.Scripts
 		public void OnInfo()
 		{
 			_bus.Publish(new ShowPopupMessage(this, new NotificationConfig(typeof(InfoPopupNotification),
-				new NotificationButton[0], new StandardNotificationData())));
+				new[] { new NotificationButton(Loca.Get("alert_button_ok")) }, new StandardNotificationData())));
 		}
 
 		#endregion
