@@ -198,7 +198,8 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
 		_serviceLocator.GetService<UserService>().getStartData.OnComplete += GetStartDataOnComplete;
 		_serviceLocator.GetService<UserService>().getAppSettings.OnComplete += GetAppSettingsOnComplete;
 
-		// A missing notification component is tolerated; startup continues without the module.
+		// A missing notification or cross-promotion component is tolerated; startup continues without
+		// the module.
 		try
 		{
 			ModuleManager.RegisterModule<INotificationModule>(GetComponent<Alvario.Modules.Notifications.INotificationModule>());

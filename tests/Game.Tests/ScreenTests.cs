@@ -116,6 +116,7 @@ public class ScreenTests
 		{
 			typeof(Bootstrap).GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { null });
 			ServiceLocator.Instance = null;
+			Alvario.Modules.Core.ModuleManager.UnregisterAllModules();
 			Player.Reset();
 		}
 	}
