@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Alvario.Modules.Core;
@@ -7,9 +6,7 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Modules.Settings.Scripts;
 using GalsaNia.Quatatia.Modules.Tasks;
-using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.User;
@@ -92,6 +89,19 @@ public class AccountTests : JobTest
 		Assert.Contains("getLevelInfo", (string)report["LastRequest"]);
 	}
 
+	/// <summary>
+	/// Opens the settings window from the menu and runs its commands (type PATH TEXT, send PATH METHOD).
+	/// </summary>
+	private void InSettings(params string[] commands)
+	{
+		Player.Execute("send UIRoot/HUD/MenuButtons OpenSettingsWindow");
+		Player.Frame();
+		foreach (string command in commands)
+		{
+			Assert.StartsWith("ok", Player.Execute(command.Replace("@", "Navigator/SettingsWindow")));
+		}
+	}
+
 	[Fact]
 	public void AccountLoginSwitchesUserAndBackAndTheNameChanges()
 	{
@@ -99,22 +109,20 @@ public class AccountTests : JobTest
 		User other = _server.State.UserOfDevice("account-other");
 		other.Login = "other";
 		other.Password = "pw";
-		var users = Get<IUserManager>();
 
-		users.SetAccountData("mine", "secret");
+		InSettings("type @/LoginInput mine", "type @/PasswordInput secret", "send @ OnSetAccount");
 		Assert.True(Player.RunUntil(() => own.Login == "mine" && own.Password == "secret", 5));
 
-		users.LoginWithUserdata("other", "pw");
+		InSettings("type @/LoginInput other", "type @/PasswordInput pw", "send @ OnLogin");
 		Assert.False(ParkLoaded());
 		Assert.True(Player.RunUntil(() => PlayingAs(other), 30));
 
-		Get<IUserManager>().SwitchToOriginalAccount();
+		InSettings("send @ OnSwitchToOriginalAccount");
 		Assert.True(Player.RunUntil(() => PlayingAs(own), 30));
-		Player.RunUntil(() => false, 2);
-		Assert.DoesNotContain("ErrorNotification", Player.Execute("tree"));
 
-		Get<IUserManager>().ChangeUserName("Renamed");
+		InSettings("type @/NameInput Renamed", "send @ OnChangeName");
 		Assert.True(Player.RunUntil(() => own.Username == "Renamed" && Get<IUserManager>().User.Username == "Renamed", 5));
+		Assert.Empty(_server.State.ErrorReports);
 	}
 
 	[Fact]
