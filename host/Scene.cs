@@ -43,6 +43,7 @@ namespace GameHost
 			go.AddComponent<AllResourcesResourceLoader>();
 			go.AddComponent<NotificationModule>();
 			go.AddComponent<DBCache>();
+			CrossPromotionScene.Add( go );
 			var bootstrap = go.AddComponent<Bootstrap>();
 			bootstrap.NguiCamera = camera;
 			bootstrap.SoundEffectSource = sounds;
@@ -52,6 +53,11 @@ namespace GameHost
 			// The debug panel records requests from the first one on, so it exists before Bootstrap wakes.
 			var debugPanel = Hud<DebugPanel>( uiRoot.transform, "DebugPanel" );
 			debugPanel.Background.SetActive( false );
+
+			// The screenshot overlay (hidden until a share or contest screenshot) and the camera it
+			// captures with, drawing into a render texture of the screen's shape.
+			Hud<ScreenshotOverlay>( uiRoot.transform, "ScreenshotOverlay" ).Background.SetActive( false );
+			Hud<ScreenshotUtil>( uiRoot.transform, "ScreenshotUtil" ).ScreenshotTexture = new RenderTexture( 1200, 675, 16 );
 
 			go.SetActive( true );
 
