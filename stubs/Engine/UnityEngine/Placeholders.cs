@@ -10,16 +10,12 @@ namespace UnityEngine
 {
 	internal static class Placeholders
 	{
-<<<<<<< HEAD
 		const int ArtListLength = 8;
 
-		/// <summary>A placeholder object's answer to GetComponent: a blank T added to it (class Component types only).</summary>
-=======
 		/// <summary>
 		/// A placeholder object's answer to GetComponent: a blank T added to it (class Component types only;
 		/// of the transforms only the UI's RectTransform, beside the object's own transform).
 		/// </summary>
->>>>>>> account
 		internal static Component AddFor(GameObject go, Type type)
 		{
 			if (!type.IsClass || type.IsAbstract || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type) || type == typeof(Transform)) return null;
