@@ -25,10 +25,19 @@ public abstract class JobTest : IDisposable
 	}
 
 	/// <summary>
-	/// Ends the game as its restart does, and forgets the scene objects that keep the first
-	/// instance, so the next test starts a game of its own.
+	/// Ends the game and stops the test's server.
 	/// </summary>
 	public void Dispose()
+	{
+		EndGame();
+		_server.Stop();
+	}
+
+	/// <summary>
+	/// Ends the game as its restart does, and forgets the scene objects that keep the first
+	/// instance, so the next StartGame starts a game of its own (the server keeps its state).
+	/// </summary>
+	protected void EndGame()
 	{
 		if (ServiceLocator.Instance != null)
 		{
@@ -40,7 +49,6 @@ public abstract class JobTest : IDisposable
 		}
 		ServiceLocator.Instance = null;
 		Player.Reset();
-		_server.Stop();
 	}
 
 	protected static T Get<T>()

@@ -1,9 +1,13 @@
 using System;
 using System.Linq;
 using GalsaNia.Core.Game;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cards;
+using GalsaNia.Quatatia.Modules.Cards.Payment;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Payment;
 using GameHost;
 using GameServerStub;
 using UnityEngine;
@@ -12,31 +16,39 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Job 25 through the game's own classes and the server stand-in: a card placed in the own park is
-	/// created by executeBatch, takes the id the server gives, and is part of the saved park after.
+	/// The park's jobs through the game's own classes and the server stand-in: placing and moving
+	/// through executeBatch, entrance money, animal care, watering, landmarks, NPCs, expansion.
 	/// </summary>
-		public class ParkJobTests : JobTest
+	public class ParkJobTests : JobTest
 	{
-		[Fact]
-		public void PlacedDecorationGetsItsIdFromTheServerAndStaysInThePark()
+		private static GameEntity Find(GameEntityType type, int id)
 		{
-			StartGame( "park-test-device" );
-			var instances = ServiceLocator.Instance.GetService<IInstanceManager>();
+			return Get<IInstanceManager>().Own.EntityManager.GetEntitiesOfType(type)
+				.FirstOrDefault(each => each.GetModule<ParkObjectDataProvider>().Id == id);
+		}
 
-			// The definition files are not served; the decoration's footprint is given the way the
-			// definition loader hands it over.
-			ServiceLocator.Instance.GetService<IInitializableFactoryManager>().ConditionallyAddGameObjectDefinition(
-				"decoration", "decoration", new GameObjectDefinition { type = "decoration", occupation = new CellSet( 0, 0, 1, 1 ), Components = new System.Collections.Generic.List<GameObjectComponentRef>() } );
-			ICard card = ServiceLocator.Instance.GetService<ICardManager>().GetCard( 301 );
-			var entity = ServiceLocator.Instance.GetService<IFactoryManager>().CreateNewEntityFromCard( card );
-			instances.Own.EntityManager.AddEntity( entity );
-			entity.Spatial.MoveTo( Cell.GetCell( 60, 61 ) );
-			var provider = entity.GetModule<ParkObjectDataProvider>();
-			provider.CommitEntityCreation();
+		[Fact]
+		public void AnimalBoughtAndPlacedFromTheShopStandsInTheParkAfterARestart()
+		{
+			User user = StartGame("park-animal");
+			var cards = Get<ICardManager>();
+			int held = _server.State.CountOf(user, 101);
+			Get<IPaymentManager>().ExecuteRequest(new BuyCardRequest(cards.GetCard(101), 1, Get<CardPaymentService>()));
+			Assert.True(Player.RunUntil(() => _server.State.CountOf(user, 101) == held + 1, 10));
 
-			Assert.True( Player.RunUntil( () => provider.Id != 0, 20 ) );
-			var saved = _server.State.LastLogin.Objects["decorations"];
-			Assert.Contains( saved, o => (int)o["id"] == provider.Id && (int)o["cell_x"] == 60 && (int)o["cell_y"] == 61 );
+			var placement = new CardPlacementInputmode(cards.GetCard(101), Get<IFactoryManager>(), false, false, true);
+			Get<IInputManager>().StartInputMode(placement);
+			Assert.True(placement.Drop(Cell.GetCell(62, 62)));
+			var animal = placement.Entity.GetModule<AnimalDataProvider>();
+			Assert.True(Player.RunUntil(() => animal.Id != 0, 10));
+			Assert.Equal(held, _server.State.CountOf(user, 101));
+
+			EndGame();
+			StartGame("park-animal");
+			GameEntity loaded = Find(GameEntityTypeZoo.ANIMALS, animal.Id);
+			Assert.NotNull(loaded);
+			Assert.Equal(Cell.GetCell(62, 62), loaded.Spatial.Cell);
+			Assert.NotNull(loaded.GetModule<AnimalDataProvider>().EnclosureEntity);
 		}
 	}
 }

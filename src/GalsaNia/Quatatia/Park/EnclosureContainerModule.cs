@@ -9,13 +9,16 @@ namespace GalsaNia.Quatatia.Park
 {
 	/// <summary>
 	/// The units (animals, enclosure objects) an enclosure holds. The enclosure's border row of
-	/// cells is its fence; units stand on the inner cells only.
+	/// cells is its fence; units stand on the inner cells only. It follows the park's entities on
+	/// the bus: a unit added or moved onto its inner cells joins it, one moved off or removed
+	/// leaves it (an animal through its EnclosureEntity).
 	/// </summary>
 	public class EnclosureContainerModule : IGameEntityModule
 	{
 		#region Private Members
 
 		private readonly List<GameEntity> _containedUnits = new List<GameEntity>();
+		private readonly IMessageBus _bus;
 
 		#endregion
 
@@ -23,6 +26,10 @@ namespace GalsaNia.Quatatia.Park
 		public EnclosureContainerModule(GameEntity owner, IMessageBus bus)
 		{
 			Owner = owner;
+			_bus = bus;
+			_bus.Subscribe<EntitiesAddedMessage>(OnEntitiesAdded);
+			_bus.Subscribe<EntityMovedMessage>(OnEntityMoved);
+			_bus.Subscribe<EntitiesRemovedMessage>(OnEntitiesRemoved);
 		}
 
 		#region Properties
@@ -130,6 +137,79 @@ namespace GalsaNia.Quatatia.Park
 			}
 			reasons = reasonList;
 			return onFence.Union(occupied).ToList();
+		}
+
+		#endregion
+
+
+		#region Private Methods
+
+		private void OnEntitiesAdded(EntitiesAddedMessage message)
+		{
+			Follow(message.Entities.Contains(Owner) ? Owner.EntityManager.GetEntities() : message.Entities);
+		}
+
+		private void OnEntityMoved(EntityMovedMessage message)
+		{
+			Follow(message.Entity == Owner ? Owner.EntityManager.GetEntities() : new[] { message.Entity });
+		}
+
+		private void OnEntitiesRemoved(EntitiesRemovedMessage message)
+		{
+			if (message.Entities.Contains(Owner))
+			{
+				_bus.Unsubscribe<EntitiesAddedMessage>(OnEntitiesAdded);
+				_bus.Unsubscribe<EntityMovedMessage>(OnEntityMoved);
+				_bus.Unsubscribe<EntitiesRemovedMessage>(OnEntitiesRemoved);
+			}
+			foreach (var entity in message.Entities.Where(each => each != Owner && _containedUnits.Contains(each)).ToList())
+			{
+				Leave(entity);
+			}
+		}
+
+		/// <summary>
+		/// Each animal or enclosure object of the enclosure's park joins when it stands on the
+		/// inner cells and leaves when it no longer does.
+		/// </summary>
+		private void Follow(IEnumerable<GameEntity> entities)
+		{
+			if (Owner.EntityManager == null)
+			{
+				return;
+			}
+
+			ICollection<Cell> inner = GetInnerCells();
+			foreach (var entity in entities.Where(each => each != Owner && each.EntityManager == Owner.EntityManager
+				&& (each.HasModule<AnimalDataProvider>() || each.HasModule<EnclosureObjectDataProvider>())).ToList())
+			{
+				if (entity.Spatial.OccupiedCells.Any(inner.Contains))
+				{
+					var animal = entity.GetModule<AnimalDataProvider>();
+					if (animal != null)
+					{
+						animal.EnclosureEntity = Owner;
+					}
+					else
+					{
+						RegisterContainedEntity(entity);
+					}
+				}
+				else if (_containedUnits.Contains(entity))
+				{
+					Leave(entity);
+				}
+			}
+		}
+
+		private void Leave(GameEntity entity)
+		{
+			var animal = entity.GetModule<AnimalDataProvider>();
+			if (animal != null && animal.EnclosureEntity == Owner)
+			{
+				animal.EnclosureEntity = null;
+			}
+			UnregisterContainedEntity(entity);
 		}
 
 		#endregion
