@@ -70,7 +70,7 @@ namespace GameServerStub
 			{
 				["Id"] = c.Me.Id, ["Username"] = c.Me.Username, ["Role"] = c.Me.Role,
 				["FriendFeatureEnabled"] = true, ["UsernameValidated"] = true,
-				["HasPaidPremium"] = c.Me.HasPaidPremium, ["VisitorCapLevel"] = "None",
+				["HasPaidPremium"] = c.Me.HasPaidPremium, ["VisitorCapLevel"] = "Full",
 			});
 			_s.Register(S, "getLevelInfo", c => St.LevelInfo(c.Me));
 			_s.Register(S, "getLevelUnlockRewards", c => new JObject

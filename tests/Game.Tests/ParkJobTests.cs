@@ -3,10 +3,14 @@ using System.Linq;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Cards.Payment;
+using GalsaNia.Quatatia.Modules.Agents;
+using GalsaNia.Quatatia.Modules.Visitors;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Payment;
 using GameHost;
 using GameServerStub;
@@ -50,5 +54,41 @@ namespace Game.Tests
 			Assert.Equal(Cell.GetCell(62, 62), loaded.Spatial.Cell);
 			Assert.NotNull(loaded.GetModule<AnimalDataProvider>().EnclosureEntity);
 		}
-	}
+	
+		[Fact]
+		public void EntranceMoneyIsCollectedIntoTheBalance()
+		{
+			User user = _server.State.UserOfDevice("park-money");
+			user.ParkMoneySince = State.Now - 3600;
+			StartGame("park-money");
+			int money = user.Money;
+			var entrance = Get<IInstanceManager>().Own.EntityManager.GetEntities()
+				.Select(each => each.GetModule<ParkEntranceModule>()).Single(each => each != null);
+
+			var collect = entrance.GetButtonConfig().Single();
+			Assert.True(collect.Enabled);
+			collect.OnClick(null);
+
+			var balance = Get<IBalanceProvider>();
+			Assert.True(Player.RunUntil(() => user.Money > money && balance.Balance.GetBalance(Currency.Default) == user.Money, 10));
+			Assert.Equal(money + 15 * 60, user.Money);
+		}
+
+		[Fact]
+		public void SimulationTicksBringVisitorsOntoThePaths()
+		{
+			StartGame("park-visitors");
+			int simTicks = 0, gameTicks = 0;
+			Get<IMessageBus>().Subscribe<SimTickMessage>(message => simTicks++);
+			Get<IMessageBus>().Subscribe<GameTickMessage>(message => gameTicks++);
+			var visitors = Get<VisitorManager>();
+
+			Assert.True(Player.RunUntil(() => visitors.VisitorCount > 0, 20));
+			Assert.Equal(1, simTicks);
+			Assert.True(gameTicks > 0);
+			var own = Get<IInstanceManager>().Own;
+			Assert.All(own.EntityManager.GetEntities().Where(each => each.HasModule<AgentModule>()),
+				each => Assert.NotEmpty(own.PathNetwork.GetNextCells(each.Spatial.Cell)));
+		}
+}
 }

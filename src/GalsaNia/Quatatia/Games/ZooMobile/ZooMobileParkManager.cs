@@ -4,7 +4,9 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Npcs;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;
+using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.WebServices;
@@ -13,8 +15,10 @@ using GalsaNia.Quatatia.WebServices.DataTransfer;
 namespace GalsaNia.Quatatia.Games.ZooMobile
 {
 	/// <summary>
-	/// The player's own park: once park and park state have arrived, every park object becomes an
-	/// entity of the park's entity manager (made by the factory of its kind).
+	/// The player's own park: once park and park state have arrived, it announces the park
+	/// (ParkMessage), every park object becomes an entity of the park's entity manager (made by the
+	/// factory of its kind), and the entrance, which gathers the visitors' money, is put in the
+	/// middle of the park's front edge.
 	/// </summary>
 	public class ZooMobileParkManager : BaseParkManager
 	{
@@ -51,6 +55,7 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 		protected override void HandleCompletePark(GetCompleteParkOfUserResponse response, Action callback)
 		{
 			base.HandleCompletePark(response, callback);
+			_bus.Publish(new ParkMessage(this));
 			ResizePark(response.park);
 			_pathManager.LoadPaths(response.path);
 
@@ -72,6 +77,14 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 			{
 				callback();
 			}
+		}
+
+		protected override void SpawnStatics()
+		{
+			var entrance = CreateDeco("entrance", ParkData.cell_x + ParkData.cell_width / 2 - 1, ParkData.cell_y + ParkData.cell_height - 10);
+			entrance.AddModule(new PinModule(_bus, UnityEngine.Vector2.zero));
+			entrance.AddModule(new ParkEntranceModule(ParkData));
+			_entityManager.AddEntity(entrance);
 		}
 
 		#endregion
