@@ -34,6 +34,7 @@ namespace GameServerStub
 				var u = c.P(0) == null ? c.Me : St.UserById(c.Int(0));
 				var o = new JObject { ["park"] = St.ParkOf(u), ["path"] = u.Park["path"] ?? new JObject() };
 				((JObject)o["park"]).Remove("path");
+				u.Objects["animals"].ForEach(Decay);
 				foreach (var list in State.ParkLists)
 					o[list] = new JArray(u.Objects[list].Select(x => Out(list, x)));
 				return o;
@@ -222,10 +223,16 @@ namespace GameServerStub
 					var changed = new JArray();
 					foreach (var instance in e["instances"] ?? new JArray())
 					{
+						// XP as the client shows it: need_xp per point refilled, times the game's,
+						// the need's and the enclosure's factors (each at least 1).
 						var (_, animal) = St.FindObject(u, (int)instance["id"]);
+						Decay(animal);
+						float refilled = 100f - (float)animal["current_" + need];
 						animal["current_" + need] = 100.0;
-						float perNeed = (float)St.Prototype("animals", (int)animal["animal_id"])["need_xp"];
-						xp += (int)Math.Round(perNeed * St.Const("xp_animal_need_" + need + "_factor") * St.Const("xp_animal_need_faktor"));
+						var enclosure = u.Objects["enclosures"].FirstOrDefault(x => (int)x["id"] == ((int?)animal["enclosure_instance_id"] ?? 0));
+						float enclosureFactor = enclosure == null ? 1f : (float)St.Prototype("enclosures", (int)enclosure["enclosure_type_id"])["xp_factor"];
+						xp += (int)Math.Ceiling((float)St.Prototype("animals", (int)animal["animal_id"])["need_xp"] * refilled * St.Const("xp_animal_need_faktor")
+							* Math.Max(1f, St.Const("xp_animal_need_" + need + "_factor")) * Math.Max(1f, enclosureFactor));
 						changed.Add(Out("animals", animal));
 					}
 					r["objects"] = new JObject { ["animals"] = changed };
@@ -251,6 +258,16 @@ namespace GameServerStub
 			return r;
 		}
 
+		/// <summary>Brings an animal's needs down to now: each drops by its prototype's rate per whole minute (as the client's sim tick does).</summary>
+		private void Decay(JObject animal)
+		{
+			long at = (long?)animal["_needs_at"] ?? State.Now, minutes = (State.Now - at) / 60;
+			var proto = St.Prototype("animals", (int)animal["animal_id"]);
+			foreach (var need in new[] { "food", "fun", "care" })
+				animal["current_" + need] = Math.Max(0.0, (double)animal["current_" + need] - minutes * (double)proto["need_" + need]);
+			animal["_needs_at"] = at + minutes * 60;
+		}
+
 		private static JObject Rewards(params (string type, JToken value)[] rewards) =>
 			new JObject { ["rewards"] = new JArray(rewards.Select(x => new JObject { ["type"] = x.type, ["value"] = x.value })) };
 
@@ -268,6 +285,7 @@ namespace GameServerStub
 			{
 				case "animals":
 					o["current_food"] = o["current_care"] = o["current_fun"] = 100.0;
+					o["_needs_at"] = State.Now;
 					o["name"] = St.Card((int)proto["card_id"])["name"];
 					o["gender"] ??= "male";
 					break;

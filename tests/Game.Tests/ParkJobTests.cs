@@ -12,8 +12,10 @@ using GalsaNia.Quatatia.Modules.Visitors;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.User;
 using GameHost;
 using GameServerStub;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -89,6 +91,26 @@ namespace Game.Tests
 			var own = Get<IInstanceManager>().Own;
 			Assert.All(own.EntityManager.GetEntities().Where(each => each.HasModule<AgentModule>()),
 				each => Assert.NotEmpty(own.PathNetwork.GetNextCells(each.Spatial.Cell)));
+		}
+
+		[Fact]
+		public void HungryAnimalIsFedAndGivesXp()
+		{
+			User user = _server.State.UserOfDevice("park-feed");
+			JObject zebra = user.Objects["animals"].Single();
+			zebra["current_food"] = 10.0;
+			StartGame("park-feed");
+			int xp = user.Xp;
+			var animal = Find(GameEntityTypeZoo.ANIMALS, (int)zebra["id"]).GetModule<AnimalDataProvider>();
+
+			var feed = animal.GetButtonConfig().Single(each => each.SpriteName == "füttern_n");
+			Assert.True(feed.Enabled);
+			feed.OnClick(null);
+			Assert.False(animal.MayHandleNeed(AnimalDataProvider.NEED_FOOD));
+
+			var level = Get<IUserLevelProvider>().Level;
+			Assert.True(Player.RunUntil(() => user.Xp > xp && level.Xp == user.Xp, 10));
+			Assert.Equal(100.0, (double)zebra["current_food"]);
 		}
 }
 }
