@@ -34,7 +34,7 @@ namespace GameServerStub
 				var u = c.P(0) == null ? c.Me : St.UserById(c.Int(0));
 				var o = new JObject { ["park"] = St.ParkOf(u), ["path"] = u.Park["path"] ?? new JObject() };
 				((JObject)o["park"]).Remove("path");
-				u.Objects["animals"].ForEach(Decay);
+				u.Objects["animals"].Concat(u.Objects["decorations"]).ToList().ForEach(Decay);
 				foreach (var list in State.ParkLists)
 					o[list] = new JArray(u.Objects[list].Select(x => Out(list, x)));
 				return o;
@@ -59,7 +59,7 @@ namespace GameServerStub
 				{
 					["visitors"] = current, ["alltime_max_visitors"] = current, ["total_visitors"] = current, ["new_visitors"] = 0,
 					["income_modifier"] = 1.0, ["park_income"] = (int)St.Game["park_income_base"] + (int)St.Game["park_income_per_animal"] * u.Objects["animals"].Count,
-					["animal_need_modifier"] = 1.0, ["plant_decay"] = 0.0, ["trash_in_park"] = 0.0, ["trash_fill_modifier"] = 1.0, ["trimness_factor"] = 1.0,
+					["animal_need_modifier"] = 1.0, ["plant_decay"] = St.Game["plant_decay"], ["trash_in_park"] = 0.0, ["trash_fill_modifier"] = 1.0, ["trimness_factor"] = 1.0,
 					["absence_employee_work"] = new JObject(),
 					["happiness"] = new JObject { ["veryhappy"] = moods[0], ["happy"] = moods[1], ["neutral"] = moods[2], ["sad"] = moods[3], ["angry"] = moods[4] },
 				};
@@ -242,14 +242,18 @@ namespace GameServerStub
 				case "handleDecorations":
 				{
 					var changed = new JArray();
+					int xp = 0;
 					foreach (var instance in e["instances"] ?? new JArray())
 					{
+						// XP as the client shows it: half the plant's need_xp times the factor (if above 1).
 						var (_, deco) = St.FindObject(u, (int)instance["id"]);
+						Decay(deco);
 						deco["current_water"] = 100.0;
+						xp += (int)Math.Ceiling((float)St.Prototype("decorations", (int)deco["decoration_id"])["need_xp"] * Math.Max(1f, St.Const("xp_water_plants_factor")) / 2f);
 						changed.Add(Out("decorations", deco));
 					}
 					r["objects"] = new JObject { ["decorations"] = changed };
-					r["granted_xp"] = St.GrantXp(u, (int)Math.Round(changed.Count * St.Const("xp_water_plants_factor")));
+					r["granted_xp"] = St.GrantXp(u, xp);
 					return r;
 				}
 			}
@@ -258,14 +262,22 @@ namespace GameServerStub
 			return r;
 		}
 
-		/// <summary>Brings an animal's needs down to now: each drops by its prototype's rate per whole minute (as the client's sim tick does).</summary>
-		private void Decay(JObject animal)
+		/// <summary>
+		/// Brings an animal's needs or a decoration's water down to now, per whole minute (as the
+		/// client's sim tick does): needs by the animal prototype's rates, water by the plant decay.
+		/// </summary>
+		private void Decay(JObject o)
 		{
-			long at = (long?)animal["_needs_at"] ?? State.Now, minutes = (State.Now - at) / 60;
-			var proto = St.Prototype("animals", (int)animal["animal_id"]);
+			long at = (long?)o["_needs_at"] ?? State.Now, minutes = (State.Now - at) / 60;
+			o["_needs_at"] = at + minutes * 60;
+			if (o["animal_id"] == null)
+			{
+				o["current_water"] = Math.Max(0.0, (double)o["current_water"] - minutes * (double)St.Game["plant_decay"]);
+				return;
+			}
+			var proto = St.Prototype("animals", (int)o["animal_id"]);
 			foreach (var need in new[] { "food", "fun", "care" })
-				animal["current_" + need] = Math.Max(0.0, (double)animal["current_" + need] - minutes * (double)proto["need_" + need]);
-			animal["_needs_at"] = at + minutes * 60;
+				o["current_" + need] = Math.Max(0.0, (double)o["current_" + need] - minutes * (double)proto["need_" + need]);
 		}
 
 		private static JObject Rewards(params (string type, JToken value)[] rewards) =>
@@ -291,6 +303,7 @@ namespace GameServerStub
 					break;
 				case "decorations":
 					o["current_water"] = 100.0;
+					o["_needs_at"] = State.Now;
 					break;
 				case "enclosures":
 					o["attachement_count"] ??= 0;

@@ -10,6 +10,7 @@ using GalsaNia.Quatatia.Modules.Cards.Payment;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Visitors;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User;
@@ -111,6 +112,24 @@ namespace Game.Tests
 			var level = Get<IUserLevelProvider>().Level;
 			Assert.True(Player.RunUntil(() => user.Xp > xp && level.Xp == user.Xp, 10));
 			Assert.Equal(100.0, (double)zebra["current_food"]);
+		}
+
+		[Fact]
+		public void DryPlantShowsItsPinAndWateringGivesXp()
+		{
+			User user = _server.State.UserOfDevice("park-water");
+			JObject oak = user.Objects["decorations"].Single();
+			oak["current_water"] = 0.0;
+			StartGame("park-water");
+			int xp = user.Xp;
+			var pins = Find(GameEntityTypeZoo.DECORATIONS, (int)oak["id"]).GetModule<PinModule>();
+			Assert.True(Player.RunUntil(() => pins.VisiblePins.Contains("water"), 10));
+
+			pins.PinClicked("water");
+
+			var level = Get<IUserLevelProvider>().Level;
+			Assert.True(Player.RunUntil(() => user.Xp > xp && level.Xp == user.Xp, 10));
+			Assert.Equal(100.0, (double)oak["current_water"]);
 		}
 }
 }
