@@ -8,6 +8,7 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Cards.Payment;
 using GalsaNia.Quatatia.Modules.Agents;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Visitors;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
@@ -130,6 +131,36 @@ namespace Game.Tests
 			var level = Get<IUserLevelProvider>().Level;
 			Assert.True(Player.RunUntil(() => user.Xp > xp && level.Xp == user.Xp, 10));
 			Assert.Equal(100.0, (double)oak["current_water"]);
+		}
+
+		[Fact]
+		public void LandmarkRewardIsCollectedAndTheEmptyLandmarkRecharged()
+		{
+			User user = _server.State.UserOfDevice("park-landmark");
+			var fountain = new JObject { ["id"] = 90, ["_card"] = 401, ["landmark_id"] = 1, ["park_id"] = user.Id, ["cell_x"] = 80, ["cell_y"] = 60,
+				["flipped"] = false, ["charges_left"] = 1, ["reward_duration"] = 3600, ["_reward_at"] = 0L };
+			user.Objects["landmarks"].Add(fountain);
+			StartGame("park-landmark");
+			int money = user.Money, premium = user.Premium;
+			var balance = Get<IBalanceProvider>();
+			var landmark = Find(GameEntityTypeZoo.LANDMARK, 90).GetModule<LandmarkDataProvider>();
+
+			var reward = landmark.GetButtonConfig().First();
+			Assert.True(reward.Enabled);
+			reward.OnClick(null);
+			Assert.True(Player.RunUntil(() => user.Money == money + 150 && balance.Balance.GetBalance(Currency.Default) == user.Money, 10));
+			Assert.False(landmark.GetButtonConfig().First().Enabled);
+
+			ShowPopupMessage popup = null;
+			Get<IMessageBus>().Subscribe<ShowPopupMessage>(message => popup = message);
+			var recharge = landmark.GetButtonConfig().Last();
+			Assert.True(recharge.Enabled);
+			recharge.OnClick(null);
+			var confirm = popup.Buttons.Single();
+			Assert.True(Player.RunUntil(() => confirm.Notification != null, 5));
+			confirm.OnUIButtonClicked(null);
+			Assert.True(Player.RunUntil(() => user.Premium == premium - 5 && balance.Balance.GetBalance(Currency.Premium) == user.Premium, 10));
+			Assert.Equal(3, (int)fountain["charges_left"]);
 		}
 }
 }

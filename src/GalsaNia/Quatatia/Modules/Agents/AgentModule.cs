@@ -9,7 +9,9 @@ namespace GalsaNia.Quatatia.Modules.Agents
 	/// <summary>
 	/// Moves an agent (visitor, helper) through its job queue: the running job is updated every
 	/// tick; when it is done the next one starts, and an empty queue is refilled by the behaviours
-	/// in their order. It stops when its entity leaves its entity manager.
+	/// in their order. An agent in a park without a view gets a blank one with the legacy animator
+	/// that every character view carries (the walk job plays and turns it). It stops, and drops
+	/// that view, when its entity leaves its entity manager.
 	/// </summary>
 	public class AgentModule : IGameEntityModule, IUpdatable
 	{
@@ -18,6 +20,7 @@ namespace GalsaNia.Quatatia.Modules.Agents
 		private readonly Queue<IBehaviourJob> _jobs = new Queue<IBehaviourJob>();
 		private IBehaviourJob _currentJob;
 		private GameEntity _owner;
+		private LegacyAnimator _view;
 
 		#endregion
 
@@ -35,7 +38,7 @@ namespace GalsaNia.Quatatia.Modules.Agents
 		public IEnumerable<IAgentBehaviour> Behaviours { get; private set; }
 
 		/// <summary>
-		/// The animator of the agent's view; null while it has none (jobs then run without).
+		/// The animator of the agent's view.
 		/// </summary>
 		public IAnimator Animator { get; set; }
 
@@ -65,8 +68,20 @@ namespace GalsaNia.Quatatia.Modules.Agents
 		{
 			if (_owner == null || _owner.EntityManager == null)
 			{
-				// Not in a park (yet); keep waiting until it is added.
+				// Not in a park (yet); keep waiting until it is added. Once it has left, its view goes.
+				if (_view != null)
+				{
+					UnityEngine.Object.Destroy(_view.gameObject);
+					_view = null;
+					return false;
+				}
 				return _owner != null;
+			}
+
+			if (Animator == null)
+			{
+				_view = new UnityEngine.GameObject(_owner.Renderer.SpriteName).AddComponent<LegacyAnimator>();
+				Animator = _view;
 			}
 
 			if (_currentJob != null && _currentJob.IsDone(_owner, Animator))
