@@ -210,6 +210,8 @@ namespace GameServerStub
 						npc["_cooldown_at"] = State.Now + (int)proto["cooldown"];
 						u.Money += (int)proto["reward_money"];
 						r["rewards"] = Rewards(("money", proto["reward_money"]));
+						// The client only shows a helper's rewards; the balance comes with the answer.
+						r["balance"] = new JObject { ["balance_change"] = proto["reward_money"], ["balance_premium_change"] = 0 };
 					}
 					r["npc"] = Out("Npcs", npc);
 					return r;

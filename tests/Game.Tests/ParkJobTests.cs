@@ -162,5 +162,24 @@ namespace Game.Tests
 			Assert.True(Player.RunUntil(() => user.Premium == premium - 5 && balance.Balance.GetBalance(Currency.Premium) == user.Premium, 10));
 			Assert.Equal(3, (int)fountain["charges_left"]);
 		}
+
+		[Fact]
+		public void NpcIsUsedForItsRewardAndThenCoolsDown()
+		{
+			User user = _server.State.UserOfDevice("park-npc");
+			user.Objects["Npcs"].Add(new JObject { ["id"] = 91, ["_card"] = 501, ["npc_id"] = 1, ["cell_x"] = 0, ["cell_y"] = 0, ["flipped"] = false, ["_cooldown_at"] = 0L });
+			StartGame("park-npc");
+			int money = user.Money;
+			var npc = Get<IInstanceManager>().Own.EntityManager.GetEntities()
+				.Select(each => each.GetModule<NpcDataProvider>()).Single(each => each != null && each.Data.id == 91);
+
+			var use = npc.GetButtonConfig().Single();
+			Assert.True(use.Enabled);
+			use.OnClick(null);
+
+			var balance = Get<IBalanceProvider>();
+			Assert.True(Player.RunUntil(() => user.Money == money + 20 && balance.Balance.GetBalance(Currency.Default) == user.Money, 10));
+			Assert.False(npc.GetButtonConfig().Single().Enabled);
+		}
 }
 }
