@@ -72,6 +72,8 @@ namespace GameHost
 			Hud<LevelChallengeButton>( column, "LevelChallengeButton" );
 			Hud<FirstPremiumWidget>( hud.transform, "FirstPremiumWidget" );
 			Hud<CrossPromoButton>( column, "CrossPromoButton" );
+			// The buttons along the park's edges that buy an expansion; built when the park arrives.
+			Hud<GalsaNia.Quatatia.Park.Scripts.ParkExpansions>( uiRoot.transform, "ParkExpansions" );
 			return bootstrap;
 		}
 

@@ -181,5 +181,27 @@ namespace Game.Tests
 			Assert.True(Player.RunUntil(() => user.Money == money + 20 && balance.Balance.GetBalance(Currency.Default) == user.Money, 10));
 			Assert.False(npc.GetButtonConfig().Single().Enabled);
 		}
+
+		[Fact]
+		public void ParkIsExpandedFromAButtonAtItsEdge()
+		{
+			User user = _server.State.UserOfDevice("park-expand");
+			user.Xp = 60;
+			StartGame("park-expand");
+			int money = user.Money, left = (int)user.Park["cell_x"];
+			ShowPopupMessage popup = null;
+			Get<IMessageBus>().Subscribe<ShowPopupMessage>(message => popup = message);
+
+			Player.Execute("click UIRoot/ParkExpansions/ButtonPrefab(Clone)");
+			var buy = popup.Buttons.First();
+			Assert.True(Player.RunUntil(() => buy.Notification != null, 5));
+			buy.OnUIButtonClicked(null);
+
+			var park = Get<IInstanceManager>().Own.ParkManager;
+			Assert.True(Player.RunUntil(() => park.ParkData.Expansions == 1, 10));
+			Assert.Equal(left - 20, park.ParkData.cell_x);
+			Assert.Equal(money - 1000, user.Money);
+			Assert.Equal(user.Money, Get<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+		}
 }
 }
