@@ -203,5 +203,22 @@ namespace Game.Tests
 			Assert.Equal(money - 1000, user.Money);
 			Assert.Equal(user.Money, Get<IBalanceProvider>().Balance.GetBalance(Currency.Default));
 		}
+
+		[Fact]
+		public void MovedDecorationIsSavedWhereItWasDropped()
+		{
+			User user = StartGame("park-move");
+			JObject oak = user.Objects["decorations"].Single();
+			GameEntity entity = Find(GameEntityTypeZoo.DECORATIONS, (int)oak["id"]);
+			var inputs = Get<IInputManager>();
+			var move = new MoveEntityInputMode(entity, false);
+			inputs.StartInputMode(move);
+
+			Assert.True(move.Drop(Cell.GetCell(57, 59)));
+			Assert.True(Player.RunUntil(() => inputs.CurrentMode == null, 10));
+			Assert.Equal(57, (int)oak["cell_x"]);
+			Assert.Equal(59, (int)oak["cell_y"]);
+			Assert.Equal(Cell.GetCell(57, 59), entity.Spatial.Cell);
+		}
 }
 }
