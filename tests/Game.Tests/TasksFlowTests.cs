@@ -79,7 +79,7 @@ public class TasksFlowTests : JobTest
 		bus.Subscribe<FocusMessage>(message => focus = message);
 		bus.Subscribe<Navigate>(message => navigate = message);
 		bus.Subscribe<MiniTaskTutorialMessage>(message => openTask = message);
-		var entity = Get<IInstanceManager>().Own.EntityManager.GetEntities().First(each => each.Renderer != null && each.Spatial != null);
+		var entity = Get<IInstanceManager>().Own.EntityManager.GetEntities().First(each => each.Renderer != null && each.Spatial != null && each.Renderer.Layer != GalsaNia.Core.Game.Entities.EntityManager.GroundLayer);
 
 		new TutorialStepAction(bus) { Name = TutorialStepAction.ACTION_TYPE_FOCUS_GAME_ENTITY, Value = entity.Renderer.SpriteName }.execute();
 		new TutorialStepAction(bus) { Name = TutorialStepAction.ACTION_TYPE_OPEN_WINDOW, Value = "ShopWindow/1/3" }.execute();
