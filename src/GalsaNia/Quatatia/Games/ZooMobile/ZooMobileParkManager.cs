@@ -17,8 +17,8 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 	/// <summary>
 	/// The player's own park: once park and park state have arrived, it announces the park
 	/// (ParkMessage), every park object becomes an entity of the park's entity manager (made by the
-	/// factory of its kind), and the entrance, which gathers the visitors' money, is put in the
-	/// middle of the park's front edge.
+	/// factory of its kind), and the entrance, which gathers the visitors' money, is put at the
+	/// park's entrance cell.
 	/// </summary>
 	public class ZooMobileParkManager : BaseParkManager
 	{
@@ -81,7 +81,8 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 
 		protected override void SpawnStatics()
 		{
-			var entrance = CreateDeco("entrance", ParkData.cell_x + ParkData.cell_width / 2 - 1, ParkData.cell_y + ParkData.cell_height - 10);
+			// The cell the camera focuses as the park's entrance (InstanceManager).
+			var entrance = CreateDeco("entrance", 74, 90);
 			entrance.AddModule(new PinModule(_bus, UnityEngine.Vector2.zero));
 			entrance.AddModule(new ParkEntranceModule(ParkData));
 			_entityManager.AddEntity(entrance);
