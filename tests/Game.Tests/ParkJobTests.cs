@@ -60,6 +60,26 @@ namespace Game.Tests
 		}
 	
 		[Fact]
+		public void AnimalOffAnEnclosureCannotBeDroppedAndARefusedPlacementLeavesThePark()
+		{
+			StartGame("park-refused");
+			_server.Register("park", "executeBatch", call => new JObject
+			{
+				["batch_id"] = call.P(2),
+				["batch"] = new JArray(((JArray)call.P(0)).Select(entry => new JObject { ["action"] = entry["action"], ["success"] = false })),
+			});
+			var placement = new CardPlacementInputmode(Get<ICardManager>().GetCard(101), Get<IFactoryManager>(), false, false, true);
+			var inputs = Get<IInputManager>();
+			inputs.StartInputMode(placement);
+			var park = Get<IInstanceManager>().Own.EntityManager;
+
+			Assert.False(placement.Drop(Cell.GetCell(80, 80)));
+			Assert.True(placement.Drop(Cell.GetCell(63, 63)));
+			Assert.True(Player.RunUntil(() => inputs.CurrentMode == null, 10));
+			Assert.DoesNotContain(placement.Entity, park.GetEntities());
+		}
+
+		[Fact]
 		public void EntranceMoneyIsCollectedIntoTheBalance()
 		{
 			User user = _server.State.UserOfDevice("park-money");
