@@ -60,7 +60,8 @@ namespace GalsaNia.Quatatia.Park
         {
             if (phase == Priority)
             {
-                Initialize();
+                // The own park loads as an initializable of its own, once what it needs is ready.
+                ServiceLocator.Instance.GetService<IInitializer>().RegisterInitializable((IInitializable)_own.ParkManager, 0);
             }
         }
 

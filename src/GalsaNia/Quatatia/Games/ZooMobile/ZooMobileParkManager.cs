@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using GalsaNia.Core.Application;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
@@ -7,6 +9,7 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Park.Messages;
+using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.WebServices;
@@ -77,6 +80,14 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 			{
 				callback();
 			}
+		}
+
+		/// <summary>
+		/// The park's objects read game constants when they are made.
+		/// </summary>
+		protected override IEnumerable<IInitializable> Dependencies
+		{
+			get { return new[] { (IInitializable)ServiceLocator.Instance.GetService<IGameConstants>() }; }
 		}
 
 		protected override void SpawnStatics()
