@@ -240,5 +240,21 @@ namespace Game.Tests
 			Assert.Equal(59, (int)oak["cell_y"]);
 			Assert.Equal(Cell.GetCell(57, 59), entity.Spatial.Cell);
 		}
+
+		[Fact]
+		public void StoredDecorationLeavesTheParkAndReturnsToTheLibrary()
+		{
+			User user = StartGame("park-store");
+			JObject oak = user.Objects["decorations"].Single();
+			int held = _server.State.CountOf(user, 301);
+			GameEntity entity = Find(GameEntityTypeZoo.DECORATIONS, (int)oak["id"]);
+
+			entity.GetModule<ParkObjectDataProvider>().CommitEntityRemoval();
+
+			Assert.True(Player.RunUntil(() => entity.EntityManager == null, 10));
+			Assert.Empty(user.Objects["decorations"]);
+			Assert.Equal(held + 1, _server.State.CountOf(user, 301));
+			Assert.Equal(held + 1, Get<ICardManager>().GetCard(301).Count);
+		}
 }
 }
