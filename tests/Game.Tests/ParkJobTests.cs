@@ -1,10 +1,8 @@
-using System;
 using System.Linq;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Cards.Payment;
 using GalsaNia.Quatatia.Modules.Agents;
@@ -15,7 +13,6 @@ using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User;
-using GameHost;
 using GameServerStub;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -58,7 +55,7 @@ namespace Game.Tests
 			Assert.Equal(Cell.GetCell(62, 62), loaded.Spatial.Cell);
 			Assert.NotNull(loaded.GetModule<AnimalDataProvider>().EnclosureEntity);
 		}
-	
+
 		[Fact]
 		public void AnimalOffAnEnclosureCannotBeDroppedAndARefusedPlacementLeavesThePark()
 		{
@@ -256,5 +253,5 @@ namespace Game.Tests
 			Assert.Equal(held + 1, _server.State.CountOf(user, 301));
 			Assert.Equal(held + 1, Get<ICardManager>().GetCard(301).Count);
 		}
-}
+	}
 }
