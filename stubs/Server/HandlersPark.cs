@@ -34,6 +34,7 @@ namespace GameServerStub
 				var u = c.P(0) == null ? c.Me : St.UserById(c.Int(0));
 				var o = new JObject { ["park"] = St.ParkOf(u), ["path"] = u.Park["path"] ?? new JObject() };
 				((JObject)o["park"]).Remove("path");
+				u.Objects["animals"].Concat(u.Objects["decorations"]).ToList().ForEach(Decay);
 				foreach (var list in State.ParkLists)
 					o[list] = new JArray(u.Objects[list].Select(x => Out(list, x)));
 				return o;
@@ -58,7 +59,7 @@ namespace GameServerStub
 				{
 					["visitors"] = current, ["alltime_max_visitors"] = current, ["total_visitors"] = current, ["new_visitors"] = 0,
 					["income_modifier"] = 1.0, ["park_income"] = (int)St.Game["park_income_base"] + (int)St.Game["park_income_per_animal"] * u.Objects["animals"].Count,
-					["animal_need_modifier"] = 1.0, ["plant_decay"] = 0.0, ["trash_in_park"] = 0.0, ["trash_fill_modifier"] = 1.0, ["trimness_factor"] = 1.0,
+					["animal_need_modifier"] = 1.0, ["plant_decay"] = St.Game["plant_decay"], ["trash_in_park"] = 0.0, ["trash_fill_modifier"] = 1.0, ["trimness_factor"] = 1.0,
 					["absence_employee_work"] = new JObject(),
 					["happiness"] = new JObject { ["veryhappy"] = moods[0], ["happy"] = moods[1], ["neutral"] = moods[2], ["sad"] = moods[3], ["angry"] = moods[4] },
 				};
@@ -209,6 +210,8 @@ namespace GameServerStub
 						npc["_cooldown_at"] = State.Now + (int)proto["cooldown"];
 						u.Money += (int)proto["reward_money"];
 						r["rewards"] = Rewards(("money", proto["reward_money"]));
+						// The client only shows a helper's rewards; the balance comes with the answer.
+						r["balance"] = new JObject { ["balance_change"] = proto["reward_money"], ["balance_premium_change"] = 0 };
 					}
 					r["npc"] = Out("Npcs", npc);
 					return r;
@@ -222,10 +225,16 @@ namespace GameServerStub
 					var changed = new JArray();
 					foreach (var instance in e["instances"] ?? new JArray())
 					{
+						// XP as the client shows it: need_xp per point refilled, times the game's,
+						// the need's and the enclosure's factors (each at least 1).
 						var (_, animal) = St.FindObject(u, (int)instance["id"]);
+						Decay(animal);
+						float refilled = 100f - (float)animal["current_" + need];
 						animal["current_" + need] = 100.0;
-						float perNeed = (float)St.Prototype("animals", (int)animal["animal_id"])["need_xp"];
-						xp += (int)Math.Round(perNeed * St.Const("xp_animal_need_" + need + "_factor") * St.Const("xp_animal_need_faktor"));
+						var enclosure = u.Objects["enclosures"].FirstOrDefault(x => (int)x["id"] == ((int?)animal["enclosure_instance_id"] ?? 0));
+						float enclosureFactor = enclosure == null ? 1f : (float)St.Prototype("enclosures", (int)enclosure["enclosure_type_id"])["xp_factor"];
+						xp += (int)Math.Ceiling((float)St.Prototype("animals", (int)animal["animal_id"])["need_xp"] * refilled * St.Const("xp_animal_need_faktor")
+							* Math.Max(1f, St.Const("xp_animal_need_" + need + "_factor")) * Math.Max(1f, enclosureFactor));
 						changed.Add(Out("animals", animal));
 					}
 					r["objects"] = new JObject { ["animals"] = changed };
@@ -235,20 +244,42 @@ namespace GameServerStub
 				case "handleDecorations":
 				{
 					var changed = new JArray();
+					int xp = 0;
 					foreach (var instance in e["instances"] ?? new JArray())
 					{
+						// XP as the client shows it: half the plant's need_xp times the factor (if above 1).
 						var (_, deco) = St.FindObject(u, (int)instance["id"]);
+						Decay(deco);
 						deco["current_water"] = 100.0;
+						xp += (int)Math.Ceiling((float)St.Prototype("decorations", (int)deco["decoration_id"])["need_xp"] * Math.Max(1f, St.Const("xp_water_plants_factor")) / 2f);
 						changed.Add(Out("decorations", deco));
 					}
 					r["objects"] = new JObject { ["decorations"] = changed };
-					r["granted_xp"] = St.GrantXp(u, (int)Math.Round(changed.Count * St.Const("xp_water_plants_factor")));
+					r["granted_xp"] = St.GrantXp(u, xp);
 					return r;
 				}
 			}
 			Console.WriteLine("[server] executeBatch: unknown action " + action + " answered with success=false");
 			r["success"] = false;
 			return r;
+		}
+
+		/// <summary>
+		/// Brings an animal's needs or a decoration's water down to now, per whole minute (as the
+		/// client's sim tick does): needs by the animal prototype's rates, water by the plant decay.
+		/// </summary>
+		private void Decay(JObject o)
+		{
+			long at = (long?)o["_needs_at"] ?? State.Now, minutes = (State.Now - at) / 60;
+			o["_needs_at"] = at + minutes * 60;
+			if (o["animal_id"] == null)
+			{
+				o["current_water"] = Math.Max(0.0, (double)o["current_water"] - minutes * (double)St.Game["plant_decay"]);
+				return;
+			}
+			var proto = St.Prototype("animals", (int)o["animal_id"]);
+			foreach (var need in new[] { "food", "fun", "care" })
+				o["current_" + need] = Math.Max(0.0, (double)o["current_" + need] - minutes * (double)proto["need_" + need]);
 		}
 
 		private static JObject Rewards(params (string type, JToken value)[] rewards) =>
@@ -268,11 +299,13 @@ namespace GameServerStub
 			{
 				case "animals":
 					o["current_food"] = o["current_care"] = o["current_fun"] = 100.0;
+					o["_needs_at"] = State.Now;
 					o["name"] = St.Card((int)proto["card_id"])["name"];
 					o["gender"] ??= "male";
 					break;
 				case "decorations":
 					o["current_water"] = 100.0;
+					o["_needs_at"] = State.Now;
 					break;
 				case "enclosures":
 					o["attachement_count"] ??= 0;
