@@ -17,6 +17,15 @@ public abstract class JobTest : IDisposable
 {
 	protected readonly GameServer _server;
 
+	/// <summary>
+	/// The device's files (PlayerPrefs, the game's caches) of this test run, apart from any other run.
+	/// </summary>
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void UseDataFolderOfThisRun()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
+	}
+
 	protected JobTest()
 	{
 		Player.Reset();
