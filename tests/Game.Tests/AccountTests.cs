@@ -248,8 +248,7 @@ public class AccountTests : JobTest
 
 		Player.Execute("send UIRoot/HUD/ScrollButtons/9999_CrossPromoButton OnOpen");
 		Assert.DoesNotContain("UIRoot/Camera", Player.Execute("tree"));
-		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("text=\"Keep fish and coral.\""), 5));
-		Assert.Contains("text=\"Grow a farm of your own.\"", Player.Execute("tree"));
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("text=\"Keep fish and coral.\"") && Player.Execute("tree").Contains("text=\"Grow a farm of your own.\""), 5));
 		Assert.DoesNotContain("text=\"This game.\"", Player.Execute("tree"));
 
 		CrossPromotionPopUp popUp = ModuleManager.GetModule<CrossPromotionModule>().PopUp;
