@@ -253,8 +253,8 @@ public class AccountTests : JobTest
 
 		CrossPromotionPopUp popUp = ModuleManager.GetModule<CrossPromotionModule>().PopUp;
 		popUp._MenuButtonPressed(popUp.MenuList[1]);
-		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("text=\"Discover our other games!\""), 5));
-		Assert.Equal(1, Player.Execute("tree").Split('\n').Count(line => line.Contains("PromoMenu/GridGO/ContainerPrefab(Clone) ")));
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("text=\"Discover our other games!\"")
+			&& Player.Execute("tree").Split('\n').Count(line => line.Contains("PromoMenu/GridGO/ContainerPrefab(Clone) ")) == 1, 5));
 
 		popUp._CloseButtonPressed();
 		Player.Frame();
