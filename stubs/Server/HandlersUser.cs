@@ -70,7 +70,7 @@ namespace GameServerStub
 			{
 				["Id"] = c.Me.Id, ["Username"] = c.Me.Username, ["Role"] = c.Me.Role,
 				["FriendFeatureEnabled"] = true, ["UsernameValidated"] = true,
-				["HasPaidPremium"] = c.Me.HasPaidPremium, ["VisitorCapLevel"] = "None",
+				["HasPaidPremium"] = c.Me.HasPaidPremium, ["VisitorCapLevel"] = "Full",
 			});
 			_s.Register(S, "getLevelInfo", c => St.LevelInfo(c.Me));
 			_s.Register(S, "getLevelUnlockRewards", c => new JObject
@@ -119,17 +119,6 @@ namespace GameServerStub
 			_s.Register(S, "getPamyentOnceConfig", c => c.Me.HasPaidPremium
 				? new JObject { ["Name"] = St.Game["payment_once_config"]["Name"], ["Coins"] = 0, ["Cards"] = new JArray() }
 				: St.Game["payment_once_config"]);
-			_s.Register(S, "getLevelChallenge", c =>
-			{
-				var ch = (JObject)St.Game["level_challenge"];
-				int start = St.Level(c.Me), target = start + (int)ch["levels"];
-				int targetXp = St.LevelXp[Math.Min(target, St.LevelXp.Length) - 1];
-				return new JObject
-				{
-					["challengeId"] = ch["id"], ["timeRemain"] = ch["duration"], ["levelStart"] = start, ["levelTarget"] = target,
-					["xpTarget"] = targetXp, ["xpRemain"] = Math.Max(0, targetXp - c.Me.Xp),
-				};
-			});
 		}
 
 		/// <summary>Codes: 1 ok, -1 no such login, -3 wrong password.</summary>

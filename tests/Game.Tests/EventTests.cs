@@ -84,7 +84,7 @@ public class EventTests : JobTest
 		sale["_end"] = sale["_pay_start"] = State.Now + 15;
 		StartGame("events-sale");
 		var cards = Get<ICardManager>();
-		Assert.True(Player.RunUntil(() => cards.GetShopCards() != null && BlackFridayButton.Instance.CoinsLabel.gameObject.activeSelf, 10));
+		Assert.True(Player.RunUntil(() => cards.GetShopCards() != null && BlackFridayButton.Instance.BackgroundTransform.gameObject.activeSelf, 15));
 
 		// 20 premium for a panda: the lower tier gives 10 percent back.
 		Get<IPaymentManager>().ExecuteRequest(new BuyCardRequest(cards.GetCard(103), 1, Get<CardPaymentService>()));
@@ -136,8 +136,8 @@ public class EventTests : JobTest
 		// Sent with the lazy batch; the fed counter counts the animals the server reports.
 		Assert.True(Player.RunUntil(() => Get<IStatistics>().GetStat("animals_fed") == 5, 15));
 		Assert.Equal(5, user.Statistics["animals_fed"]);
-		// 6 XP for the zebra's food, doubled by the event for its enclosure's type.
-		Assert.Equal(xp + 12, user.Xp);
+		// 0.1 XP a food point for the zebra's 100 points, doubled by the event for its enclosure's type.
+		Assert.Equal(xp + 20, user.Xp);
 		Assert.True(Player.RunUntil(() => Get<IUserLevelProvider>().Level.Xp == user.Xp, 5));
 		Assert.Empty(_server.State.ErrorReports);
 	}

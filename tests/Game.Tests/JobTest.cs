@@ -17,6 +17,15 @@ public abstract class JobTest : IDisposable
 {
 	protected readonly GameServer _server;
 
+	/// <summary>
+	/// The device's files (PlayerPrefs, the game's caches) of this test run, apart from any other run.
+	/// </summary>
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void UseDataFolderOfThisRun()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
+	}
+
 	protected JobTest()
 	{
 		Player.Reset();
@@ -25,10 +34,19 @@ public abstract class JobTest : IDisposable
 	}
 
 	/// <summary>
-	/// Ends the game as its restart does, and forgets the scene objects that keep the first
-	/// instance, so the next test starts a game of its own.
+	/// Ends the game and stops the test's server.
 	/// </summary>
 	public void Dispose()
+	{
+		EndGame();
+		_server.Stop();
+	}
+
+	/// <summary>
+	/// Ends the game as its restart does, and forgets the scene objects that keep the first
+	/// instance, so the next StartGame starts a game of its own (the server keeps its state).
+	/// </summary>
+	protected void EndGame()
 	{
 		if (ServiceLocator.Instance != null)
 		{
@@ -39,8 +57,8 @@ public abstract class JobTest : IDisposable
 			type.GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { null });
 		}
 		ServiceLocator.Instance = null;
+		Alvario.Modules.Core.ModuleManager.UnregisterAllModules();
 		Player.Reset();
-		_server.Stop();
 	}
 
 	protected static T Get<T>()

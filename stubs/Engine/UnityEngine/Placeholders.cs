@@ -10,10 +10,15 @@ namespace UnityEngine
 {
 	internal static class Placeholders
 	{
-		/// <summary>A placeholder object's answer to GetComponent: a blank T added to it (class Component types only).</summary>
+		const int ArtListLength = 8;
+
+		/// <summary>
+		/// A placeholder object's answer to GetComponent: a blank T added to it (class Component types only;
+		/// of the transforms only the UI's RectTransform, beside the object's own transform).
+		/// </summary>
 		internal static Component AddFor(GameObject go, Type type)
 		{
-			if (!type.IsClass || type.IsAbstract || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type)) return null;
+			if (!type.IsClass || type.IsAbstract || type.ContainsGenericParameters || !typeof(Component).IsAssignableFrom(type) || type == typeof(Transform)) return null;
 			return go.AddComponent(type);
 		}
 
@@ -32,10 +37,11 @@ namespace UnityEngine
 
 		static bool IsObjectType(Type t) => t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t));
 
-		/// <summary>Gives a component added to a placeholder blank placeholders for its unset Component/GameObject fields (children of its object).</summary>
+		/// <summary>Gives a component added to a placeholder blank placeholders for its unset Component/GameObject fields (children of its object); an Animation gets a blank clip.</summary>
 		internal static void Fill(Component c)
 		{
 			GameObject go = c.gameObject;
+			if (c is Animation animation && animation.clip == null) animation.clip = new AnimationClip { name = go.name };
 			if (go.PlaceholderDepth >= GameObject.MaxPlaceholderDepth) return;
 			foreach (FieldInfo f in SerializedFields(c.GetType()))
 			{
@@ -44,6 +50,17 @@ namespace UnityEngine
 				if (ft.IsArray && IsObjectType(ft.GetElementType()))
 				{
 					if (value == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					continue;
+				}
+				if (ft.IsArray && typeof(Texture).IsAssignableFrom(ft.GetElementType()))
+				{
+					// A list of pictures (one per entry of a list): blank ones, as many as a list may show.
+					if (value == null)
+					{
+						Array art = Array.CreateInstance(ft.GetElementType(), ArtListLength);
+						for (int i = 0; i < art.Length; i++) art.SetValue(Asset(ft.GetElementType(), f.Name + i), i);
+						f.SetValue(c, art);
+					}
 					continue;
 				}
 				if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectType(ft.GetGenericArguments()[0]))

@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
+using GalsaNia.Core.Application;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Npcs;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;
+using GalsaNia.Quatatia.Park.Messages;
+using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.WebServices;
@@ -13,8 +18,10 @@ using GalsaNia.Quatatia.WebServices.DataTransfer;
 namespace GalsaNia.Quatatia.Games.ZooMobile
 {
 	/// <summary>
-	/// The player's own park: once park and park state have arrived, every park object becomes an
-	/// entity of the park's entity manager (made by the factory of its kind).
+	/// The player's own park: once park and park state have arrived, it announces the park
+	/// (ParkMessage), every park object becomes an entity of the park's entity manager (made by the
+	/// factory of its kind), and the entrance, which gathers the visitors' money, is put at the
+	/// park's entrance cell.
 	/// </summary>
 	public class ZooMobileParkManager : BaseParkManager
 	{
@@ -51,6 +58,7 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 		protected override void HandleCompletePark(GetCompleteParkOfUserResponse response, Action callback)
 		{
 			base.HandleCompletePark(response, callback);
+			_bus.Publish(new ParkMessage(this));
 			ResizePark(response.park);
 			_pathManager.LoadPaths(response.path);
 
@@ -72,6 +80,23 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 			{
 				callback();
 			}
+		}
+
+		/// <summary>
+		/// The park's objects read game constants when they are made.
+		/// </summary>
+		protected override IEnumerable<IInitializable> Dependencies
+		{
+			get { return new[] { (IInitializable)ServiceLocator.Instance.GetService<IGameConstants>() }; }
+		}
+
+		protected override void SpawnStatics()
+		{
+			// The cell the camera focuses as the park's entrance (InstanceManager).
+			var entrance = CreateDeco("entrance", 74, 90);
+			entrance.AddModule(new PinModule(_bus, UnityEngine.Vector2.zero));
+			entrance.AddModule(new ParkEntranceModule(ParkData));
+			_entityManager.AddEntity(entrance);
 		}
 
 		#endregion
