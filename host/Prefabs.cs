@@ -10,6 +10,24 @@ namespace GameHost
 		public static void Register()
 		{
 			Resources.AddPrefab( "Windows/BreedingTaskWindow", BreedingTaskWindow() );
+			Resources.AddPrefab( "Popups/ScreenshotRatingPopup", ScreenshotRatingPopup() );
+		}
+
+		/// <summary>
+		/// The contest screenshot's rating popup: its three vote buttons (one, two and three points).
+		/// </summary>
+		static GameObject ScreenshotRatingPopup()
+		{
+			GameObject prefab = GameObject.CreatePlaceholder( "ScreenshotRatingPopup" );
+			var buttons = new UIButton[3];
+			for ( int i = 0; i < buttons.Length; i++ )
+			{
+				GameObject button = GameObject.CreatePlaceholder( "Vote" + ( i + 1 ) + "Button" );
+				button.transform.parent = prefab.transform;
+				buttons[i] = button.AddComponent<UIButton>();
+			}
+			prefab.AddComponent<ScreenshotRatingPopup>().VoteButtons = buttons;
+			return prefab;
 		}
 
 		/// <summary>

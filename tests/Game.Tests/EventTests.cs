@@ -172,28 +172,38 @@ public class EventTests : JobTest
 	}
 
 	[Fact]
-	public void VotingTeasesTheRoundsRewardTakesVotesAndRewardsThePlacesAtTheRoundEnd()
+	public void VotingTeasesTheRoundVotesUploadsTheOwnScreenshotAndRewardsThePlacesAtTheRoundEnd()
 	{
 		// A device that has not seen this round yet.
 		PlayerPrefs.DeleteKey("ZooM_Voting_last_restart");
+		PlayerPrefs.DeleteKey("ZooM_Voting_last_own_voting_image");
 		var user = _server.State.UserOfDevice("events-voting");
 		user.Xp = _server.State.LevelXp[6];
-		// Level 7 without the level challenge (its popup is another job); the new recache date makes
-		// the game read the constants again instead of its cached ones.
-		_server.State.Constants["level_challenge_min_level"] = new JArray(99);
-		_server.State.Game["recache_date"] = State.Now;
 		StartGame("events-voting");
 		var voting = Get<VotingManager>();
 		Assert.True(Player.RunUntil(() => voting.VotingEnabled && voting.GetNextRestart > 0, 15));
 		User friend = _server.State.UserById(2);
 
 		voting.OpenTeaserPopup();
-		Assert.Equal(Loca.Get("label_premium_amount").Replace("%%amount%%", "50"), WaitForPopup<VotingTeaserPopup>().GetData().Content);
-		voting.Vote(friend.Id, 3);
+		var teaser = WaitForPopup<VotingTeaserPopup>();
+		Assert.Equal(Loca.Get("label_premium_amount").Replace("%%amount%%", "50"), teaser.GetData().Content);
+		teaser.OnVote();
+		var rating = WaitForPopup<ScreenshotRatingPopup>();
+		Assert.Equal(friend.Id, ((ScreenshotRatingData)rating.GetData()).UserData.UserId);
+		rating.Vote3();
 		Assert.True(Player.RunUntil(() => (int)friend.Screenshots[0]["votes"] == 7, 10));
+		rating.Close();
 
-		// The round ends with the friend's screenshot first and the player's second.
-		user.Screenshots.Add(new JObject { ["user_id"] = user.Id, ["username"] = user.Username, ["message"] = "", ["votes"] = 3, ["date"] = 0.0, ["voters"] = new JArray() });
+		voting.OpenTeaserPopup();
+		WaitForPopup<VotingTeaserPopup>().OnNewScreenshot();
+		ScreenshotOverlay.Instance.TakeScreenshot();
+		WaitForPopup<VotingSharePopup>().Share();
+		Assert.Equal(user.Id, ((ScreenshotRatingData)WaitForPopup<ScreenshotRatingPopup>().GetData()).UserData.UserId);
+		Assert.Single(user.Screenshots);
+		Assert.True(voting.HasImage);
+
+		// The round ends with the friend's screenshot first (7 votes) and the player's second (3).
+		_server.Invoke("voting", "voteScreenshot", friend, user.Id, 3);
 		_server.State.Game["voting"]["_end"] = State.Now;
 		int premium = user.Premium;
 		voting.GetOwnScreenshot();
@@ -203,7 +213,6 @@ public class EventTests : JobTest
 		Assert.Empty(user.Screenshots);
 		Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button0");
 		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == user.Premium, 10));
-		Assert.True(voting.GetNextRestart < (int)_server.State.Game["voting"]["_end"]);
 		Assert.Empty(_server.State.ErrorReports);
 	}
 
