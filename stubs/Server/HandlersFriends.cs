@@ -133,9 +133,8 @@ namespace GameServerStub
 				var entry = JobsToday(c.Me.Id, owner.Id);
 				int before = (int)entry["jobs_done"], done = Math.Min(JobsPerDay, Math.Max(before, c.Int(1)));
 				entry["jobs_done"] = done;
-				JToken xp = 0;
-				if (done > before)
-					xp = St.GrantXp(c.Me, (done - before) * (int)St.Game["friend_job_xp"]);
+				// The client takes granted_xp as the player's level data, so it is sent even when no XP is granted.
+				JToken xp = St.GrantXp(c.Me, (done - before) * (int)St.Game["friend_job_xp"]);
 				if (before < JobsPerDay && done >= JobsPerDay)
 				{
 					owner.Statistics["friend_stars"] = owner.Statistics.GetValueOrDefault("friend_stars") + 1;

@@ -1,50 +1,212 @@
 using System.Collections.Generic;
-using GalsaNia.Core.Game.Entities;
+using System.Linq;
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Friends;
+using GalsaNia.Quatatia.Modules.Friends.Ignore;
+using GalsaNia.Quatatia.Modules.Friends.Messages;
+using GalsaNia.Quatatia.Modules.Friends.Scripts;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.User;
+using GameHost;
+using GameServerStub;
+using UnityEngine;
 using Xunit;
 
-public class FriendsTests
+/// <summary>
+/// Friend jobs through the started game and the server stand-in; the server's second user
+/// ("friend") plays the friend.
+/// </summary>
+public class FriendsTests : JobTest
 {
-	private class Parks : IInstanceManager
+	private bool _terminated;
+
+	/// <summary>Starts the game and notes a fatal error (the game's restart) that a job may cause.</summary>
+	private User Start(string deviceId)
 	{
-		public Instance Own => null;
-		public Instance Friend => null;
-		public Instance Current => null;
-		public IEnumerable<Instance> Instances => new Instance[0];
-		public bool IsOwn => true;
-		public bool Switching => false;
-		public bool IsInitialized => true;
-		public void Initialize() { }
-		public void DeInitialize() { }
-		public Instance GetInstanceByGameEntity(GameEntity owner) => null;
+		User me = StartGame(deviceId);
+		Get<IMessageBus>().Subscribe<TerminateGameMessage>(m => _terminated = true);
+		return me;
+	}
+
+	private User Friend => _server.State.Users.First(u => u.Login == "friend");
+
+	private List<string> Popups()
+	{
+		var contents = new List<string>();
+		Get<IMessageBus>().Subscribe<ShowPopupMessage>(m => contents.Add(m.Data.Content));
+		return contents;
+	}
+
+	private List<IFriend> Friends()
+	{
+		List<IFriend> friends = null;
+		Get<IMessageBus>().Subscribe<FriendsChangedMessage>(m => friends = m.Friends.ToList());
+		// A refresh within two seconds of the last one is dropped, so it is asked again until one answers.
+		Assert.True(Player.RunUntil(() =>
+		{
+			Get<IFriendsManager>().RefreshFriends();
+			return friends != null;
+		}, 10));
+		return friends;
+	}
+
+	/// <summary>Clicks a button of the popup on screen (the backend notification popups of the friend).</summary>
+	private void ClickPopupButton(string popup, int button)
+	{
+		((GalsaNia.Quatatia.Modules.Notifications.BackendNotificationManager)Get<IBackendNotificationManager>()).RefreshNotifications();
+		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup != null && PopupManager.Instance.CurrentPopup.GetType().Name == popup, 10));
+		Player.Execute("click PopupManager/" + popup + "/ButtonContainer/Button" + button);
+		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup == null, 5));
 	}
 
 	[Fact]
-	public void VisitOpensTheFriendsParkCountsJobsFromTodaysAndReturns()
+	public void InviteByNameIsValidatedFirst()
 	{
-		var bus = new MessageBus();
-		var switched = new List<int>();
-		bus.Subscribe<SwitchToFriendParkMessage>(m => switched.Add(m.ParkId));
-		// The instance manager runs the callback once the own park is shown again.
-		bus.Subscribe<SwitchToOwnParkMessage>(m => m.Callback());
-		var friend = new VOFriend { Id = 7, UserId = 2, JobsDone = 3, JobsOpen = 7 };
-		var visit = new FriendParkVisit(friend, bus, new Parks());
-		var jobs = new List<int>();
-		IFriendsUiSubject returned = null;
-		visit.OnJobDone += s => jobs.Add(s.JobsDone);
-		visit.OnReturn += s => returned = s;
+		User me = Start("friends-invite");
+		var popups = Popups();
+		var friends = Get<IFriendsManager>();
 
-		visit.Execute();
-		visit.JobDone();
+		friends.ValidateInvite("nobody by that name");
+		friends.ValidateInvite(me.Username);
+		friends.ValidateInvite(Friend.Username);
+		Assert.True(Player.RunUntil(() => popups.Count == 3, 10));
+		friends.ValidateInvite(Friend.Username);
+		Assert.True(Player.RunUntil(() => popups.Count == 4, 10));
+
+		Assert.Equal(new[] { "friend_invite_view_model_unknown_user", "friend_invite_view_model_blocked", "friend_invite_view_model_friendship_invitation", "friend_invite_view_model_already_in_list" },
+			popups);
+		Assert.Contains(Friend.Notifications, n => (int)n["Type"] == 100 && (string)n["Params"]["username"] == me.Username);
+		Assert.False(_terminated);
+	}
+
+	[Fact]
+	public void InviteOfTheFriendIsAcceptedThenRemovedAndAnotherDeclined()
+	{
+		User me = Start("friends-accept");
+		_server.Invoke("Friends", "createInviteByUsername", Friend, me.Username);
+
+		ClickPopupButton("StandardBackendNotification", 0);
+		IFriend friend = Friends().Single();
+		Assert.Equal(Friend.Id, friend.UserId);
+		Assert.Equal("Accepted", (string)_server.Invoke("Friends", "validateInvite", Friend, me.Username)["State"]);
+
+		Get<IFriendsManager>().UpdateNote(friend.Id, "feeds the lions");
+		Assert.True(Player.RunUntil(() => (string)_server.Invoke("Friends", "getFriends", me, 10, 0)["data"][0]["Note"] == "feeds the lions", 10));
+		Player.RunUntil(() => false, 2.1f);
+		Assert.Equal("feeds the lions", Friends().Single().Note);
+
+		bool removed = false;
+		Get<IMessageBus>().Subscribe<FriendRemovedMessage>(m => removed = true);
+		Get<IFriendsManager>().RemoveFriend(friend.Id);
+		Assert.True(Player.RunUntil(() => removed, 10));
+		Assert.Empty(Friends());
+
+		_server.Invoke("Friends", "createInviteByUsername", Friend, me.Username);
+		ClickPopupButton("StandardBackendNotification", 1);
+		Assert.Equal("New", (string)_server.Invoke("Friends", "validateInvite", Friend, me.Username)["State"]);
+		Assert.Contains(Friend.Notifications, n => (int)n["Type"] == 102);
+		Assert.False(_terminated);
+	}
+
+	[Fact]
+	public void MailIsSentToAFriendAndReadFromTheInbox()
+	{
+		User me = Start("friends-mail");
+		var bus = Get<IMessageBus>();
+		var friends = Get<IFriendsManager>();
+		var results = new List<CreateMessageResult>();
+		bus.Subscribe<FriendMessageCreatedMessage>(m => results.Add(m.Result));
+		List<IFriendMessage> inbox = null;
+		bus.Subscribe<FriendMessagesChangedMessage>(m => inbox = m.MessageBox == MessageBoxType.Inbox ? m.Messages.ToList() : inbox);
+		IFriendMessage read = null;
+		bus.Subscribe<FriendMessageReceivedMessage>(m => read = m.Message);
+		var unread = new List<int>();
+		bus.Subscribe<FriendMessagesCountedMessage>(m => unread.Add(m.Count));
+
+		friends.SendMessage(Friend.Username, "Hello", "Nice lions!");
+		friends.SendMessage("nobody by that name", "Hello", "?");
+		Assert.True(Player.RunUntil(() => results.Count == 2, 10));
+		Assert.Equal(new[] { CreateMessageResult.SUCCESS, CreateMessageResult.ERROR_UNKNOWN_RECIPIENT }, results);
+		Assert.Equal("Nice lions!", (string)_server.Invoke("Friends", "getMessages", Friend, 10, 0)["Data"][0]["Data"]);
+
+		_server.Invoke("Friends", "createMessage", Friend, me.Username, "Re: Hello", "Thanks, come by!");
+		friends.GetInboxMessages();
+		Assert.True(Player.RunUntil(() => inbox != null && unread.LastOrDefault() == 1, 10));
+		IFriendMessage mail = inbox.Single();
+		Assert.Equal(Friend.Username, mail.Correspondent);
+		Assert.Equal(FriendMessageState.New, mail.Type);
+
+		friends.GetMessage(mail.Id);
+		Assert.True(Player.RunUntil(() => read != null, 10));
+		Assert.Equal("Thanks, come by!", read.Data);
+		friends.RefreshUnreadMessages();
+		Assert.True(Player.RunUntil(() => unread.Last() == 0, 10));
+		Assert.False(_terminated);
+	}
+
+	[Fact]
+	public void BlockedUserCannotBeInvitedUntilUnblocked()
+	{
+		User me = Start("friends-block");
+		var ignores = Get<IgnoreManager>();
+		var done = new List<string>();
+		List<VOFriend> list = null;
+		ignores.OnIgnoreUserComplete += (s, e) => done.Add("block " + e.success);
+		ignores.OnRemoveIgnoredUserComplete += (s, e) => done.Add("unblock " + e.success);
+		ignores.OnGetIgnoresComplete += (s, e) => list = e.data;
+		var popups = Popups();
+
+		ignores.createIgnoreByUsername(Friend.Username);
+		Assert.True(Player.RunUntil(() => done.Count == 1, 10));
+		ignores.getIgnores(10, 0);
+		Assert.True(Player.RunUntil(() => list != null, 10));
+		Assert.Equal(Friend.Username, list.Single().Name);
+		Get<IFriendsManager>().ValidateInvite(Friend.Username);
+		Assert.True(Player.RunUntil(() => popups.Count == 1, 10));
+
+		ignores.removeIgnore(list.Single().Id);
+		Assert.True(Player.RunUntil(() => done.Count == 2, 10));
+		list = null;
+		ignores.getIgnores(10, 0);
+		Assert.True(Player.RunUntil(() => list != null, 10));
+
+		Assert.Equal(new[] { "block True", "unblock True" }, done);
+		Assert.Equal("friend_invite_view_model_blocked", popups.Single());
+		Assert.Empty(list);
+		Assert.False(_terminated);
+	}
+
+	[Fact]
+	public void VisitOfTheFriendsParkCountsTenJobsIntoAStar()
+	{
+		User me = Start("friends-visit");
+		_server.Invoke("Friends", "createInviteByUsername", Friend, me.Username);
+		_server.Invoke("Friends", "acceptInvite", me, (int)me.Notifications.Last(n => (int)n["Type"] == 100)["Params"]["id"]);
+		var parks = Get<IInstanceManager>();
+		int xp = me.Xp;
+		IFriend friend = Friends().Single();
+
+		Get<IFriendsManager>().VisitFriend(friend);
+		Assert.True(Player.RunUntil(() => !parks.IsOwn && !parks.Switching, 20));
+		Assert.Equal(Friend.Id, parks.Current.ParkManager.ParkData.user_id);
+		IFriendsUiSubject visit = Get<IFriendsManager>().GetVisitingFriend();
+		for (int i = 0; i < 10; i++)
+		{
+			visit.JobDone();
+		}
+		// The tenth job is reported at once; the server's count comes back into the visit.
+		Assert.True(Player.RunUntil(() => friend.JobsDone == 10 && friend.JobsOpen == 0, 10));
+		Assert.Equal(1, Friend.Statistics.GetValueOrDefault("friend_stars"));
 		visit.JobDone();
 		visit.GoBack();
+		Assert.True(Player.RunUntil(() => parks.IsOwn && Navigator.Instance.CurrentWindow is FriendsWindow, 10));
 
-		Assert.Equal(new[] { 2 }, switched);
-		Assert.Equal(new[] { 4, 5 }, jobs);
-		Assert.Same(visit, returned);
-		Assert.Same(friend, returned.Friend);
+		Assert.True(me.Xp > xp);
+		Assert.Equal(me.Xp, Get<IUserLevelProvider>().Level.Xp);
+		Assert.Null(Get<IFriendsManager>().GetVisitingFriend());
+		Assert.False(_terminated);
 	}
 }
