@@ -66,7 +66,7 @@ namespace GameServerStub
 				var match = St.Offers.FirstOrDefault(o => (int)o["user_id"] != u.Id && (requestCard == 0 || (int)o["offer_card"] == requestCard)
 					&& (o["request_card"].Type == JTokenType.Null || (int)o["request_card"] == offerCard)
 					&& (friendId == -1 || (int)o["user_id"] == friendId));
-				var slot = u.TradeSlots.FirstOrDefault(s => (string)s["Identifier"] == c.Str(2) && s["offer_id"].Type == JTokenType.Null)
+				var slot = u.TradeSlots.FirstOrDefault(s => (string)s["Identifier"] == c.Str(2) && s["offer_id"].Type == JTokenType.Null && (long)s["_busy_until"] <= State.Now)
 					?? u.TradeSlots.FirstOrDefault(s => s["offer_id"].Type == JTokenType.Null && (long)s["_busy_until"] <= State.Now);
 				string failure = St.CountOf(u, offerCard) < 1 || match == null && (slot == null || c.P(5)?.Value<bool>() == true) ? "Invalid" : null;
 				var price = St.Game["trade_insert_price"];
@@ -97,7 +97,11 @@ namespace GameServerStub
 				St.Offers.Remove(offer);
 				St.AddCards(c.Me, give, -1);
 				if (slot != null)
+				{
 					slot["_busy_until"] = State.Now + (int)St.Game["trade_slot_cooldown"];
+					// The slot shows the trade it cools down from (state "accepted").
+					slot["_trade"] = new JObject { ["Id"] = offer["Id"], ["offer_card"] = give, ["request_card"] = offer["offer_card"], ["friend_id"] = -1, ["user_id"] = offer["user_id"], ["State"] = "accepted" };
+				}
 				return Traded(c.Me, offer, give);
 			});
 			_s.Register("Payment", "accelerateTradeSlot", c =>
@@ -155,12 +159,14 @@ namespace GameServerStub
 				["Id"] = s["Id"], ["Identifier"] = s["Identifier"], ["Price"] = St.Game["trade_insert_price"],
 				["OccupiedDeltaTime"] = Math.Max(0, (long)s["_busy_until"] - State.Now),
 			};
-			var offer = St.Offers.FirstOrDefault(x => (int?)s["offer_id"] == (int)x["Id"]);
+			var offer = St.Offers.FirstOrDefault(x => (int?)s["offer_id"] == (int)x["Id"])
+				?? ((long)s["_busy_until"] > State.Now ? s["_trade"] as JObject : null);
 			if (offer != null)
 			{
 				o.Merge(Offer(offer));
 				o["Id"] = s["Id"];
 				o["trade_id"] = offer["Id"];
+				o["State"] = offer["State"] ?? "new";
 				o["offer_card"] = new JObject { ["card_id"] = offer["offer_card"] };
 				if (offer["request_card"].Type != JTokenType.Null)
 					o["request_card"] = new JObject { ["card_id"] = offer["request_card"] };

@@ -1,33 +1,128 @@
+using System.Collections.Generic;
 using System.Linq;
+using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Cards;
+using GalsaNia.Quatatia.Modules.Error;
+using GalsaNia.Quatatia.Modules.Friends;
+using GalsaNia.Quatatia.Modules.Friends.Messages;
 using GalsaNia.Quatatia.Modules.Trade;
-using GalsaNia.Quatatia.Park;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
+using GalsaNia.Quatatia.Modules.Trade.Messages;
+using GalsaNia.Quatatia.Modules.Trade.Scripts;
+using GalsaNia.Quatatia.Payment;
+using GameHost;
+using GameServerStub;
+using UnityEngine;
 using Xunit;
 
-public class TradeTests
+/// <summary>
+/// Card trades through the started game and the server stand-in; the server's second user
+/// ("friend") holds an open offer (a panda for a zebra) and plays the trade partner.
+/// </summary>
+public class TradeTests : JobTest
 {
-	private class Part : ITradable
+	private const int Lion = 101, Zebra = 102, Panda = 103;
+
+	private bool _terminated;
+
+	private User Friend => _server.State.Users.First(u => u.Login == "friend");
+
+	/// <summary>Starts the game and waits for the trade slots; notes a fatal error (the game's restart).</summary>
+	private CardPartTradeManager Start(string deviceId)
 	{
-		public int Id { get; set; }
+		StartGame(deviceId);
+		Get<IMessageBus>().Subscribe<TerminateGameMessage>(m => _terminated = true);
+		var trade = (CardPartTradeManager)Get<ITradeManager<ICard>>();
+		Assert.True(Player.RunUntil(() => trade.TradeSlots.Count == 2, 10));
+		return trade;
+	}
+
+	private bool SlotsChanged(CardPartTradeManager trade, System.Func<List<VOTradeSlot<ICard>>, bool> condition)
+	{
+		return Player.RunUntil(() => condition(trade.TradeSlots), 10);
 	}
 
 	[Fact]
-	public void SlotHoldingAnOfferParsesToTheOfferIdThatCancelTakes()
+	public void OfferToAFriendIsPlacedInASlotAndCancelled()
 	{
-		var server = new GameServerStub.GameServer(0);
-		var me = server.State.UserOfDevice("trade-test");
-		server.Invoke("Payment", "insertTradeOffer", me, 301, 101, "trade_slot_1", false, -1, false);
-		var settings = new JsonSerializerSettings { Converters = { new DeltaTimeConverter() } };
+		var me = _server.State.UserOfDevice("trade-offer");
+		_server.Invoke("Friends", "createInviteByUsername", Friend, me.Username);
+		_server.Invoke("Friends", "acceptInvite", me, (int)me.Notifications.Last()["Params"]["id"]);
+		CardPartTradeManager trade = Start("trade-offer");
+		var cards = Get<ICardManager>();
+		Buddy buddy = null;
+		Get<IMessageBus>().Subscribe<BuddiesChangedMessage>(m => buddy = m.Friends.Single());
+		Get<IFriendsManager>().RefreshBuddies();
+		Assert.True(Player.RunUntil(() => buddy != null, 10));
+		int money = me.Money;
 
-		var data = server.Invoke("trade", "getTradeSlots", me).First(s => s["offer_card"] != null);
-		var slot = JsonConvert.DeserializeObject<VOTradeSlot<Part>>(data.ToString(), settings);
-		var offer = JsonConvert.DeserializeObject<VOTradeOffer<Part>>(data.ToString(), settings);
-
-		Assert.Equal("trade_slot_1", slot.Identifier);
+		VOTradeSlot<ICard> slot = trade.GetFirstEmptySlot();
+		trade.Trade(cards.GetCard(Lion), cards.GetCard(Panda), slot.Price, slot.Identifier, false, buddy);
+		Assert.True(SlotsChanged(trade, slots => slots.Any(s => s.Offer != null)));
+		VOTradeOffer<ICard> offer = trade.TradeSlots.Single(s => s.Offer != null).Offer;
+		Assert.Equal(new[] { Lion, Panda }, new[] { offer.Offer.Id, offer.Request.Id });
 		Assert.Equal("new", offer.State);
-		int before = server.State.CountOf(me, 301);
-		server.Invoke("trade", "cancelOffer", me, offer.Id);
-		Assert.Equal(before + 1, server.State.CountOf(me, 301));
+		Assert.Equal(0, cards.GetCard(Lion).Count);
+		Assert.Equal(money - 50, me.Money);
+		Assert.Contains(Friend.Notifications, n => (int)n["Type"] == 112);
+
+		trade.CancelOffer(offer.Id);
+		// The answer gives the card back; the slot list (as the slot view does) asks for the slots again.
+		Assert.True(Player.RunUntil(() => cards.GetCard(Lion).Count == 1, 10));
+		trade.RefreshTradeSlots();
+		Assert.True(SlotsChanged(trade, slots => slots.All(s => s.Offer == null)));
+		Assert.Equal(1, _server.State.CountOf(me, Lion));
+		Assert.DoesNotContain(_server.State.Offers, o => (int)o["user_id"] == me.Id);
+		Assert.False(_terminated);
+	}
+
+	[Fact]
+	public void FoundOfferIsAcceptedAndItsSlotCoolsDown()
+	{
+		CardPartTradeManager trade = Start("trade-accept");
+		var cards = Get<ICardManager>();
+		var offers = new List<VOTradeOffer<ICard>>();
+		Get<IMessageBus>().Subscribe<TradeOffersChangedMessage>(m => offers = trade.Offers);
+		bool accepted = false;
+		Get<IMessageBus>().Subscribe<TradeOfferAcceptedMessage>(m => accepted = true);
+
+		trade.RefreshOffers(new List<int> { Zebra }, new List<int> { Panda }, false);
+		Assert.True(Player.RunUntil(() => offers.Count == 1, 10));
+		VOTradeOffer<ICard> offer = offers.Single();
+		Assert.Equal(Friend.Username, offer.Username);
+		VOTradeSlot<ICard> slot = trade.GetFirstEmptySlot();
+		trade.AcceptOffer(offer, slot.Price, slot.Identifier);
+		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup is TradeNotification, 5));
+		Player.Execute("click PopupManager/TradeNotification/ButtonContainer/Button0");
+
+		Assert.True(Player.RunUntil(() => accepted, 10));
+		Assert.True(SlotsChanged(trade, slots => slots.Any(s => s.Offer != null && s.Offer.State == "accepted")));
+		Assert.Equal(1, cards.GetCard(Panda).Count);
+		Assert.Equal(1, cards.GetCard(Zebra).Count);
+		Assert.Equal(2, _server.State.CountOf(Friend, Zebra) + _server.State.CountOf(Friend, Panda));
+		Assert.True(trade.TradeSlots.Single(s => s.Offer != null).OccupiedDeltaTime.GetRemainingSeconds() > 3000);
+		Assert.False(_terminated);
+	}
+
+	[Fact]
+	public void SlotCooldownIsSkippedForPremium()
+	{
+		var me = _server.State.UserOfDevice("trade-skip");
+		me.Premium = 1000;
+		_server.Invoke("Payment", "acceptTradeOffer", me, 21, Zebra, 0, "trade_slot_1");
+		CardPartTradeManager trade = Start("trade-skip");
+		var balance = Get<IBalanceProvider>();
+		VOTradeSlot<ICard> slot = trade.TradeSlots.Single(s => s.Offer != null);
+		var view = Object.Instantiate(GameObject.CreatePlaceholder("TradeSlot")).AddComponent<TradeSlotViewModel>();
+		view.TradeSlot = slot;
+
+		view.OnFinishCooldown();
+		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup != null, 5));
+		Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button0");
+
+		Assert.True(SlotsChanged(trade, slots => slots.All(s => s.Offer == null)));
+		// 60 minutes left: 2 * 60^1.5 gems.
+		Assert.Equal(1000 - 930, me.Premium);
+		Assert.Equal(me.Premium, balance.Balance.GetBalance(Currency.Premium));
+		Assert.False(_terminated);
 	}
 }
