@@ -72,7 +72,25 @@ namespace GameHost
 			Hud<LevelChallengeButton>( column, "LevelChallengeButton" );
 			Hud<FirstPremiumWidget>( hud.transform, "FirstPremiumWidget" );
 			Hud<CrossPromoButton>( column, "CrossPromoButton" );
+			AddTradeWindowPrefab();
 			return bootstrap;
+		}
+
+		/// <summary>
+		/// The trade window's prefab: blank, but with its two tab highlights (parts, trade), which the
+		/// window switches by index.
+		/// </summary>
+		static void AddTradeWindowPrefab()
+		{
+			var prefab = GameObject.CreatePlaceholder( "TradeWindow" );
+			var window = prefab.AddComponent<GalsaNia.Quatatia.Modules.Trade.Scripts.TradeWindow>();
+			window.ActiveTabs = new GameObject[2];
+			for ( int i = 0; i < window.ActiveTabs.Length; i++ )
+			{
+				window.ActiveTabs[i] = GameObject.CreatePlaceholder( "ActiveTab" + i );
+				window.ActiveTabs[i].transform.parent = prefab.transform;
+			}
+			Resources.AddPrefab( "Windows/TradeWindow", prefab );
 		}
 
 		/// <summary>

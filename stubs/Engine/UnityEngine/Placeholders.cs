@@ -32,8 +32,47 @@ namespace UnityEngine
 
 		static bool IsObjectType(Type t) => t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t));
 
-		/// <summary>Gives a component added to a placeholder blank placeholders for its unset Component/GameObject fields (children of its object).</summary>
+		static Queue<Component> _pending;
+		static List<GameObject> _created;
+
+		/// <summary>
+		/// Gives a component added to a placeholder blank placeholders for its unset Component/GameObject fields (children
+		/// of its object). The tree is filled level by level, and its new parts wake up only once it is complete, so a part
+		/// that names a game component another part of the prefab holds (a section naming its window or a sibling section
+		/// its window names) gets that one instead of a nested copy.
+		/// </summary>
 		internal static void Fill(Component c)
+		{
+			if (_pending != null)
+			{
+				_pending.Enqueue(c);
+				return;
+			}
+			_pending = new Queue<Component>();
+			_created = new List<GameObject>();
+			_pending.Enqueue(c);
+			List<GameObject> created = _created;
+			try
+			{
+				while (_pending.Count > 0) FillOne(_pending.Dequeue());
+			}
+			finally
+			{
+				_pending = null;
+				_created = null;
+			}
+			foreach (GameObject child in created) child.SetActive(true);
+		}
+
+		static GameObject Child(GameObject go, string name)
+		{
+			GameObject child = go.CreatePlaceholderChild(name);
+			child.SetActive(false);
+			_created.Add(child);
+			return child;
+		}
+
+		static void FillOne(Component c)
 		{
 			GameObject go = c.gameObject;
 			if (go.PlaceholderDepth >= GameObject.MaxPlaceholderDepth) return;
@@ -54,17 +93,35 @@ namespace UnityEngine
 				if (value is Object o && o) continue;
 				if (ft == typeof(GameObject))
 				{
-					f.SetValue(c, go.CreatePlaceholderChild(f.Name));
+					f.SetValue(c, Child(go, f.Name));
 				}
 				else if (ft == typeof(Transform))
 				{
-					f.SetValue(c, go.CreatePlaceholderChild(f.Name).transform);
+					f.SetValue(c, Child(go, f.Name).transform);
 				}
 				else if (ft.IsClass && !ft.IsAbstract && !ft.ContainsGenericParameters && typeof(Component).IsAssignableFrom(ft))
 				{
-					f.SetValue(c, go.CreatePlaceholderChild(f.Name).AddComponent(ft));
+					f.SetValue(c, Held(go, ft) ?? Child(go, f.Name).AddComponent(ft));
 				}
 			}
+		}
+
+		/// <summary>A game component (not an engine or NGUI one) of the type on a parent, or held in a field of a parent's component.</summary>
+		static Component Held(GameObject go, Type type)
+		{
+			if (type.Assembly == typeof(Placeholders).Assembly) return null;
+			for (Transform t = go.transform.parent; t != null; t = t.parent)
+			{
+				foreach (Component owner in t.gameObject.ComponentList)
+				{
+					if (type.IsInstanceOfType(owner)) return owner;
+					foreach (FieldInfo f in SerializedFields(owner.GetType()))
+					{
+						if (f.GetValue(owner) is Component held && type.IsInstanceOfType(held) && held) return held;
+					}
+				}
+			}
+			return null;
 		}
 
 		/// <summary>A blank asset of the type: a placeholder prefab, texture, sprite, audio clip ... (null for text).</summary>

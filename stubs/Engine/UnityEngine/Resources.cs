@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources and TextAsset: reads files from a `Resources` folder beside the running
 // program (with or without an extension); art that has no file loads as a blank placeholder.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -21,12 +22,21 @@ namespace UnityEngine
 			return Directory.GetFiles(dir).OrderBy(f => f).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == stem);
 		}
 
+		static readonly Dictionary<string, Object> _prefabs = new Dictionary<string, Object>();
+
+		/// <summary>
+		/// Not Unity: gives the prefab at a path a layout of its own (what the editor would have set up), in place of a
+		/// blank placeholder. The host adds the few layouts the game's code needs.
+		/// </summary>
+		public static void AddPrefab(string path, GameObject prefab) => _prefabs[path] = prefab;
+
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 
 		public static Object Load(string path, Type type)
 		{
+			if (_prefabs.TryGetValue(path, out Object prefab) && type.IsInstanceOfType(prefab)) return prefab;
 			string file = FindFile(path);
 			string name = Path.GetFileName(path);
 			if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
