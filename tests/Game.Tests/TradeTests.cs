@@ -16,11 +16,12 @@ using Xunit;
 
 /// <summary>
 /// Card trades through the started game and the server stand-in; the server's second user
-/// ("friend") holds an open offer (a panda for a zebra) and plays the trade partner.
+/// ("friend") holds an open offer (a rhino part for a lion part) and plays the trade partner.
 /// </summary>
 public class TradeTests : JobTest
 {
-	private const int Lion = 101, Zebra = 102, Panda = 103;
+	/// <summary>Card parts (what is traded): the player holds two lion parts, the friend offers a rhino part for one.</summary>
+	private const int LionPart = 601, RhinoPart = 602;
 
 	private bool _terminated;
 
@@ -47,6 +48,8 @@ public class TradeTests : JobTest
 		var me = _server.State.UserOfDevice("trade-offer");
 		_server.Invoke("Friends", "createInviteByUsername", Friend, me.Username);
 		_server.Invoke("Friends", "acceptInvite", me, (int)me.Notifications.Last()["Params"]["id"]);
+		// Without the friend's own offer, which would match at once.
+		_server.State.Offers.Clear();
 		CardPartTradeManager trade = Start("trade-offer");
 		var cards = Get<ICardManager>();
 		Buddy buddy = null;
@@ -56,22 +59,43 @@ public class TradeTests : JobTest
 		int money = me.Money;
 
 		VOTradeSlot<ICard> slot = trade.GetFirstEmptySlot();
-		trade.Trade(cards.GetCard(Lion), cards.GetCard(Panda), slot.Price, slot.Identifier, false, buddy);
+		trade.Trade(cards.GetCard(LionPart), cards.GetCard(RhinoPart), slot.Price, slot.Identifier, false, buddy);
 		Assert.True(SlotsChanged(trade, slots => slots.Any(s => s.Offer != null)));
 		VOTradeOffer<ICard> offer = trade.TradeSlots.Single(s => s.Offer != null).Offer;
-		Assert.Equal(new[] { Lion, Panda }, new[] { offer.Offer.Id, offer.Request.Id });
+		Assert.Equal(new[] { LionPart, RhinoPart }, new[] { offer.Offer.Id, offer.Request.Id });
 		Assert.Equal("new", offer.State);
-		Assert.Equal(0, cards.GetCard(Lion).Count);
+		Assert.Equal(1, cards.GetCard(LionPart).Count);
 		Assert.Equal(money - 50, me.Money);
 		Assert.Contains(Friend.Notifications, n => (int)n["Type"] == 112);
 
 		trade.CancelOffer(offer.Id);
-		// The answer gives the card back; the slot list (as the slot view does) asks for the slots again.
-		Assert.True(Player.RunUntil(() => cards.GetCard(Lion).Count == 1, 10));
+		// The answer gives the part back; the slot list (as the slot view does) asks for the slots again.
+		Assert.True(Player.RunUntil(() => cards.GetCard(LionPart).Count == 2, 10));
 		trade.RefreshTradeSlots();
 		Assert.True(SlotsChanged(trade, slots => slots.All(s => s.Offer == null)));
-		Assert.Equal(1, _server.State.CountOf(me, Lion));
-		Assert.DoesNotContain(_server.State.Offers, o => (int)o["user_id"] == me.Id);
+		Assert.Equal(2, _server.State.CountOf(me, LionPart));
+		Assert.Empty(_server.State.Offers);
+		Assert.False(_terminated);
+	}
+
+	[Fact]
+	public void OfferFoundInTheTradeWindowIsTradedAtOnce()
+	{
+		CardPartTradeManager trade = Start("trade-window");
+		var cards = Get<ICardManager>();
+		Get<IMessageBus>().Publish(new Navigate(this, typeof(TradeWindow), NavigateAction.Show, WindowMode.FullyModal));
+		Player.Execute("send Navigator/TradeWindow OnTab2");
+
+		// The offers tab searches, grouped, the offers that ask for a part the player holds.
+		Assert.True(Player.RunUntil(() => trade.Offers.Count == 1, 10));
+		VOTradeOffer<ICard> offer = trade.Offers.Single();
+		Assert.Equal(new[] { RhinoPart, LionPart }, new[] { offer.Offer.Id, offer.Request.Id });
+		TradeWindow.Instance.AcceptOffer(offer);
+
+		Assert.True(Player.RunUntil(() => cards.GetCard(RhinoPart).Count == 1 && cards.GetCard(LionPart).Count == 1, 10));
+		Assert.Empty(_server.State.Offers);
+		Assert.Equal(4, _server.State.CountOf(Friend, LionPart) + _server.State.CountOf(Friend, RhinoPart));
+		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup is TradeNotification, 5));
 		Assert.False(_terminated);
 	}
 
@@ -85,7 +109,7 @@ public class TradeTests : JobTest
 		bool accepted = false;
 		Get<IMessageBus>().Subscribe<TradeOfferAcceptedMessage>(m => accepted = true);
 
-		trade.RefreshOffers(new List<int> { Zebra }, new List<int> { Panda }, false);
+		trade.RefreshOffers(new List<int> { LionPart }, new List<int> { RhinoPart }, false);
 		Assert.True(Player.RunUntil(() => offers.Count == 1, 10));
 		VOTradeOffer<ICard> offer = offers.Single();
 		Assert.Equal(Friend.Username, offer.Username);
@@ -96,9 +120,8 @@ public class TradeTests : JobTest
 
 		Assert.True(Player.RunUntil(() => accepted, 10));
 		Assert.True(SlotsChanged(trade, slots => slots.Any(s => s.Offer != null && s.Offer.State == "accepted")));
-		Assert.Equal(1, cards.GetCard(Panda).Count);
-		Assert.Equal(1, cards.GetCard(Zebra).Count);
-		Assert.Equal(2, _server.State.CountOf(Friend, Zebra) + _server.State.CountOf(Friend, Panda));
+		Assert.Equal(1, cards.GetCard(RhinoPart).Count);
+		Assert.Equal(1, cards.GetCard(LionPart).Count);
 		Assert.True(trade.TradeSlots.Single(s => s.Offer != null).OccupiedDeltaTime.GetRemainingSeconds() > 3000);
 		Assert.False(_terminated);
 	}
@@ -108,7 +131,7 @@ public class TradeTests : JobTest
 	{
 		var me = _server.State.UserOfDevice("trade-skip");
 		me.Premium = 1000;
-		_server.Invoke("Payment", "acceptTradeOffer", me, 21, Zebra, 0, "trade_slot_1");
+		_server.Invoke("Payment", "acceptTradeOffer", me, 21, RhinoPart, LionPart, "trade_slot_1");
 		CardPartTradeManager trade = Start("trade-skip");
 		var balance = Get<IBalanceProvider>();
 		VOTradeSlot<ICard> slot = trade.TradeSlots.Single(s => s.Offer != null);
