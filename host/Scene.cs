@@ -72,6 +72,8 @@ namespace GameHost
 			Hud<LevelChallengeButton>( column, "LevelChallengeButton" );
 			Hud<FirstPremiumWidget>( hud.transform, "FirstPremiumWidget" );
 			Hud<CrossPromoButton>( column, "CrossPromoButton" );
+			// The HUD of a friend park visit (its return button).
+			Hud<FriendVisitUi>( hud.transform, "FriendVisitUi" );
 			AddTradeWindowPrefab();
 			return bootstrap;
 		}

@@ -53,10 +53,10 @@ public class FriendsTests : JobTest
 		return friends;
 	}
 
-	/// <summary>Clicks a button of the popup on screen (the backend notification popups of the friend).</summary>
+	/// <summary>Clicks a button of the popup on screen (after fetching the backend notifications the friend caused).</summary>
 	private void ClickPopupButton(string popup, int button)
 	{
-		((GalsaNia.Quatatia.Modules.Notifications.BackendNotificationManager)Get<IBackendNotificationManager>()).RefreshNotifications();
+		((BackendNotificationManager)Get<IBackendNotificationManager>()).RefreshNotifications();
 		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup != null && PopupManager.Instance.CurrentPopup.GetType().Name == popup, 10));
 		Player.Execute("click PopupManager/" + popup + "/ButtonContainer/Button" + button);
 		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup == null, 5));
@@ -69,14 +69,18 @@ public class FriendsTests : JobTest
 		var popups = Popups();
 		var friends = Get<IFriendsManager>();
 
+		// The invite popup: its input names the player to invite.
+		friends.OpenFriendInvite();
+		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup is FriendInviteNotification, 5));
+		((FriendInviteNotification)PopupManager.Instance.CurrentPopup).InputLabel.text = Friend.Username;
+		Player.Execute("send PopupManager/FriendInviteNotification OnInviteClicked");
+		Assert.True(Player.RunUntil(() => popups.Count == 2, 10));
+		friends.ValidateInvite(Friend.Username);
 		friends.ValidateInvite("nobody by that name");
 		friends.ValidateInvite(me.Username);
-		friends.ValidateInvite(Friend.Username);
-		Assert.True(Player.RunUntil(() => popups.Count == 3, 10));
-		friends.ValidateInvite(Friend.Username);
-		Assert.True(Player.RunUntil(() => popups.Count == 4, 10));
+		Assert.True(Player.RunUntil(() => popups.Count == 5, 10));
 
-		Assert.Equal(new[] { "friend_invite_view_model_unknown_user", "friend_invite_view_model_blocked", "friend_invite_view_model_friendship_invitation", "friend_invite_view_model_already_in_list" },
+		Assert.Equal(new[] { null, "friend_invite_view_model_friendship_invitation", "friend_invite_view_model_already_in_list", "friend_invite_view_model_unknown_user", "friend_invite_view_model_blocked" },
 			popups);
 		Assert.Contains(Friend.Notifications, n => (int)n["Type"] == 100 && (string)n["Params"]["username"] == me.Username);
 		Assert.False(_terminated);
@@ -151,31 +155,32 @@ public class FriendsTests : JobTest
 	public void BlockedUserCannotBeInvitedUntilUnblocked()
 	{
 		User me = Start("friends-block");
-		var ignores = Get<IgnoreManager>();
-		var done = new List<string>();
-		List<VOFriend> list = null;
-		ignores.OnIgnoreUserComplete += (s, e) => done.Add("block " + e.success);
-		ignores.OnRemoveIgnoredUserComplete += (s, e) => done.Add("unblock " + e.success);
-		ignores.OnGetIgnoresComplete += (s, e) => list = e.data;
 		var popups = Popups();
+		var view = Object.Instantiate(GameObject.CreatePlaceholder("IgnoreList")).AddComponent<FriendIgnoreListView>();
+		view.EntriesPerPage = 10;
+		// As in the list's prefab, the page buttons sit in a pager of their own, which a single page hides.
+		var pager = new GameObject("Pager");
+		pager.transform.parent = view.transform;
+		view.PrevPageBtn.transform.parent = view.NextPageBtn.transform.parent = pager.transform;
+		IgnoredUserViewModel[] Rows() => view.IgnoredUsersTable.GetComponentsInChildren<IgnoredUserViewModel>();
 
-		ignores.createIgnoreByUsername(Friend.Username);
-		Assert.True(Player.RunUntil(() => done.Count == 1, 10));
-		ignores.getIgnores(10, 0);
-		Assert.True(Player.RunUntil(() => list != null, 10));
-		Assert.Equal(Friend.Username, list.Single().Name);
+		view.BlockInput.value = Friend.Username;
+		view.OnBlockUser();
+		ClickPopupButton("StandardNotification", 0);
+		Assert.True(Player.RunUntil(() => Rows().Length == 1, 10));
+		Assert.Equal(Friend.Username, Rows()[0].Name.text);
 		Get<IFriendsManager>().ValidateInvite(Friend.Username);
-		Assert.True(Player.RunUntil(() => popups.Count == 1, 10));
+		Assert.True(Player.RunUntil(() => popups.Count == 2, 10));
+		PopupManager.Instance.CloseCurrentPopup();
+		Player.Frame();
 
-		ignores.removeIgnore(list.Single().Id);
-		Assert.True(Player.RunUntil(() => done.Count == 2, 10));
-		list = null;
-		ignores.getIgnores(10, 0);
-		Assert.True(Player.RunUntil(() => list != null, 10));
+		view.ShowRemoveIgnorePopup(Rows()[0].IgnoredUser.Id, Rows()[0].IgnoredUser.Name);
+		ClickPopupButton("StandardNotification", 0);
+		Assert.True(Player.RunUntil(() => Rows().Length == 0, 10));
 
-		Assert.Equal(new[] { "block True", "unblock True" }, done);
-		Assert.Equal("friend_invite_view_model_blocked", popups.Single());
-		Assert.Empty(list);
+		Assert.Equal("friend_invite_view_model_blocked", popups[1]);
+		Assert.Equal("1 / 1", view.PagerLabel.text);
+		Assert.Equal("New", (string)_server.Invoke("Friends", "validateInvite", me, Friend.Username)["State"]);
 		Assert.False(_terminated);
 	}
 
@@ -201,7 +206,7 @@ public class FriendsTests : JobTest
 		Assert.True(Player.RunUntil(() => friend.JobsDone == 10 && friend.JobsOpen == 0, 10));
 		Assert.Equal(1, Friend.Statistics.GetValueOrDefault("friend_stars"));
 		visit.JobDone();
-		visit.GoBack();
+		Player.Execute("send UIRoot/HUD/FriendVisitUi OnGoBack");
 		Assert.True(Player.RunUntil(() => parks.IsOwn && Navigator.Instance.CurrentWindow is FriendsWindow, 10));
 
 		Assert.True(me.Xp > xp);
