@@ -36,7 +36,14 @@ public class FriendsTests : JobTest
 	private List<string> Popups()
 	{
 		var contents = new List<string>();
-		Get<IMessageBus>().Subscribe<ShowPopupMessage>(m => contents.Add(m.Data.Content));
+		// The texts of the popups the friend jobs ask for (not of others the game may show meanwhile).
+		Get<IMessageBus>().Subscribe<ShowPopupMessage>(m =>
+		{
+			if (m.Sender is IFriendsManager || m.Sender is FriendIgnoreListView)
+			{
+				contents.Add(m.Data.Content);
+			}
+		});
 		return contents;
 	}
 

@@ -3,8 +3,8 @@ using System.Linq;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Error;
-using GalsaNia.Quatatia.Modules.Friends;
-using GalsaNia.Quatatia.Modules.Friends.Messages;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Trade;
 using GalsaNia.Quatatia.Modules.Trade.Messages;
 using GalsaNia.Quatatia.Modules.Trade.Scripts;
@@ -52,14 +52,25 @@ public class TradeTests : JobTest
 		_server.State.Offers.Clear();
 		CardPartTradeManager trade = Start("trade-offer");
 		var cards = Get<ICardManager>();
-		Buddy buddy = null;
-		Get<IMessageBus>().Subscribe<BuddiesChangedMessage>(m => buddy = m.Friends.Single());
-		Get<IFriendsManager>().RefreshBuddies();
-		Assert.True(Player.RunUntil(() => buddy != null, 10));
 		int money = me.Money;
+		Get<IMessageBus>().Publish(new Navigate(this, typeof(TradeWindow), NavigateAction.Show, WindowMode.FullyModal));
+		TradeWindow.Instance.SelectedTradeSlot = trade.GetFirstEmptySlot();
 
-		VOTradeSlot<ICard> slot = trade.GetFirstEmptySlot();
-		trade.Trade(cards.GetCard(LionPart), cards.GetCard(RhinoPart), slot.Price, slot.Identifier, false, buddy);
+		// The partner popup lists "anyone" and the friends; the friend is picked.
+		bool picked = false;
+		Get<IMessageBus>().Publish(new ShowPopupMessage(this, new NotificationConfig(typeof(ChooseTradePartnerNotification),
+			new[] { new NotificationButton("OK", n => picked = true) }, new StandardNotificationData())));
+		TradeFriendViewModel[] rows = null;
+		Assert.True(Player.RunUntil(() => (rows = Object.FindObjectsOfType<TradeFriendViewModel>()).Length == 2, 10));
+		var popup = (ChooseTradePartnerNotification)PopupManager.Instance.CurrentPopup;
+		popup.FriendSelected(rows.Single(r => r.Friend != null).Name.gameObject);
+		Player.Execute("click PopupManager/ChooseTradePartnerNotification/ButtonContainer/Button0");
+		Assert.True(Player.RunUntil(() => picked, 5));
+		Assert.Equal(Friend.Username, trade.SelectedBuddy.Name);
+
+		TradeWindow.Instance.CreateTradeConfirm(cards.GetCard(LionPart), cards.GetCard(RhinoPart));
+		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup is CreateTradeNotification, 5));
+		Player.Execute("send PopupManager/CreateTradeNotification OnOkay");
 		Assert.True(SlotsChanged(trade, slots => slots.Any(s => s.Offer != null)));
 		VOTradeOffer<ICard> offer = trade.TradeSlots.Single(s => s.Offer != null).Offer;
 		Assert.Equal(new[] { LionPart, RhinoPart }, new[] { offer.Offer.Id, offer.Request.Id });

@@ -15,7 +15,7 @@ namespace UnityEngine
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<(Component from, Component to)> pairs = new List<(Component, Component)>();
-			GameObject copy = CopyNode(original, parent, map, pairs);
+			GameObject copy = CopyNode(original, parent, map, pairs, original.PlaceholderDepth < 0 ? 0 : original.PlaceholderDepth);
 			copy.name = original.name + "(Clone)";
 			if (parent == null)
 			{
@@ -28,10 +28,11 @@ namespace UnityEngine
 			return copy;
 		}
 
-		static GameObject CopyNode(GameObject source, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
+		/// <summary>A placeholder copy counts its depth from the copied object: a prefab placed by a part of another prefab is a prefab of its own.</summary>
+		static GameObject CopyNode(GameObject source, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs, int rootDepth)
 		{
 			GameObject copy = new GameObject(source.name, false, parent);
-			copy.PlaceholderDepth = source.PlaceholderDepth;
+			copy.PlaceholderDepth = source.PlaceholderDepth < 0 ? source.PlaceholderDepth : source.PlaceholderDepth - rootDepth;
 			copy.layer = source.layer;
 			copy.tag = source.tag;
 			if (!source.activeSelf) copy.SetActive(false);
@@ -49,7 +50,7 @@ namespace UnityEngine
 				map[c] = cc;
 				pairs.Add((c, cc));
 			}
-			foreach (Transform child in st.Children()) CopyNode(child.gameObject, ct, map, pairs);
+			foreach (Transform child in st.Children()) CopyNode(child.gameObject, ct, map, pairs, rootDepth);
 			return copy;
 		}
 

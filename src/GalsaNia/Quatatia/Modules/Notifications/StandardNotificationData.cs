@@ -22,11 +22,12 @@ namespace GalsaNia.Quatatia.Modules.Notifications
 		public bool ShowInForeignPark { get; set; }
 
 		/// <summary>
-		/// Standard popups wait until the open window is closed.
+		/// Standard popups show over an open window: windows ask for their confirmations, choices
+		/// and errors through them (the trade window's partner choice and trade confirmation).
 		/// </summary>
 		public virtual bool ShowWhenWindowOpen
 		{
-			get { return false; }
+			get { return true; }
 		}
 
 		public int Delay { get; set; }

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
 using GalsaNia.Core.Utils;
 using GalsaNia.Core.WebServices;
+using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Modules.Trade.Messages;
 using GalsaNia.Quatatia.Modules.Trade.Payment;
@@ -121,6 +123,14 @@ namespace GalsaNia.Quatatia.Modules.Trade
 		#endregion
 
 		#region InitializableService
+
+		/// <summary>
+		/// Slots and offers name their tradables by card id, so trading starts once the card catalog is loaded.
+		/// </summary>
+		protected override IEnumerable<IInitializable> Dependencies
+		{
+			get { return new[] { ServiceLocator.Instance.GetService<ICardManager>() as IInitializable }; }
+		}
 
 		protected override void InitializeSelf()
 		{
