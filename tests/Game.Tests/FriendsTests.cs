@@ -104,7 +104,10 @@ public class FriendsTests : JobTest
 		Assert.Equal(Friend.Id, friend.UserId);
 		Assert.Equal("Accepted", (string)_server.Invoke("Friends", "validateInvite", Friend, me.Username)["State"]);
 
-		Get<IFriendsManager>().UpdateNote(friend.Id, "feeds the lions");
+		var details = Object.Instantiate(GameObject.CreatePlaceholder("FriendDetails")).AddComponent<FriendDetails>();
+		details.Friend = friend;
+		details.Note.value = "feeds the lions";
+		details.OnSaveNote();
 		Assert.True(Player.RunUntil(() => (string)_server.Invoke("Friends", "getFriends", me, 10, 0)["data"][0]["Note"] == "feeds the lions", 10));
 		Player.RunUntil(() => false, 2.1f);
 		Assert.Equal("feeds the lions", Friends().Single().Note);
@@ -146,9 +149,12 @@ public class FriendsTests : JobTest
 		_server.Invoke("Friends", "createMessage", Friend, me.Username, "Re: Hello", "Thanks, come by!");
 		friends.GetInboxMessages();
 		Assert.True(Player.RunUntil(() => inbox != null && unread.LastOrDefault() == 1, 10));
-		IFriendMessage mail = inbox.Single();
-		Assert.Equal(Friend.Username, mail.Correspondent);
-		Assert.Equal(FriendMessageState.New, mail.Type);
+		var row = Object.Instantiate(GameObject.CreatePlaceholder("Mail")).AddComponent<FriendMessageViewModel>();
+		row.FriendMessage = inbox.Single();
+		Assert.Equal(Friend.Username, row.Name.text);
+		Assert.Equal("Re: Hello", row.Subject.text);
+		Assert.Equal("message", row.Icon.spriteName);
+		IFriendMessage mail = row.FriendMessage;
 
 		friends.GetMessage(mail.Id);
 		Assert.True(Player.RunUntil(() => read != null, 10));
