@@ -109,7 +109,6 @@ public class FriendsTests : JobTest
 		details.Note.value = "feeds the lions";
 		details.OnSaveNote();
 		Assert.True(Player.RunUntil(() => (string)_server.Invoke("Friends", "getFriends", me, 10, 0)["data"][0]["Note"] == "feeds the lions", 10));
-		Player.RunUntil(() => false, 2.1f);
 		Assert.Equal("feeds the lions", Friends().Single().Note);
 
 		bool removed = false;
