@@ -106,11 +106,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A game component (not an engine or NGUI one) of the type on a parent, or held in a field of a parent's component.</summary>
+		/// <summary>A game component (not an engine or NGUI one) of the type on a parent in the prefab, or held in a field of a parent's component.</summary>
 		static Component Held(GameObject go, Type type)
 		{
 			if (type.Assembly == typeof(Placeholders).Assembly) return null;
-			for (Transform t = go.transform.parent; t != null; t = t.parent)
+			for (Transform t = go.transform.parent; t != null && t.gameObject.isPlaceholder; t = t.parent)
 			{
 				foreach (Component owner in t.gameObject.ComponentList)
 				{
