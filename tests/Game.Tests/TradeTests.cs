@@ -5,6 +5,7 @@ using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Trade;
 using GalsaNia.Quatatia.Modules.Trade.Messages;
 using GalsaNia.Quatatia.Modules.Trade.Scripts;
@@ -107,6 +108,28 @@ public class TradeTests : JobTest
 		Assert.Empty(_server.State.Offers);
 		Assert.Equal(4, _server.State.CountOf(Friend, LionPart) + _server.State.CountOf(Friend, RhinoPart));
 		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup is TradeNotification, 5));
+		Assert.False(_terminated);
+	}
+
+	[Fact]
+	public void PlacedOfferTakenByTheFriendIsReportedAndItsPartsCount()
+	{
+		_server.State.Offers.Clear();
+		CardPartTradeManager trade = Start("trade-taken");
+		var cards = Get<ICardManager>();
+		VOTradeSlot<ICard> slot = trade.GetFirstEmptySlot();
+		trade.Trade(cards.GetCard(LionPart), null, slot.Price, slot.Identifier, true, null);
+		Assert.True(SlotsChanged(trade, slots => slots.Any(s => s.Offer != null && s.Offer.Request is VORandomCard)));
+
+		// The friend gives a rhino part for it; the game hears of it by a backend notification.
+		_server.Invoke("Payment", "acceptTradeOffer", Friend, trade.TradeSlots.Single(s => s.Offer != null).Offer.Id, LionPart, RhinoPart, "trade_slot_2");
+		((BackendNotificationManager)Get<IBackendNotificationManager>()).RefreshNotifications();
+		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup is TradeBackendNotification, 10));
+		Player.Execute("click PopupManager/TradeBackendNotification/ButtonContainer/Button0");
+
+		Assert.True(Player.RunUntil(() => cards.GetCard(RhinoPart).Count == 1, 10));
+		Assert.True(SlotsChanged(trade, slots => slots.All(s => s.Offer == null)));
+		Assert.True(Player.RunUntil(() => Get<IStatistics>().GetStat("trades") == 1, 10));
 		Assert.False(_terminated);
 	}
 

@@ -27,9 +27,14 @@ namespace GalsaNia.Quatatia.Modules.Notifications.Scripts
 			_manager = _serviceLocator.GetService<IBackendNotificationManager>();
 		}
 
+		/// <summary>
+		/// Takes the notification's id and the callback its closing runs (a trade's popup refreshes
+		/// slots and parts then).
+		/// </summary>
 		protected override void ProcessData(T data)
 		{
 			Id = data.Id;
+			_onClose = data.OnClose;
 		}
 
 		protected virtual void SetFetched()
