@@ -23,6 +23,7 @@ namespace GameHost
 
 		public static Bootstrap Build()
 		{
+			Prefabs.Register();
 			var uiRoot = new GameObject( "UIRoot" );
 
 			var camera = new GameObject( "Camera" );
@@ -42,6 +43,7 @@ namespace GameHost
 			go.AddComponent<AllResourcesResourceLoader>();
 			go.AddComponent<NotificationModule>();
 			go.AddComponent<DBCache>();
+			CrossPromotionScene.Add( go );
 			var bootstrap = go.AddComponent<Bootstrap>();
 			bootstrap.NguiCamera = camera;
 			bootstrap.SoundEffectSource = sounds;
@@ -51,6 +53,11 @@ namespace GameHost
 			// The debug panel records requests from the first one on, so it exists before Bootstrap wakes.
 			var debugPanel = Hud<DebugPanel>( uiRoot.transform, "DebugPanel" );
 			debugPanel.Background.SetActive( false );
+
+			// The screenshot overlay (hidden until a share or contest screenshot) and the camera it
+			// captures with, drawing into a render texture of the screen's shape.
+			Hud<ScreenshotOverlay>( uiRoot.transform, "ScreenshotOverlay" ).Background.SetActive( false );
+			Hud<ScreenshotUtil>( uiRoot.transform, "ScreenshotUtil" ).ScreenshotTexture = new RenderTexture( 1200, 675, 16 );
 
 			go.SetActive( true );
 
@@ -70,29 +77,14 @@ namespace GameHost
 			Hud<BlackFridayButton>( hud.transform, "BlackFridayButton" );
 			Hud<SeasonEventButton>( hud.transform, "SeasonEventButton" );
 			Hud<LevelChallengeButton>( column, "LevelChallengeButton" );
+			Hud<BreedingTaskButton>( column, "BreedingTaskButton" );
 			Hud<FirstPremiumWidget>( hud.transform, "FirstPremiumWidget" );
 			Hud<CrossPromoButton>( column, "CrossPromoButton" );
 			// The HUD of a friend park visit (its return button).
 			Hud<FriendVisitUi>( hud.transform, "FriendVisitUi" );
-			AddTradeWindowPrefab();
+			// The buttons along the park's edges that buy an expansion; built when the park arrives.
+			Hud<GalsaNia.Quatatia.Park.Scripts.ParkExpansions>( uiRoot.transform, "ParkExpansions" );
 			return bootstrap;
-		}
-
-		/// <summary>
-		/// The trade window's prefab: blank, but with its two tab highlights (parts, trade), which the
-		/// window switches by index.
-		/// </summary>
-		static void AddTradeWindowPrefab()
-		{
-			var prefab = GameObject.CreatePlaceholder( "TradeWindow" );
-			var window = prefab.AddComponent<GalsaNia.Quatatia.Modules.Trade.Scripts.TradeWindow>();
-			window.ActiveTabs = new GameObject[2];
-			for ( int i = 0; i < window.ActiveTabs.Length; i++ )
-			{
-				window.ActiveTabs[i] = GameObject.CreatePlaceholder( "ActiveTab" + i );
-				window.ActiveTabs[i].transform.parent = prefab.transform;
-			}
-			Resources.AddPrefab( "Windows/TradeWindow", prefab );
 		}
 
 		/// <summary>

@@ -21,16 +21,17 @@ using Xunit;
 /// </summary>
 public class TradeTests : JobTest
 {
-	/// <summary>Card parts (what is traded): the player holds two lion parts, the friend offers a rhino part for one.</summary>
+	/// <summary>Card parts (what is traded): the friend offers a rhino part for a lion part.</summary>
 	private const int LionPart = 601, RhinoPart = 602;
 
 	private bool _terminated;
 
 	private User Friend => _server.State.Users.First(u => u.Login == "friend");
 
-	/// <summary>Starts the game and waits for the trade slots; notes a fatal error (the game's restart).</summary>
+	/// <summary>Starts the game of a player with two lion parts, waits for the trade slots and notes a fatal error (the game's restart).</summary>
 	private CardPartTradeManager Start(string deviceId)
 	{
+		_server.State.AddCards(_server.State.UserOfDevice(deviceId), LionPart, 2);
 		StartGame(deviceId);
 		Get<IMessageBus>().Subscribe<TerminateGameMessage>(m => _terminated = true);
 		var trade = (CardPartTradeManager)Get<ITradeManager<ICard>>();
@@ -165,6 +166,7 @@ public class TradeTests : JobTest
 	{
 		var me = _server.State.UserOfDevice("trade-skip");
 		me.Premium = 1000;
+		_server.State.AddCards(me, LionPart, 1);
 		_server.Invoke("Payment", "acceptTradeOffer", me, 21, RhinoPart, LionPart, "trade_slot_1");
 		CardPartTradeManager trade = Start("trade-skip");
 		var balance = Get<IBalanceProvider>();

@@ -15,7 +15,8 @@ namespace UnityEngine
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<(Component from, Component to)> pairs = new List<(Component, Component)>();
-			GameObject copy = CopyNode(original, parent, map, pairs, original.PlaceholderDepth < 0 ? 0 : original.PlaceholderDepth);
+			// A copy of a placeholder is a placeholder of its own: its depth counts from its root again.
+			GameObject copy = CopyNode(original, parent, map, pairs, original.isPlaceholder ? original.PlaceholderDepth : 0);
 			copy.name = original.name + "(Clone)";
 			if (parent == null)
 			{
@@ -28,11 +29,10 @@ namespace UnityEngine
 			return copy;
 		}
 
-		/// <summary>A placeholder copy counts its depth from the copied object: a prefab placed by a part of another prefab is a prefab of its own.</summary>
 		static GameObject CopyNode(GameObject source, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs, int rootDepth)
 		{
 			GameObject copy = new GameObject(source.name, false, parent);
-			copy.PlaceholderDepth = source.PlaceholderDepth < 0 ? source.PlaceholderDepth : source.PlaceholderDepth - rootDepth;
+			copy.PlaceholderDepth = source.isPlaceholder ? source.PlaceholderDepth - rootDepth : source.PlaceholderDepth;
 			copy.layer = source.layer;
 			copy.tag = source.tag;
 			if (!source.activeSelf) copy.SetActive(false);

@@ -22,8 +22,8 @@ namespace GalsaNia.Quatatia.Modules.Notifications
 		public bool ShowInForeignPark { get; set; }
 
 		/// <summary>
-		/// Standard popups show over an open window: windows ask for their confirmations, choices
-		/// and errors through them (the trade window's partner choice and trade confirmation).
+		/// Standard popups (confirmations, balance and payment answers) are mostly asked for from
+		/// the open window, so they show over it.
 		/// </summary>
 		public virtual bool ShowWhenWindowOpen
 		{
