@@ -11,6 +11,24 @@ namespace GameHost
 		{
 			Resources.AddPrefab( "Windows/BreedingTaskWindow", BreedingTaskWindow() );
 			Resources.AddPrefab( "Popups/ScreenshotRatingPopup", ScreenshotRatingPopup() );
+			Resources.AddPrefab( "Windows/TradeWindow", TradeWindow() );
+		}
+
+		/// <summary>
+		/// The trade window: blank, but with its two tab highlights (parts, trade), which the window
+		/// switches by index.
+		/// </summary>
+		static GameObject TradeWindow()
+		{
+			GameObject prefab = GameObject.CreatePlaceholder( "TradeWindow" );
+			var window = prefab.AddComponent<GalsaNia.Quatatia.Modules.Trade.Scripts.TradeWindow>();
+			window.ActiveTabs = new GameObject[2];
+			for ( int i = 0; i < window.ActiveTabs.Length; i++ )
+			{
+				window.ActiveTabs[i] = GameObject.CreatePlaceholder( "ActiveTab" + i );
+				window.ActiveTabs[i].transform.parent = prefab.transform;
+			}
+			return prefab;
 		}
 
 		/// <summary>

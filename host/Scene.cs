@@ -80,6 +80,8 @@ namespace GameHost
 			Hud<BreedingTaskButton>( column, "BreedingTaskButton" );
 			Hud<FirstPremiumWidget>( hud.transform, "FirstPremiumWidget" );
 			Hud<CrossPromoButton>( column, "CrossPromoButton" );
+			// The HUD of a friend park visit (its return button).
+			Hud<FriendVisitUi>( hud.transform, "FriendVisitUi" );
 			// The buttons along the park's edges that buy an expansion; built when the park arrives.
 			Hud<GalsaNia.Quatatia.Park.Scripts.ParkExpansions>( uiRoot.transform, "ParkExpansions" );
 			return bootstrap;

@@ -134,10 +134,9 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in LiveBehaviours()) Messages.Invoke(mb, message, value);
 		}
 
-		/// <summary>Destroys every object and clears the engine's state (for tests); the real-time clock starts again, as at a launch.</summary>
+		/// <summary>Destroys every object and clears the engine's state (for tests).</summary>
 		public static void Reset()
 		{
-			Time.Clock.Restart();
 			foreach (GameObject root in GameObject.Roots()) root.DestroyTree();
 			GameObject.ClearScene();
 			Coroutines.Clear();
@@ -147,6 +146,8 @@ namespace UnityEngine
 			}
 			_lastFrame = -1;
 			_quit = false;
+			// A reset is a new start of the program: the real time since startup counts from here.
+			Time.Clock.Restart();
 			Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0f;
 			Time.frameCount = 0;
 			Time.timeScale = 1f;
