@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
