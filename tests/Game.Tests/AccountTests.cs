@@ -174,15 +174,7 @@ public class AccountTests : JobTest
 	/// </summary>
 	private bool ShowsPopup(string type)
 	{
-		return Player.RunUntil(() =>
-		{
-			INotification current = PopupManager.Instance.CurrentPopup;
-			if (current != null && current.GetType().Name != type)
-			{
-				PopupManager.Instance.CloseCurrentPopup();
-			}
-			return current != null && current.GetType().Name == type;
-		}, 5);
+		return Player.RunUntil(() => Shows(popup => popup.GetType().Name == type), 5);
 	}
 
 	[Fact]

@@ -71,19 +71,6 @@ public class BreedingTests : JobTest
 	}
 
 	/// <summary>
-	/// Whether the popup is shown; the popups that other parts of the game opened at the start
-	/// (welcome, rating ...) are closed as the player would close them.
-	/// </summary>
-	private static bool Shows(System.Func<INotification, bool> wanted)
-	{
-		if (PopupManager.Instance.CurrentPopup != null && !wanted(PopupManager.Instance.CurrentPopup))
-		{
-			PopupManager.Instance.CloseCurrentPopup();
-		}
-		return PopupManager.Instance.CurrentPopup != null && wanted(PopupManager.Instance.CurrentPopup);
-	}
-
-	/// <summary>
 	/// Job 23: the breed button of an animal's context menu opens the breeding window for the
 	/// animal's enclosure; the breeding slots come with the start data.
 	/// </summary>

@@ -218,15 +218,7 @@ public class EventTests : JobTest
 	/// <summary>Runs frames until a popup of the type is shown; popups shown before it are closed.</summary>
 	private static T WaitForPopup<T>(float seconds = 15) where T : class
 	{
-		Assert.True(Player.RunUntil(() =>
-		{
-			INotification current = PopupManager.Instance.CurrentPopup;
-			if (current != null && !(current is T))
-			{
-				PopupManager.Instance.CloseCurrentPopup();
-			}
-			return current is T;
-		}, seconds), "no " + typeof(T).Name);
+		Assert.True(Player.RunUntil(Shows<T>, seconds), "no " + typeof(T).Name);
 		return (T)PopupManager.Instance.CurrentPopup;
 	}
 }

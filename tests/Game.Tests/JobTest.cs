@@ -3,6 +3,7 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cards;
+using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Park;
 using GameHost;
 using GameServerStub;
@@ -64,6 +65,24 @@ public abstract class JobTest : IDisposable
 	protected static T Get<T>()
 	{
 		return ServiceLocator.Instance.GetService<T>();
+	}
+
+	/// <summary>
+	/// Whether the wanted popup is shown; a popup before it that other parts of the game opened at
+	/// the start (welcome, rating ...) is closed as the player would close it.
+	/// </summary>
+	protected static bool Shows(Func<INotification, bool> wanted)
+	{
+		if (PopupManager.Instance.CurrentPopup != null && !wanted(PopupManager.Instance.CurrentPopup))
+		{
+			PopupManager.Instance.CloseCurrentPopup();
+		}
+		return PopupManager.Instance.CurrentPopup != null && wanted(PopupManager.Instance.CurrentPopup);
+	}
+
+	protected static bool Shows<T>()
+	{
+		return Shows(popup => popup is T);
 	}
 
 	protected User StartGame(string deviceId)

@@ -114,17 +114,4 @@ public class SeasonTests : JobTest
 			&& Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == user.Premium, 5));
 		Assert.True(user.Premium >= premium + 10);
 	}
-
-	/// <summary>
-	/// Whether the popup of the type is shown; the popups that other parts of the game opened at the
-	/// start (welcome, rating ...) are closed as the player would close them.
-	/// </summary>
-	private static bool Shows<T>()
-	{
-		if (PopupManager.Instance.CurrentPopup != null && !(PopupManager.Instance.CurrentPopup is T))
-		{
-			PopupManager.Instance.CloseCurrentPopup();
-		}
-		return PopupManager.Instance.CurrentPopup is T;
-	}
 }
