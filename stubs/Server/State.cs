@@ -45,6 +45,7 @@ namespace GameServerStub
 		public readonly List<JObject> ErrorReports = new List<JObject>();
 		private readonly JObject _newPlayer;
 		private readonly HashSet<string> _adminDevices;
+		private readonly JObject _devicePlayers;
 		private readonly Dictionary<string, int> _sessions = new Dictionary<string, int>();
 		private int _nextId = 1000;
 		public User LastLogin;
@@ -61,6 +62,7 @@ namespace GameServerStub
 			var users = (JObject)Read("users.json");
 			_newPlayer = (JObject)users["new_player"];
 			_adminDevices = new HashSet<string>(users["admin_device_ids"].ToObject<string[]>());
+			_devicePlayers = (JObject)users["device_players"] ?? new JObject();
 			Users = users["users"].Select(u => MakeUser((JObject)u)).ToList();
 			Offers = users["offers"].Cast<JObject>().ToList();
 		}
@@ -103,7 +105,8 @@ namespace GameServerStub
 			return sid;
 		}
 
-		/// <summary>The player of a device id; an unknown device gets a new player from data/users.json "new_player".</summary>
+		/// <summary>The player of a device id; an unknown device gets a new player from data/users.json "new_player",
+		/// with what "device_players" gives that device (a player of the runs, e.g. close to a level-up).</summary>
 		public User UserOfDevice(string deviceId)
 		{
 			var user = Users.FirstOrDefault(u => u.DeviceId == deviceId);
@@ -115,6 +118,8 @@ namespace GameServerStub
 			data["Username"] = (string)data["Username"] + " " + data["Id"];
 			if (_adminDevices.Contains(deviceId))
 				data["Role"] = "Admin";
+			if (_devicePlayers[deviceId] is JObject seed)
+				data.Merge(seed);
 			user = MakeUser(data);
 			Users.Add(user);
 			return user;
