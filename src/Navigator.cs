@@ -157,7 +157,8 @@ public class Navigator : MonoBehaviour
 	/// The editor wiring of the window's prefab, which a blank placeholder prefab lacks: the text
 	/// resource of the prefab's name holds lines "widget-path click method" (a click on the widget
 	/// calls the window's method with the widget), "widget-path change method" and "widget-path
-	/// submit method" (a change of the input's value, or its submit, calls it).
+	/// submit method" (a change of the input's value, or its submit, calls it); a fourth field names
+	/// the part of the window whose method is called (e.g. a view inside it), instead of the window.
 	/// </summary>
 	private static void Wire(BaseWindow window)
 	{
@@ -169,7 +170,7 @@ public class Navigator : MonoBehaviour
 		foreach (string line in wiring.text.Split('\n'))
 		{
 			string[] parts = line.Trim().Split(' ');
-			Transform widget = parts.Length == 3 ? window.transform.Find(parts[0]) : null;
+			Transform widget = parts.Length >= 3 ? window.transform.Find(parts[0]) : null;
 			if (widget == null)
 			{
 				continue;
@@ -186,7 +187,7 @@ public class Navigator : MonoBehaviour
 				UIButtonMessage message = widget.gameObject.AddComponent<UIButtonMessage>();
 				// A placeholder widget gets a blank target of its own first.
 				Object.DestroyImmediate(message.target);
-				message.target = window.gameObject;
+				message.target = parts.Length > 3 ? window.transform.Find(parts[3]).gameObject : window.gameObject;
 				message.functionName = method;
 			}
 		}
