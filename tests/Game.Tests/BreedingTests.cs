@@ -120,35 +120,44 @@ public class BreedingTests : JobTest
 	}
 
 	/// <summary>
-	/// Job 21, as the parts overview runs it: the missing parts of a set are bought, the full set
-	/// is redeemed for its card, and other parts are thrown away.
+	/// Job 21 through the parts overview of the trade window: the missing parts of a set are
+	/// bought, the full set is redeemed for its card, and parts are thrown away.
 	/// </summary>
 	[Fact]
 	public void CardPartsAreCompletedRedeemedAndTrashed()
 	{
+		const string Overview = "Navigator/TradeWindow/PartsOverview/";
 		User seeded = _server.State.UserOfDevice("breed-parts");
 		_server.State.AddCards(seeded, 601, 3);
-		_server.State.AddCards(seeded, 602, 2);
 		User user = StartGame("breed-parts");
-		var parts = Get<ICardPartManager>();
 		var cards = Get<ICardManager>();
 		ICard lionParts = cards.GetCard(601);
 		int premium = user.Premium, lions = cards.GetCard(101).Count;
+		Player.Execute("send UIRoot/HUD/MenuButtons OpenTradeWindow");
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains(Overview + "ContentGrid/ViewModelPrefab(Clone)/Count [Transform, UILabel text=\"3x\"]"), 5));
 
-		parts.CompleteCard(lionParts);
-		Assert.True(Player.RunUntil(() => lionParts.Count == 4, 5));
+		Player.Execute("click " + Overview + "ContentGrid/ViewModelPrefab(Clone)");
+		Player.Execute("click " + Overview + "CompleteButton");
+		Assert.True(Player.RunUntil(() => Shows<CompleteCardNotification>(), 5));
+		Player.Execute("click PopupManager/CompleteCardNotification/ButtonContainer/Button0");
+		Assert.True(Player.RunUntil(() => lionParts.Count == 4 && Player.Execute("tree").Contains("ViewModelPrefab(Clone)/Count [Transform, UILabel text=\"4x\"]"), 5));
 		Assert.Equal(premium - 5, user.Premium);
 
-		CardRedeemedMessage redeemed = null;
-		Get<IMessageBus>().Subscribe<CardRedeemedMessage>(message => redeemed = message);
-		parts.RedeemCard(601);
-		Assert.True(Player.RunUntil(() => redeemed != null, 5));
+		Player.Execute("click " + Overview + "ContentGrid/ViewModelPrefab(Clone)");
+		Player.Execute("click " + Overview + "RedeemButton");
+		Assert.True(Player.RunUntil(() => cards.GetCard(101).Count == lions + 1, 5));
 		Assert.Equal(0, lionParts.Count);
-		Assert.Equal(lions + 1, cards.GetCard(101).Count);
 		Assert.Equal(lions + 1, _server.State.CountOf(user, 101));
 
-		Get<CardService>().TrashCard(cards.GetCard(602), 2);
-		Assert.True(Player.RunUntil(() => cards.GetCard(602).Count == 0, 5));
-		Assert.Equal(0, _server.State.CountOf(user, 602));
+		_server.State.AddCards(user, 601, 2);
+		Get<ICardPartManager>().RetrieveCardParts();
+		Assert.True(Player.RunUntil(() => lionParts.Count == 2, 5));
+		Player.Execute("send " + Overview.TrimEnd('/') + " ShowAllCardParts");
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("ViewModelPrefab(Clone)/Count [Transform, UILabel text=\"2x\"]"), 5));
+		Player.Execute("click " + Overview + "ContentGrid/ViewModelPrefab(Clone)");
+		Player.Execute("click " + Overview + "DeleteButton");
+		Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button0");
+		Assert.True(Player.RunUntil(() => lionParts.Count == 0, 5));
+		Assert.Equal(0, _server.State.CountOf(user, 601));
 	}
 }
