@@ -55,15 +55,15 @@ namespace GameServerStub
 			})));
 
 			const string E = "seasonalEvents";
-			_s.Register(E, "getSeasonalEvents", c => Events(c.Me, "seasonal_events"));
-			_s.Register(E, "getSeasonalEventProgress", c => Events(c.Me, "seasonal_events").FirstOrDefault());
+			_s.Register(E, "getSeasonalEvents", c => new JArray(Events(c.Me, "seasonal_events").Select(Buyable)));
+			_s.Register(E, "getSeasonalEventProgress", c => Buyable(Events(c.Me, "seasonal_events").FirstOrDefault()));
 			_s.Register(E, "buySeasonalEvent", c =>
 			{
 				int cardId = c.Int(0), amount = Math.Max(1, c.Int(1, 1));
 				var ev = Events(c.Me, "seasonal_events").FirstOrDefault(x => x["buyable"].Any(b => (int)b["card_id"] == cardId)) ?? throw new RpcException(-32602, "card " + cardId + " is in no seasonal event");
 				var card = St.Card(cardId);
 				var buyable = ev["buyable"].First(b => (int)b["card_id"] == cardId);
-				if ((int)buyable["buyed_total"] + amount <= (int)buyable["max_total"] && St.Pay(c.Me, (string)card["currency"], (int)card["price"] * amount) == null)
+				if ((int)buyable["buyed_total"] + amount <= (int)buyable["max_total"] && (int)buyable["buyed"] + amount <= (int)buyable["max"] && St.Pay(c.Me, (string)card["currency"], (int)card["price"] * amount) == null)
 				{
 					St.AddCards(c.Me, cardId, amount);
 					buyable["buyed"] = (int)buyable["buyed"] + amount;
@@ -72,7 +72,7 @@ namespace GameServerStub
 				}
 				var data = (JObject)card.DeepClone();
 				data.Merge(St.CardState(c.Me, cardId));
-				return new JObject { ["data"] = new JObject { ["card"] = data, ["event"] = ev }, ["balance"] = St.Balance(c.Me) };
+				return new JObject { ["data"] = new JObject { ["card"] = data, ["event"] = Buyable(ev) }, ["balance"] = St.Balance(c.Me) };
 			});
 			// The sale's times in data are seconds from the server's start; they are kept as absolute times.
 			var sale = (JObject)St.Game["shop_day_event"];
@@ -90,7 +90,7 @@ namespace GameServerStub
 					return JValue.CreateNull();
 				ev["progress"] = (int)ev["progress"] - c.Int(1);
 				Grant(c.Me, (string)reward["Reward"]);
-				return ev;
+				return Buyable(ev);
 			});
 			_s.Register(E, "getCalendarEvents", c => Events(c.Me, "calendar_events"));
 			// Opens an openable door: a "premium_later" door (a missed day) only with its price paid.
@@ -312,6 +312,16 @@ namespace GameServerStub
 			if (!_events.TryGetValue(key, out var events))
 				_events[key] = events = (JArray)St.Game[list].DeepClone();
 			return events;
+		}
+
+		/// <summary>The event as the client reads it: "buyable" lists the cards left to buy (in the interval, "max", and in all, "max_total").</summary>
+		private static JToken Buyable(JToken ev)
+		{
+			if (ev == null)
+				return null;
+			var answer = ev.DeepClone();
+			answer["buyable"] = new JArray(ev["buyable"].Where(b => (int)b["buyed"] < (int)b["max"] && (int)b["buyed_total"] < (int)b["max_total"]).Select(b => b.DeepClone()));
+			return answer;
 		}
 
 		/// <summary>Grants a season or calendar reward "type:value": a card, money or premium (boosters live with the Booster handler).</summary>

@@ -17,8 +17,9 @@ using Xunit;
 public class SeasonTests : JobTest
 {
 	/// <summary>
-	/// Job 36: the HUD button opens the buy popup; each bought event card brings event currency,
-	/// which the reward choice exchanges for a reward card.
+	/// Job 36: the HUD button opens the buy popup while event cards are left to buy (five a
+	/// day); each brings event currency. Then the button opens the event's popup, whose reward
+	/// choice exchanges the currency for a reward card.
 	/// </summary>
 	[Fact]
 	public void BoughtEventCardsBringCurrencyThatBuysAReward()
@@ -28,32 +29,25 @@ public class SeasonTests : JobTest
 		var cards = Get<ICardManager>();
 		Assert.True(Player.RunUntil(() => manager.GetEvent != null, 5));
 		int money = user.Money;
-		for (int i = 1; i <= 2; i++)
+		for (int i = 1; i <= 5; i++)
 		{
 			Player.Execute("click UIRoot/HUD/SeasonEventButton");
 			Assert.True(Player.RunUntil(() => Shows<SeasonBuyEventPopup>(), 5));
 			Player.Execute("send PopupManager/SeasonBuyEventPopup OnClick");
 			Assert.True(Player.RunUntil(() => manager.GetEvent.Progress == 10 * i, 5));
 		}
-		Assert.Equal(2, _server.State.CountOf(user, 302));
-		Assert.Equal(money - 2 * 30, user.Money);
+		Assert.Equal(5, _server.State.CountOf(user, 302));
+		Assert.Equal(money - 5 * 30, user.Money);
 		Assert.Equal(user.Money, Get<IBalanceProvider>().Balance.GetBalance(Currency.Default));
 
-		// The reward choice, as the event's reward popup opens it.
-		VOSeasonEvent seasonEvent = manager.GetEvent;
-		Get<IMessageBus>().Publish(new ShowPopupMessage(this, new NotificationConfig(typeof(SeasonEventChooseRewardPopup), new[] { new NotificationButton(string.Empty, null, string.Empty) },
-			new SeasonEventNotificationData
-			{
-				Event = seasonEvent, Title = "season_summer_title", Rewards = seasonEvent.Rewards,
-				UpperLeftDecoUrl = Bootstrap.CdnUrl + "images/seasonevent/summer/upperleft.png",
-				LowerLeftDecoUrl = Bootstrap.CdnUrl + "images/seasonevent/summer/lowerleft.png",
-				LowerRightDecoUrl = Bootstrap.CdnUrl + "images/seasonevent/summer/lowerright.png",
-			})));
+		Player.Execute("click UIRoot/HUD/SeasonEventButton");
+		Assert.True(Player.RunUntil(() => Shows<SeasonEventPopup2>(), 5));
+		Player.Execute("send PopupManager/SeasonEventPopup2 OnRedeemReward");
 		Assert.True(Player.RunUntil(() => Shows<SeasonEventChooseRewardPopup>() && Player.Execute("tree").Contains("SeasonEventChooseRewardPopup/ContentParent/RewardPrefab(Clone)"), 5));
 		int oaks = cards.GetCard(301).Count;
 		Player.Execute("send PopupManager/SeasonEventChooseRewardPopup/ContentParent/RewardPrefab(Clone) OnClick");
 		Player.Execute("send PopupManager/SeasonEventChooseRewardPopup OnRedeemReward");
-		Assert.True(Player.RunUntil(() => manager.GetEvent.Progress == 0, 5));
+		Assert.True(Player.RunUntil(() => manager.GetEvent.Progress == 30, 5));
 		Assert.Equal(oaks + 1, _server.State.CountOf(user, 301));
 		Assert.Equal(oaks + 1, cards.GetCard(301).Count);
 	}

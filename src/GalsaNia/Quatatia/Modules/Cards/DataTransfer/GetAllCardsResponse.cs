@@ -46,6 +46,10 @@ namespace GalsaNia.Quatatia.Modules.Cards.DataTransfer
                     if (reader.TokenType == JsonToken.String)
                     {
                         card.rawData[memPath] = new Newtonsoft.Json.Linq.JValue(reader.Value);
+                        if (memPath == "parts")
+                        {
+                            card.parts = int.Parse(reader.Value.ToString());
+                        }
                         
                         if(memPath == "id")
                         {
