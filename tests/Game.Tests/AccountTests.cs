@@ -13,6 +13,7 @@ using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Messages;
 using GameServerStub;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -113,9 +114,13 @@ public class AccountTests : JobTest
 		InSettings("type @/LoginInput mine", "type @/PasswordInput secret", "send @ OnSetAccount");
 		Assert.True(Player.RunUntil(() => own.Login == "mine" && own.Password == "secret", 5));
 
+		// The restarted game polls the other user's notifications as the first start did.
+		_server.State.Notify(other, 182, new JObject { ["title"] = "Sale", ["body"] = "Gems", ["background"] = "", ["card_id"] = "", ["payment_url"] = "" });
 		InSettings("type @/LoginInput other", "type @/PasswordInput pw", "send @ OnLogin");
 		Assert.False(ParkLoaded());
 		Assert.True(Player.RunUntil(() => PlayingAs(other), 30));
+		Assert.True(Player.RunUntil(() => Shows<NewsPopup>(), 15));
+		PopupManager.Instance.CloseCurrentPopup();
 
 		InSettings("send @ OnSwitchToOriginalAccount");
 		Assert.True(Player.RunUntil(() => PlayingAs(own), 30));

@@ -9,8 +9,9 @@ namespace GalsaNia.Core.Application
 	/// soon as every one of its Dependencies is initialised (the initializer retries each frame
 	/// until then). InitializeSelf reports the end of the start by setting IsInitializedSelf,
 	/// at once or later from a server callback. On DeInitializeApplicationMessage the
-	/// subscriptions given to AddSubscribtionForCleanup end, DeInitializeSelf runs and the service
-	/// counts as not initialised again.
+	/// subscriptions given to AddSubscribtionForCleanup since its start end, DeInitializeSelf runs
+	/// and the service counts as not initialised again. The service is kept for the next start, so
+	/// those given in its constructor stay, as a newly made service would make them again.
 	/// </summary>
 	public abstract class InitializableService : IInitializable
 	{
@@ -18,6 +19,7 @@ namespace GalsaNia.Core.Application
 
 		private readonly List<MessageSubscriptionToken>	_cleanupSubscriptions = new List<MessageSubscriptionToken>();
 		private          bool							_waitingForDependencies;
+		private          int							_constructorSubscriptions = -1;
 
 		#endregion
 
@@ -105,6 +107,10 @@ namespace GalsaNia.Core.Application
 				return false;
 			}
 			_waitingForDependencies = false;
+			if ( _constructorSubscriptions < 0 )
+			{
+				_constructorSubscriptions = _cleanupSubscriptions.Count;
+			}
 			InitializeSelf();
 			return true;
 		}
@@ -144,11 +150,12 @@ namespace GalsaNia.Core.Application
 
 		private void OnDeInitializeApplication( DeInitializeApplicationMessage message )
 		{
-			foreach ( MessageSubscriptionToken token in _cleanupSubscriptions )
+			int kept = _constructorSubscriptions < 0 ? _cleanupSubscriptions.Count : _constructorSubscriptions;
+			foreach ( MessageSubscriptionToken token in _cleanupSubscriptions.Skip( kept ) )
 			{
 				token.Dispose();
 			}
-			_cleanupSubscriptions.Clear();
+			_cleanupSubscriptions.RemoveRange( kept, _cleanupSubscriptions.Count - kept );
 			_waitingForDependencies = false;
 
 			DeInitializeSelf();
