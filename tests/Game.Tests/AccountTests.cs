@@ -148,6 +148,22 @@ public class AccountTests : JobTest
 		Assert.Contains("\"result\"", string.Join("", Player.Execute("tree").Split('\n').Where(line => line.Contains("DetailTable"))));
 	}
 
+	/// <summary>
+	/// The dev config (debug/console) shows the game's log on the screen; nothing is sent before
+	/// the admin panel names a server.
+	/// </summary>
+	[Fact]
+	public void DebugConsoleOfTheDevConfigShowsTheLog()
+	{
+		GameHost.Scene.Build();
+		Player.Frame();
+		GalsaNia.Core.Utils.Logger.Log("console line");
+		Player.Frame();
+
+		Assert.Contains("GUI label: console line", Player.Execute("tree"));
+		Assert.Null(_server.State.LastLogin);
+	}
+
 	[Fact]
 	public void PauseSchedulesTheRemindersAndResumeWelcomesThePlayerBack()
 	{
