@@ -58,7 +58,7 @@ public class EventTests : JobTest
 		_server.State.Notify(user, 183, new JObject
 		{
 			["title"] = "Zebras", ["body"] = "", ["advert_background"] = "images/advert/zebra.png", ["advert_button"] = "images/advert/zebra_button.png",
-			["advert_linktarget"] = "ShopWindow/1/102", ["advert_bgcolor"] = "#ffcc00",
+			["advert_linktarget"] = "ShopWindow/1/1", ["advert_bgcolor"] = "#ffcc00",
 		});
 		Get<UserService>().GetNotifications();
 
