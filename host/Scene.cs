@@ -21,6 +21,9 @@ namespace GameHost
 		/// <summary>Text the admin panel's URL input shows while empty.</summary>
 		public const string UrlHint = "server url";
 
+		/// <summary>Button slots of the entity context menu (base buttons and the most a module adds).</summary>
+		const int MenuButtons = 8;
+
 		public static Bootstrap Build()
 		{
 			Prefabs.Register();
@@ -84,7 +87,29 @@ namespace GameHost
 			Hud<FriendVisitUi>( hud.transform, "FriendVisitUi" );
 			// The buttons along the park's edges that buy an expansion; built when the park arrives.
 			Hud<GalsaNia.Quatatia.Park.Scripts.ParkExpansions>( uiRoot.transform, "ParkExpansions" );
+			BuildParkTouch( uiRoot.transform );
 			return bootstrap;
+		}
+
+		/// <summary>
+		/// The entity menu that a touch on the park opens (hidden until then; its button slots show
+		/// their sprite), and the park's touch controller (the device's `tap X Y`).
+		/// </summary>
+		static void BuildParkTouch( Transform parent )
+		{
+			var menu = Object.Instantiate( GameObject.CreatePlaceholder( "ContextMenu" ) );
+			menu.name = "ContextMenu";
+			menu.transform.parent = parent;
+			menu.SetActive( false );
+			var contextMenu = menu.AddComponent<Galsania.Quatatia.Input.Scripts.ContextMenuBase>();
+			contextMenu.Buttons = new GalsaNia.Quatatia.Input.ContextMenu.ContextMenuButton[MenuButtons];
+			for ( int i = 0; i < MenuButtons; i++ )
+			{
+				contextMenu.Buttons[i] = Child<UISprite>( menu, "Button" + i ).gameObject.AddComponent<GalsaNia.Quatatia.Input.ContextMenu.ContextMenuButton>();
+			}
+			contextMenu.SpecialButton.gameObject.AddComponent<UISprite>();
+			menu.SetActive( true );
+			new GameObject( "Park" ).AddComponent<GalsaNia.Quatatia.Input.Scripts.ParkTouchController>();
 		}
 
 		/// <summary>

@@ -79,7 +79,8 @@ namespace GameServerStub
 				_nextId = Math.Max(_nextId, (int)o["id"]);
 			u.Park["user_id"] = u.Id;
 			u.Park["id"] = u.Id;
-			u.ParkMoneySince = Now;
+			// A seed's ParkMoneySince counts from the server's start (-3600: an hour of entrance money waits).
+			u.ParkMoneySince += Now;
 			return u;
 		}
 

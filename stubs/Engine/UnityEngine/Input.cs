@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input: keys come from the device's `key NAME` command (GetKeyUp true for one frame).
+// Stand-in for UnityEngine.Input: keys come from the device's `key NAME` command (GetKeyUp true for one frame),
+// a touch (mouse button 0 down and up at mousePosition, for one frame) from its `tap X Y` command.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,10 +8,18 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> _pending = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> _up = new HashSet<KeyCode>();
+		static Vector3? _pendingTap;
+		static bool _tapped;
 
 		internal static void Press(KeyCode key)
 		{
 			lock (_pending) _pending.Add(key);
+		}
+
+		/// <summary>A touch at the screen point in the next frame.</summary>
+		internal static void Tap(Vector3 point)
+		{
+			lock (_pending) _pendingTap = point;
 		}
 
 		internal static void BeginFrame()
@@ -19,24 +28,40 @@ namespace UnityEngine
 			{
 				_up.UnionWith(_pending);
 				_pending.Clear();
+				if (_pendingTap.HasValue)
+				{
+					mousePosition = _pendingTap.Value;
+					_tapped = true;
+					_pendingTap = null;
+				}
 			}
 		}
 
-		internal static void EndFrame() => _up.Clear();
+		internal static void EndFrame()
+		{
+			_up.Clear();
+			_tapped = false;
+		}
 
 		internal static void Clear()
 		{
 			_up.Clear();
-			lock (_pending) _pending.Clear();
+			_tapped = false;
+			mousePosition = Vector3.zero;
+			lock (_pending)
+			{
+				_pending.Clear();
+				_pendingTap = null;
+			}
 		}
 
 		public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => _up.Contains(key);
 		public static bool GetKey(KeyCode key) => false;
 		public static bool GetMouseButton(int button) => false;
-		public static bool GetMouseButtonDown(int button) => false;
-		public static bool GetMouseButtonUp(int button) => false;
-		public static Vector3 mousePosition => Vector3.zero;
+		public static bool GetMouseButtonDown(int button) => button == 0 && _tapped;
+		public static bool GetMouseButtonUp(int button) => button == 0 && _tapped;
+		public static Vector3 mousePosition { get; private set; }
 		public static int touchCount => 0;
 	}
 

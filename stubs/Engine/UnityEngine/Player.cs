@@ -1,6 +1,6 @@
 // The engine's frame loop (stands in for the Unity player): runs frames at Application.targetFrameRate,
 // calls the Unity messages and coroutines, and is the device: commands from stdin (tree, click, send,
-// type, key, wait, pause/resume (the app goes to the background and back), quit). See CONTRACTS.md "Engine device loop".
+// type, key, tap, wait, pause/resume (the app goes to the background and back), quit). See CONTRACTS.md "Engine device loop".
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -211,6 +211,11 @@ namespace UnityEngine
 					if (!Enum.TryParse(rest, true, out KeyCode key)) return "error: unknown key " + rest;
 					Input.Press(key);
 					return "ok: key " + key;
+				case "tap":
+					string[] point = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					if (point.Length != 2) return "error: usage tap X Y (a touch at screen point X Y; the camera stand-in looks down on the park, so that is park cell X,Y)";
+					Input.Tap(new Vector3(float.Parse(point[0], CultureInfo.InvariantCulture), float.Parse(point[1], CultureInfo.InvariantCulture), 0f));
+					return "ok: tap " + rest;
 				case "wait":
 					float seconds = float.Parse(rest, CultureInfo.InvariantCulture);
 					RunUntil(() => false, seconds);
@@ -223,7 +228,7 @@ namespace UnityEngine
 					_quit = true;
 					return "ok: quit";
 				default:
-					return "error: unknown command " + verb + " (tree | click PATH | send PATH METHOD | type PATH TEXT | key NAME | wait SECONDS | pause | resume | quit)";
+					return "error: unknown command " + verb + " (tree | click PATH | send PATH METHOD | type PATH TEXT | key NAME | tap X Y | wait SECONDS | pause | resume | quit)";
 			}
 		}
 
@@ -301,6 +306,8 @@ namespace UnityEngine
 				}
 				text += " " + prop + "=" + (v is string s ? "\"" + s.Replace("\n", "\\n") + "\"" : Convert.ToString(v, CultureInfo.InvariantCulture));
 			}
+			// The sprite a widget shows (NGUI's UISprite.spriteName), when it has one.
+			if (c.GetType().GetField("spriteName")?.GetValue(c) is string sprite && sprite.Length > 0) text += " spriteName=\"" + sprite + "\"";
 			return text;
 		}
 

@@ -27,6 +27,12 @@ namespace UnityEngine
 
 		public Vector3 WorldToScreenPoint(Vector3 p) => p;
 		public Vector3 ScreenToWorldPoint(Vector3 p) => p;
+
+		/// <summary>
+		/// The camera looks straight down on the park's ground, one screen unit a world unit: screen
+		/// point (x, y) is the ray down through ground point (x, 0, -y), where park cell x,y lies.
+		/// </summary>
+		public Ray ScreenPointToRay(Vector3 p) => new Ray(new Vector3(p.x, 100f, -p.y), Vector3.down);
 	}
 
 	public class Renderer : Component

@@ -20,7 +20,10 @@ namespace GalsaNia.Quatatia.Input.ContextMenu
 
 		#region Constructors
 
-		public ContextMenuBaseButtonConfig(BaseButtonType type, string toolTip = null, bool enabled = true,
+		/// <summary>
+		/// Without a tooltip the button's is empty (the menu localizes it, and an empty key stays empty).
+		/// </summary>
+		public ContextMenuBaseButtonConfig(BaseButtonType type, string toolTip = "", bool enabled = true,
 			ContextMenuButton.ContextMenuButtonClicked clickWhileDisabledDelegate = null, bool showConfirm = false,
 			string confirmText = null, bool hide = false)
 		{
@@ -37,7 +40,7 @@ namespace GalsaNia.Quatatia.Input.ContextMenu
 		/// A button without a tooltip of its own.
 		/// </summary>
 		public ContextMenuBaseButtonConfig(BaseButtonType type, bool enabled)
-			: this(type, null, enabled)
+			: this(type, string.Empty, enabled)
 		{
 		}
 

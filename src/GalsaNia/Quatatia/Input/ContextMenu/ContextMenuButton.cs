@@ -30,7 +30,8 @@ namespace GalsaNia.Quatatia.Input.ContextMenu
 		#region Properties
 
 		/// <summary>
-		/// Setting it also puts the config's tooltip text on the button's ToolTip.
+		/// Setting it also puts the config's tooltip text on the button's ToolTip and its sprite on
+		/// the button's UISprite (when it has one).
 		/// </summary>
 		public ContextMenuButtonConfig Config
 		{
@@ -39,6 +40,11 @@ namespace GalsaNia.Quatatia.Input.ContextMenu
 			{
 				_config = value;
 				ToolTip.Text = value != null ? value.ToolTip : null;
+				var icon = GetComponent<UISprite>();
+				if (icon != null)
+				{
+					icon.spriteName = value != null ? value.SpriteName : null;
+				}
 			}
 		}
 
