@@ -1,4 +1,5 @@
 using System.Linq;
+using Galsania.Quatatia.Input.Scripts;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
@@ -43,7 +44,7 @@ namespace Game.Tests
 
 			var placement = new CardPlacementInputmode(cards.GetCard(101), Get<IFactoryManager>(), false, false, true);
 			Get<IInputManager>().StartInputMode(placement);
-			Assert.True(placement.Drop(Cell.GetCell(62, 62)));
+			Player.Execute("tap 62 62");
 			var animal = placement.Entity.GetModule<AnimalDataProvider>();
 			Assert.True(Player.RunUntil(() => animal.Id != 0, 10));
 			Assert.Equal(held, _server.State.CountOf(user, 101));
@@ -122,9 +123,11 @@ namespace Game.Tests
 			int xp = user.Xp;
 			var animal = Find(GameEntityTypeZoo.ANIMALS, (int)zebra["id"]).GetModule<AnimalDataProvider>();
 
-			var feed = animal.GetButtonConfig().Single(each => each.SpriteName == "füttern_n");
-			Assert.True(feed.Enabled);
-			feed.OnClick(null);
+			Player.Execute("tap " + animal.Owner.Spatial.Cell.X + " " + animal.Owner.Spatial.Cell.Y);
+			Player.Frame();
+			var feed = ContextMenuBase.Instance.Buttons.Single(each => each.Config != null && each.Config.SpriteName == "füttern_n");
+			Assert.True(feed.Config.Enabled);
+			Player.Execute("click UIRoot/ContextMenu/" + feed.name);
 			Assert.False(animal.MayHandleNeed(AnimalDataProvider.NEED_FOOD));
 
 			var level = Get<IUserLevelProvider>().Level;
