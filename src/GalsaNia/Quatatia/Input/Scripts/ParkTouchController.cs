@@ -52,12 +52,12 @@ namespace GalsaNia.Quatatia.Input.Scripts
 		#region Private Methods
 
 		/// <summary>
-		/// The ground is the plane y = 0, where cell X,Y lies at (X, 0, -Y).
+		/// The ground is the plane y = 0; cell X,Y spans X to X+1 and -Y to -Y-1 there.
 		/// </summary>
 		private void Touch(Ray ray)
 		{
 			var ground = ray.GetPoint(-ray.origin.y / ray.direction.y);
-			var cell = Cell.GetCell(Mathf.RoundToInt(ground.x), Mathf.RoundToInt(-ground.z));
+			var cell = Cell.GetCell(Mathf.FloorToInt(ground.x), Mathf.FloorToInt(-ground.z));
 			var placement = _input.CurrentMode as MoveEntityInputMode;
 			if (placement != null)
 			{
