@@ -249,12 +249,16 @@ namespace Game.Tests
 			int held = _server.State.CountOf(user, 301);
 			GameEntity entity = Find(GameEntityTypeZoo.DECORATIONS, (int)oak["id"]);
 
-			entity.GetModule<ParkObjectDataProvider>().CommitEntityRemoval();
+			Player.Execute("tap " + entity.Spatial.Cell.X + " " + entity.Spatial.Cell.Y);
+			Player.Frame();
+			Player.Execute("click UIRoot/ContextMenu/Button0");
 
-			Assert.True(Player.RunUntil(() => entity.EntityManager == null, 10));
+			Assert.False(entity.IsInPark);
+			Assert.True(Player.RunUntil(() => Get<ICardManager>().GetCard(301).Count == held + 1, 10));
 			Assert.Empty(user.Objects["decorations"]);
 			Assert.Equal(held + 1, _server.State.CountOf(user, 301));
-			Assert.Equal(held + 1, Get<ICardManager>().GetCard(301).Count);
+			Player.RunUntil(() => false, 1);
+			Assert.Empty(_server.State.ErrorReports);
 		}
 	}
 }

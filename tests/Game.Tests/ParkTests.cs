@@ -43,7 +43,7 @@ public class ParkTests
 
 		manager.RemoveEntity(enclosure);
 		Assert.Empty(manager.GetNonGroundEntitiesAt(Cell.GetCell(10, 2)));
-		Assert.Null(enclosure.EntityManager);
+		Assert.False(enclosure.IsInPark);
 	}
 
 	[Fact]

@@ -174,7 +174,7 @@ namespace GalsaNia.Quatatia.Park
 		/// </summary>
 		private void Follow(IEnumerable<GameEntity> entities)
 		{
-			if (Owner.EntityManager == null)
+			if (!Owner.IsInPark)
 			{
 				return;
 			}

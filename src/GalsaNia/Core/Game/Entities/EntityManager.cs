@@ -83,11 +83,6 @@ namespace GalsaNia.Core.Game.Entities
 					Publish(new EntitiesRemovedMessage(this, group.ToList(), group.Key));
 				}
 			}
-
-			foreach (var entity in removed)
-			{
-				entity.EntityManager = null;
-			}
 		}
 
 		public IEnumerable<GameEntity> GetEntities()

@@ -39,9 +39,18 @@ namespace GalsaNia.Core.Game.Entities
 		public GameEntityState CurrentState { get; set; }
 
 		/// <summary>
-		/// The entity manager that holds this entity; set by AddEntity, cleared by RemoveEntity.
+		/// The entity manager that holds this entity, set by AddEntity. It stays after RemoveEntity,
+		/// because the game removes an entity at once and again when the server confirms it.
 		/// </summary>
 		public IEntityManager EntityManager { get; set; }
+
+		/// <summary>
+		/// Whether the entity stands in its manager's park.
+		/// </summary>
+		public bool IsInPark
+		{
+			get { return EntityManager != null && EntityManager.GetEntities().Contains(this); }
+		}
 
 		#endregion
 

@@ -66,7 +66,7 @@ namespace GalsaNia.Quatatia.Modules.Agents
 
 		public bool TimedUpdate(float dtime)
 		{
-			if (_owner == null || _owner.EntityManager == null)
+			if (_owner == null || !_owner.IsInPark)
 			{
 				// Not in a park (yet); keep waiting until it is added. Once it has left, its view goes.
 				if (_view != null)

@@ -55,7 +55,7 @@ namespace GalsaNia.Quatatia.Modules.Influence
 			List<InfluenceModule> sources;
 			if (_sourcesByCell.TryGetValue(cell, out sources))
 			{
-				foreach (var source in sources.Where(each => each.Owner != null && each.Owner.EntityManager != null))
+				foreach (var source in sources.Where(each => each.Owner != null && each.Owner.IsInPark))
 				{
 					var data = _dataBySource[source];
 					foreach (var jobType in data.JobTypes)
