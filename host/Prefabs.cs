@@ -12,11 +12,69 @@ namespace GameHost
 			Resources.AddPrefab( "Windows/BreedingTaskWindow", BreedingTaskWindow() );
 			Resources.AddPrefab( "Popups/ScreenshotRatingPopup", ScreenshotRatingPopup() );
 			Resources.AddPrefab( "Windows/TradeWindow", TradeWindow() );
+			Resources.AddPrefab( "Popups/ChooseTradePartnerNotification", ChooseTradePartnerNotification() );
+			Resources.AddPrefab( "Windows/FriendsWindow", FriendsWindow() );
+		}
+
+		/// <summary>
+		/// The friends window: its ignore list shows ten blocked users a page, its page buttons sit in a
+		/// pager of their own (hidden while one page holds all), and a click on a blocked user's row
+		/// asks to unblock him.
+		/// </summary>
+		static GameObject FriendsWindow()
+		{
+			GameObject prefab = GameObject.CreatePlaceholder( "FriendsWindow" );
+			var list = prefab.AddComponent<GalsaNia.Quatatia.Modules.Friends.Scripts.FriendsWindow>().IgnoreList;
+			list.EntriesPerPage = 10;
+			GameObject pager = GameObject.CreatePlaceholder( "Pager" );
+			pager.transform.parent = list.transform;
+			list.PrevPageBtn.transform.parent = list.NextPageBtn.transform.parent = pager.transform;
+			Click( Template( list.IgnoredUserPrefab ), list.gameObject, "OnRemoveClicked" );
+			return prefab;
+		}
+
+		/// <summary>
+		/// The trade partner popup: a click on a partner's name picks that partner.
+		/// </summary>
+		static GameObject ChooseTradePartnerNotification()
+		{
+			GameObject prefab = GameObject.CreatePlaceholder( "ChooseTradePartnerNotification" );
+			var popup = prefab.AddComponent<ChooseTradePartnerNotification>();
+			var partner = Template( popup.Prefab ).AddComponent<GalsaNia.Quatatia.Modules.Trade.Scripts.TradeFriendViewModel>();
+			Click( partner.Name.gameObject, prefab, "FriendSelected" );
+			return prefab;
+		}
+
+		/// <summary>
+		/// The editor's UIButtonMessage: a click on the widget calls the target's method with the widget.
+		/// </summary>
+		static void Click( GameObject widget, GameObject target, string method )
+		{
+			var message = widget.AddComponent<UIButtonMessage>();
+			// A placeholder widget gets a blank target of its own first.
+			Object.DestroyImmediate( message.target );
+			message.target = target;
+			message.functionName = method;
+		}
+
+		/// <summary>
+		/// A list entry's prefab kept inside the prefab: in an inactive holder, so that only its copies
+		/// (the entries) show and take clicks.
+		/// </summary>
+		static GameObject Template( GameObject entry )
+		{
+			GameObject holder = GameObject.CreatePlaceholder( "Templates" );
+			holder.transform.parent = entry.transform.parent;
+			holder.SetActive( false );
+			entry.transform.parent = holder.transform;
+			return entry;
 		}
 
 		/// <summary>
 		/// The trade window: blank, but with its two tab highlights (parts, trade), which the window
-		/// switches by index.
+		/// switches by index; the slot list's two slots (a click picks the slot, its cancel button
+		/// withdraws the slot's offer) and the trade selection's card entries (a click picks the own or
+		/// the wanted part) and trade button.
 		/// </summary>
 		static GameObject TradeWindow()
 		{
@@ -28,6 +86,19 @@ namespace GameHost
 				window.ActiveTabs[i] = GameObject.CreatePlaceholder( "ActiveTab" + i );
 				window.ActiveTabs[i].transform.parent = prefab.transform;
 			}
+			var slots = window.SlotSelection;
+			for ( int i = 0; i < 2; i++ )
+			{
+				GameObject row = GameObject.CreatePlaceholder( "Slot" + i );
+				row.transform.parent = slots.PagedListConfig.transform;
+				var slot = row.AddComponent<GalsaNia.Quatatia.Modules.Trade.Scripts.TradeSlotViewModel>();
+				Click( row, slots.gameObject, "SlotSelected" );
+				Click( slot.CancelButton.gameObject, slots.gameObject, "CancelOffer" );
+			}
+			var selection = window.TradeSelection;
+			Click( Template( selection.OwnCardsPrefab ), selection.gameObject, "CardPartSelected" );
+			Click( Template( selection.RequestedCardsPrefab ), selection.gameObject, "CardPartSelectedRequested" );
+			Click( selection.TradeButton.gameObject, selection.gameObject, "OnStartTrade" );
 			return prefab;
 		}
 

@@ -80,8 +80,9 @@ namespace GameHost
 			Hud<BreedingTaskButton>( column, "BreedingTaskButton" );
 			Hud<FirstPremiumWidget>( hud.transform, "FirstPremiumWidget" );
 			Hud<CrossPromoButton>( column, "CrossPromoButton" );
-			// The HUD of a friend park visit (its return button).
-			Hud<FriendVisitUi>( hud.transform, "FriendVisitUi" );
+			// The HUD of a friend park visit (its return button and the gift shop's button).
+			var visit = Hud<FriendVisitUi>( hud.transform, "FriendVisitUi" );
+			Child<FriendGiftshopButton>( visit.gameObject, "GiftshopButton" );
 			// The buttons along the park's edges that buy an expansion; built when the park arrives.
 			Hud<GalsaNia.Quatatia.Park.Scripts.ParkExpansions>( uiRoot.transform, "ParkExpansions" );
 			return bootstrap;

@@ -214,6 +214,9 @@ namespace GameServerStub
 				if ((bool?)env["resend"] == true && _answered.TryGetValue(key, out var earlier))
 					return (earlier, null);
 				call.User = State.UserOfSession(sessionId);
+				// One line a call in the log: who called what with which parameters (long ones cut).
+				string args = call.Params.ToString(Formatting.None);
+				Console.WriteLine("[call] " + (call.User != null ? call.User.Username : "-") + ": " + call.Source + "." + call.Method + " " + (args.Length > 200 ? args.Substring(0, 200) + "..." : args));
 				string text, session = null;
 				try
 				{

@@ -22,7 +22,7 @@ namespace UnityEngine
 		internal static void Emit(string condition, string stackTrace, LogType type)
 		{
 			string prefix = type == LogType.Log ? "" : type + ": ";
-			Console.WriteLine(prefix + condition);
+			Console.WriteLine(prefix + condition + (type == LogType.Exception && Environment.GetEnvironmentVariable("GAME_STACKS") != null ? "\n" + stackTrace : ""));
 			LogCallback callbacks = _logCallbacks;
 			if (callbacks == null) return;
 			try

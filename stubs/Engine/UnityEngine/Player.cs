@@ -265,7 +265,19 @@ namespace UnityEngine
 		static GameObject FindPath(string path)
 		{
 			path = path.Trim().Trim('/');
-			return ActiveTree().FirstOrDefault(g => PathOf(g) == path);
+			return ActiveTree().FirstOrDefault(g => DevicePath(g) == path);
+		}
+
+		/// <summary>
+		/// The path as the device shows it: an object named like an active sibling before it gets
+		/// "#N" (the N-th copy after the first), so each entry of a list of copies has a path of its own.
+		/// </summary>
+		static string DevicePath(GameObject go)
+		{
+			Transform parent = go.transform.parent;
+			if (parent == null) return go.name;
+			int copy = parent.Children().TakeWhile(t => t != go.transform).Count(t => t.name == go.name && t.gameObject.activeSelf);
+			return DevicePath(parent.gameObject) + "/" + go.name + (copy > 0 ? "#" + copy : "");
 		}
 
 		static string Tree()
@@ -273,7 +285,7 @@ namespace UnityEngine
 			StringBuilder sb = new StringBuilder();
 			foreach (GameObject go in ActiveTree())
 			{
-				sb.Append(PathOf(go)).Append(" [");
+				sb.Append(DevicePath(go)).Append(" [");
 				sb.Append(string.Join(", ", go.ComponentList.Select(Describe)));
 				sb.AppendLine("]");
 			}

@@ -9,11 +9,12 @@ namespace GalsaNia.Core.DataBinding
 	public class Binder : MonoBehaviour
 	{
 		/// <summary>
-		/// The view model on this object.
+		/// The view model of the entry: on this object, or on the entry that holds it (a button of
+		/// the entry).
 		/// </summary>
 		public IViewModel GetViewModel()
 		{
-			return GetComponent<IViewModel>();
+			return GetComponentInParent<IViewModel>();
 		}
 	}
 }
