@@ -6,6 +6,7 @@ using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Windows;
+using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Messages;
 using GalsaNia.Quatatia.Payment.Requests;
@@ -159,12 +160,21 @@ public class CardTests : JobTest
 	public void GiftShopSendsTheSelectedCardToTheFriendAndThePlayerPays()
 	{
 		// From level 5 on, the shop gathers the presses of 0.3 s into one request: the gift shop's.
-		_server.State.UserOfDevice("cards-gift").Xp = 500;
-		User user = StartGame("cards-gift");
+		User user = _server.State.UserOfDevice("cards-gift");
+		user.Xp = 500;
 		User friend = _server.State.Users.First(each => each.DeviceId == "friend");
+		_server.Invoke("Friends", "createInviteByUsername", friend, user.Username);
+		_server.Invoke("Friends", "acceptInvite", user, (int)user.Notifications.Last(n => (int)n["Type"] == 100)["Params"]["id"]);
+		StartGame("cards-gift");
 		int given = _server.State.CountOf(friend, 101), held = _server.State.CountOf(user, 101), money = user.Money;
-		var action = new ShopWindowAction { Filter = new CardFilter(CardType.Unknown), Friend = new VOFriend { UserId = friend.Id, Name = friend.Username } };
-		Get<IMessageBus>().Publish(new Navigate(this, typeof(GiftShopWindow), NavigateAction.Show, WindowMode.RessourcesUsable, action, true));
+
+		// The gift shop opens from the HUD of a visit of the friend's park (the friend's row in the friends window).
+		Player.Execute("send UIRoot/HUD/MenuButtons OpenFriendsWindow");
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("FriendsGrid/Friend0 "), 10));
+		Player.Execute("click Navigator/FriendsWindow/FriendsGrid/Friend0");
+		Player.Execute("send Navigator/FriendsWindow OnVisitFriend");
+		Assert.True(Player.RunUntil(() => !Get<IInstanceManager>().IsOwn && !Get<IInstanceManager>().Switching, 20));
+		Click("UIRoot/HUD/FriendVisitUi/GiftshopButton");
 		Player.RunUntil(() => false, 0.5f);
 		Assert.Contains("Navigator/GiftShopWindow/SwipeListConfig/Page/ItemPrefab0/Title [Transform, UILabel text=\"Lion\"]", Player.Execute("tree"));
 

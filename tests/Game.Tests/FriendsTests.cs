@@ -69,6 +69,14 @@ public class FriendsTests : JobTest
 		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup == null, 5));
 	}
 
+	/// <summary>Opens the friends window from the menu, as the player does.</summary>
+	private static FriendsWindow OpenWindow()
+	{
+		Player.Execute("send UIRoot/HUD/MenuButtons OpenFriendsWindow");
+		Player.Frame();
+		return (FriendsWindow)Navigator.Instance.CurrentWindow;
+	}
+
 	[Fact]
 	public void InviteByNameIsValidatedFirst()
 	{
@@ -76,10 +84,11 @@ public class FriendsTests : JobTest
 		var popups = Popups();
 		var friends = Get<IFriendsManager>();
 
-		// The invite popup: its input names the player to invite.
-		friends.OpenFriendInvite();
+		// The window's invite popup: its input names the player to invite.
+		OpenWindow();
+		Player.Execute("send Navigator/FriendsWindow OnInvite");
 		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup is FriendInviteNotification, 5));
-		((FriendInviteNotification)PopupManager.Instance.CurrentPopup).InputLabel.text = Friend.Username;
+		Player.Execute("type PopupManager/FriendInviteNotification/InputLabel " + Friend.Username);
 		Player.Execute("send PopupManager/FriendInviteNotification OnInviteClicked");
 		Assert.True(Player.RunUntil(() => popups.Count == 2, 10));
 		friends.ValidateInvite(Friend.Username);
@@ -100,20 +109,23 @@ public class FriendsTests : JobTest
 		_server.Invoke("Friends", "createInviteByUsername", Friend, me.Username);
 
 		ClickPopupButton("StandardBackendNotification", 0);
+		FriendsWindow window = OpenWindow();
 		IFriend friend = Friends().Single();
 		Assert.Equal(Friend.Id, friend.UserId);
 		Assert.Equal("Accepted", (string)_server.Invoke("Friends", "validateInvite", Friend, me.Username)["State"]);
 
-		var details = Object.Instantiate(GameObject.CreatePlaceholder("FriendDetails")).AddComponent<FriendDetails>();
-		details.Friend = friend;
-		details.Note.value = "feeds the lions";
-		details.OnSaveNote();
+		// The friend's row in the window opens the details, where the note is kept.
+		Player.Execute("click Navigator/FriendsWindow/FriendsGrid/Friend0");
+		Assert.Same(friend, window.Details.Friend);
+		Player.Execute("type Navigator/FriendsWindow/Details/Note feeds the lions");
+		Player.Execute("send Navigator/FriendsWindow/Details OnSaveNote");
 		Assert.True(Player.RunUntil(() => (string)_server.Invoke("Friends", "getFriends", me, 10, 0)["data"][0]["Note"] == "feeds the lions", 10));
 		Assert.Equal("feeds the lions", Friends().Single().Note);
 
 		bool removed = false;
 		Get<IMessageBus>().Subscribe<FriendRemovedMessage>(m => removed = true);
-		Get<IFriendsManager>().RemoveFriend(friend.Id);
+		Player.Execute("click Navigator/FriendsWindow/FriendsGrid/Friend0");
+		Player.Execute("send Navigator/FriendsWindow OnRemoveFriend");
 		Assert.True(Player.RunUntil(() => removed, 10));
 		Assert.Empty(Friends());
 
@@ -139,8 +151,15 @@ public class FriendsTests : JobTest
 		var unread = new List<int>();
 		bus.Subscribe<FriendMessagesCountedMessage>(m => unread.Add(m.Count));
 
-		friends.SendMessage(Friend.Username, "Hello", "Nice lions!");
-		friends.SendMessage("nobody by that name", "Hello", "?");
+		// The window's form sends the mail.
+		FriendsWindow window = OpenWindow();
+		foreach (var (to, text) in new[] { (Friend.Username, "Nice lions!"), ("nobody by that name", "?") })
+		{
+			Player.Execute("type Navigator/FriendsWindow/Recipient " + to);
+			Player.Execute("type Navigator/FriendsWindow/Subject Hello");
+			Player.Execute("type Navigator/FriendsWindow/Content " + text);
+			Player.Execute("send Navigator/FriendsWindow OnSendMessage");
+		}
 		Assert.True(Player.RunUntil(() => results.Count == 2, 10));
 		Assert.Equal(new[] { CreateMessageResult.SUCCESS, CreateMessageResult.ERROR_UNKNOWN_RECIPIENT }, results);
 		Assert.Equal("Nice lions!", (string)_server.Invoke("Friends", "getMessages", Friend, 10, 0)["Data"][0]["Data"]);
@@ -148,16 +167,16 @@ public class FriendsTests : JobTest
 		_server.Invoke("Friends", "createMessage", Friend, me.Username, "Re: Hello", "Thanks, come by!");
 		friends.GetInboxMessages();
 		Assert.True(Player.RunUntil(() => inbox != null && unread.LastOrDefault() == 1, 10));
-		var row = Object.Instantiate(GameObject.CreatePlaceholder("Mail")).AddComponent<FriendMessageViewModel>();
-		row.FriendMessage = inbox.Single();
+		// The inbox's row of the mail; a click on it shows its text.
+		var row = window.MessagesGrid.GetComponentsInChildren<FriendMessageViewModel>().Single();
+		Assert.Same(inbox.Single(), row.FriendMessage);
 		Assert.Equal(Friend.Username, row.Name.text);
 		Assert.Equal("Re: Hello", row.Subject.text);
 		Assert.Equal("message", row.Icon.spriteName);
-		IFriendMessage mail = row.FriendMessage;
 
-		friends.GetMessage(mail.Id);
+		Player.Execute("click Navigator/FriendsWindow/MessagesGrid/Message0");
 		Assert.True(Player.RunUntil(() => read != null, 10));
-		Assert.Equal("Thanks, come by!", read.Data);
+		Assert.Equal("Thanks, come by!", window.MessageText.text);
 		friends.RefreshUnreadMessages();
 		Assert.True(Player.RunUntil(() => unread.Last() == 0, 10));
 		Assert.False(_terminated);
@@ -168,16 +187,11 @@ public class FriendsTests : JobTest
 	{
 		User me = Start("friends-block");
 		var popups = Popups();
-		var view = Object.Instantiate(GameObject.CreatePlaceholder("IgnoreList")).AddComponent<FriendIgnoreListView>();
-		view.EntriesPerPage = 10;
-		// As in the list's prefab, the page buttons sit in a pager of their own, which a single page hides.
-		var pager = new GameObject("Pager");
-		pager.transform.parent = view.transform;
-		view.PrevPageBtn.transform.parent = view.NextPageBtn.transform.parent = pager.transform;
+		FriendIgnoreListView view = OpenWindow().IgnoreList;
 		IgnoredUserViewModel[] Rows() => view.IgnoredUsersTable.GetComponentsInChildren<IgnoredUserViewModel>();
 
-		view.BlockInput.value = Friend.Username;
-		view.OnBlockUser();
+		Player.Execute("type Navigator/FriendsWindow/IgnoreList/BlockInput " + Friend.Username);
+		Player.Execute("send Navigator/FriendsWindow/IgnoreList OnBlockUser");
 		ClickPopupButton("StandardNotification", 0);
 		Assert.True(Player.RunUntil(() => Rows().Length == 1, 10));
 		Assert.Equal(Friend.Username, Rows()[0].Name.text);
@@ -186,7 +200,8 @@ public class FriendsTests : JobTest
 		PopupManager.Instance.CloseCurrentPopup();
 		Player.Frame();
 
-		view.ShowRemoveIgnorePopup(Rows()[0].IgnoredUser.Id, Rows()[0].IgnoredUser.Name);
+		// A click on the blocked user's row asks to unblock him.
+		Player.Execute("click Navigator/FriendsWindow/IgnoreList/IgnoredUsersTable/IgnoredUserPrefab(Clone)");
 		ClickPopupButton("StandardNotification", 0);
 		Assert.True(Player.RunUntil(() => Rows().Length == 0, 10));
 
@@ -204,9 +219,11 @@ public class FriendsTests : JobTest
 		_server.Invoke("Friends", "acceptInvite", me, (int)me.Notifications.Last(n => (int)n["Type"] == 100)["Params"]["id"]);
 		var parks = Get<IInstanceManager>();
 		int xp = me.Xp;
+		OpenWindow();
 		IFriend friend = Friends().Single();
 
-		Get<IFriendsManager>().VisitFriend(friend);
+		Player.Execute("click Navigator/FriendsWindow/FriendsGrid/Friend0");
+		Player.Execute("send Navigator/FriendsWindow OnVisitFriend");
 		Assert.True(Player.RunUntil(() => !parks.IsOwn && !parks.Switching, 20));
 		Assert.Equal(Friend.Id, parks.Current.ParkManager.ParkData.user_id);
 		IFriendsUiSubject visit = Get<IFriendsManager>().GetVisitingFriend();

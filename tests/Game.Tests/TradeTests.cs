@@ -39,6 +39,21 @@ public class TradeTests : JobTest
 		return trade;
 	}
 
+	/// <summary>
+	/// Opens the trade window's slot list (from the menu) and waits until its first row shows a slot
+	/// in the given state.
+	/// </summary>
+	private static void ShowSlots(System.Func<VOTradeSlot<ICard>, bool> first)
+	{
+		if (!(Navigator.Instance.CurrentWindow is TradeWindow))
+		{
+			Player.Execute("send UIRoot/HUD/MenuButtons OpenTradeWindow");
+		}
+		Player.Execute("send Navigator/TradeWindow ShowTradeSlotSelection");
+		TradeSlotViewModel[] rows = null;
+		Assert.True(Player.RunUntil(() => (rows = Object.FindObjectsOfType<TradeSlotViewModel>()).Length == 2 && rows[0].TradeSlot != null && first(rows[0].TradeSlot), 5));
+	}
+
 	private bool SlotsChanged(CardPartTradeManager trade, System.Func<List<VOTradeSlot<ICard>>, bool> condition)
 	{
 		return Player.RunUntil(() => condition(trade.TradeSlots), 10);
@@ -55,22 +70,22 @@ public class TradeTests : JobTest
 		CardPartTradeManager trade = Start("trade-offer");
 		var cards = Get<ICardManager>();
 		int money = me.Money;
-		Get<IMessageBus>().Publish(new Navigate(this, typeof(TradeWindow), NavigateAction.Show, WindowMode.FullyModal));
-		TradeWindow.Instance.SelectedTradeSlot = trade.GetFirstEmptySlot();
+		const string Slots = "Navigator/TradeWindow/SlotSelection/PagedListConfig/", Selection = "Navigator/TradeWindow/TradeSelection/";
 
-		// The partner popup lists "anyone" and the friends; the friend is picked.
-		bool picked = false;
-		Get<IMessageBus>().Publish(new ShowPopupMessage(this, new NotificationConfig(typeof(ChooseTradePartnerNotification),
-			new[] { new NotificationButton("OK", n => picked = true) }, new StandardNotificationData())));
-		TradeFriendViewModel[] rows = null;
-		Assert.True(Player.RunUntil(() => (rows = Object.FindObjectsOfType<TradeFriendViewModel>()).Length == 2, 10));
-		var popup = (ChooseTradePartnerNotification)PopupManager.Instance.CurrentPopup;
-		popup.FriendSelected(rows.Single(r => r.Friend != null).Name.gameObject);
+		// The first slot's row, then the own part (the lion part) and the wanted one (the second: the rhino part).
+		ShowSlots(slot => slot.Offer == null);
+		Player.Execute("click " + Slots + "Slot0");
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains(Selection + "RequestedCardsGrid/RequestedCardsPrefab(Clone)#1 "), 5));
+		Player.Execute("click " + Selection + "OwnCardsGrid/OwnCardsPrefab(Clone)");
+		Player.Execute("click " + Selection + "RequestedCardsGrid/RequestedCardsPrefab(Clone)#1");
+		Player.Execute("click " + Selection + "TradeButton");
+
+		// The partner popup lists "anyone" and the friends; the friend's name is clicked.
+		const string Partner = "PopupManager/ChooseTradePartnerNotification/ContentGrid/Prefab(Clone)#1/Name";
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains(Partner + " [Transform, UILabel text=\"" + Friend.Username + "\""), 10));
+		Player.Execute("click " + Partner);
 		Player.Execute("click PopupManager/ChooseTradePartnerNotification/ButtonContainer/Button0");
-		Assert.True(Player.RunUntil(() => picked, 5));
 		Assert.Equal(Friend.Username, trade.SelectedBuddy.Name);
-
-		TradeWindow.Instance.CreateTradeConfirm(cards.GetCard(LionPart), cards.GetCard(RhinoPart));
 		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup is CreateTradeNotification, 5));
 		Player.Execute("send PopupManager/CreateTradeNotification OnOkay");
 		Assert.True(SlotsChanged(trade, slots => slots.Any(s => s.Offer != null)));
@@ -81,10 +96,10 @@ public class TradeTests : JobTest
 		Assert.Equal(money - 50, me.Money);
 		Assert.Contains(Friend.Notifications, n => (int)n["Type"] == 112);
 
-		trade.CancelOffer(offer.Id);
-		// The answer gives the part back; the slot list (as the slot view does) asks for the slots again.
+		// The slot's cancel button withdraws the offer: the part comes back, the slot list asks for the slots again.
+		ShowSlots(slot => slot.Offer != null);
+		Player.Execute("click " + Slots + "Slot0/CancelButton");
 		Assert.True(Player.RunUntil(() => cards.GetCard(LionPart).Count == 2, 10));
-		trade.RefreshTradeSlots();
 		Assert.True(SlotsChanged(trade, slots => slots.All(s => s.Offer == null)));
 		Assert.Equal(2, _server.State.CountOf(me, LionPart));
 		Assert.Empty(_server.State.Offers);
@@ -170,11 +185,10 @@ public class TradeTests : JobTest
 		_server.Invoke("Payment", "acceptTradeOffer", me, 21, RhinoPart, LionPart, "trade_slot_1");
 		CardPartTradeManager trade = Start("trade-skip");
 		var balance = Get<IBalanceProvider>();
-		VOTradeSlot<ICard> slot = trade.TradeSlots.Single(s => s.Offer != null);
-		var view = Object.Instantiate(GameObject.CreatePlaceholder("TradeSlot")).AddComponent<TradeSlotViewModel>();
-		view.TradeSlot = slot;
+		// The cooling slot's row in the trade window's slot list (the first slot).
+		ShowSlots(slot => slot.Offer != null);
 
-		view.OnFinishCooldown();
+		Player.Execute("send Navigator/TradeWindow/SlotSelection/PagedListConfig/Slot0 OnFinishCooldown");
 		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup != null, 5));
 		Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button0");
 
