@@ -1,9 +1,12 @@
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Friends;
+using GalsaNia.Quatatia.Services;
 using UnityEngine;
 
 /// <summary>
 /// The HUD shown while the player visits a friend's park: its subject is the visit in progress.
+/// Its buttons (children) show from the switch to a friend's park until the switch back.
 /// </summary>
 public class FriendVisitUi : MonoBehaviour
 {
@@ -17,6 +20,22 @@ public class FriendVisitUi : MonoBehaviour
 	private void Awake()
 	{
 		Instance = this;
+		var bus = ServiceLocator.Instance.GetService<IMessageBus>();
+		bus.Subscribe<SwitchToFriendParkMessage>(message => ShowButtons(true));
+		bus.Subscribe<SwitchToOwnParkMessage>(message => ShowButtons(false));
+	}
+
+	private void Start()
+	{
+		ShowButtons(false);
+	}
+
+	private void ShowButtons(bool show)
+	{
+		foreach (Transform child in transform)
+		{
+			child.gameObject.SetActive(show);
+		}
 	}
 
 	/// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Alvario.Modules.Core;
 using Alvario.Modules.CrossPromotion;
 using GalsaNia.Core.Messages;
@@ -246,7 +247,7 @@ public class AccountTests : JobTest
 		CrossPromotionPopUp popUp = ModuleManager.GetModule<CrossPromotionModule>().PopUp;
 		popUp._MenuButtonPressed(popUp.MenuList[1]);
 		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("text=\"Discover our other games!\"")
-			&& Player.Execute("tree").Split('\n').Count(line => line.Contains("PromoMenu/GridGO/ContainerPrefab(Clone) ")) == 1, 5));
+			&& Player.Execute("tree").Split('\n').Count(line => Regex.IsMatch(line, @"PromoMenu/GridGO/ContainerPrefab\(Clone\)(#\d+)? ")) == 1, 5));
 
 		popUp._CloseButtonPressed();
 		Player.Frame();
