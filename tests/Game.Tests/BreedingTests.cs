@@ -129,12 +129,15 @@ public class BreedingTests : JobTest
 		const string Overview = "Navigator/TradeWindow/PartsOverview/";
 		User seeded = _server.State.UserOfDevice("breed-parts");
 		_server.State.AddCards(seeded, 601, 3);
+		_server.State.AddCards(seeded, 602, 1);
 		User user = StartGame("breed-parts");
 		var cards = Get<ICardManager>();
 		ICard lionParts = cards.GetCard(601);
 		int premium = user.Premium, lions = cards.GetCard(101).Count;
 		Player.Execute("send UIRoot/HUD/MenuButtons OpenTradeWindow");
-		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains(Overview + "ContentGrid/ViewModelPrefab(Clone)/Count [Transform, UILabel text=\"3x\"]"), 5));
+		// Every rarity shows at first: the lion parts (common) and a rhino part (rare).
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains(Overview + "ContentGrid/ViewModelPrefab(Clone)/Count [Transform, UILabel text=\"3x\"]")
+			&& Player.Execute("tree").Contains(Overview + "ContentGrid/ViewModelPrefab(Clone)#1/Count [Transform, UILabel text=\"1x\"]"), 5));
 
 		Player.Execute("click " + Overview + "ContentGrid/ViewModelPrefab(Clone)");
 		Player.Execute("click " + Overview + "CompleteButton");

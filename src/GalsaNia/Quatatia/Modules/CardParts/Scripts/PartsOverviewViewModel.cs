@@ -119,16 +119,16 @@ namespace GalsaNia.Quatatia.Modules.CardParts.Scripts
 
         private void SetFilterInitValues()
         {
-            // CardRarity.Common together with a null type filter is the "show everything" state,
+            // CardRarity.All together with a null type filter is the "show everything" state,
             // the same state ShowAllCardParts sets.
-            rarityFilter = CardRarity.Common;
+            rarityFilter = CardRarity.All;
             typeFilter = null;
         }
 
         public void OnFilterCardsByRarityAll()
         {
             // Only the rarity is reset here; an active type filter stays in place.
-            rarityFilter = CardRarity.Common;
+            rarityFilter = CardRarity.All;
             StartCoroutine(DelayedDisableFilterList());
 
             StartCoroutine(ShowCards());
@@ -283,7 +283,7 @@ namespace GalsaNia.Quatatia.Modules.CardParts.Scripts
         public void ShowAllCardParts()
         {
             typeFilter = null;
-            rarityFilter = CardRarity.Common;
+            rarityFilter = CardRarity.All;
             FilterButtonSprite.spriteName = "icon_filter_grey";
 
             // The toggles are reset so the UI matches the cleared filter fields.
