@@ -36,6 +36,8 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 		public ZooMobileParkManager(IGameEntityFactory factory, IMessageBus messageBus, ParkService parkService, IEntityManager entityManager, IUserManager userManager, IPathManager pathManager)
 			: base(factory, messageBus, parkService, pathManager, entityManager, userManager)
 		{
+			// A (re)started game begins in the own park, even when the last one ended in a visit.
+			_inOwnPark = true;
 			messageBus.Subscribe<ParkSwitchedMessage>(OnParkSwitched);
 		}
 
