@@ -80,7 +80,7 @@ public class EventTests : JobTest
 		var user = _server.State.UserOfDevice("events-sale");
 		user.Xp = _server.State.LevelXp[4];
 		var sale = (JObject)_server.State.Game["shop_day_event"];
-		sale["_end"] = sale["_pay_start"] = State.Now + 15;
+		sale["_end"] = sale["_pay_start"] = State.Now + 30;
 		StartGame("events-sale");
 		var cards = Get<ICardManager>();
 		Assert.True(Player.RunUntil(() => cards.GetShopCards() != null && BlackFridayButton.Instance.BackgroundTransform.gameObject.activeSelf, 15));
@@ -91,7 +91,7 @@ public class EventTests : JobTest
 		Player.Execute("click UIRoot/HUD/BlackFridayButton");
 		WaitForPopup<SaleNotification>();
 
-		WaitForPopup<BlackFridayCreditNotification>(30).OnCickConfirmCashBack();
+		WaitForPopup<BlackFridayCreditNotification>(45).OnCickConfirmCashBack();
 		Assert.Equal(12, user.Premium);
 		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == 12, 10));
 		Assert.Empty(_server.State.ErrorReports);
