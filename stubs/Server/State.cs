@@ -83,6 +83,9 @@ namespace GameServerStub
 			u.Park["id"] = u.Id;
 			// A seed's ParkMoneySince counts from the server's start (-3600: an hour of entrance money waits).
 			u.ParkMoneySince += Now;
+			// So does a seed slot's cooldown end (0: the slot is free).
+			foreach (var slot in u.TradeSlots.Where(s => (long)s["_busy_until"] != 0))
+				slot["_busy_until"] = (long)slot["_busy_until"] + Now;
 			return u;
 		}
 
@@ -120,7 +123,7 @@ namespace GameServerStub
 			if (_adminDevices.Contains(deviceId))
 				data["Role"] = "Admin";
 			if (_devicePlayers[deviceId] is JObject seed)
-				data.Merge(seed);
+				data.Merge(seed, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
 			user = MakeUser(data);
 			Users.Add(user);
 			return user;
