@@ -12,6 +12,7 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User;
 using GameHost;
 using GameServerStub;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -227,14 +228,19 @@ public class FriendsTests : JobTest
 		Assert.True(Player.RunUntil(() => !parks.IsOwn && !parks.Switching, 20));
 		Assert.Equal(Friend.Id, parks.Current.ParkManager.ParkData.user_id);
 		IFriendsUiSubject visit = Get<IFriendsManager>().GetVisitingFriend();
-		for (int i = 0; i < 10; i++)
-		{
-			visit.JobDone();
-		}
-		// The tenth job is reported at once; the server's count comes back into the visit.
+		// A tap on a lion of the friend does its next job (clean, feed, occupy), each once a visit.
+		List<JObject> objects = Friend.Objects["animals"].Concat(Friend.Objects["decorations"]).ToList();
+		Tap(objects[0], 4);
+		Assert.Equal(3, visit.JobsDone);
+		// Two more lions and a plant (watering) make ten; the tenth is reported at once and the
+		// server's count comes back into the visit.
+		Tap(objects[1], 3);
+		Tap(objects[2], 3);
+		Tap(objects[3], 1);
 		Assert.True(Player.RunUntil(() => friend.JobsDone == 10 && friend.JobsOpen == 0, 10));
 		Assert.Equal(1, Friend.Statistics.GetValueOrDefault("friend_stars"));
-		visit.JobDone();
+		Tap(objects[4], 1);
+		Assert.Equal(11, visit.JobsDone);
 		Player.Execute("send UIRoot/HUD/FriendVisitUi OnGoBack");
 		Assert.True(Player.RunUntil(() => parks.IsOwn && Navigator.Instance.CurrentWindow is FriendsWindow, 10));
 
@@ -242,5 +248,15 @@ public class FriendsTests : JobTest
 		Assert.Equal(me.Xp, Get<IUserLevelProvider>().Level.Xp);
 		Assert.Null(Get<IFriendsManager>().GetVisitingFriend());
 		Assert.False(_terminated);
+	}
+
+	/// <summary>Taps the park object's cell, a frame a tap.</summary>
+	private static void Tap(JObject parkObject, int times)
+	{
+		for (int i = 0; i < times; i++)
+		{
+			Player.Execute("tap " + parkObject["cell_x"] + " " + parkObject["cell_y"]);
+			Player.Frame();
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Galsania.Quatatia.Input.Scripts;
 using GalsaNia.Core.Game;
@@ -5,7 +6,9 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.EntityModules;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Input.Scripts
@@ -15,7 +18,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
 	/// entity is dropped on the touched cell. Otherwise the renderers are asked what lies under the
 	/// touch (HitTestMessage); unless an icon took it, the context menu opens for the entity hit, or
 	/// for the smallest entity occupying the touched cell when no renderer hit one. A touch on
-	/// nothing closes the menu.
+	/// nothing closes the menu. In a friend's park a touch does a friend job instead.
 	/// </summary>
 	public class ParkTouchController : MonoBehaviour
 	{
@@ -24,6 +27,12 @@ namespace GalsaNia.Quatatia.Input.Scripts
 		private IInputManager _input;
 		private IInstanceManager _instanceManager;
 		private IMessageBus _bus;
+
+		/// <summary>
+		/// The friend jobs done on the running visit, as entity and job name.
+		/// </summary>
+		private readonly HashSet<KeyValuePair<GameEntity, string>> _friendJobsDone = new HashSet<KeyValuePair<GameEntity, string>>();
+		private IFriendsUiSubject _visit;
 
 		#endregion
 
@@ -40,7 +49,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
 
 		private void Update()
 		{
-			if (UnityEngine.Input.GetMouseButtonUp(0) && Camera.main != null && _instanceManager.IsOwn)
+			if (UnityEngine.Input.GetMouseButtonUp(0) && Camera.main != null)
 			{
 				Touch(Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition));
 			}
@@ -58,6 +67,12 @@ namespace GalsaNia.Quatatia.Input.Scripts
 		{
 			var ground = ray.GetPoint(-ray.origin.y / ray.direction.y);
 			var cell = Cell.GetCell(Mathf.FloorToInt(ground.x), Mathf.FloorToInt(-ground.z));
+			if (!_instanceManager.IsOwn)
+			{
+				DoFriendJob(cell);
+				return;
+			}
+
 			var placement = _input.CurrentMode as MoveEntityInputMode;
 			if (placement != null)
 			{
@@ -83,6 +98,39 @@ namespace GalsaNia.Quatatia.Input.Scripts
 			{
 				ContextMenuBase.Instance.Hide();
 			}
+		}
+
+		/// <summary>
+		/// Does the first friend job, not yet done on this visit, of the entities on the touched cell
+		/// (the smallest first): its pin goes with the task's effect, its sound plays and the visit
+		/// counts it.
+		/// </summary>
+		private void DoFriendJob(Cell cell)
+		{
+			var visit = FriendVisitUi.Instance.Subject;
+			if (visit != _visit)
+			{
+				_visit = visit;
+				_friendJobsDone.Clear();
+			}
+
+			var task = _instanceManager.Current.EntityManager.GetNonGroundEntitiesAt(cell)
+				.OrderBy(each => each.Spatial.OccupiedCells.Count)
+				.SelectMany(each => each.GetModules<IFriendJobProvider>())
+				.SelectMany(each => each.GetPotentialFriendJobs())
+				.FirstOrDefault(each => !_friendJobsDone.Contains(new KeyValuePair<GameEntity, string>(each.Entity, each.Name)));
+			if (task == null)
+			{
+				return;
+			}
+
+			_friendJobsDone.Add(new KeyValuePair<GameEntity, string>(task.Entity, task.Name));
+			if (task.Entity.HasModule<PinModule>())
+			{
+				task.Entity.GetModule<PinModule>().HidePin(task.Name, task.Effect);
+			}
+			task.PlaySound();
+			visit.JobDone();
 		}
 
 		#endregion
