@@ -90,6 +90,11 @@ namespace GalsaNia.Core.Game.Entities
 			return _entities.ToList();
 		}
 
+		public bool Contains(GameEntity entity)
+		{
+			return _entities.Contains(entity);
+		}
+
 		public IEnumerable<GameEntity> GetEntitiesOfType(GameEntityType type)
 		{
 			return _entities.Where(each => each.GetModules<ITemplateNameProviderModule>()

@@ -49,7 +49,7 @@ namespace GalsaNia.Core.Game.Entities
 		/// </summary>
 		public bool IsInPark
 		{
-			get { return EntityManager != null && EntityManager.GetEntities().Contains(this); }
+			get { return EntityManager != null && EntityManager.Contains(this); }
 		}
 
 		#endregion

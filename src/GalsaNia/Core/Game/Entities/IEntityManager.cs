@@ -17,6 +17,8 @@ namespace GalsaNia.Core.Game.Entities
 
 		IEnumerable<GameEntity> GetEntities();
 
+		bool Contains(GameEntity entity);
+
 		/// <summary>
 		/// Entities whose kind (ITemplateNameProviderModule) is the given type.
 		/// </summary>
