@@ -256,8 +256,6 @@ namespace UnityEngine
 			return "error: no active object in " + rest;
 		}
 
-		internal static string PathOf(GameObject go) => go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
-
 		static IEnumerable<GameObject> ActiveTree()
 		{
 			foreach (GameObject root in GameObject.Roots())
