@@ -137,8 +137,8 @@ namespace GameServerStub
 				JToken xp = St.GrantXp(c.Me, (done - before) * (int)St.Game["friend_job_xp"]);
 				if (before < JobsPerDay && done >= JobsPerDay)
 				{
-					owner.Statistics["friend_stars"] = owner.Statistics.GetValueOrDefault("friend_stars") + 1;
-					c.Me.Statistics["friend_stars_given"] = c.Me.Statistics.GetValueOrDefault("friend_stars_given") + 1;
+					owner.Count("friend_stars", 1);
+					c.Me.Count("friend_stars_given", 1);
 					St.Notify(owner, 104, new JObject { ["users"] = new JArray(new JObject { ["username"] = c.Me.Username, ["count"] = 1 }) });
 				}
 				return new JObject { ["jobs_open"] = JobsPerDay - done, ["jobs_done"] = done, ["granted_xp"] = xp };

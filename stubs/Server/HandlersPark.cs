@@ -149,7 +149,7 @@ namespace GameServerStub
 				{
 					var (_, enclosure) = St.FindObject(u, (int)e["enclosure_id"]);
 					enclosure["attachement_count"] = e["attachement_count"];
-					u.Statistics["enclosure_extensions"] = u.Statistics.GetValueOrDefault("enclosure_extensions") + 1;
+					u.Count("enclosure_extensions", 1);
 					enclosure["game_object_data"] = e["game_object_data"];
 					r["data"] = new JObject { ["id"] = St.NewId(), ["enclosure_id"] = enclosure["id"], ["attachement_count"] = e["attachement_count"] };
 					return r;
@@ -159,7 +159,7 @@ namespace GameServerStub
 					int money = St.ParkMoney(u);
 					u.Money += money;
 					u.ParkMoneySince = State.Now;
-					u.Statistics["collected_money_park"] = u.Statistics.GetValueOrDefault("collected_money_park") + 1;
+					u.Count("collected_money_park", 1);
 					r["balance"] = new JObject { ["balance_change"] = money, ["balance_premium_change"] = 0 };
 					return r;
 				}
@@ -239,7 +239,7 @@ namespace GameServerStub
 						changed.Add(Out("animals", animal));
 					}
 					string stat = need == "care" ? "animals_cleaned" : need == "food" ? "animals_fed" : "animals_entertained";
-					u.Statistics[stat] = u.Statistics.GetValueOrDefault(stat) + changed.Count;
+					u.Count(stat, changed.Count);
 					r["objects"] = new JObject { ["animals"] = changed };
 					r["granted_xp"] = St.GrantXp(u, xp);
 					return r;
@@ -257,7 +257,7 @@ namespace GameServerStub
 						xp += (int)Math.Ceiling((float)St.Prototype("decorations", (int)deco["decoration_id"])["need_xp"] * Math.Max(1f, St.Const("xp_water_plants_factor")) / 2f);
 						changed.Add(Out("decorations", deco));
 					}
-					u.Statistics["plants_watered"] = u.Statistics.GetValueOrDefault("plants_watered") + changed.Count;
+					u.Count("plants_watered", changed.Count);
 					r["objects"] = new JObject { ["decorations"] = changed };
 					r["granted_xp"] = St.GrantXp(u, xp);
 					return r;

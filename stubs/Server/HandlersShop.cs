@@ -52,7 +52,7 @@ namespace GameServerStub
 				if (release)
 				{
 					answer["granted_xp"] = St.GrantXp(c.Me, (int)card["placement_xp"] * amount);
-					c.Me.Statistics["releases"] = c.Me.Statistics.GetValueOrDefault("releases") + amount;
+					c.Me.Count("releases", amount);
 				}
 			}
 			answer["Card"] = St.CardState(c.Me, cardId);

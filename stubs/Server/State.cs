@@ -32,6 +32,9 @@ namespace GameServerStub
 		public List<JObject> Notifications = new List<JObject>();
 		public List<JObject> TradeSlots = new List<JObject>();
 		public List<JObject> Screenshots = new List<JObject>();
+
+		/// <summary>Adds to one of the player's statistics counters.</summary>
+		public void Count(string stat, float amount) => Statistics[stat] = Statistics.GetValueOrDefault(stat) + amount;
 	}
 
 	public class State
@@ -181,7 +184,7 @@ namespace GameServerStub
 			if (premium)
 			{
 				u.Premium -= amount;
-				u.Statistics["premium_spent"] = u.Statistics.GetValueOrDefault("premium_spent") + amount;
+				u.Count("premium_spent", amount);
 			}
 			else
 				u.Money -= amount;
