@@ -12,8 +12,8 @@ namespace GameServerStub
 		private readonly Random _random = new Random();
 		private State St => _s.State;
 		/// <summary>Per user: the seasonal events and calendars (game.json), with their progress and opened doors.</summary>
-		private readonly System.Collections.Generic.Dictionary<string, JArray> _events = new System.Collections.Generic.Dictionary<string, JArray>();
-		private readonly System.Collections.Generic.Dictionary<int, JObject> _challenges = new System.Collections.Generic.Dictionary<int, JObject>();
+		private readonly Dictionary<string, JArray> _events = new Dictionary<string, JArray>();
+		private readonly Dictionary<int, JObject> _challenges = new Dictionary<int, JObject>();
 
 		public EventHandlers(GameServer server) { _s = server; }
 
