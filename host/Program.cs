@@ -4,15 +4,12 @@ using UnityEngine;
 
 namespace GameHost
 {
-	public static partial class Program
+	public static class Program
 	{
 		public static void Main( string[] args )
 		{
-			BuildScene();
+			Scene.Build();
 			Player.Run();
 		}
-
-		/// <summary>Builds the scene (Scene.cs); nothing while Bootstrap is not in the build.</summary>
-		static partial void BuildScene();
 	}
 }

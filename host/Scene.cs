@@ -8,14 +8,6 @@ using UnityEngine;
 
 namespace GameHost
 {
-	public static partial class Program
-	{
-		static partial void BuildScene()
-		{
-			Scene.Build();
-		}
-	}
-
 	public static class Scene
 	{
 		/// <summary>Text the admin panel's URL input shows while empty.</summary>
@@ -68,12 +60,7 @@ namespace GameHost
 			hud.transform.parent = uiRoot.transform;
 			// The side column finds its buttons among its children.
 			Transform column = Hud<ScrollButtonBehaviour>( hud.transform, "ScrollButtons" ).transform;
-			// MenuButtons waits for the trade window; it joins the HUD as soon as it is built.
-			System.Type menuButtons = typeof( Bootstrap ).Assembly.GetType( "MenuButtons" );
-			if ( menuButtons != null )
-			{
-				Hud<Component>( hud.transform, "MenuButtons", menuButtons );
-			}
+			Hud<MenuButtons>( hud.transform, "MenuButtons" );
 			Hud<BalanceWidget>( hud.transform, "BalanceWidget" );
 			Hud<VisitorCountLabel>( hud.transform, "VisitorCountLabel" );
 			Hud<BargainButton>( column, "BargainButton" );
@@ -144,12 +131,12 @@ namespace GameHost
 			return go.AddComponent<T>();
 		}
 
-		static T Hud<T>( Transform parent, string name, System.Type type = null ) where T : Component
+		static T Hud<T>( Transform parent, string name ) where T : Component
 		{
 			var go = Object.Instantiate( GameObject.CreatePlaceholder( name ) );
 			go.name = name;
 			go.transform.parent = parent;
-			return type == null ? go.AddComponent<T>() : (T)go.AddComponent( type );
+			return go.AddComponent<T>();
 		}
 	}
 }
