@@ -49,6 +49,14 @@ public class BlackFridayManager : InitializableService
     }
 
     /// <summary>
+    /// The sale is asked for once the game constants (its minimum level) have arrived.
+    /// </summary>
+    protected override System.Collections.Generic.IEnumerable<IInitializable> Dependencies
+    {
+        get { return new[] { (IInitializable)ServiceLocator.Instance.GetService<IGameConstants>() }; }
+    }
+
+    /// <summary>
     /// Writes the button's remaining time back into the shared VOBlackFriday, so the popup counts
     /// from the same moment the button showed.
     /// </summary>

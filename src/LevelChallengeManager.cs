@@ -32,6 +32,14 @@ public class LevelChallengeManager : InitializableService
 		}
 	}
 
+	/// <summary>
+	/// The challenge is asked for once the game constants (its minimum level) have arrived.
+	/// </summary>
+	protected override System.Collections.Generic.IEnumerable<IInitializable> Dependencies
+	{
+		get { return new[] { (IInitializable)ServiceLocator.Instance.GetService<IGameConstants>() }; }
+	}
+
 	public LevelChallengeManager(IMessageBus messageBus)
 		: base(messageBus)
 	{

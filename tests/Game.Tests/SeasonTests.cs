@@ -82,26 +82,39 @@ public class SeasonTests : JobTest
 	}
 
 	/// <summary>
+	/// A player who has reached the challenge's level is asked for it at the start (once the game
+	/// constants have arrived), and its button shows.
+	/// </summary>
+	[Fact]
+	public void LevelChallengeIsAskedForAtTheStart()
+	{
+		_server.State.UserOfDevice("season-start").Xp = _server.State.LevelXp[6];
+		StartGame("season-start");
+		Assert.True(Player.RunUntil(() => Get<LevelChallengeManager>().CurrentLevelChallenge != null, 5));
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("LevelChallengeButton/ButtonGameObject"), 5));
+	}
+
+	/// <summary>
 	/// Job 38: a level-up from level_challenge_min_level on brings the challenge (popup, HUD
 	/// button); reaching its target level grants its rewards and shows the success popup.
 	/// </summary>
 	[Fact]
 	public void LevelChallengeStartsAtALevelUpAndPaysOutAtItsTarget()
 	{
-		_server.State.UserOfDevice("season-challenge").Xp = _server.State.LevelXp[6] - 1;
+		_server.State.UserOfDevice("season-challenge").Xp = _server.State.LevelXp[5] - 1;
 		User user = StartGame("season-challenge");
 		var manager = Get<LevelChallengeManager>();
 		var users = Get<IUserLevelProvider>();
 
 		users.GrantedXp(JsonConvert.DeserializeObject<ReceivedXp>(_server.State.GrantXp(user, 1).ToString()));
 		Assert.True(Player.RunUntil(() => manager.CurrentLevelChallenge != null, 5));
-		Assert.Equal(9, manager.CurrentLevelChallenge.TargetLevel);
+		Assert.Equal(8, manager.CurrentLevelChallenge.TargetLevel);
 		Assert.True(Player.RunUntil(() => Shows<LevelChallengePopup>(), 5));
 		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("LevelChallengeButton/ButtonGameObject"), 5));
 		Player.Execute("send PopupManager/LevelChallengePopup OnClose");
 
 		int premium = user.Premium, pandas = _server.State.CountOf(user, 103);
-		users.GrantedXp(JsonConvert.DeserializeObject<ReceivedXp>(_server.State.GrantXp(user, _server.State.LevelXp[8] - user.Xp).ToString()));
+		users.GrantedXp(JsonConvert.DeserializeObject<ReceivedXp>(_server.State.GrantXp(user, _server.State.LevelXp[7] - user.Xp).ToString()));
 		Assert.True(Player.RunUntil(() => Shows<LevelChallengeSuccessPopup>(), 10));
 		Assert.Equal(pandas + 1, _server.State.CountOf(user, 103));
 		Assert.True(Player.RunUntil(() => Get<ICardManager>().GetCard(103).Count == pandas + 1
