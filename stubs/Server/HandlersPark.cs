@@ -151,7 +151,11 @@ namespace GameServerStub
 					enclosure["attachement_count"] = e["attachement_count"];
 					u.Count("enclosure_extensions", 1);
 					enclosure["game_object_data"] = e["game_object_data"];
-					r["data"] = new JObject { ["id"] = St.NewId(), ["enclosure_id"] = enclosure["id"], ["attachement_count"] = e["attachement_count"] };
+					int cardId = (int)St.Prototype("attachments", (int)e["prototype_id"])["card_id"];
+					if (St.CountOf(u, cardId) > 0)
+						St.AddCards(u, cardId, -1);
+					r["card"] = St.CardState(u, cardId);
+					r["data"] = Out("enclosures", enclosure);
 					return r;
 				}
 				case "collectPark":

@@ -260,5 +260,28 @@ namespace Game.Tests
 			Player.RunUntil(() => false, 1);
 			Assert.Empty(_server.State.ErrorReports);
 		}
+
+		[Fact]
+		public void EnclosureIsExtendedFromItsMenuAndTheExtensionStaysAfterARestart()
+		{
+			User user = _server.State.UserOfDevice("park-extend");
+			_server.State.AddCards(user, 202, 1);
+			JObject pen = user.Objects["enclosures"].Single();
+			StartGame("park-extend");
+
+			Player.Execute("tap 64 64");
+			Player.Frame();
+			Player.Execute("click UIRoot/ContextMenu/Button4");
+			Player.RunUntil(() => false, 1);
+			Assert.StartsWith("ok", Player.Execute("click Navigator/ShopWindow/ButtonPlace"));
+			Player.Execute("tap 66 60");
+			Assert.True(Player.RunUntil(() => (int)pen["attachement_count"] == 1, 10));
+			Assert.Equal(0, _server.State.CountOf(user, 202));
+
+			EndGame();
+			StartGame("park-extend");
+			Assert.Contains(Cell.GetCell(69, 63), Find(GameEntityTypeZoo.ENCLOSURES, (int)pen["id"]).Spatial.OccupiedCells);
+			Assert.Empty(_server.State.ErrorReports);
+		}
 	}
 }

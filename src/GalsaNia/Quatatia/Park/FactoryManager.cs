@@ -96,6 +96,7 @@ namespace GalsaNia.Quatatia.Park
 			_buildings.Templates.SetTemplates(prototypes.buildings);
 			_decorations.Templates.SetTemplates(prototypes.decorations);
 			_enclosures.Templates.SetTemplates(prototypes.enclosures);
+			_enclosures.SetAttachments(prototypes.attachments);
 			_enclosureObjects.Templates.SetTemplates(prototypes.enclosureObjects);
 			_npcs.Templates.SetTemplates(prototypes.Npcs);
 			if (prototypes.landmarks != null)

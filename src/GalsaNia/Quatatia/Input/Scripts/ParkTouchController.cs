@@ -14,10 +14,10 @@ using UnityEngine;
 namespace GalsaNia.Quatatia.Input.Scripts
 {
 	/// <summary>
-	/// Turns a touch on the own park into the park's actions. While a placement or move runs, the
-	/// entity is dropped on the touched cell. Otherwise the renderers are asked what lies under the
-	/// touch (HitTestMessage); unless an icon took it, the context menu opens for the entity hit, or
-	/// for the smallest entity occupying the touched cell when no renderer hit one. A touch on
+	/// Turns a touch on the own park into the park's actions. While a placement, move or enclosure
+	/// extension runs, it is dropped on the touched cell. Otherwise the renderers are asked what lies
+	/// under the touch (HitTestMessage); unless an icon took it, the context menu opens for the entity
+	/// hit, or for the smallest entity occupying the touched cell when no renderer hit one. A touch on
 	/// nothing closes the menu. In a friend's park a touch does a friend job instead.
 	/// </summary>
 	public class ParkTouchController : MonoBehaviour
@@ -77,6 +77,13 @@ namespace GalsaNia.Quatatia.Input.Scripts
 			if (placement != null)
 			{
 				placement.Drop(cell);
+				return;
+			}
+
+			var extension = _input.CurrentMode as EnclosureExtensionPlacementInputMode;
+			if (extension != null)
+			{
+				extension.Drop(cell);
 				return;
 			}
 
