@@ -6,8 +6,8 @@ using UnityEngine;
 /// <summary>
 /// Pages a list of data through the item views of a SwipeListConfig. A page holds as many entries
 /// as one page object has item views; UpdateDelegate fills an item view with its entry and
-/// ResetDelegate clears an item view that has none. OnSubsetChanged fires when the current page
-/// or the data changes.
+/// ResetDelegate clears an item view that has none, which is not shown. OnSubsetChanged fires
+/// when the current page or the data changes.
 /// </summary>
 public class SwipeListContentProvider<TComponent, TData> : ISwipeListContentProvider where TComponent : Component
 {
@@ -157,13 +157,15 @@ public class SwipeListContentProvider<TComponent, TData> : ISwipeListContentProv
 	}
 
 	/// <summary>
-	/// Fills the item views of the current page; index is the entry's index in the whole data.
+	/// Fills the item views of the current page and hides those without an entry; index is the
+	/// entry's index in the whole data.
 	/// </summary>
 	public void Refresh()
 	{
 		int index = _currentPage * PageSize;
 		foreach (TComponent component in GetComponentsForCurrentPage())
 		{
+			component.gameObject.SetActive(index < _data.Count);
 			if (index < _data.Count)
 			{
 				if (UpdateDelegate != null)
