@@ -6,6 +6,7 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
@@ -17,8 +18,8 @@ namespace GalsaNia.Quatatia.Input.Scripts
 	/// Turns a touch on the own park into the park's actions. While a placement, move or enclosure
 	/// extension runs, it is dropped on the touched cell. Otherwise the renderers are asked what lies
 	/// under the touch (HitTestMessage); unless an icon took it, the context menu opens for the entity
-	/// hit, or for the smallest entity occupying the touched cell when no renderer hit one. A touch on
-	/// nothing closes the menu. In a friend's park a touch does a friend job instead.
+	/// hit, or for the smallest entity with a menu occupying the touched cell when no renderer hit
+	/// one. A touch on nothing closes the menu. In a friend's park a touch does a friend job instead.
 	/// </summary>
 	public class ParkTouchController : MonoBehaviour
 	{
@@ -96,6 +97,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
 
 			var entity = hitTest.Entities.FirstOrDefault()
 				?? _instanceManager.Own.EntityManager.GetNonGroundEntitiesAt(cell)
+					.Where(each => each.HasModule<IContextMenuButtonProvider>())
 					.OrderBy(each => each.Spatial.OccupiedCells.Count).FirstOrDefault();
 			if (entity != null)
 			{
