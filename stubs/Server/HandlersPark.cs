@@ -201,6 +201,8 @@ namespace GameServerStub
 				{
 					var (_, npc) = St.FindObject(u, (int)e["id"]);
 					u.Objects["Npcs"].Remove(npc);
+					St.AddCards(u, (int)npc["_card"], 1);
+					r["card"] = St.CardState(u, (int)npc["_card"]);
 					r["npc"] = Out("Npcs", npc);
 					return r;
 				}

@@ -283,5 +283,21 @@ namespace Game.Tests
 			Assert.Contains(Cell.GetCell(69, 63), Find(GameEntityTypeZoo.ENCLOSURES, (int)pen["id"]).Spatial.OccupiedCells);
 			Assert.Empty(_server.State.ErrorReports);
 		}
+
+		[Fact]
+		public void NpcIsRemovedFromItsMenuAndItsCardReturnsToTheLibrary()
+		{
+			User user = StartGame("veteran");
+			GameEntity npc = Get<IInstanceManager>().Own.EntityManager.GetEntities().Single(each => each.HasModule<NpcDataProvider>());
+
+			ContextMenuBase.Instance.Show(npc, npc.Spatial.Cell);
+			Player.Execute("click UIRoot/ContextMenu/Button0");
+
+			Assert.False(npc.IsInPark);
+			Assert.True(Player.RunUntil(() => Get<ICardManager>().GetCard(501).Count == 1, 10));
+			Assert.Empty(user.Objects["Npcs"]);
+			Player.RunUntil(() => false, 1);
+			Assert.Empty(_server.State.ErrorReports);
+		}
 	}
 }

@@ -113,7 +113,7 @@ namespace GalsaNia.Quatatia.Modules.Npcs
 
         public GameEntity GetEntity()
         {
-            return new GameEntity();
+            return new GameEntity() { EntityManager = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager };
         }
 
         public void Remove(VONpc npc)
