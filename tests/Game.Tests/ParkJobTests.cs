@@ -260,5 +260,44 @@ namespace Game.Tests
 			Player.RunUntil(() => false, 1);
 			Assert.Empty(_server.State.ErrorReports);
 		}
+
+		[Fact]
+		public void EnclosureIsExtendedFromItsMenuAndTheExtensionStaysAfterARestart()
+		{
+			User user = _server.State.UserOfDevice("park-extend");
+			_server.State.AddCards(user, 202, 1);
+			JObject pen = user.Objects["enclosures"].Single();
+			StartGame("park-extend");
+
+			Player.Execute("tap 64 64");
+			Player.Frame();
+			Player.Execute("click UIRoot/ContextMenu/Button4");
+			Player.RunUntil(() => false, 1);
+			Assert.StartsWith("ok", Player.Execute("click Navigator/ShopWindow/ButtonPlace"));
+			Player.Execute("tap 66 60");
+			Assert.True(Player.RunUntil(() => (int)pen["attachement_count"] == 1, 10));
+			Assert.Equal(0, _server.State.CountOf(user, 202));
+
+			EndGame();
+			StartGame("park-extend");
+			Assert.Contains(Cell.GetCell(69, 63), Find(GameEntityTypeZoo.ENCLOSURES, (int)pen["id"]).Spatial.OccupiedCells);
+			Assert.Empty(_server.State.ErrorReports);
+		}
+
+		[Fact]
+		public void NpcIsRemovedFromItsMenuAndItsCardReturnsToTheLibrary()
+		{
+			User user = StartGame("veteran");
+			GameEntity npc = Get<IInstanceManager>().Own.EntityManager.GetEntities().Single(each => each.HasModule<NpcDataProvider>());
+
+			ContextMenuBase.Instance.Show(npc, npc.Spatial.Cell);
+			Player.Execute("click UIRoot/ContextMenu/Button0");
+
+			Assert.False(npc.IsInPark);
+			Assert.True(Player.RunUntil(() => Get<ICardManager>().GetCard(501).Count == 1, 10));
+			Assert.Empty(user.Objects["Npcs"]);
+			Player.RunUntil(() => false, 1);
+			Assert.Empty(_server.State.ErrorReports);
+		}
 	}
 }
