@@ -14,6 +14,21 @@ namespace GameHost
 			Resources.AddPrefab( "Windows/TradeWindow", TradeWindow() );
 			Resources.AddPrefab( "Popups/ChooseTradePartnerNotification", ChooseTradePartnerNotification() );
 			Resources.AddPrefab( "Windows/FriendsWindow", FriendsWindow() );
+			Resources.AddPrefab( "PaymentGUI", PaymentGUI() );
+		}
+
+		/// <summary>
+		/// The payment screen: a package row holds its card image in a holder of its own, which the
+		/// row hides for a package without cards.
+		/// </summary>
+		static GameObject PaymentGUI()
+		{
+			GameObject prefab = GameObject.CreatePlaceholder( "PaymentGUI" );
+			var row = Template( prefab.AddComponent<PaymentGUI>().PaymentEntryPrefab.gameObject ).AddComponent<PaymentItem>();
+			GameObject holder = GameObject.CreatePlaceholder( "CardHolder" );
+			holder.transform.parent = row.transform;
+			row.CardImage.transform.parent = holder.transform;
+			return prefab;
 		}
 
 		/// <summary>

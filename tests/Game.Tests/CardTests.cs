@@ -194,7 +194,7 @@ public class CardTests : JobTest
 		int premium = user.Premium;
 		Player.Execute("send UIRoot/HUD/MenuButtons OpenPayment");
 		Player.RunUntil(() => false, 0.5f);
-		Assert.Contains("ContentGrid/PaymentEntryPrefab(Clone)/Upperlabel [Transform, UILabel text=\"300 diamonds\"]", Player.Execute("tree"));
+		Assert.Contains("ContentGrid/PaymentEntryPrefab(Clone)#1/Upperlabel [Transform, UILabel text=\"300 diamonds\"]", Player.Execute("tree"));
 
 		Assert.StartsWith("ok", Player.Execute("send PaymentGUI(Clone)/ContentGrid/PaymentEntryPrefab(Clone) OnPurchase"));
 		Player.RunUntil(() => false, 1);
