@@ -36,7 +36,7 @@ namespace GalsaNia.Quatatia.User
         private const string PlayerPrefsNameKey = "ZooMo_Acc_Name";
 
         private const string PlayerPrefsOriginalName = "ZooMo_Origin_Name";
-        private const string PlayerPrefsOriginalUserId = "ZooMo_Origin_Name";
+        private const string PlayerPrefsOriginalUserId = "ZooMo_Origin_UserId";
 
         private const string DeviceIdentifierSalt = "DEVICE_ID_SALT_PLACEHOLDER";
 
@@ -223,7 +223,7 @@ namespace GalsaNia.Quatatia.User
             if ( !PlayerPrefs.HasKey(PlayerPrefsNameKey)) {
                 try {
                     PlayerPrefs.SetString(UserManager.PlayerPrefsOriginalName, _user.FriendFeatureEnabled ?  _user.Username : string.Empty);
-                    PlayerPrefs.SetString(UserManager.PlayerPrefsOriginalName, _user.Id.ToString());
+                    PlayerPrefs.SetString(UserManager.PlayerPrefsOriginalUserId, _user.Id.ToString());
                 }
                 catch (Exception) { }
             }
