@@ -91,9 +91,8 @@ public class EventTests : JobTest
 		Player.Execute("click UIRoot/HUD/BlackFridayButton");
 		WaitForPopup<SaleNotification>();
 
-		// The payout's notification comes with the call at pay time, or, where the game's two calls
-		// reach the server the other way round, with the next poll (each simulation tick, 60 s).
-		WaitForPopup<BlackFridayCreditNotification>(100).OnCickConfirmCashBack();
+		// The payout's notification comes at pay time: the game's notifications call there follows its sale call.
+		WaitForPopup<BlackFridayCreditNotification>(45).OnCickConfirmCashBack();
 		Assert.Equal(12, user.Premium);
 		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Premium) == 12, 10));
 		Assert.Empty(_server.State.ErrorReports);

@@ -1,5 +1,6 @@
 // Stand-in for the global WebRequest wrapper over UniWeb's HTTP.Request (used by UniWebMessageQueue):
-// a real HTTP POST (GET when data is null) with HttpClient, gzip on request, cookies in HTTP.Request.cookies.
+// a real HTTP POST (GET when data is null) with HttpClient, gzip on request, cookies in HTTP.Request.cookies;
+// requests go out one after the other, in the order they were sent.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +18,8 @@ public class WebRequest
 		UseCookies = false,
 		AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate
 	});
+
+	static Task _last = Task.CompletedTask;
 
 	readonly string _uri;
 	readonly byte[] _data;
@@ -48,11 +51,18 @@ public class WebRequest
 		_cookies = cookies == null ? null : new Dictionary<string, string>(cookies);
 	}
 
-	/// <summary>Starts the request; yield the result from a coroutine: it ends when the answer is in.</summary>
+	/// <summary>Starts the request once the one sent before it is answered; yield the result from a
+	/// coroutine: it ends when the answer is in.</summary>
 	public IEnumerator Send()
 	{
-		Task task = SendAsync();
+		Task task = _last = SendAfter(_last);
 		return Wait(task);
+	}
+
+	async Task SendAfter(Task earlier)
+	{
+		await earlier.ConfigureAwait(false);
+		await SendAsync().ConfigureAwait(false);
 	}
 
 	static IEnumerator Wait(Task task)
