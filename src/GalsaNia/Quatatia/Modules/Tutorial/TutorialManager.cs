@@ -2,7 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Tutorial.Messages;
+using GalsaNia.Quatatia.Park;
 
 namespace GalsaNia.Quatatia.Modules.Tutorial
 {
@@ -14,6 +17,7 @@ namespace GalsaNia.Quatatia.Modules.Tutorial
 	{
 		private readonly TutorialService _service;
 		private string _shownStep;
+		private bool _started;
 
 		public TutorialManager(IMessageBus bus, TutorialService service) : base(bus)
 		{
@@ -45,14 +49,28 @@ namespace GalsaNia.Quatatia.Modules.Tutorial
 			get { return InitPriority.NEUTRAL; }
 		}
 
+		/// <summary>
+		/// The park and the card catalog (the shop that a step opens lists its cards).
+		/// </summary>
+		protected override IEnumerable<IInitializable> Dependencies
+		{
+			get { return new[] { ServiceLocator.Instance.GetService<IInstanceManager>() as IInitializable, ServiceLocator.Instance.GetService<ICardManager>() as IInitializable }; }
+		}
+
 		protected override void InitializeSelf()
 		{
+			_started = true;
 			_service.GetTutorialProgress();
 		}
 
 		private void OnProgressReceived(List<TutorialProgress> progress)
 		{
 			Current = progress == null ? null : progress.FirstOrDefault(each => !each.Finished);
+			// The start data brings the progress before the park and the cards are there: the steps run from InitializeSelf on.
+			if (!_started)
+			{
+				return;
+			}
 			string step = Current == null ? null : Current.Id + "/" + Current.Step;
 			// A step's actions run once, also when the same progress is read again.
 			if (step != null && step != _shownStep && Current.Actions != null)
