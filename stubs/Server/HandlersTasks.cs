@@ -69,7 +69,10 @@ namespace GameServerStub
 			if (_players.TryGetValue(u.Id, out var p))
 				return p;
 			p = new Progress();
-			var start = (JObject)_data["new_player"];
+			var start = (JObject)_data["new_player"].DeepClone();
+			// A device of "device_players" has its lists in place of the new player's (e.g. a tutorial running).
+			if (_data["device_players"]?[u.DeviceId] is JObject seed)
+				start.Merge(seed, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
 			foreach (int id in start["tasks"])
 				Give(u, p.Tasks, "tasks", id);
 			foreach (int id in start["story_tasks"])
