@@ -97,7 +97,7 @@ public class FriendsTests : JobTest
 		friends.ValidateInvite(me.Username);
 		Assert.True(Player.RunUntil(() => popups.Count == 5, 10));
 
-		Assert.Equal(new[] { null, "friend_invite_view_model_friendship_invitation", "friend_invite_view_model_already_in_list", "friend_invite_view_model_unknown_user", "friend_invite_view_model_blocked" },
+		Assert.Equal(new[] { null, "Your invitation to " + Friend.Username + " was sent.", Friend.Username + " is already your friend.", "There is no player of that name.", "You cannot invite this player." },
 			popups);
 		Assert.Contains(Friend.Notifications, n => (int)n["Type"] == 100 && (string)n["Params"]["username"] == me.Username);
 		Assert.False(_terminated);
@@ -206,7 +206,7 @@ public class FriendsTests : JobTest
 		ClickPopupButton("StandardNotification", 0);
 		Assert.True(Player.RunUntil(() => Rows().Length == 0, 10));
 
-		Assert.Equal("friend_invite_view_model_blocked", popups[1]);
+		Assert.Equal("You cannot invite this player.", popups[1]);
 		Assert.Equal("1 / 1", view.PagerLabel.text);
 		Assert.Equal("New", (string)_server.Invoke("Friends", "validateInvite", me, Friend.Username)["State"]);
 		Assert.False(_terminated);
