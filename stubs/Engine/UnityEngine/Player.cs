@@ -318,6 +318,8 @@ namespace UnityEngine
 			}
 			// The sprite a widget shows (NGUI's UISprite.spriteName), when it has one.
 			if (c.GetType().GetField("spriteName")?.GetValue(c) is string sprite && sprite.Length > 0) text += " spriteName=\"" + sprite + "\"";
+			// The sprite a park renderer shows (a pin's icon and background), when it has one.
+			if (c is SpriteRenderer renderer && renderer.sprite != null) text += " sprite=\"" + renderer.sprite.name + "\"";
 			return text;
 		}
 

@@ -29,10 +29,15 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 p) => p;
 
 		/// <summary>
-		/// The camera looks straight down on the park's ground, one screen unit a world unit: screen
-		/// point (x, y) is the ray down through ground point (x, 0, -y), where park cell x,y lies.
+		/// The camera looks on the park's ground along its view (straight down while it is not turned
+		/// down), one screen unit a world unit: screen point (x, y) is the ray, from 100 units high,
+		/// that meets the ground in the middle of park cell x,y, at (x + 0.5, 0, -y - 0.5).
 		/// </summary>
-		public Ray ScreenPointToRay(Vector3 p) => new Ray(new Vector3(p.x, 100f, -p.y), Vector3.down);
+		public Ray ScreenPointToRay(Vector3 p)
+		{
+			Vector3 view = transform.forward.y < 0f ? transform.forward : Vector3.down;
+			return new Ray(new Vector3(p.x + 0.5f, 0f, -p.y - 0.5f) - view * (100f / -view.y), view);
+		}
 	}
 
 	public class Renderer : Component
