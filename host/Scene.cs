@@ -3,7 +3,9 @@
 // sources and admin login panel, then the HUD components the game's jobs start from. HUD art comes
 // from prefabs that are not here, so each HUD object is a blank placeholder whose widget fields the
 // engine fills with blank placeholder widgets.
+using System.Linq;
 using Alvario.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Moods;
 using UnityEngine;
 
 namespace GameHost
@@ -89,6 +91,7 @@ namespace GameHost
 			// The buttons along the park's edges that buy an expansion; built when the park arrives.
 			Hud<GalsaNia.Quatatia.Park.Scripts.ParkExpansions>( uiRoot.transform, "ParkExpansions" );
 			BuildParkTouch( uiRoot.transform );
+			BuildParkViews( uiRoot.transform, hud.transform, camera.GetComponent<Camera>() );
 			return bootstrap;
 		}
 
@@ -111,6 +114,68 @@ namespace GameHost
 			contextMenu.SpecialButton.gameObject.AddComponent<UISprite>();
 			menu.SetActive( true );
 			new GameObject( "Park" ).AddComponent<GalsaNia.Quatatia.Input.Scripts.ParkTouchController>();
+		}
+
+		/// <summary>
+		/// What the scene shows of the park: its camera (the main camera, turned the way the pins face
+		/// it), the render layers that draw the park's objects with their pins (and answer the touch's
+		/// hit test) and the scatter around the park, the visitors' mood smileys and the scrolling
+		/// texts over the park, the HUD's park happiness, and the loading screen (shown from the start
+		/// until the park is loaded).
+		/// </summary>
+		static void BuildParkViews( Transform uiRoot, Transform hud, Camera uiCamera )
+		{
+			Transform park = GameObject.Find( "Park" ).transform;
+			var gameCamera = Child<Camera>( park.gameObject, "Camera" );
+			gameCamera.tag = "MainCamera";
+			gameCamera.transform.rotation = Quaternion.Euler( 30, -45, 0 );
+			var pinBackgrounds = new Sprite[4];
+			for ( int i = 0; i < pinBackgrounds.Length; i++ )
+			{
+				pinBackgrounds[i] = BlankSprite( "pin_background" + i );
+			}
+			foreach ( string layer in new[] { "EntityRenderComponent", "GalsaNia.Quatatia.Modules.Scatter.ScatterRenderComponent" } )
+			{
+				GameObject layerObject = Child<MasterSpriteAnimatorComponent>( park.gameObject, layer.Substring( layer.LastIndexOf( '.' ) + 1 ) ).gameObject;
+				Component render = layerObject.AddComponent( typeof( Bootstrap ).Assembly.GetType( layer ) );
+				Set( render, "PinSprites", new Sprite[0] );
+				Set( render, "PinBase", BlankSprite( "pin_base" ) );
+				Set( render, "PinBaseSprites", pinBackgrounds );
+				Set( render, "PinFullSizeMultiplyer", 1f );
+				Set( render, "PinBaseSizeMultiplyer", 1f );
+				Set( render, "PinIconSizeMultiplyer", 1f );
+				Set( render, "SpriteMaterial", new Material( Shader.Find( "Sprites/Default" ) ) );
+			}
+
+			var smileys = Child<SmileyManager>( uiRoot.gameObject, "SmileyManager" );
+			smileys.SmileyPrefab = GameObject.CreatePlaceholder( "Smiley" );
+			smileys.GameCam = gameCamera;
+			smileys.UICam = uiCamera;
+			smileys.lifetime = 3f;
+			var texts = Child<ScrollingTextManager>( uiRoot.gameObject, "ScrollingTextManager" );
+			texts.GameCamera = gameCamera;
+			texts.UiCamera = uiCamera;
+			texts.TextPrefab = GameObject.CreatePlaceholder( "ScrollingText" );
+			Hud<VisitorHappynessSprite>( hud, "VisitorHappynessSprite" ).SpriteNames = new[] { Happyness.SAD, Happyness.NEUTRAL, Happyness.HAPPY, Happyness.VERY_HAPPY }.Select( Smileys.GetSmiley ).ToArray();
+			Hud<GalsaNia.Quatatia.Modules.Windows.Scripts.LoadingScreen>( uiRoot, "LoadingScreen" ).DotDelay = 0.5f;
+		}
+
+		/// <summary>
+		/// A blank sprite of the size of a pin (one park cell), as the hit test measures it.
+		/// </summary>
+		static Sprite BlankSprite( string name )
+		{
+			Sprite sprite = Sprite.Create( new Texture2D( 100, 100 ), new Rect( 0, 0, 100, 100 ), new Vector2( 0.5f, 0.5f ) );
+			sprite.name = name;
+			return sprite;
+		}
+
+		/// <summary>
+		/// The editor's value of a serialized field of a component whose class the game keeps internal.
+		/// </summary>
+		static void Set( Component component, string field, object value )
+		{
+			component.GetType().GetField( field ).SetValue( component, value );
 		}
 
 		/// <summary>

@@ -5,6 +5,7 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Npcs;
+using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;
@@ -20,8 +21,8 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 	/// <summary>
 	/// The player's own park: once park and park state have arrived, it announces the park
 	/// (ParkMessage), every park object becomes an entity of the park's entity manager (made by the
-	/// factory of its kind), and the entrance, which gathers the visitors' money, is put at the
-	/// park's entrance cell.
+	/// factory of its kind), the loading screen hides, and the entrance, which gathers the visitors'
+	/// money, is put at the park's entrance cell.
 	/// </summary>
 	public class ZooMobileParkManager : BaseParkManager
 	{
@@ -77,6 +78,8 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 					}
 				}
 			}
+
+			_bus.Publish(new HideLoadingScreenMessage(this));
 
 			if (callback != null)
 			{
