@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
@@ -45,7 +46,8 @@ public abstract class JobTest : IDisposable
 
 	/// <summary>
 	/// Ends the game as its restart does, and forgets the scene objects that keep the first
-	/// instance, so the next StartGame starts a game of its own (the server keeps its state).
+	/// instance and the pins' subscription to its bus, so the next StartGame starts a game of its
+	/// own (the server keeps its state).
 	/// </summary>
 	protected void EndGame()
 	{
@@ -57,6 +59,7 @@ public abstract class JobTest : IDisposable
 		{
 			type.GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { null });
 		}
+		typeof(GameEntityPinComponent).GetField("_subscriptions", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		ServiceLocator.Instance = null;
 		Alvario.Modules.Core.ModuleManager.UnregisterAllModules();
 		Player.Reset();

@@ -136,17 +136,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DryPlantShowsItsPinAndWateringGivesXp()
+		public void DryPlantShowsItsPinAndATapOnThePinWatersItForXp()
 		{
 			User user = _server.State.UserOfDevice("park-water");
 			JObject oak = user.Objects["decorations"].Single();
 			oak["current_water"] = 0.0;
 			StartGame("park-water");
 			int xp = user.Xp;
-			var pins = Find(GameEntityTypeZoo.DECORATIONS, (int)oak["id"]).GetModule<PinModule>();
-			Assert.True(Player.RunUntil(() => pins.VisiblePins.Contains("water"), 10));
+			var pin = GameObject.Find("Park/EntityRenderComponent/deco.decoration/PinBase/PinIcon").GetComponent<SpriteRenderer>();
+			Assert.True(Player.RunUntil(() => pin.sprite != null && pin.sprite.name == "water", 10));
 
-			pins.PinClicked("water");
+			// The pin floats two cells up-left of the plant, as the park camera sees it.
+			Player.Execute("tap " + ((int)oak["cell_x"] - 2) + " " + ((int)oak["cell_y"] - 2));
+			Player.Frame();
+			Assert.Null(pin.sprite);
 
 			var level = Get<IUserLevelProvider>().Level;
 			Assert.True(Player.RunUntil(() => user.Xp > xp && level.Xp == user.Xp, 10));
