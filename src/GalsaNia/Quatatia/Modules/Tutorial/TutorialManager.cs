@@ -63,6 +63,11 @@ namespace GalsaNia.Quatatia.Modules.Tutorial
 			_service.GetTutorialProgress();
 		}
 
+		protected override void DeInitializeSelf()
+		{
+			_started = false;
+		}
+
 		private void OnProgressReceived(List<TutorialProgress> progress)
 		{
 			Current = progress == null ? null : progress.FirstOrDefault(each => !each.Finished);
