@@ -72,8 +72,8 @@ namespace GameHost
 
 		/// <summary>
 		/// The trade window: blank, but with its two tab highlights (parts, trade), which the window
-		/// switches by index; the slot list's two slots (a click picks the slot, its cancel button
-		/// withdraws the slot's offer) and the trade selection's card entries (a click picks the own or
+		/// switches by index; the slot list's two slots (a click picks the slot, its cancel button,
+		/// hidden until the slot shows an open offer, withdraws the slot's offer) and the trade selection's card entries (a click picks the own or
 		/// the wanted part) and trade button.
 		/// </summary>
 		static GameObject TradeWindow()
@@ -94,6 +94,7 @@ namespace GameHost
 				var slot = row.AddComponent<GalsaNia.Quatatia.Modules.Trade.Scripts.TradeSlotViewModel>();
 				Click( row, slots.gameObject, "SlotSelected" );
 				Click( slot.CancelButton.gameObject, slots.gameObject, "CancelOffer" );
+				slot.CancelButton.gameObject.SetActive( false );
 			}
 			var selection = window.TradeSelection;
 			Click( Template( selection.OwnCardsPrefab ), selection.gameObject, "CardPartSelected" );
@@ -120,8 +121,9 @@ namespace GameHost
 		}
 
 		/// <summary>
-		/// The breeding task window: one sub-window a task state (choose, current, successful, failed),
-		/// in the order of BreedingTaskManager.BreedingTaskState.
+		/// The breeding task window: one sub-window a task state (choose, current, successful, failed,
+		/// inactive: below the task's level, a choose page whose buttons start nothing), in the order
+		/// of BreedingTaskManager.BreedingTaskState.
 		/// </summary>
 		static GameObject BreedingTaskWindow()
 		{
@@ -132,6 +134,7 @@ namespace GameHost
 				Page<CurrentBreedingTaskViewModel>( prefab, "CurrentTask" ),
 				Page<BreedingTaskSuccessfulViewModel>( prefab, "TaskSuccessful" ),
 				Page<BreedingTaskFailedViewModel>( prefab, "TaskFailed" ),
+				Page<ChooseBreedingTaskViewModel>( prefab, "TaskInactive" ),
 			};
 			prefab.AddComponent<BreedingTaskWindow>().SubWindows = pages;
 			return prefab;
