@@ -1,3 +1,4 @@
+using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Friends;
@@ -6,7 +7,8 @@ using UnityEngine;
 
 /// <summary>
 /// The HUD shown while the player visits a friend's park: its subject is the visit in progress.
-/// Its buttons (children) show from the switch to a friend's park until the switch back.
+/// Its buttons (children) show from the switch to a friend's park until the switch back, or until
+/// the application de-initialises (a restart ends the visit).
 /// </summary>
 public class FriendVisitUi : MonoBehaviour
 {
@@ -23,6 +25,7 @@ public class FriendVisitUi : MonoBehaviour
 		var bus = ServiceLocator.Instance.GetService<IMessageBus>();
 		bus.Subscribe<SwitchToFriendParkMessage>(message => ShowButtons(true));
 		bus.Subscribe<SwitchToOwnParkMessage>(message => ShowButtons(false));
+		bus.Subscribe<DeInitializeApplicationMessage>(message => ShowButtons(false));
 	}
 
 	private void Start()

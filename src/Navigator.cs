@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Navigator.Messages;
 using GalsaNia.Quatatia.Modules.Windows;
@@ -10,7 +11,8 @@ using Object = UnityEngine.Object;
 /// The window manager: shows and closes the windows named by Navigate messages, one at a time.
 /// A window's object is made from its prefab (Resources "Windows/" + type name) on first use and
 /// kept, inactive, while closed. Showing a window closes the one open before; a FullyModal window
-/// turns the modal overlay on.
+/// turns the modal overlay on. The application's de-initialisation (a restart) closes the window
+/// open, so nothing of the torn-down game keeps running.
 /// </summary>
 public class Navigator : MonoBehaviour
 {
@@ -70,6 +72,13 @@ public class Navigator : MonoBehaviour
 		_bus = bus;
 		_bus.Subscribe<Navigate>(OnNavigate);
 		_bus.Subscribe<ToggleOverlayMessage>(msg => ModalOverlay.gameObject.SetActive(msg.ShowOverlay));
+		_bus.Subscribe<DeInitializeApplicationMessage>(msg =>
+		{
+			if (CurrentWindow != null)
+			{
+				Close();
+			}
+		});
 	}
 
 	#endregion
