@@ -11,7 +11,8 @@ namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 {
 	/// <summary>
 	/// The friends window that the menu, the friend tasks and the return from a friend's park open.
-	/// Its lists fill from the friends manager when it is shown: a row a friend (a picked friend shows
+	/// Its lists fill from the friends manager when it is shown: a row a friend (a pending invite is
+	/// no friend yet and gets none; a picked friend shows
 	/// in the details, where the note is kept, and can be visited or removed), a row an inbox mail (a
 	/// picked mail shows its text), the form for a new mail and the ignore list.
 	/// </summary>
@@ -126,6 +127,10 @@ namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 			_friendRows.Clear();
 			foreach (IFriend friend in m.Friends)
 			{
+				if (((VOFriend)friend).State != FriendState.Accepted)
+				{
+					continue;
+				}
 				GameObject row = AddRow(FriendsGrid, FriendPrefab, "Friend" + _friendRows.Count);
 				row.GetComponent<UILabel>().text = friend.Name;
 				_friendRows[row] = friend;
