@@ -14,6 +14,33 @@ namespace GameHost
 			Resources.AddPrefab( "Windows/TradeWindow", TradeWindow() );
 			Resources.AddPrefab( "Popups/ChooseTradePartnerNotification", ChooseTradePartnerNotification() );
 			Resources.AddPrefab( "Windows/FriendsWindow", FriendsWindow() );
+			Resources.AddPrefab( "Popups/FriendCardSelectNotification", FriendCardSelectNotification() );
+			Resources.AddPrefab( "Popups/FriendGiftNotification", FriendGiftNotification() );
+		}
+
+		/// <summary>
+		/// The friend star's card choice: a click on one of its three cards picks it.
+		/// </summary>
+		static GameObject FriendCardSelectNotification()
+		{
+			GameObject prefab = GameObject.CreatePlaceholder( "FriendCardSelectNotification" );
+			var popup = prefab.AddComponent<Galsania.Quatatia.Modules.Friends.Scripts.FriendCardSelectNotification>();
+			foreach ( var card in new[] { popup.SelectedCard, popup.SecondCard, popup.ThirdCard } )
+			{
+				Click( card.gameObject, prefab, "CardClicked" );
+			}
+			return prefab;
+		}
+
+		/// <summary>
+		/// The level-up's card choice: a click on a card of its list picks it.
+		/// </summary>
+		static GameObject FriendGiftNotification()
+		{
+			GameObject prefab = GameObject.CreatePlaceholder( "FriendGiftNotification" );
+			var popup = prefab.AddComponent<Galsania.Quatatia.Modules.Friends.Scripts.FriendGiftNotification>();
+			Click( popup.CardViewConfig.ItemPrefab, prefab, "OnCardSelected" );
+			return prefab;
 		}
 
 		/// <summary>

@@ -11,7 +11,7 @@ namespace GameServerStub
 	/// <summary>
 	/// Friendships are kept here: an invite is a friendship in state "Invite" until the invited
 	/// player accepts it. A player does up to JobsPerDay friend jobs a day in each friend's park;
-	/// finishing them gives the friend a star (notification 104) and the player XP.
+	/// finishing them gives the friend a star (notification 104), the player XP and a card choice (103).
 	/// </summary>
 	public class FriendsHandler
 	{
@@ -140,6 +140,8 @@ namespace GameServerStub
 					owner.Count("friend_stars", 1);
 					c.Me.Count("friend_stars_given", 1);
 					St.Notify(owner, 104, new JObject { ["users"] = new JArray(new JObject { ["username"] = c.Me.Username, ["count"] = 1 }) });
+					// The star lets the visitor choose a card (data/game.json "friend_star_cards").
+					St.Notify(c.Me, 103, new JObject { ["cards"] = St.Game["friend_star_cards"].DeepClone() });
 				}
 				return new JObject { ["jobs_open"] = JobsPerDay - done, ["jobs_done"] = done, ["granted_xp"] = xp };
 			});

@@ -81,7 +81,20 @@ namespace GameServerStub
 			});
 			_s.Register(S, "getBalance", c => St.Balance(c.Me));
 			_s.Register(S, "getNotifications", c => new JArray(c.Me.Notifications));
-			_s.Register(S, "setNotificationFetched", c => c.Me.Notifications.RemoveAll(n => (int)n["Id"] == c.Int(0)));
+			_s.Register(S, "setNotificationFetched", c =>
+			{
+				// A card choice gets its card: the level-up's (130) the offered card picked (params "card"),
+				// the friend star's (103) the first offered, which the client turns up as the pick.
+				var n = c.Me.Notifications.FirstOrDefault(x => (int)x["Id"] == c.Int(0));
+				var offered = n?["Params"]?["cards"]?.Select(t => (int)t).ToList();
+				int type = (int?)n?["Type"] ?? 0;
+				int card = type == 130 ? (int?)(c.P(1) as JObject)?["card"] ?? 0 : type == 103 ? offered[0] : 0;
+				if (offered != null && offered.Contains(card))
+					St.AddCards(c.Me, card, 1);
+				c.Me.Notifications.Remove(n);
+				// The client runs the popup's after-fetch step for the id answered.
+				return c.Int(0);
+			});
 			_s.Register(S, "getStatistics", c => JObject.FromObject(c.Me.Statistics));
 			_s.Register(S, "getStatistic", c =>
 			{

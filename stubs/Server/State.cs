@@ -230,7 +230,8 @@ namespace GameServerStub
 		public JObject LevelRewards(int level) =>
 			Game["level_rewards"]?.Cast<JObject>().FirstOrDefault(r => (int)r["Level"] == level) ?? new JObject { ["Level"] = level, ["Money"] = 0, ["Premium"] = 0 };
 
-		/// <summary>Grants the level's money and premium and sends the level-up notification (131) with them and the cards the level unlocks.</summary>
+		/// <summary>Grants the level's money and premium and sends the level-up notification (131) with them and the cards the level unlocks;
+		/// a level of data/game.json "level_card_choice" offers its cards to choose from (130).</summary>
 		private void LevelReached(User u, int level)
 		{
 			var row = LevelRewards(level);
@@ -245,6 +246,8 @@ namespace GameServerStub
 					["Rewards"] = new JArray(),
 				},
 			});
+			if (Game["level_card_choice"]?[level.ToString()] is JArray choice)
+				Notify(u, 130, new JObject { ["cards"] = choice.DeepClone() });
 		}
 
 		#endregion
