@@ -78,6 +78,26 @@ public class AccountTests : JobTest
 	}
 
 	[Fact]
+	public void RestartClosesTheOpenWindowWhoseTimersWouldRunOn()
+	{
+		// The veteran's first trade slot cools down: its row counts down every second.
+		StartGame("veteran");
+		Player.Execute("send UIRoot/HUD/MenuButtons OpenTradeWindow");
+		Player.Execute("send Navigator/TradeWindow ShowTradeSlotSelection");
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("Slot0/Cooldown "), 5));
+		FailOnce("user", "getBalance", 500, "server says no");
+
+		Get<UserService>().GetBalance();
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("PopupManager/ErrorNotification"), 10));
+		Assert.Null(Navigator.Instance.CurrentWindow);
+		Player.RunUntil(() => false, 2);
+		Player.Execute("send PopupManager/ErrorNotification OnClose");
+
+		Assert.True(Player.RunUntil(ParkLoaded, 30));
+		Assert.Empty(_server.State.ErrorReports);
+	}
+
+	[Fact]
 	public void ExceptionIsReportedToTheServerAndEndsInTheErrorDialog()
 	{
 		StartGame("error-exception");

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using Galsania.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Modules.Friends.Ignore;
@@ -239,6 +241,11 @@ public class FriendsTests : JobTest
 		Tap(objects[3], 1);
 		Assert.True(Player.RunUntil(() => friend.JobsDone == 10 && friend.JobsOpen == 0, 10));
 		Assert.Equal(1, Friend.Statistics.GetValueOrDefault("friend_stars"));
+		// The star offers three cards; the card clicked turns up the first offered, which joins the library.
+		((BackendNotificationManager)Get<IBackendNotificationManager>()).RefreshNotifications();
+		Assert.True(Player.RunUntil(() => Shows<FriendCardSelectNotification>(), 10));
+		Player.Execute("click PopupManager/FriendCardSelectNotification/ThirdCard");
+		Assert.True(Player.RunUntil(() => _server.State.CountOf(me, 103) == 1 && Get<ICardManager>().GetCard(103).Count > 0, 10));
 		Tap(objects[4], 1);
 		Assert.Equal(11, visit.JobsDone);
 		Player.Execute("send UIRoot/HUD/FriendVisitUi OnGoBack");
@@ -247,6 +254,22 @@ public class FriendsTests : JobTest
 		Assert.True(me.Xp > xp);
 		Assert.Equal(me.Xp, Get<IUserLevelProvider>().Level.Xp);
 		Assert.Null(Get<IFriendsManager>().GetVisitingFriend());
+		Assert.False(_terminated);
+	}
+
+	[Fact]
+	public void LevelUpOffersACardChoiceWhosePickJoinsTheLibrary()
+	{
+		_server.State.UserOfDevice("friends-cards").Xp = _server.State.LevelXp[8] - 10;
+		User me = Start("friends-cards");
+
+		// Releasing a zebra (10 XP) reaches level 9, whose seed offers three cards to choose from.
+		((CardManager)Get<ICardManager>()).ReleaseCard(Get<ICardManager>().GetCard(102), 1);
+		Assert.True(Player.RunUntil(() => Shows<FriendGiftNotification>(), 10));
+		Player.Execute("click PopupManager/FriendGiftNotification/CardViewConfig/Page/ItemPrefab1");
+
+		Assert.True(Player.RunUntil(() => _server.State.CountOf(me, 103) == 1 && Get<ICardManager>().GetCard(103).Count == 1, 10));
+		Assert.DoesNotContain(me.Notifications, n => (int)n["Type"] == 130);
 		Assert.False(_terminated);
 	}
 
