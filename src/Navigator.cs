@@ -4,6 +4,7 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Navigator.Messages;
 using GalsaNia.Quatatia.Modules.Windows;
+using GalsaNia.Quatatia.User.Messages;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -12,7 +13,7 @@ using Object = UnityEngine.Object;
 /// A window's object is made from its prefab (Resources "Windows/" + type name) on first use and
 /// kept, inactive, while closed. Showing a window closes the one open before; a FullyModal window
 /// turns the modal overlay on. The application's de-initialisation (a restart) closes the window
-/// open, so nothing of the torn-down game keeps running.
+/// open, and no window opens until the restart's login, so nothing of the torn-down game runs.
 /// </summary>
 public class Navigator : MonoBehaviour
 {
@@ -35,6 +36,7 @@ public class Navigator : MonoBehaviour
 
 	private readonly Dictionary<Type, BaseWindow> _windows = new Dictionary<Type, BaseWindow>();
 	private IMessageBus _bus;
+	private bool _deInitialized;
 
 	#endregion
 
@@ -72,8 +74,10 @@ public class Navigator : MonoBehaviour
 		_bus = bus;
 		_bus.Subscribe<Navigate>(OnNavigate);
 		_bus.Subscribe<ToggleOverlayMessage>(msg => ModalOverlay.gameObject.SetActive(msg.ShowOverlay));
+		_bus.Subscribe<UserMessage>(msg => _deInitialized = false);
 		_bus.Subscribe<DeInitializeApplicationMessage>(msg =>
 		{
+			_deInitialized = true;
 			if (CurrentWindow != null)
 			{
 				Close();
@@ -89,7 +93,10 @@ public class Navigator : MonoBehaviour
 	{
 		if (msg.Action == NavigateAction.Show)
 		{
-			Show(msg);
+			if (!_deInitialized)
+			{
+				Show(msg);
+			}
 		}
 		else if (CurrentWindow != null && CurrentWindow.GetType() == msg.ScreenType)
 		{

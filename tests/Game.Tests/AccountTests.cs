@@ -78,7 +78,7 @@ public class AccountTests : JobTest
 	}
 
 	[Fact]
-	public void RestartClosesTheOpenWindowWhoseTimersWouldRunOn()
+	public void RestartClosesTheOpenWindowAndOpensNoneBeforeTheLogin()
 	{
 		// The veteran's first trade slot cools down: its row counts down every second.
 		StartGame("veteran");
@@ -90,10 +90,15 @@ public class AccountTests : JobTest
 		Get<UserService>().GetBalance();
 		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("PopupManager/ErrorNotification"), 10));
 		Assert.Null(Navigator.Instance.CurrentWindow);
+		// Nor does a window open before the restart (the friends window would ask the torn-down services).
+		Player.Execute("send UIRoot/HUD/MenuButtons OpenFriendsWindow");
 		Player.RunUntil(() => false, 2);
+		Assert.Null(Navigator.Instance.CurrentWindow);
 		Player.Execute("send PopupManager/ErrorNotification OnClose");
 
 		Assert.True(Player.RunUntil(ParkLoaded, 30));
+		Player.Execute("send UIRoot/HUD/MenuButtons OpenFriendsWindow");
+		Assert.NotNull(Navigator.Instance.CurrentWindow);
 		Assert.Empty(_server.State.ErrorReports);
 	}
 
