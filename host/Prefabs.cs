@@ -15,6 +15,33 @@ namespace GameHost
 			Resources.AddPrefab( "Popups/ChooseTradePartnerNotification", ChooseTradePartnerNotification() );
 			Resources.AddPrefab( "Windows/FriendsWindow", FriendsWindow() );
 			Resources.AddPrefab( "PaymentGUI", PaymentGUI() );
+			Resources.AddPrefab( "Popups/FriendCardSelectNotification", FriendCardSelectNotification() );
+			Resources.AddPrefab( "Popups/FriendGiftNotification", FriendGiftNotification() );
+		}
+
+		/// <summary>
+		/// The friend star's card choice: a click on one of its three cards picks it.
+		/// </summary>
+		static GameObject FriendCardSelectNotification()
+		{
+			GameObject prefab = GameObject.CreatePlaceholder( "FriendCardSelectNotification" );
+			var popup = prefab.AddComponent<Galsania.Quatatia.Modules.Friends.Scripts.FriendCardSelectNotification>();
+			foreach ( var card in new[] { popup.SelectedCard, popup.SecondCard, popup.ThirdCard } )
+			{
+				Click( card.gameObject, prefab, "CardClicked" );
+			}
+			return prefab;
+		}
+
+		/// <summary>
+		/// The level-up's card choice: a click on a card of its list picks it.
+		/// </summary>
+		static GameObject FriendGiftNotification()
+		{
+			GameObject prefab = GameObject.CreatePlaceholder( "FriendGiftNotification" );
+			var popup = prefab.AddComponent<Galsania.Quatatia.Modules.Friends.Scripts.FriendGiftNotification>();
+			Click( popup.CardViewConfig.ItemPrefab, prefab, "OnCardSelected" );
+			return prefab;
 		}
 
 		/// <summary>
@@ -87,8 +114,8 @@ namespace GameHost
 
 		/// <summary>
 		/// The trade window: blank, but with its two tab highlights (parts, trade), which the window
-		/// switches by index; the slot list's two slots (a click picks the slot, its cancel button
-		/// withdraws the slot's offer) and the trade selection's card entries (a click picks the own or
+		/// switches by index; the slot list's two slots (a click picks the slot, its cancel button,
+		/// hidden until the slot shows an open offer, withdraws the slot's offer) and the trade selection's card entries (a click picks the own or
 		/// the wanted part) and trade button.
 		/// </summary>
 		static GameObject TradeWindow()
@@ -109,6 +136,7 @@ namespace GameHost
 				var slot = row.AddComponent<GalsaNia.Quatatia.Modules.Trade.Scripts.TradeSlotViewModel>();
 				Click( row, slots.gameObject, "SlotSelected" );
 				Click( slot.CancelButton.gameObject, slots.gameObject, "CancelOffer" );
+				slot.CancelButton.gameObject.SetActive( false );
 			}
 			var selection = window.TradeSelection;
 			Click( Template( selection.OwnCardsPrefab ), selection.gameObject, "CardPartSelected" );
@@ -135,8 +163,9 @@ namespace GameHost
 		}
 
 		/// <summary>
-		/// The breeding task window: one sub-window a task state (choose, current, successful, failed),
-		/// in the order of BreedingTaskManager.BreedingTaskState.
+		/// The breeding task window: one sub-window a task state (choose, current, successful, failed,
+		/// inactive: below the task's level, a choose page whose buttons start nothing), in the order
+		/// of BreedingTaskManager.BreedingTaskState.
 		/// </summary>
 		static GameObject BreedingTaskWindow()
 		{
@@ -147,6 +176,7 @@ namespace GameHost
 				Page<CurrentBreedingTaskViewModel>( prefab, "CurrentTask" ),
 				Page<BreedingTaskSuccessfulViewModel>( prefab, "TaskSuccessful" ),
 				Page<BreedingTaskFailedViewModel>( prefab, "TaskFailed" ),
+				Page<ChooseBreedingTaskViewModel>( prefab, "TaskInactive" ),
 			};
 			prefab.AddComponent<BreedingTaskWindow>().SubWindows = pages;
 			return prefab;
