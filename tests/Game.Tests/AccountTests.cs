@@ -88,7 +88,7 @@ public class AccountTests : JobTest
 		FailOnce("user", "getBalance", 500, "server says no");
 
 		Get<UserService>().GetBalance();
-		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("PopupManager/ErrorNotification"), 10));
+		Assert.True(Player.RunUntil(() => Shows<GalsaNia.Quatatia.Modules.Error.ErrorNotification>(), 10));
 		Assert.Null(Navigator.Instance.CurrentWindow);
 		// Nor does a window open before the restart (the friends window would ask the torn-down services).
 		Player.Execute("send UIRoot/HUD/MenuButtons OpenFriendsWindow");
