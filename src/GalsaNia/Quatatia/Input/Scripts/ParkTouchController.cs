@@ -74,17 +74,10 @@ namespace GalsaNia.Quatatia.Input.Scripts
 				return;
 			}
 
-			var placement = _input.CurrentMode as MoveEntityInputMode;
+			var placement = _input.CurrentMode as IPlacementInputMode;
 			if (placement != null)
 			{
 				placement.Drop(cell);
-				return;
-			}
-
-			var extension = _input.CurrentMode as EnclosureExtensionPlacementInputMode;
-			if (extension != null)
-			{
-				extension.Drop(cell);
 				return;
 			}
 
