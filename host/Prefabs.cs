@@ -114,9 +114,10 @@ namespace GameHost
 
 		/// <summary>
 		/// The trade window: blank, but with its two tab highlights (parts, trade), which the window
-		/// switches by index; the slot list's two slots (a click picks the slot, its cancel button,
-		/// hidden until the slot shows an open offer, withdraws the slot's offer) and the trade selection's card entries (a click picks the own or
-		/// the wanted part) and trade button.
+		/// switches by index; the slot list's two slots (a click picks the slot, its cancel button
+		/// withdraws the slot's offer; each state's widgets sit in the state's container: the offer's
+		/// in Occupied, the cooldown's in Cooldown, the price in Empty) and the trade selection's card
+		/// entries (a click picks the own or the wanted part) and trade button.
 		/// </summary>
 		static GameObject TradeWindow()
 		{
@@ -136,7 +137,11 @@ namespace GameHost
 				var slot = row.AddComponent<GalsaNia.Quatatia.Modules.Trade.Scripts.TradeSlotViewModel>();
 				Click( row, slots.gameObject, "SlotSelected" );
 				Click( slot.CancelButton.gameObject, slots.gameObject, "CancelOffer" );
-				slot.CancelButton.gameObject.SetActive( false );
+				foreach ( Component widget in new Component[] { slot.OfferCardImage, slot.RequestCardImage, slot.TradeType, slot.TradeInfo, slot.CancelButton } )
+					widget.transform.parent = slot.Occupied.transform;
+				foreach ( Component widget in new Component[] { slot.Upperlabel, slot.Lowerlabel, slot.CooldownLabel, slot.SkipCooldownButtonLabel } )
+					widget.transform.parent = slot.Cooldown.transform;
+				slot.CurrencyLabel.transform.parent = slot.Empty.transform;
 			}
 			var selection = window.TradeSelection;
 			Click( Template( selection.OwnCardsPrefab ), selection.gameObject, "CardPartSelected" );

@@ -152,7 +152,7 @@ namespace GameServerStub
 			};
 		}
 
-		/// <summary>A slot: Id, Identifier, OccupiedDeltaTime (cooldown seconds), Price, and its offer's fields when it holds one.</summary>
+		/// <summary>A slot: Id, Identifier, OccupiedDeltaTime (cooldown seconds), Price, and its offer's fields when it holds one (Username: the partner).</summary>
 		private JObject Slot(JObject s)
 		{
 			var o = new JObject
@@ -168,6 +168,8 @@ namespace GameServerStub
 				o["Id"] = s["Id"];
 				o["trade_id"] = offer["Id"];
 				o["State"] = offer["State"] ?? "new";
+				// The own offer names its partner: the friend it is made to, none for an offer to anyone.
+				o["Username"] = (int?)offer["friend_id"] > 0 ? St.UserById((int)offer["friend_id"]).Username : null;
 				o["offer_card"] = new JObject { ["card_id"] = offer["offer_card"] };
 				if (offer["request_card"].Type != JTokenType.Null)
 					o["request_card"] = new JObject { ["card_id"] = offer["request_card"] };

@@ -73,22 +73,26 @@ public class TradeTests : JobTest
 		const string Slots = "Navigator/TradeWindow/SlotSelection/PagedListConfig/", Selection = "Navigator/TradeWindow/TradeSelection/";
 
 		// The first slot's row, then the own part (the lion part) and the wanted one (the second: the rhino part).
-		ShowSlots(slot => slot.Offer == null);
-		Player.Execute("click " + Slots + "Slot0");
-		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains(Selection + "RequestedCardsGrid/RequestedCardsPrefab(Clone)#1 "), 5));
-		Player.Execute("click " + Selection + "OwnCardsGrid/OwnCardsPrefab(Clone)");
-		Player.Execute("click " + Selection + "RequestedCardsGrid/RequestedCardsPrefab(Clone)#1");
-		Player.Execute("click " + Selection + "TradeButton");
+		void PlaceOffer()
+		{
+			ShowSlots(slot => slot.Offer == null);
+			Player.Execute("click " + Slots + "Slot0");
+			Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains(Selection + "RequestedCardsGrid/RequestedCardsPrefab(Clone)#1 "), 5));
+			Player.Execute("click " + Selection + "OwnCardsGrid/OwnCardsPrefab(Clone)");
+			Player.Execute("click " + Selection + "RequestedCardsGrid/RequestedCardsPrefab(Clone)#1");
+			Player.Execute("click " + Selection + "TradeButton");
 
-		// The partner popup lists "anyone" and the friends; the friend's name is clicked.
-		const string Partner = "PopupManager/ChooseTradePartnerNotification/ContentGrid/Prefab(Clone)#1/Name";
-		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains(Partner + " [Transform, UILabel text=\"" + Friend.Username + "\""), 10));
-		Player.Execute("click " + Partner);
-		Player.Execute("click PopupManager/ChooseTradePartnerNotification/ButtonContainer/Button0");
-		Assert.Equal(Friend.Username, trade.SelectedBuddy.Name);
-		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup is CreateTradeNotification, 5));
-		Player.Execute("send PopupManager/CreateTradeNotification OnOkay");
-		Assert.True(SlotsChanged(trade, slots => slots.Any(s => s.Offer != null)));
+			// The partner popup lists "anyone" and the friends; the friend's name is clicked.
+			const string Partner = "PopupManager/ChooseTradePartnerNotification/ContentGrid/Prefab(Clone)#1/Name";
+			Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains(Partner + " [Transform, UILabel text=\"" + Friend.Username + "\""), 10));
+			Player.Execute("click " + Partner);
+			Player.Execute("click PopupManager/ChooseTradePartnerNotification/ButtonContainer/Button0");
+			Assert.Equal(Friend.Username, trade.SelectedBuddy.Name);
+			Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup is CreateTradeNotification, 5));
+			Player.Execute("send PopupManager/CreateTradeNotification OnOkay");
+			Assert.True(SlotsChanged(trade, slots => slots.Any(s => s.Offer != null)));
+		}
+		PlaceOffer();
 		VOTradeOffer<ICard> offer = trade.TradeSlots.Single(s => s.Offer != null).Offer;
 		Assert.Equal(new[] { LionPart, RhinoPart }, new[] { offer.Offer.Id, offer.Request.Id });
 		Assert.Equal("new", offer.State);
@@ -96,12 +100,21 @@ public class TradeTests : JobTest
 		Assert.Equal(money - 50, me.Money);
 		Assert.Contains(Friend.Notifications, n => (int)n["Type"] == 112);
 
-		// The slot's cancel button withdraws the offer: the part comes back, the slot list asks for the slots again.
+		// The slot's cancel button withdraws the offer: the part comes back, the slot list asks for the slots again
+		// and the row shows the empty slot, with no cancel button.
 		ShowSlots(slot => slot.Offer != null);
-		Player.Execute("click " + Slots + "Slot0/CancelButton");
+		Player.Execute("click " + Slots + "Slot0/Occupied/CancelButton");
 		Assert.True(Player.RunUntil(() => cards.GetCard(LionPart).Count == 2, 10));
 		Assert.True(SlotsChanged(trade, slots => slots.All(s => s.Offer == null)));
+		Assert.True(Player.RunUntil(() => !Player.Execute("tree").Contains(Slots + "Slot0/Occupied"), 5));
 		Assert.Equal(2, _server.State.CountOf(me, LionPart));
+		Assert.Empty(_server.State.Offers);
+
+		// A second offer goes into the slot and is cancelled the same way.
+		PlaceOffer();
+		ShowSlots(slot => slot.Offer != null);
+		Player.Execute("click " + Slots + "Slot0/Occupied/CancelButton");
+		Assert.True(SlotsChanged(trade, slots => slots.All(s => s.Offer == null)));
 		Assert.Empty(_server.State.Offers);
 		Assert.False(_terminated);
 	}
