@@ -47,14 +47,6 @@ namespace GameServerStub
 				return true;
 			});
 			_s.Register("Tutorial", "getTutorialProgress", c => TutorialProgress(c.Me));
-			_s.Register("Tutorial", "finishTutorialStep", c =>
-			{
-				var steps = Of(c.Me).TutorialSteps;
-				string id = c.Str(0);
-				if (id != null && steps.ContainsKey(id))
-					steps[id]++;
-				return TutorialProgress(c.Me);
-			});
 			_s.Register("Booster", "getBoosterCount", c => new JObject { ["Count"] = Of(c.Me).Boosters });
 		}
 

@@ -11,10 +11,5 @@ namespace GalsaNia.Quatatia.Modules.Tutorial
 		/// The first unfinished tutorial; null when none.
 		/// </summary>
 		TutorialProgress Current { get; }
-
-		/// <summary>
-		/// The player did the current step: the tutorial moves on.
-		/// </summary>
-		void FinishStep();
 	}
 }

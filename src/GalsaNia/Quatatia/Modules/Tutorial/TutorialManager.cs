@@ -23,7 +23,6 @@ namespace GalsaNia.Quatatia.Modules.Tutorial
 		{
 			_service = service;
 			_service.getTutorialProgress.OnComplete += OnProgressReceived;
-			_service.finishTutorialStep.OnComplete += OnProgressReceived;
 		}
 
 		public bool InTutorial
@@ -32,14 +31,6 @@ namespace GalsaNia.Quatatia.Modules.Tutorial
 		}
 
 		public TutorialProgress Current { get; private set; }
-
-		public void FinishStep()
-		{
-			if (Current != null)
-			{
-				_service.FinishTutorialStep(Current.Id);
-			}
-		}
 
 		/// <summary>
 		/// Once the park is there, because step actions focus park objects and open windows.
