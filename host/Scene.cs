@@ -66,7 +66,10 @@ namespace GameHost
 			Hud<BalanceWidget>( hud.transform, "BalanceWidget" );
 			Hud<VisitorCountLabel>( hud.transform, "VisitorCountLabel" );
 			Hud<BargainButton>( column, "BargainButton" );
-			Hud<BlackFridayButton>( hud.transform, "BlackFridayButton" );
+			// The sale's widgets sit in its background, which the button hides while no sale runs.
+			var sale = Hud<BlackFridayButton>( hud.transform, "BlackFridayButton" );
+			foreach ( Component widget in new Component[] { sale.CoinsLabel, sale.DescriptionLabel, sale.Icon, sale.StartTimerLabel, sale.BackgroundTexture } )
+				widget.transform.parent = sale.BackgroundTransform;
 			Hud<SeasonEventButton>( hud.transform, "SeasonEventButton" );
 			Hud<LevelChallengeButton>( column, "LevelChallengeButton" );
 			Hud<BreedingTaskButton>( column, "BreedingTaskButton" );

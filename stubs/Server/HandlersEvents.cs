@@ -36,9 +36,7 @@ namespace GameServerStub
 					St.AddCards(c.Me, (int)card["id"], amount);
 					bargain["_bought"][c.Me.Id + "_" + period] = true;
 				}
-				var data = (JObject)card.DeepClone();
-				data.Merge(St.CardState(c.Me, (int)card["id"]));
-				return new JObject { ["balance"] = St.Balance(c.Me), ["data"] = data };
+				return new JObject { ["balance"] = St.Balance(c.Me), ["data"] = St.OwnedCard(c.Me, (int)card["id"]) };
 			});
 
 			// Mini events' times in data are seconds from the server's start; the current ones are sent
@@ -70,9 +68,7 @@ namespace GameServerStub
 					buyable["buyed_total"] = (int)buyable["buyed_total"] + amount;
 					ev["progress"] = (int)ev["progress"] + amount * ev["Cards"].Where(x => (int)x["card_id"] == cardId).Sum(x => (int)x["Value"]);
 				}
-				var data = (JObject)card.DeepClone();
-				data.Merge(St.CardState(c.Me, cardId));
-				return new JObject { ["data"] = new JObject { ["card"] = data, ["event"] = Buyable(ev) }, ["balance"] = St.Balance(c.Me) };
+				return new JObject { ["data"] = new JObject { ["card"] = St.OwnedCard(c.Me, cardId), ["event"] = Buyable(ev) }, ["balance"] = St.Balance(c.Me) };
 			});
 			// The sale's times in data are seconds from the server's start; they are kept as absolute times.
 			var sale = (JObject)St.Game["shop_day_event"];

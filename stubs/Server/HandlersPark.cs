@@ -191,9 +191,7 @@ namespace GameServerStub
 					var npc = new JObject { ["id"] = St.NewId(), ["cell_x"] = 0, ["cell_y"] = 0, ["flipped"] = false, ["npc_id"] = proto["id"], ["_cooldown_at"] = 0L, ["_card"] = cardId };
 					u.Objects["Npcs"].Add(npc);
 					St.AddCards(u, cardId, -1);
-					var card = (JObject)St.Card(cardId).DeepClone();
-					card.Merge(St.CardState(u, cardId));
-					r["card"] = card;
+					r["card"] = St.OwnedCard(u, cardId);
 					r["npc"] = Out("Npcs", npc);
 					return r;
 				}

@@ -128,7 +128,7 @@ namespace GameServerStub
 			St.Notify(owner, 110, new JObject { ["lost_card"] = gained, ["gained_card"] = given, ["friend"] = new JObject { ["username"] = u.Username } });
 			foreach (var trader in new[] { u, owner })
 				trader.Count("trades", 1);
-			var data = new JObject { ["traded"] = true, ["lost_card"] = St.CardState(u, given), ["gained_card"] = St.CardState(u, gained) };
+			var data = new JObject { ["traded"] = true, ["lost_card"] = St.OwnedCard(u, given), ["gained_card"] = St.OwnedCard(u, gained) };
 			return PaymentHandler.Answer(St, u, null, new JObject { ["Data"] = data });
 		}
 

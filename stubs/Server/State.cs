@@ -163,6 +163,14 @@ namespace GameServerStub
 			};
 		}
 
+		/// <summary>The catalog's card with the user's state of it, as an answer that the client reads as a whole card.</summary>
+		public JObject OwnedCard(User u, int cardId)
+		{
+			var card = (JObject)Card(cardId).DeepClone();
+			card.Merge(CardState(u, cardId));
+			return card;
+		}
+
 		public int CountOf(User u, int cardId) => u.Library.TryGetValue(cardId, out var o) ? o.Count : 0;
 
 		public void AddCards(User u, int cardId, int amount)
