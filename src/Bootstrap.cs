@@ -413,6 +413,7 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
 		_serviceLocator.GetService<VisitorManager>();
 		_serviceLocator.GetService<TrashManager>();
 		_serviceLocator.GetService<IAchievementManager>();
+		_serviceLocator.GetService<IMiniTaskManager>();
 		_serviceLocator.GetService<IBreedingManager>();
 		_serviceLocator.GetService<IFriendsManager>();
 		_serviceLocator.GetService<IgnoreService>();

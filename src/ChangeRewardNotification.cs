@@ -121,7 +121,7 @@ public class ChangeRewardNotification : AbstractNotification<ChangeRewardNotific
         }
 
         this.PriceLabel.text     = nextSkipPrice.Price.ToString();
-        this.PriceCurrency.spriteName = nextSkipPrice.Currency == Currency.Premium ? "icon_money" : "icon_diamond";
+        this.PriceCurrency.spriteName = nextSkipPrice.Currency == Currency.Premium ? "icon_diamond" : "icon_money";
 
         this.Setup();
     }

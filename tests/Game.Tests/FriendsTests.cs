@@ -246,6 +246,9 @@ public class FriendsTests : JobTest
 		Assert.True(Player.RunUntil(() => Shows<FriendCardSelectNotification>(), 10));
 		Player.Execute("click PopupManager/FriendCardSelectNotification/ThirdCard");
 		Assert.True(Player.RunUntil(() => _server.State.CountOf(me, 103) == 1 && Get<ICardManager>().GetCard(103).Count > 0, 10));
+		// The popup, closed, no longer covers the park.
+		Player.Execute("click PopupManager/FriendCardSelectNotification/ButtonContainer/Button0");
+		Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup == null, 5));
 		Tap(objects[4], 1);
 		Assert.Equal(11, visit.JobsDone);
 		Player.Execute("send UIRoot/HUD/FriendVisitUi OnGoBack");

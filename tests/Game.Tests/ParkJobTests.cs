@@ -114,6 +114,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TapOnAPopupsOverlayDoesNotReachThePark()
+		{
+			User user = _server.State.UserOfDevice("park-covered");
+			JObject zebra = user.Objects["animals"].Single();
+			StartGame("park-covered");
+			string tap = "tap " + zebra["cell_x"] + " " + zebra["cell_y"];
+
+			// The quit question covers the park: the tap on the zebra opens no menu until it is answered.
+			Player.Execute("key Escape");
+			Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup != null, 5));
+			Player.Execute(tap);
+			Player.Frame();
+			Assert.False(ContextMenuBase.Instance.gameObject.activeSelf);
+			Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button1");
+			Assert.True(Player.RunUntil(() => PopupManager.Instance.CurrentPopup == null, 5));
+			Player.Execute(tap);
+			Player.Frame();
+			Assert.True(ContextMenuBase.Instance.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void HungryAnimalIsFedAndGivesXp()
 		{
 			User user = _server.State.UserOfDevice("park-feed");

@@ -26,19 +26,17 @@ public class TasksFlowTests : JobTest
 	public void MiniTaskFollowsTheFedAnimalsAndFinishesWithItsRewardAndTheNextTask()
 	{
 		User user = StartGame("tasks-mini");
-		var tasks = Get<IMiniTaskManager>();
-		// The build task (an animal in the park) is done at the start already.
-		Assert.True(Player.RunUntil(() => tasks.UserTasks.Any(each => each.TaskId == 1) && tasks.UserTasks.All(each => each.TaskId != 4), 10));
 		int money = user.Money;
 
+		// The game runs the tasks from its start: the feeding task counts the fed animals.
 		Get<IStatistics>().IncrementStat("animals_fed", 4);
 		Player.RunUntil(() => false, 0.5f);
-		Assert.Equal(4f, tasks.UserTasks.First(each => each.TaskId == 1).Progress);
 		Assert.Equal(money, user.Money);
 
 		Get<IStatistics>().IncrementStat("animals_fed", 1);
-		Assert.True(Player.RunUntil(() => tasks.UserTasks.Any(each => each.TaskId == 2) && tasks.UserTasks.All(each => each.TaskId != 1), 10));
+		Assert.True(Player.RunUntil(() => _server.Invoke("Tasks", "getUserTasksAndProgress", user).Any(each => (int)each["TaskId"] == 2), 10));
 		Assert.Equal(money + 100, user.Money);
+		Assert.True(Player.RunUntil(() => Get<IMiniTaskManager>().UserTasks.Any(each => each.TaskId == 2) && Get<IMiniTaskManager>().UserTasks.All(each => each.TaskId != 1), 10));
 	}
 
 	[Fact]

@@ -20,6 +20,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
 	/// under the touch (HitTestMessage); unless an icon took it, the context menu opens for the entity
 	/// hit, or for the smallest entity with a menu occupying the touched cell when no renderer hit
 	/// one. A touch on nothing closes the menu. In a friend's park a touch does a friend job instead.
+	/// A touch on a modal window's or popup's overlay does not reach the park.
 	/// </summary>
 	public class ParkTouchController : MonoBehaviour
 	{
@@ -50,10 +51,19 @@ namespace GalsaNia.Quatatia.Input.Scripts
 
 		private void Update()
 		{
-			if (UnityEngine.Input.GetMouseButtonUp(0) && Camera.main != null)
+			if (UnityEngine.Input.GetMouseButtonUp(0) && Camera.main != null && !Covered())
 			{
 				Touch(Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition));
 			}
+		}
+
+		/// <summary>
+		/// A modal window or popup lays its overlay over the park, which takes the touch.
+		/// </summary>
+		private static bool Covered()
+		{
+			return (Navigator.Instance != null && Navigator.Instance.ModalOverlay.gameObject.activeInHierarchy)
+				|| (PopupManager.Instance != null && PopupManager.Instance.ModalOverlay.gameObject.activeInHierarchy);
 		}
 
 		#endregion

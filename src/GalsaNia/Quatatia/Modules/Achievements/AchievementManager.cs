@@ -55,6 +55,15 @@ namespace GalsaNia.Quatatia.Modules.Achievements
 			_service.GetUserAchievements();
 		}
 
+		/// <summary>
+		/// A restart may log in another player: his levels are read again.
+		/// </summary>
+		protected override void DeInitializeSelf()
+		{
+			_achievements = null;
+			_levels = null;
+		}
+
 		private void OnAchievementsReceived(List<VOAchievement> achievements)
 		{
 			_achievements = achievements ?? new List<VOAchievement>();

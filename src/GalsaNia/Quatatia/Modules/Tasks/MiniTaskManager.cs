@@ -7,6 +7,7 @@ using GalsaNia.Quatatia.Modules.Cards;
 using GalsaNia.Quatatia.Modules.Rewards.Messages;
 using GalsaNia.Quatatia.Modules.Tasks.DataTransfer;
 using GalsaNia.Quatatia.Modules.Tasks.Messages;
+using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Payment;
 
 namespace GalsaNia.Quatatia.Modules.Tasks
@@ -27,6 +28,8 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 		private readonly HashSet<int> _finishing = new HashSet<int>();
 		private List<VOMiniTask> _catalog;
 		private List<UserTaskAndProgress> _userTasks;
+		// Tasks start once the park and the card manager are there (InitializeSelf); answers that come before are only kept.
+		private bool _started;
 
 		#endregion
 
@@ -93,21 +96,27 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 		}
 
 		/// <summary>
-		/// The card manager makes the icons of card tasks from its catalog.
+		/// The card manager makes the icons of card tasks from its catalog; build tasks count the
+		/// own park's objects when they start.
 		/// </summary>
 		protected override IEnumerable<IInitializable> Dependencies
 		{
-			get { return new[] { ServiceLocator.Instance.GetService<ICardManager>() as IInitializable }; }
+			get { return new[] { ServiceLocator.Instance.GetService<IInstanceManager>() as IInitializable, ServiceLocator.Instance.GetService<ICardManager>() as IInitializable }; }
 		}
 
 		protected override void InitializeSelf()
 		{
+			// Both lists are asked for again; tasks start when both answers are in.
+			_started = true;
+			_catalog = null;
+			_userTasks = null;
 			_service.GetTasks();
 			_service.GetUserTasksAndProgress();
 		}
 
 		protected override void DeInitializeSelf()
 		{
+			_started = false;
 			ClearTasks();
 		}
 
@@ -130,7 +139,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 
 		private void OnUserTaskGenerated(UserTaskGeneratedMessage message)
 		{
-			if (_userTasks != null && _userTasks.All(each => each.Id != message.Task.Id))
+			if (_started && _userTasks != null && _userTasks.All(each => each.Id != message.Task.Id))
 			{
 				var userTask = new UserTaskAndProgress { Id = message.Task.Id, TaskId = message.Task.TaskId, Count = message.Task.Count };
 				_userTasks.Add(userTask);
@@ -143,7 +152,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 		/// </summary>
 		private void StartTasks()
 		{
-			if (_catalog == null || _userTasks == null)
+			if (!_started || _catalog == null || _userTasks == null)
 			{
 				return;
 			}
@@ -160,7 +169,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 		/// </summary>
 		private void OnTaskHandlerRegistered(RegisterTaskHandlerMessage message)
 		{
-			if (_catalog == null || _userTasks == null)
+			if (!_started || _catalog == null || _userTasks == null)
 			{
 				return;
 			}
