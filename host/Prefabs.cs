@@ -100,6 +100,17 @@ namespace GameHost
 		}
 
 		/// <summary>
+		/// Puts widgets into the container that shows and hides them with its state.
+		/// </summary>
+		internal static void Into( Transform container, params Component[] widgets )
+		{
+			foreach ( Component widget in widgets )
+			{
+				widget.transform.parent = container;
+			}
+		}
+
+		/// <summary>
 		/// A list entry's prefab kept inside the prefab: in an inactive holder, so that only its copies
 		/// (the entries) show and take clicks.
 		/// </summary>
@@ -137,11 +148,9 @@ namespace GameHost
 				var slot = row.AddComponent<GalsaNia.Quatatia.Modules.Trade.Scripts.TradeSlotViewModel>();
 				Click( row, slots.gameObject, "SlotSelected" );
 				Click( slot.CancelButton.gameObject, slots.gameObject, "CancelOffer" );
-				foreach ( Component widget in new Component[] { slot.OfferCardImage, slot.RequestCardImage, slot.TradeType, slot.TradeInfo, slot.CancelButton } )
-					widget.transform.parent = slot.Occupied.transform;
-				foreach ( Component widget in new Component[] { slot.Upperlabel, slot.Lowerlabel, slot.CooldownLabel, slot.SkipCooldownButtonLabel } )
-					widget.transform.parent = slot.Cooldown.transform;
-				slot.CurrencyLabel.transform.parent = slot.Empty.transform;
+				Into( slot.Occupied.transform, slot.OfferCardImage, slot.RequestCardImage, slot.TradeType, slot.TradeInfo, slot.CancelButton );
+				Into( slot.Cooldown.transform, slot.Upperlabel, slot.Lowerlabel, slot.CooldownLabel, slot.SkipCooldownButtonLabel );
+				Into( slot.Empty.transform, slot.CurrencyLabel );
 			}
 			var selection = window.TradeSelection;
 			Click( Template( selection.OwnCardsPrefab ), selection.gameObject, "CardPartSelected" );

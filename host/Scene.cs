@@ -68,8 +68,7 @@ namespace GameHost
 			Hud<BargainButton>( column, "BargainButton" );
 			// The sale's widgets sit in its background, which the button hides while no sale runs.
 			var sale = Hud<BlackFridayButton>( hud.transform, "BlackFridayButton" );
-			foreach ( Component widget in new Component[] { sale.CoinsLabel, sale.DescriptionLabel, sale.Icon, sale.StartTimerLabel, sale.BackgroundTexture } )
-				widget.transform.parent = sale.BackgroundTransform;
+			Prefabs.Into( sale.BackgroundTransform, sale.CoinsLabel, sale.DescriptionLabel, sale.Icon, sale.StartTimerLabel, sale.BackgroundTexture );
 			Hud<SeasonEventButton>( hud.transform, "SeasonEventButton" );
 			Hud<LevelChallengeButton>( column, "LevelChallengeButton" );
 			Hud<BreedingTaskButton>( column, "BreedingTaskButton" );

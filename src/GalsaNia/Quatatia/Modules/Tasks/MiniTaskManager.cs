@@ -28,7 +28,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 		private readonly HashSet<int> _finishing = new HashSet<int>();
 		private List<VOMiniTask> _catalog;
 		private List<UserTaskAndProgress> _userTasks;
-		// Tasks start once the park and the card manager are there (InitializeSelf); answers that come before are only kept.
+		// Tasks start once the park and the card manager are there (InitializeSelf), which asks for both lists again.
 		private bool _started;
 
 		#endregion
