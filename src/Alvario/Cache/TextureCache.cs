@@ -38,8 +38,8 @@ namespace Alvario.Cache
 
         protected override IEnumerator DownloadAndCache(string url, string expireDate = null)
         {
-            // The second argument asks for a non-readable texture.
-            UnityWebRequest www = UnityWebRequest.GetTexture(url, true);
+            // The second argument asks for a readable texture.
+            UnityWebRequest www = UnityWebRequest.GetTexture(url, false);
             yield return www.Send();
 
             if (www.isError)
