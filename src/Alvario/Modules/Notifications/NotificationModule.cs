@@ -77,7 +77,7 @@ namespace Alvario.Modules.Notifications
         var sec = Math.Max(0,seconds);
         LocalNotificationAndroid.SendNotification((int) notification.RequestCode, (long) sec,
                                                   notification.ActionButtonText, notification.NotificationText,
-                                                  Color.white, notification.Vibrate, !string.IsNullOrEmpty(notification.SoundPath),
+                                                  Color.white, !string.IsNullOrEmpty(notification.SoundPath), notification.Vibrate,
                                                   notification.ShowLight, "", LocalNotificationAndroid.NotificationExecuteMode.Exact);
       }
       catch (Exception ex)
