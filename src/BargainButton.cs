@@ -80,7 +80,11 @@ public class BargainButton : MonoBehaviour, IScrollableButton
         var remainingTime = timer - Time.realtimeSinceStartup;
         if (remainingTime <= 0)
         {
-            BackgroundTransform.gameObject.SetActive(false);
+            if (BackgroundTransform.gameObject.activeSelf)
+            {
+                BackgroundTransform.gameObject.SetActive(false);
+                ScrollButtonBehaviour.Instance.Refresh();
+            }
             return;
         }
         TimerLabel.text = DateUtils.TimeStringWithoutHours(remainingTime);
