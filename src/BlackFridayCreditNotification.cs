@@ -79,10 +79,12 @@ public class BlackFridayCreditNotification : BackendNotification<BlackFridayCred
         CoinsLabel.text = data.Amount.ToString();
 
         // White is the fallback colour. TryParseHtmlString still writes its out value when parsing
-        // fails, so the colour is not only set on success.
+        // fails, so the parsed colour is only applied on success.
         var progressBarColor = new Color(1, 1, 1);
         string hex = Loca.Get("sale_" + data.Type + "_payback_text_color");
-        ColorUtility.TryParseHtmlString(hex, out progressBarColor);
+        Color parsedColor;
+        if (ColorUtility.TryParseHtmlString(hex, out parsedColor))
+            progressBarColor = parsedColor;
         CoinsLabel.color = progressBarColor;
 
         // The four images load independently. Each callback fills only its own texture, whatever
