@@ -120,9 +120,8 @@ public class BlackFridayNotification : AbstractNotification<BlackFridayNotificat
             ContentTextLabel.text = Loca.Get("black_friday_information")
                 .Replace("%%percent%%", blackFridayData.BlackFriday.CurrentPayback() + "%");
             
-            // Divides by the percentage rather than multiplying as the HUD does, so the two
-            // numbers are not the same.
-            CoinsLabel.text = Mathf.FloorToInt(blackFridayData.BlackFriday.Amount / (blackFridayData.BlackFriday.CurrentPayback())).ToString();
+            // Multiplies by the percentage as the HUD does, so the two numbers are the same.
+            CoinsLabel.text = Mathf.FloorToInt(blackFridayData.BlackFriday.Amount * (blackFridayData.BlackFriday.CurrentPayback() / 100f)).ToString();
             CashBackTransform.gameObject.SetActive(true);
             PreviewTransform.gameObject.SetActive(false);
 
