@@ -184,7 +184,7 @@ public class CalendarEventPopup : AbstractNotification<StandardNotificationData>
 
     /// <summary>
     /// Rebuilds all doors on every open. One more door than there are calendar entries is created,
-    /// and Layout marks at least one door Inactive to act as filler, so the entry count and the
+    /// and Layout or Setup marks at least one door Inactive to act as filler, so the entry count and the
     /// door count still line up.
     /// </summary>
     protected override void ProcessData(StandardNotificationData data)
@@ -293,8 +293,8 @@ public class CalendarEventPopup : AbstractNotification<StandardNotificationData>
     }
 
     /// <summary>
-    /// Pairs active doors in layout order with entries sorted by Y then X. This depends on the
-    /// number of active doors never exceeding Calendar.Entries.Count.
+    /// Pairs active doors in layout order with entries sorted by Y then X; doors left over once
+    /// every entry is bound are marked Inactive.
     /// </summary>
     private void Setup()
     {
@@ -306,6 +306,9 @@ public class CalendarEventPopup : AbstractNotification<StandardNotificationData>
 
         int entryCount = 0;
         for (int i = 0; i < entries.Count; i++) {
+            if (entryCount >= unsortedEntrys.Count) {
+                entries[i].Inactive = true;
+            }
             if (entries[i].Inactive) {
                 continue;
             }
