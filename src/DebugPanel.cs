@@ -199,14 +199,14 @@ public class DebugPanel : MonoBehaviour
 
         var details = new List<string>();
         int segments;
-        // Worked example: a 12000 character detail yields segments of 5000, 5000 and 1999
-        // characters; the final segment drops one character.
-        for (segments = 0; detail.Length >= (segments * DetailSplitLenght); segments++)
+        // Worked example: a 12000 character detail yields segments of 5000, 5000 and 2000
+        // characters.
+        for (segments = 0; detail.Length > (segments * DetailSplitLenght); segments++)
         {
             details.Add(detail.Substring(segments * DetailSplitLenght,
                 segments * DetailSplitLenght + DetailSplitLenght < detail.Length
                 ? DetailSplitLenght
-                : detail.Length - (segments * DetailSplitLenght) - 1));
+                : detail.Length - (segments * DetailSplitLenght)));
         }
 
         // add each segment of the detail to the table
