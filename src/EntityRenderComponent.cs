@@ -271,6 +271,7 @@ internal class EntityRenderComponent : MonoBehaviour, IUpdatable
 
 		foreach (var entity in message.Entities)
 		{
+			_toAdd.Remove(entity);
 			RemoveGameEntity(entity);
 		}
 	}
@@ -503,10 +504,12 @@ internal class EntityRenderComponent : MonoBehaviour, IUpdatable
 				GalsaNia.Quatatia.Games.ZooMobile.ZooMobileParkManager.InOwnPark
 				)
 			{
-				// Finds the first GameEntityPinComponent under this whole component, not only
-				// under the new object o.
-				var pc = GetComponentInChildren<GameEntityPinComponent>();
-				pc.Sprites = new List<Sprite>(PinSprites);
+				// Finds the first GameEntityPinComponent under the new object o, if it has one.
+				var pc = o.GetComponentInChildren<GameEntityPinComponent>();
+				if (pc != null)
+				{
+					pc.Sprites = new List<Sprite>(PinSprites);
+				}
 			}
 		}
 	}
@@ -749,6 +752,11 @@ internal class EntityRenderComponent : MonoBehaviour, IUpdatable
 
 	protected void ApplyPrefab(GameObject gameObject, GameObject prefab)
 	{
+		if (!gameObject)
+		{
+			return;
+		}
+
 		var go = Instantiate(prefab);
 		go.transform.parent = gameObject.transform;
 		go.transform.localPosition = Vector3.zero;
