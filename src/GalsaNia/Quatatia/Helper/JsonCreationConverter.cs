@@ -22,6 +22,11 @@ namespace GalsaNia.Quatatia.Helper
             object existingValue,
             JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return null;
+            }
+
             // The whole object is loaded first so Create can look at its fields before the type is
             // chosen.
             JObject jObject = JObject.Load(reader);
