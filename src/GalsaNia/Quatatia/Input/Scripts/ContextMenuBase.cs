@@ -575,11 +575,13 @@ namespace Galsania.Quatatia.Input.Scripts
 					entity.GetModules<ICanCancelEntityRemoval>().Select(each => each.GetCancelResult()).Where(
 						each => !each.CanEntityBeRemoved);
 				var messages = cancelResults.Select(
-					each => new ShowScrollingMessageMessage(typeof(ContextMenuBase), each.ReasonDisplay, Color.white, entity.Spatial.Cell, new Vector2()));
+					each => new ShowScrollingMessageMessage(typeof(ContextMenuBase), each.ReasonDisplay, Color.white, entity.Spatial.Cell, new Vector2())).ToList();
 				foreach (var item in messages)
 				{
 					_bus.Publish(item);
 				}
+				if (messages.Count > 0)
+					return;
 			}
 
 			var enclosureContainerModule = entity.GetModule<EnclosureContainerModule>();
