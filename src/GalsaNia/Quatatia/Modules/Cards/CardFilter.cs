@@ -70,14 +70,10 @@ namespace GalsaNia.Quatatia.Modules.Cards
         /// </summary>
         public ICardFilter OverwriteWith(ICardFilter anotherFilter)
         {
-            // The parameterless constructor sets _ignoreCategory, and setting CardCategory
-            // afterwards does not clear it, so the merged filter ignores category.
-            var overwritten = new CardFilter
-            {
-                CardType = anotherFilter.CardType == CardType.Unknown ? this.CardType : anotherFilter.CardType,
-                CardCategory =
-                    anotherFilter.CardCategory > 0 ? anotherFilter.CardCategory : CardCategory,
-            };
+            // The constructor switches off the category test only when the merged category is 0.
+            var overwritten = new CardFilter(
+                anotherFilter.CardType == CardType.Unknown ? this.CardType : anotherFilter.CardType,
+                anotherFilter.CardCategory > 0 ? anotherFilter.CardCategory : CardCategory);
             return overwritten;
         }
 
