@@ -43,7 +43,7 @@ namespace GalsaNia.Quatatia.Modules.Cards.DataTransfer
                         memPath = reader.Value.ToString();
                     }
 
-                    if (reader.TokenType == JsonToken.String)
+                    if (reader.TokenType == JsonToken.String || reader.TokenType == JsonToken.Integer || reader.TokenType == JsonToken.Boolean)
                     {
                         card.rawData[memPath] = new Newtonsoft.Json.Linq.JValue(reader.Value);
                         if (memPath == "parts")
@@ -85,19 +85,19 @@ namespace GalsaNia.Quatatia.Modules.Cards.DataTransfer
                         }
                         else if (memPath == "unique")
                         {
-                            card.unique = reader.Value.ToString() == "1" ? true : false;
+                            card.unique = reader.Value.ToString() == "1" || reader.Value.ToString() == "True" ? true : false;
                         }
                         else if (memPath == "in_shop")
                         {
-                            card.in_shop = reader.Value.ToString() == "1" ? true : false;
+                            card.in_shop = reader.Value.ToString() == "1" || reader.Value.ToString() == "True" ? true : false;
                         }
                         else if (memPath == "in_trade")
                         {
-                            card.in_trade = reader.Value.ToString() == "1" ? true : false;
+                            card.in_trade = reader.Value.ToString() == "1" || reader.Value.ToString() == "True" ? true : false;
                         }
                         else if (memPath == "in_giftshop")
                         {
-                            card.in_giftshop = reader.Value.ToString() == "1" ? true : false;
+                            card.in_giftshop = reader.Value.ToString() == "1" || reader.Value.ToString() == "True" ? true : false;
                         }
                         else if (memPath == "dimension")
                         {
