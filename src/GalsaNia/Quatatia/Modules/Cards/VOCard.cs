@@ -63,6 +63,7 @@ namespace GalsaNia.Quatatia.Modules.Cards
             ManuallyUnlocked = copyCard.ManuallyUnlocked;
             parts = copyCard.parts;
             redeemCardId = copyCard.redeemCardId;
+            CardInfoToken = new JObject();
 
             _price = new SimplePrice(copyCard.Price.Price, copyCard.Price.Currency);
         }
