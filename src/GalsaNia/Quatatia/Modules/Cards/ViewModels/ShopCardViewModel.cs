@@ -95,7 +95,10 @@ public class ShopCardViewModel : CardViewModel
 	    if (_shopCard.Card.IsGiftCard)
 	    {
 	        Count.gameObject.SetActive(false);
-	        InPark.SetActive(false);
+	        if (InPark != null)
+	        {
+	            InPark.SetActive(false);
+	        }
 	    }
 
 	}
