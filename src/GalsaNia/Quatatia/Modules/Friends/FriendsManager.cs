@@ -366,6 +366,7 @@ namespace GalsaNia.Quatatia.Modules.Friends
             if (taskType == "friendstar" || taskType == "friendinvite")
             {
                 action = new Navigate(this, typeof(FriendsWindow), NavigateAction.Show, WindowMode.RessourcesUsable, null, true);
+                taskAction = new NavigateTaskAction(action, _bus);
             }
 
             return taskAction;
