@@ -180,6 +180,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications
             // The collider is refit to the sprite's current size so the tappable area matches the
             // bubble.
             NGUITools.AddWidgetCollider(BubbleSprite.gameObject);
+            _isPlaying = false;
         }
 
 		private void UpdateTexts()
