@@ -73,8 +73,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications
         }
 
         /// <summary>
-        /// Adding a second handler for an id that is still pending throws, since Dictionary.Add
-        /// rejects duplicate keys.
+        /// Adding a second handler for an id that is still pending replaces the earlier one.
         /// </summary>
         public void SetNotificationFetched(int id, Dictionary<string, object> param, NotificationFetchedHandler onFetched)
         {
@@ -84,7 +83,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications
             }
 
             _userService.SetNotificationFetched(id, param);
-            _fetchedHandlers.Add(id, onFetched);
+            _fetchedHandlers[id] = onFetched;
         }
 
         protected override void InitializeSelf()
