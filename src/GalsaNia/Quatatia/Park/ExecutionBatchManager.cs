@@ -317,6 +317,7 @@ namespace GalsaNia.Quatatia.Park
 			}
 			else
 			{
+				batchEntry.Target.ActionFailed(currentResult);
 				ActionFailed(currentResult.action, batchEntry);
 			}
 		}

@@ -72,8 +72,7 @@ namespace GalsaNia.Quatatia.Modules.Npcs
             }
             else if (result.action == "useNpc")
             {
-                // A failed use leaves the queue untouched, but the cooldown message below is still
-                // published.
+                // Only a successful use reaches here; a failed one leaves the queue in ActionFailed.
                 if(result.success == true)
                 {                    
                     // Each reward entry becomes one dictionary item keyed by its "type"; two
@@ -91,7 +90,7 @@ namespace GalsaNia.Quatatia.Modules.Npcs
                     // queue. This assumes a matching Trigger call came first.
                     usedNpcs.First.Value.GetModule<NpcDataProvider>().OnShowReward(rewardDictionary);
                     usedNpcs.RemoveFirst();
-                }                
+                }
 
                 messageBus.Publish<NpcMessage>(new NpcMessage(this, result.npc.cooldown_expires_delta, result.npc.id));
             }                        
@@ -100,6 +99,10 @@ namespace GalsaNia.Quatatia.Modules.Npcs
         public void ActionFailed(ExecutionBatchResult result)
         {
             // No generic error handling here.
+            if (result.action == "useNpc" && usedNpcs.Count > 0)
+            {
+                usedNpcs.RemoveFirst();
+            }
         }
 
         #endregion
@@ -170,6 +173,7 @@ namespace GalsaNia.Quatatia.Modules.Npcs
 
         protected override void DeInitializeSelf()
         {
+            usedNpcs.Clear();
         }
 
         protected override void InitializeSelf()

@@ -12,5 +12,7 @@ namespace Galsania.Quatatia.WebServices.Batches
 		GameEntity GetEntity();
 
 		void ActionDone(ExecutionBatchResult result);
+
+		void ActionFailed(ExecutionBatchResult result);
 	}
 }
