@@ -261,7 +261,7 @@ namespace GalsaNia.Quatatia.Modules.Trade {
 				var offerData = data["offer_card"];
 				offer.Offer = _cardPartManager.GetCard(offerData.Value<int>("card_id"));
 
-				if(data["request_card"] != null)
+				if(data["request_card"] != null && data["request_card"].Type != JTokenType.Null)
 				{
 					var requestData = data["request_card"];
 					offer.Request = _cardPartManager.GetCard(requestData.Value<int>("card_id"));
