@@ -58,6 +58,14 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
             gameObject.SetActive(false);
         }
 
+        protected override void DeInit()
+        {
+            base.DeInit();
+            // Coroutines stop when the object is deactivated, so their in-progress flags are cleared here.
+            buildContentInProgress = false;
+            updateInProgress = false;
+        }
+
         protected override void registerServices()
         {
             base.registerServices();
