@@ -54,7 +54,7 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
 			set
 			{
 				_tradeSlot = value;
-                // Every assignment redraws the slot, so TradeSlot must never be set to null.
+                // Every assignment redraws the slot; a null one (a reset view) draws nothing.
                 Refresh();
 			}
 		}
@@ -94,7 +94,7 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
         private void UpdateRemainingTime()
         {
             // Empty slots have no offer and nothing counts down.
-            if (TradeSlot.Offer == null)
+            if (TradeSlot == null || TradeSlot.Offer == null)
                 return;
             switch (TradeSlot.Offer.State)
             {
@@ -136,6 +136,9 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
         
         private void Refresh()
 		{
+			// A reset view has no slot to draw.
+			if (TradeSlot == null)
+				return;
 			if(TradeSlot.Offer != null) // occupied
 			{
                 if (TradeSlot.Offer.State == "new")
