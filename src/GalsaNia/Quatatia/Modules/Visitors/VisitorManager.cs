@@ -159,9 +159,9 @@ namespace GalsaNia.Quatatia.Modules.Visitors
         /// </summary>
         public void AdvanceSimulation(ParkState state)
         {
-            // The stat only ever rises: it is written only when the new target is above the last
-            // one, so it keeps the peak.
-            if (_targetVisitorCount < state.TargetVisitorCount)
+            // The stat only ever rises: it is written only when the new target is above the stored
+            // peak.
+            if (_statistics.GetStat(STATISTIC_VISITORS_AT_ONCE) < state.TargetVisitorCount)
             {
                 _statistics.SetStat(STATISTIC_VISITORS_AT_ONCE, state.TargetVisitorCount);
             }
@@ -273,9 +273,10 @@ namespace GalsaNia.Quatatia.Modules.Visitors
             }
             if (bubbledVisitors > bubbleNeedCount)
             {
-                // With ignoreBubbled false this may pick a provider whose bubble is a different
-                // need; that bubble is cleared anyway.
-                provider = GetMostNeedyProvider(need, false);
+                // Picks the neediest provider among those bubbling this need, so only this need's
+                // bubble is cleared.
+                provider = _needProviders.Where(p => p.BubbleNeed == need)
+                    .OrderByDescending(p => p.GetNeedValue(need)).FirstOrDefault();
                 if (provider != null)
                 {
                     provider.BubbleNeed = null;
