@@ -50,9 +50,9 @@ namespace GalsaNia.Quatatia.Park
 			
 			if(timeToFinish.TotalHours >= 1)
 			{
-				// TotalHours is fractional and goes through the "00" format, so it is rounded, not
-				// truncated.
-				return string.Format("{0:00}:{1:00}:{2:00}", timeToFinish.TotalHours, timeToFinish.Minutes, timeToFinish.Seconds);
+				// TotalHours is fractional, so it is truncated to whole hours before going through
+				// the "00" format.
+				return string.Format("{0:00}:{1:00}:{2:00}", (int)timeToFinish.TotalHours, timeToFinish.Minutes, timeToFinish.Seconds);
 			}
 			else
 			{
