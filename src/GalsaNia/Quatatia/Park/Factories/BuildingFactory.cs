@@ -71,7 +71,7 @@ using UnityEngine;
 				entity.AddModule(new InfluenceModule(_influenceMap, influenceData));
 
 				// Job spots come only from definitions that declare influence cells, and the range
-				// passed is the definition's spotrange.
+				// passed is the employee radius read from constants for this building type.
 				if (gameObjectDefinition.influence != null)
 				{
 					string constKey = null;
@@ -86,7 +86,7 @@ using UnityEngine;
 					}
 
 					int jobRange = (constKey == null) ? 1 : (int)Services.Const.Get(constKey);
-					entity.AddModule(new RangedJobProviderModule(_instanceManager, _registry, gameObjectDefinition.influence, gameObjectDefinition.spotrange, dataProvider));	
+					entity.AddModule(new RangedJobProviderModule(_instanceManager, _registry, gameObjectDefinition.influence, jobRange, dataProvider));	
 				}
 			}
 		}
