@@ -1,5 +1,6 @@
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Resources;
+using System.Globalization;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Park
@@ -77,16 +78,16 @@ namespace GalsaNia.Quatatia.Park
 			// int.Parse throw.
 			visualElement.offsetX = int.Parse(node.GetAttribute("offsetX", string.Empty));
 			visualElement.offsetY = int.Parse(node.GetAttribute("offsetY", string.Empty));
-			// float.Parse uses the current culture, so in a comma-decimal locale "1.0" may not
-			// parse as one.
-			visualElement.scale = float.Parse(node.GetAttribute("scale", "1.0"));
-			visualElement.zOffset = float.Parse(node.GetAttribute("zOffset", "0.0"));
+			// float.Parse uses the invariant culture, so "1.0" parses as one in every
+			// locale.
+			visualElement.scale = float.Parse(node.GetAttribute("scale", "1.0"), CultureInfo.InvariantCulture);
+			visualElement.zOffset = float.Parse(node.GetAttribute("zOffset", "0.0"), CultureInfo.InvariantCulture);
 			// Each channel defaults to 1.0, so an element with no colour attributes comes out as
 			// Color.white.
-			visualElement.color = new Color(float.Parse(node.GetAttribute("colorR", "1.0")),
-			                                float.Parse(node.GetAttribute("colorG", "1.0")),
-			                                float.Parse(node.GetAttribute("colorB", "1.0")),
-			                                float.Parse(node.GetAttribute("colorA", "1.0")));
+			visualElement.color = new Color(float.Parse(node.GetAttribute("colorR", "1.0"), CultureInfo.InvariantCulture),
+			                                float.Parse(node.GetAttribute("colorG", "1.0"), CultureInfo.InvariantCulture),
+			                                float.Parse(node.GetAttribute("colorB", "1.0"), CultureInfo.InvariantCulture),
+			                                float.Parse(node.GetAttribute("colorA", "1.0"), CultureInfo.InvariantCulture));
 			
 			return visualElement;
 		}
