@@ -62,9 +62,9 @@ namespace GalsaNia.Quatatia.Park
 
             try
             {
-                // float.Parse follows the current culture, so a decimal separator that differs
-                // from it falls back to the scale of 1.
-                def.NewsScale = float.Parse(newsScale);
+                // The scale is parsed with the invariant culture and a period as decimal separator;
+                // a value that doesn't fit that falls back to the scale of 1.
+                def.NewsScale = float.Parse(newsScale, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (System.Exception)
             {
