@@ -131,8 +131,9 @@ namespace GalsaNia.Quatatia.Park
             // Builds the friend park before it is initialised. Current still points at own until
             // the callback runs.
             Instance newInstance = CreateInstance(_messageBus, _factory, _executionBatchManager, _parkService, _userManager, m.ParkId);
-            // Only one friend park is kept. Assigning here drops any previous friend instance
-            // without disposing it.
+            // Only one friend park is kept. The previous friend instance is disposed once the new
+            // one becomes current.
+            Instance oldFriend = _friend;
             _friend = newInstance;
                 
             newInstance.ParkManager.Initialize(() =>
@@ -140,6 +141,7 @@ namespace GalsaNia.Quatatia.Park
                 VisitorFactory visitorFactory = ServiceLocator.Instance.GetService<VisitorFactory>();
 
                 _current = _friend;
+                if (oldFriend != null) oldFriend.Dispose();
                 // The path network needs the park's entities before visitors can be placed on path
                 // cells.
                 newInstance.PathNetwork.Initialize(newInstance.EntityManager.GetEntities());
