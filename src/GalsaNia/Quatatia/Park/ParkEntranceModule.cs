@@ -174,8 +174,8 @@ namespace GalsaNia.Quatatia.Park
             var cap = _gameConstants.GetNumber("park_money_cap");
             // Income is clamped to (expansions + 1) times the money cap; with a cap of 500 and 2
             // expansions, 1400 money plus 300 income gives 1500, not 1700.
-            data.Money = (int) System.Math.Min((data.Expansions + 1) * cap,
-                    data.Money + state.ParkIncome);
+            data.Money = (int) System.Math.Max(data.Money, System.Math.Min((data.Expansions + 1) * cap,
+                    data.Money + state.ParkIncome));
             // Refreshed on every tick so the pin follows the new amount.
             UpdateMoneyPinDisplay();
         }
