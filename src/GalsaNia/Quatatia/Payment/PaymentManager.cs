@@ -68,6 +68,7 @@ namespace GalsaNia.Quatatia.Payment {
         /// </summary>
         public PaymentManager(IMessageBus bus) : base(bus)
         {
+            _bus = bus;
             this.Balance = new Balance();
         }
 
