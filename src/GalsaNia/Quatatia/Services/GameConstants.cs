@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Utils;
@@ -126,7 +127,7 @@ namespace GalsaNia.Quatatia.Services
                 }
                 else if (azimuth is string)
                 {
-                    value = float.Parse((string) azimuth);
+                    value = float.Parse((string) azimuth, CultureInfo.InvariantCulture);
                 }
                 _gameConstants[key] = value;
             }
