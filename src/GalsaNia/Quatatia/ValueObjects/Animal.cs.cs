@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -181,7 +182,7 @@ namespace GalsaNia.Quatatia.ValueObjects
                         tmp = reader.Value.ToString();
                     }
 
-                    // Numbers may arrive quoted as strings; the parsing here uses the current
+                    // Numbers may arrive quoted as strings; the parsing here uses the invariant
                     // culture and throws on text that is not a number.
                     if(reader.TokenType == JsonToken.String)
                     {
@@ -212,15 +213,15 @@ namespace GalsaNia.Quatatia.ValueObjects
                         }
                         else if (tmp == "current_food")
                         {
-                            data.current_food = float.Parse(reader.Value.ToString());
+                            data.current_food = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
                         else if (tmp == "current_care")
                         {
-                            data.current_care = float.Parse(reader.Value.ToString());
+                            data.current_care = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
                         else if (tmp == "current_fun")
                         {
-                            data.current_fun = float.Parse(reader.Value.ToString());
+                            data.current_fun = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
                         else if (tmp == "adult_date")
                         {
@@ -272,6 +273,18 @@ namespace GalsaNia.Quatatia.ValueObjects
                         else if (tmp == "enclosure_instance_id")
                         {
                             data.enclosure_instance_id = int.Parse(reader.Value.ToString());
+                        }
+                        else if (tmp == "current_food")
+                        {
+                            data.current_food = Convert.ToSingle(reader.Value);
+                        }
+                        else if (tmp == "current_care")
+                        {
+                            data.current_care = Convert.ToSingle(reader.Value);
+                        }
+                        else if (tmp == "current_fun")
+                        {
+                            data.current_fun = Convert.ToSingle(reader.Value);
                         }
                         else if (tmp == "adult_date")
                         {
