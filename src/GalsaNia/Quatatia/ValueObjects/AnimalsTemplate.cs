@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System;
+using System.Globalization;
 
 using GalsaNia.Quatatia.Helper;
 
@@ -88,19 +89,19 @@ namespace GalsaNia.Quatatia.ValueObjects
                         }
                         else if (tmp == "need_food")
                         {
-                            data.need_food = float.Parse(reader.Value.ToString());
+                            data.need_food = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
                         else if (tmp == "need_fun")
                         {
-                            data.need_fun = float.Parse(reader.Value.ToString());
+                            data.need_fun = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
                         else if (tmp == "need_care")
                         {
-                            data.need_care = float.Parse(reader.Value.ToString());
+                            data.need_care = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
                         else if (tmp == "need_xp")
                         {
-                            data.need_xp = float.Parse(reader.Value.ToString());
+                            data.need_xp = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
                         else if (tmp == "species")
                         {
@@ -180,6 +181,22 @@ namespace GalsaNia.Quatatia.ValueObjects
                         else if (tmp == "animal_id")
                         {
                             data.animal_id = int.Parse(reader.Value.ToString());
+                        }
+                        else if (tmp == "need_food")
+                        {
+                            data.need_food = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
+                        }
+                        else if (tmp == "need_fun")
+                        {
+                            data.need_fun = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
+                        }
+                        else if (tmp == "need_care")
+                        {
+                            data.need_care = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
+                        }
+                        else if (tmp == "need_xp")
+                        {
+                            data.need_xp = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
                         else if (tmp == "allowed_enclosure_types")
                         {
