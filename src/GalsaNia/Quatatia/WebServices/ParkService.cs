@@ -108,7 +108,7 @@ namespace GalsaNia.Quatatia.WebServices
         }
 
         /// <summary>
-        /// A parse failure is only logged, so neither result nor error listeners fire.
+        /// A parse failure is logged and then reported to the error listeners.
         /// </summary>
         public override void HandleResult(string resultText)
         {
@@ -137,7 +137,7 @@ namespace GalsaNia.Quatatia.WebServices
                 catch (Exception)
                 {
                     Logger.Log("[JSON Parsing Error] " + typeof(T) + " | " + resultText, LogLevel.log);
-                    return;
+                    json = null;
                 }
 
                 try
