@@ -204,8 +204,13 @@ public class GameEntityPinComponent : MonoBehaviour
 
                 if (_spriteRenderer.sprite == null)
                 {
-                    string spriteURL = Bootstrap.CdnUrl + "images/pins/" + _displayedPinTypes[0] + ".png";
-                    ServiceLocator.Instance.GetService<ImageLoader>().LoadImage(spriteURL, Callback);
+                    string pinType = _displayedPinTypes[0];
+                    string spriteURL = Bootstrap.CdnUrl + "images/pins/" + pinType + ".png";
+                    ServiceLocator.Instance.GetService<ImageLoader>().LoadImage(spriteURL, texture2D =>
+                    {
+                        if (_displayedPinTypes.Count > 0 && _displayedPinTypes[0] == pinType)
+                            Callback(texture2D);
+                    });
                 }
                 else
                 {
@@ -234,8 +239,8 @@ public class GameEntityPinComponent : MonoBehaviour
             // centre.
             _spriteRenderer.sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height),
                 new Vector2(0.5f, 0.5f));
-            // Names the sprite after the pin type then at the head of the queue, which can differ
-            // from the one requested if the queue changed meanwhile.
+            // Names the sprite after the pin type at the head of the queue, which is the one
+            // requested, since a download only reports back while that type is still the head.
             _spriteRenderer.sprite.name = _displayedPinTypes[0];
             // Caching by name means later pins of this type are found without another download.
             Sprites.Add(_spriteRenderer.sprite);
