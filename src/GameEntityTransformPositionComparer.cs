@@ -44,12 +44,12 @@ public class GameEntityTransformPositionComparer : IComparer<GameEntityComponent
         }
 
         // A larger x comes first. When x is equal, a larger y comes later. Exactly equal points
-        // never return 0, so the order is not symmetric for ties.
+        // return 0.
         if (ap.position.x != bp.position.x)
         {
             return ap.position.x > bp.position.x ? -1 : 1;
         }
 
-        return ap.position.y > bp.position.y ? 1 : -1;
+        return ap.position.y.CompareTo(bp.position.y);
     }
 }
