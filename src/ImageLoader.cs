@@ -146,8 +146,9 @@ public class ImageLoader : InitializableService
 	{
 		if (loadingQueue != null && loadingQueue.Count > 0)
 		{
-			Bootstrap.Instance.StartCoroutine(loadingQueue[0]);
+			var next = loadingQueue[0];
 			loadingQueue.RemoveAt(0);
+			Bootstrap.Instance.StartCoroutine(next);
 		}
 		else
 		{
