@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
@@ -97,7 +98,7 @@ public class LandmarkDataProvider : ParkObjectDataProvider<VOLandmarkTemplate, V
 		data.ParkId = int.Parse((string)result.data["park_id"]);
 		// Rounded up, so a cooldown of 12.3 seconds becomes 13 and the landmark never turns ready
 		// early.
-		int rewardDeltaTime = Mathf.CeilToInt(float.Parse((string)result.data["reward_delta_time"]));
+		int rewardDeltaTime = Mathf.CeilToInt(float.Parse((string)result.data["reward_delta_time"], CultureInfo.InvariantCulture));
 		string text = (string)result.data["charges_left"];
 		int? charges;
 		if (!string.IsNullOrEmpty(text))
