@@ -124,6 +124,11 @@ public class LevelChallengePopup : AbstractNotification<StandardNotificationData
 		SetXp();
 	}
 
+	void OnDestroy()
+	{
+		ServiceLocator.Instance.GetService<IMessageBus>().Unsubscribe<XpChanged>(OnXpChanged);
+	}
+
 	void LoadRewardImageCallback(Texture2D image)
 	{
 		RewardImage.mainTexture = image;
