@@ -81,7 +81,7 @@ public class NewsManager : InitializableService
 	NotificationConfig HandleNews(VOBackendNotification notification) {
         int cardId;
         // If the card id is missing or not a number, it stays 0, and no preview is shown.
-        int.TryParse(notification.Params["card_id"].ToString(), out cardId);
+        int.TryParse(notification.Params["card_id"] != null ? notification.Params["card_id"].ToString() : null, out cardId);
 
         NotificationConfig config = new NotificationConfig(
            typeof(NewsPopup),
