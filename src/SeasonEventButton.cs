@@ -141,11 +141,10 @@ public class SeasonEventButton : MonoBehaviour
             return;
         }
 
-       // IntervalDeltaTime is compared against time since startup here, unlike the buy popup,
-       // which uses it directly.
-       TimerLabel.text = DateUtils.TimeStringWithoutSeconds(manager.GetEvent.BuyableCards[0].IntervalDeltaTime - Time.realtimeSinceStartup);
+       // IntervalDeltaTime is used directly here, as in the buy popup.
+       TimerLabel.text = DateUtils.TimeStringWithoutSeconds(manager.GetEvent.BuyableCards[0].IntervalDeltaTime);
 
-        if (manager.GetEvent.BuyableCards[0].IntervalDeltaTime - Time.realtimeSinceStartup <= 0)
+        if (manager.GetEvent.BuyableCards[0].IntervalDeltaTime <= 0)
         {
             Set(false);
         }
