@@ -102,7 +102,7 @@ public class GiftShopWindow : ShopWindow {
 
 	protected override void BuyCard() {
 
-		BuyGiftCardRequest request = new BuyGiftCardRequest(broughtCard.Card, broughtAmount, friend, _cardPaymentService);
+		BuyGiftCardRequest request = new BuyGiftCardRequest(broughtCardData, broughtAmount, friend, _cardPaymentService);
 		_paymentManager.ExecuteRequest(request);
 
 		// Cleared so the same purchase is not sent again.

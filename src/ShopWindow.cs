@@ -151,6 +151,7 @@ public class ShopWindow : BaseWindow<ShopWindowAction>, IFilteredCardList {
   }
 
   protected CardViewModel broughtCard;
+  protected ICard broughtCardData;
   protected int broughtAmount = 0;
   float buyTimer = 0f;
 
@@ -173,10 +174,11 @@ public class ShopWindow : BaseWindow<ShopWindowAction>, IFilteredCardList {
 
   protected virtual void BuyCard()
   {
-    BuyCardRequest request = new BuyCardRequest(broughtCard.Card, broughtAmount, _cardPaymentService);
+    BuyCardRequest request = new BuyCardRequest(broughtCardData, broughtAmount, _cardPaymentService);
     _paymentManager.ExecuteRequest(request);
     broughtAmount = 0;
     broughtCard = null;
+    broughtCardData = null;
   }
   
   /// <summary>
@@ -218,7 +220,7 @@ public class ShopWindow : BaseWindow<ShopWindowAction>, IFilteredCardList {
           buyTimer = 0f;
           // Pressing again on the same card only raises the amount. Switching to another card
           // first flushes the pending batch, so each request covers exactly one card.
-          if(broughtCard == _selectedCard)
+          if(broughtAmount > 0 && broughtCardData != null && broughtCardData.Id == _selectedCard.Card.Id)
           {
             broughtAmount++;
           }
@@ -229,6 +231,7 @@ public class ShopWindow : BaseWindow<ShopWindowAction>, IFilteredCardList {
               BuyCard();
             }
             broughtCard = _selectedCard;
+            broughtCardData = _selectedCard.Card;
             broughtAmount = 1;
           }
         }
