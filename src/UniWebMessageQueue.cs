@@ -78,6 +78,7 @@ public class UniWebMessageQueue : MonoBehaviour, IWebMessageQueue
         StopAllCoroutines();
         messageQueue.Clear();
         sessionId = string.Empty;
+        cookieData = null;
     }
 
     private void Resend(WebMessage msg)
