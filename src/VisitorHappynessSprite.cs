@@ -30,6 +30,10 @@ public class VisitorHappynessSprite : MonoBehaviour {
 		_parkSim.GetCurrentParkState().onDataReceived += OnVisitorsChanged;
 	}
 
+	public void OnDestroy() {
+		_parkSim.GetCurrentParkState().onDataReceived -= OnVisitorsChanged;
+	}
+
 	public void OnVisitorsChanged() {
 		var index = GetSpriteIndex(_parkSim.GetCurrentParkState().CalcHappynessLevel());
 		if(_old == index) {
