@@ -68,14 +68,15 @@ public class VotingHighscoreEntry : MonoBehaviour, IVotingScreenshotReciver
             ButtonLabel.text = votingData.AlreadyVotet
                 ? Loca.Get("btn_alreadyvoted")
                 : Loca.Get("btn_vote");
+            Button.isEnabled = !votingData.AlreadyVotet;
         }
 
         MiddleLabel.text = Loca.Get("voting_numberofvotes").Replace("%%amount%%", votingData.Score.ToString());
         LowerLabel.text = votingData.UserName;
         FirstPlaceIcon.SetActive(place == 1 && votingData.State == VotingHighscoreWindow.State.Highscore);
         ServiceLocator.Instance.GetService<VotingManager>().LoadImage(votingData.ThumbnailUrl, this);
-        // The icon follows the button's enabled state, which Setup only sets for HallOfFame
-        // entries; otherwise it keeps whatever state it already has.
+        // The icon follows the button's enabled state, which Setup sets for every entry;
+        // it is disabled only when the user has already voted.
         this.AlreadyVotedIcon.SetActive(!Button.isEnabled);
         userData = votingData;
     }
