@@ -352,9 +352,9 @@ public class VotingHighscoreWindow : BaseWindow
         // overlay.
         if (!WellcomeOverlay.activeInHierarchy)
         {
-            // GetNextRestart is read as seconds since 1970-01-01 and is compared with local
-            // DateTime.Now. Once the restart has passed, the span is negative.
-            TimeSpan remainingTime = new DateTime(1970, 1, 1).AddSeconds(manager.GetNextRestart) - DateTime.Now;
+            // GetNextRestart is read as seconds since 1970-01-01 UTC and is compared with
+            // DateTime.UtcNow. Once the restart has passed, the span is negative.
+            TimeSpan remainingTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(manager.GetNextRestart) - DateTime.UtcNow;
             TimerLabel.text = Loca.Get("label_votingremainingtime").Replace("%%time%%", DateUtils.timeSpanString((float) remainingTime.TotalSeconds, true));
         }
         else
