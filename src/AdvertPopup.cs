@@ -90,7 +90,9 @@ public class AdvertPopup : AbstractNotification<NewsNotificationData> {
 
         Color col = new Color(1, 1, 1);
         // If the colour cannot be parsed, the colour stays white.
-        ColorUtility.TryParseHtmlString(notificationData.ColorValue.ToUpper(), out col);
+        Color parsedColor;
+        if (ColorUtility.TryParseHtmlString(notificationData.ColorValue.ToUpper(), out parsedColor))
+            col = parsedColor;
         BackgroundColorSprite.color = col;
 
         CloseButton.SetActive(notificationData.ShowCloseButton);

@@ -156,17 +156,18 @@ public class CalendarEventEntry : MonoBehaviour
         {
             if (this.EntryData.CurrentState == VOCalendarEntry.State.OpenableForPremium)
             {
-                ColorUtility.TryParseHtmlString(Loca.Get("calendar_event_" + this.baseCalendar.Calendar.Skin + "_expired_text_color"), out color);
+                if (!ColorUtility.TryParseHtmlString(Loca.Get("calendar_event_" + this.baseCalendar.Calendar.Skin + "_expired_text_color"), out color))
+                    color = new Color(1, 1, 1, 1);
             }
             else
             {
-                ColorUtility.TryParseHtmlString(Loca.Get("calendar_event_" + this.baseCalendar.Calendar.Skin + "_normal_text_color"), out color);
+                if (!ColorUtility.TryParseHtmlString(Loca.Get("calendar_event_" + this.baseCalendar.Calendar.Skin + "_normal_text_color"), out color))
+                    color = new Color(1, 1, 1, 1);
             }
         }
         catch (System.Exception)
         {
-            // White is used if the localization lookup throws; a failed parse leaves color at its
-            // default value.
+            // White is used if the localization lookup throws, as it is for a failed parse.
             color = new Color(1, 1, 1, 1);
         }
 

@@ -151,11 +151,13 @@ public class SaleNotification : AbstractNotification<BlackFridayNotificationData
             PaybackAmountLabel.text = Mathf.FloorToInt(saleData.Amount * (saleData.CurrentPayback() / 100f)).ToString();
             PaybackDurationLabel.text = Loca.Get("sale_payback_duration").Replace("[duration]", DateUtils.timeSpanString(saleData.EndPayDeltaTime - saleData.StartPayDeltaTime, false));
 
-            // White stays the fallback colour only if parsing fails without touching the out
-            // value; an unknown key still runs TryParseHtmlString on whatever Loca returns.
+            // White is the fallback colour. TryParseHtmlString still writes its out value when
+            // parsing fails, so the parsed colour is only applied on success.
             Color color = new Color(1, 1, 1);
             string identifier = Loca.Get(saleData.ColorLocaIdentifier);
-            ColorUtility.TryParseHtmlString(identifier, out color);
+            Color parsedColor;
+            if (ColorUtility.TryParseHtmlString(identifier, out parsedColor))
+                color = parsedColor;
             ProgressbarGlow.color = color;
             ProgressbarImage.color = color;
 
