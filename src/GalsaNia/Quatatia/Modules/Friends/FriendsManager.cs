@@ -205,7 +205,7 @@ namespace GalsaNia.Quatatia.Modules.Friends
 				{
 					// Star counts are summed as floats because a single help can be worth half a
 					// star. A total of exactly 0.5 picks the half-star icon below.
-					totalStarsGiven += float.Parse(value["count"].ToString());
+					totalStarsGiven += (float)value["count"];
 					string username = value["username"].ToString();
 				    // One user can appear several times in the list; the name is shown once, but
 				    // each entry's stars are still added to the total.
