@@ -92,6 +92,30 @@ public class BreedingTests : JobTest
 	}
 
 	/// <summary>
+	/// An animal that a running breeding needs stays in the park when its menu's remove is chosen.
+	/// </summary>
+	[Fact]
+	public void AnimalNeededForARunningBreedingIsNotRemoved()
+	{
+		User user = StartGame("breed-enclosure");
+		GameEntity zebra = Get<IInstanceManager>().Own.EntityManager.GetEntities().First(each => each.HasModule<AnimalDataProvider>());
+		new VOBreeding { Enclosure = zebra.GetModule<AnimalDataProvider>().EnclosureEntity };
+		int animals = user.Objects["animals"].Count();
+
+		Galsania.Quatatia.Input.Scripts.ContextMenuBase.Instance.Show(zebra, zebra.Spatial.Cell);
+		var remove = Galsania.Quatatia.Input.Scripts.ContextMenuBase.Instance.Buttons.Single(each => each.Config != null && each.Config.SpriteName == "zurückinskartenlager_n");
+		Player.Execute("click UIRoot/ContextMenu/" + remove.name);
+		if (PopupManager.Instance.CurrentPopup != null)
+		{
+			Player.Execute("click PopupManager/StandardNotification/ButtonContainer/Button0");
+		}
+		Player.RunUntil(() => false, 1);
+
+		Assert.True(zebra.IsInPark);
+		Assert.Equal(animals, user.Objects["animals"].Count());
+	}
+
+	/// <summary>
 	/// Job 30: a locked employee slot is bought for its price (from its level on), then an employee
 	/// is hired into a free slot; the manager takes over the changed slots.
 	/// </summary>

@@ -56,6 +56,30 @@ public class CardTests : JobTest
 		Assert.Contains(Shop + "CardSelection/Count [Transform, UILabel text=\"" + (held + 1) + "x\"]", Player.Execute("tree"));
 	}
 
+	/// <summary>
+	/// From level 5 on, presses of 0.3 s are gathered into one request: a press on another card
+	/// within that time sends the first card's request before the second is counted.
+	/// </summary>
+	[Fact]
+	public void TwoCardsBoughtWithinTheBatchTimeAreEachBoughtOnce()
+	{
+		User user = _server.State.UserOfDevice("cards-buy");
+		user.Xp = 500;
+		StartGame("cards-buy");
+		int lions = _server.State.CountOf(user, 101), zebras = _server.State.CountOf(user, 102), money = user.Money;
+
+		OpenShop();
+		foreach (string item in new[] { "ItemPrefab0", "ItemPrefab1" })
+		{
+			Player.Execute("click " + Shop + "SwipeListConfig/Page/" + item);
+			Player.Execute("click " + Shop + "ButtonBuy");
+		}
+
+		Assert.True(Player.RunUntil(() => Money == money - 800, 10));
+		Assert.Equal(lions + 1, _server.State.CountOf(user, 101));
+		Assert.Equal(zebras + 1, _server.State.CountOf(user, 102));
+	}
+
 	[Fact]
 	public void ShortBalanceShowsTheBankPopupWithoutAServerCall()
 	{

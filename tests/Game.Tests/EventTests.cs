@@ -74,6 +74,20 @@ public class EventTests : JobTest
 		Assert.Empty(_server.State.ErrorReports);
 	}
 
+	/// <summary>
+	/// A news notification without a card shows its popup as well.
+	/// </summary>
+	[Fact]
+	public void NewsWithoutACardShowsItsPopup()
+	{
+		User user = StartGame("events-news");
+		_server.State.Notify(user, 181, new JObject { ["title"] = "Zoo news", ["body"] = "Zebras", ["background"] = "" });
+		Get<UserService>().GetNotifications();
+
+		WaitForPopup<NewsPopup>();
+		Assert.Empty(_server.State.ErrorReports);
+	}
+
 	[Fact]
 	public void SaleCountsPremiumSpendingOnTheHudAndPaysTheCashBackAtPayTime()
 	{

@@ -156,6 +156,26 @@ namespace Game.Tests
 			Assert.Equal(100.0, (double)zebra["current_food"]);
 		}
 
+		/// <summary>
+		/// On a device whose culture writes decimals with a comma, the animals' needs read as sent.
+		/// </summary>
+		[Fact]
+		public void NeedsReadTheSameOnACommaDecimalDevice()
+		{
+			var culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				User user = StartGame("park-feed");
+				var animal = Find(GameEntityTypeZoo.ANIMALS, (int)user.Objects["animals"].Single()["id"]).GetModule<AnimalDataProvider>();
+				Assert.Equal(0.4f, animal.Template.need_food);
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+		}
+
 		[Fact]
 		public void DryPlantShowsItsPinAndATapOnThePinWatersItForXp()
 		{

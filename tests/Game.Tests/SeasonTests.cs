@@ -7,6 +7,7 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User;
 using GameServerStub;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -79,6 +80,27 @@ public class SeasonTests : JobTest
 		Assert.Equal(premium - 5, user.Premium);
 		Assert.Equal(money + 500, user.Money);
 		Assert.Equal(new[] { "opened", "opened", "closed" }, _server.Invoke("seasonalEvents", "getCalendarEvents", user)[0]["Entries"].Select(e => (string)e["Status"]));
+	}
+
+	/// <summary>
+	/// A calendar whose doors all fit in one row still binds every door and opens without an error.
+	/// </summary>
+	[Fact]
+	public void CalendarOfOneRowOpensItsDoors()
+	{
+		User seeded = _server.State.UserOfDevice("season-calendar");
+		((JArray)_server.Invoke("seasonalEvents", "getCalendarEvents", seeded)[0]["Entries"]).RemoveAt(2);
+		User user = StartGame("season-calendar");
+		var manager = Get<SeasonEventManager>();
+		Assert.True(Player.RunUntil(() => manager.CurrentCalendar != null, 5));
+		Player.Execute("send UIRoot/HUD/SeasonEventButton OnClickCalendar");
+		Assert.True(Player.RunUntil(() => Shows<CalendarEventPopup>() && Player.Execute("tree").Contains("DoorsBase/door2 "), 5));
+		int oaks = _server.State.CountOf(user, 301);
+
+		Player.Execute("send PopupManager/CalendarEventPopup/DoorsBase/door1 OnClick");
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("CalendarEventPopup/RewardPopup "), 5));
+		Assert.Equal(oaks + 1, _server.State.CountOf(user, 301));
+		Assert.Empty(_server.State.ErrorReports);
 	}
 
 	/// <summary>
