@@ -140,6 +140,24 @@ public class TradeTests : JobTest
 		Assert.False(_terminated);
 	}
 
+	/// <summary>
+	/// The offers tab left while its list is still being laid out builds the list again when it is
+	/// shown again.
+	/// </summary>
+	[Fact]
+	public void OffersTabLeftWhileItsListIsBuiltIsBuiltAgain()
+	{
+		Start("trade-window");
+		Get<IMessageBus>().Publish(new Navigate(this, typeof(TradeWindow), NavigateAction.Show, WindowMode.FullyModal));
+		Player.Execute("send Navigator/TradeWindow OnTab2");
+		Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<TradeOfferEntry>().Length == 1, 10));
+
+		Player.Execute("send Navigator/TradeWindow OnTab1");
+		_server.State.Offers.Clear();
+		Player.Execute("send Navigator/TradeWindow OnTab2");
+		Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<TradeOfferEntry>().Length == 0 && TradeWindow.Instance.TradeOffersSelection.NoOffersLabel.activeSelf, 10));
+	}
+
 	[Fact]
 	public void PlacedOfferTakenByTheFriendIsReportedAndItsPartsCount()
 	{
