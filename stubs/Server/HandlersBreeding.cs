@@ -9,27 +9,27 @@ namespace GameServerStub
 {
 	public class BreedingHandlers
 	{
-		private readonly GameServer _s;
-		private State St => _s.State;
+		private readonly GameServer _server;
+		private State St => _server.State;
 		/// <summary>Per user: the breeding task (server-only "_start_id": park objects above it count as new), breeding and employee slots.</summary>
 		private readonly Dictionary<int, JObject> _tasks = new Dictionary<int, JObject>();
 		private readonly Dictionary<int, JArray> _breedingSlots = new Dictionary<int, JArray>();
 		private readonly Dictionary<int, JArray> _employeeSlots = new Dictionary<int, JArray>();
 
-		public BreedingHandlers(GameServer server) { _s = server; }
+		public BreedingHandlers(GameServer server) { _server = server; }
 
 		public void Register()
 		{
 			const string B = "Breeding";
-			_s.Register(B, "getBreedingSlots", c => Slots(_breedingSlots, c.Me, "breeding_slots"));
-			_s.Register(B, "getBreedingTask", c => Task(c.Me));
-			_s.Register(B, "startBreedingTask", c =>
+			_server.Register(B, "getBreedingSlots", c => Slots(_breedingSlots, c.Me, "breeding_slots"));
+			_server.Register(B, "getBreedingTask", c => Task(c.Me));
+			_server.Register(B, "startBreedingTask", c =>
 			{
 				if ((int)Task(c.Me)["id"] <= 0)
 					_tasks[c.Me.Id] = NewTask(c.Int(0, 1), 0);
 				return Task(c.Me);
 			});
-			_s.Register(B, "restartBreedingTask", c =>
+			_server.Register(B, "restartBreedingTask", c =>
 			{
 				var task = Task(c.Me);
 				var option = St.BuyOption("reset_breeding_task");
@@ -37,7 +37,7 @@ namespace GameServerStub
 					_tasks[c.Me.Id] = NewTask((int)task["difficulty"], (int)task["counter"] + 1);
 				return new JObject { ["balance"] = St.Balance(c.Me), ["data"] = Task(c.Me) };
 			});
-			_s.Register(B, "assumeBreedingTaskFinished", c =>
+			_server.Register(B, "assumeBreedingTaskFinished", c =>
 			{
 				var task = Task(c.Me);
 				bool done = task["subTasks"].All(t => (int)t["progress"] >= (int)t["amount"]);
@@ -49,7 +49,7 @@ namespace GameServerStub
 				}
 				return Task(c.Me);
 			});
-			_s.Register(B, "changeBreedingTaskReward", c =>
+			_server.Register(B, "changeBreedingTaskReward", c =>
 			{
 				var task = Task(c.Me);
 				string[] names = { "easy", "medium", "hard" };
@@ -59,7 +59,7 @@ namespace GameServerStub
 					_tasks[c.Me.Id]["success_card_id"] = c.Int(0);
 				return new JObject { ["Balance"] = St.Balance(c.Me) };
 			});
-			_s.Register(B, "finishBreedingTask", c =>
+			_server.Register(B, "finishBreedingTask", c =>
 			{
 				var task = Task(c.Me);
 				if ((bool)task["success"])
@@ -74,8 +74,8 @@ namespace GameServerStub
 			});
 
 			const string P = "CardParts";
-			_s.Register(P, "getCardParts", c => new JArray(Parts().Select(p => St.CardState(c.Me, (int)p["id"]))));
-			_s.Register(P, "redeemCard", c =>
+			_server.Register(P, "getCardParts", c => new JArray(Parts().Select(p => St.CardState(c.Me, (int)p["id"]))));
+			_server.Register(P, "redeemCard", c =>
 			{
 				var part = Part(c.Int(0));
 				int id = (int)part["id"], parts = (int)part["parts"], target = (int)part["redeem_card_id"];
@@ -85,7 +85,7 @@ namespace GameServerStub
 				St.AddCards(c.Me, target, 1);
 				return new JObject { ["part"] = St.CardState(c.Me, id), ["card"] = St.CardState(c.Me, target) };
 			});
-			_s.Register(P, "completeCard", c =>
+			_server.Register(P, "completeCard", c =>
 			{
 				var part = Part(c.Int(0));
 				int id = (int)part["id"], missing = Math.Max(0, (int)part["parts"] - St.CountOf(c.Me, id));
@@ -97,9 +97,9 @@ namespace GameServerStub
 			});
 
 			const string E = "Employees";
-			_s.Register(E, "getEmployees", c => St.Game["employees"]);
-			_s.Register(E, "getEmployeeSlots", c => Slots(_employeeSlots, c.Me, "employee_slots"));
-			_s.Register("Payment", "buyEmployeeSlot", c =>
+			_server.Register(E, "getEmployees", c => St.Game["employees"]);
+			_server.Register(E, "getEmployeeSlots", c => Slots(_employeeSlots, c.Me, "employee_slots"));
+			_server.Register("Payment", "buyEmployeeSlot", c =>
 			{
 				var slot = EmployeeSlot(c.Me, c.Int(0));
 				string failure = !(bool)slot["Locked"] ? "Invalid" : St.Level(c.Me) < (int)slot["level"] ? "Level" : St.Pay(c.Me, (string)slot["Currency"], (int)slot["price"]);
@@ -107,7 +107,7 @@ namespace GameServerStub
 					slot["Locked"] = false;
 				return PaymentHandler.Answer(St, c.Me, failure, new JObject { ["Data"] = slot.DeepClone() });
 			});
-			_s.Register("Payment", "buyEmployee", c =>
+			_server.Register("Payment", "buyEmployee", c =>
 			{
 				var slot = EmployeeSlot(c.Me, c.Int(0));
 				var employee = St.Game["employees"].FirstOrDefault(e => (int)e["Id"] == c.Int(1));

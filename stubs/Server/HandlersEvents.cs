@@ -8,14 +8,14 @@ namespace GameServerStub
 {
 	public class EventHandlers
 	{
-		private readonly GameServer _s;
+		private readonly GameServer _server;
 		private readonly Random _random = new Random();
-		private State St => _s.State;
+		private State St => _server.State;
 		/// <summary>Per user: the seasonal events and calendars (game.json), with their progress and opened doors.</summary>
 		private readonly Dictionary<string, JArray> _events = new Dictionary<string, JArray>();
 		private readonly Dictionary<int, JObject> _challenges = new Dictionary<int, JObject>();
 
-		public EventHandlers(GameServer server) { _s = server; }
+		public EventHandlers(GameServer server) { _server = server; }
 
 		public void Register()
 		{
@@ -23,8 +23,8 @@ namespace GameServerStub
 			var bargain = (JObject)St.Game["bargain"];
 			bargain["_epoch"] = State.Now;
 			bargain["_bought"] = new JObject();
-			_s.Register("bargain", "getCurrentBargain", c => Bargain(c.Me, bargain));
-			_s.Register("bargain", "buyBargain", c =>
+			_server.Register("bargain", "getCurrentBargain", c => Bargain(c.Me, bargain));
+			_server.Register("bargain", "buyBargain", c =>
 			{
 				var card = St.Card((int)bargain["card_id"]);
 				int amount = Math.Max(1, c.Int(0, 1));
@@ -46,16 +46,16 @@ namespace GameServerStub
 				ev["_start"] = State.Now + (long)ev["start"];
 				ev["_end"] = State.Now + (long)ev["end"];
 			}
-			_s.Register("events", "getCurrentEvents", c => new JArray(CurrentMiniEvents(St).Select(ev => new JObject
+			_server.Register("events", "getCurrentEvents", c => new JArray(CurrentMiniEvents(St).Select(ev => new JObject
 			{
 				["Id"] = ev["Id"], ["Name"] = ev["Name"], ["Group"] = ev["Group"], ["Value"] = ev["Value"], ["Value2"] = ev["Value2"],
 				["StartDeltaTime"] = (long)ev["_start"] - State.Now, ["EndDeltaTime"] = (long)ev["_end"] - State.Now,
 			})));
 
 			const string E = "seasonalEvents";
-			_s.Register(E, "getSeasonalEvents", c => new JArray(Events(c.Me, "seasonal_events").Select(Buyable)));
-			_s.Register(E, "getSeasonalEventProgress", c => Buyable(Events(c.Me, "seasonal_events").FirstOrDefault()));
-			_s.Register(E, "buySeasonalEvent", c =>
+			_server.Register(E, "getSeasonalEvents", c => new JArray(Events(c.Me, "seasonal_events").Select(Buyable)));
+			_server.Register(E, "getSeasonalEventProgress", c => Buyable(Events(c.Me, "seasonal_events").FirstOrDefault()));
+			_server.Register(E, "buySeasonalEvent", c =>
 			{
 				int cardId = c.Int(0), amount = Math.Max(1, c.Int(1, 1));
 				var ev = Events(c.Me, "seasonal_events").FirstOrDefault(x => x["buyable"].Any(b => (int)b["card_id"] == cardId)) ?? throw new RpcException(-32602, "card " + cardId + " is in no seasonal event");
@@ -75,10 +75,10 @@ namespace GameServerStub
 			foreach (var key in new[] { "start", "end", "pay_start", "pay_end" })
 				sale["_" + key] = State.Now + (long)sale[key];
 			sale["_users"] = new JObject();
-			_s.Register(E, "getShopDayEvent", c => ShopDay(c.Me, sale));
+			_server.Register(E, "getShopDayEvent", c => ShopDay(c.Me, sale));
 			// Exchanges event currency for the reward of that target: the event after redeeming, or null when
 			// the progress is short or no reward has that target.
-			_s.Register(E, "redeemReward", c =>
+			_server.Register(E, "redeemReward", c =>
 			{
 				var ev = Events(c.Me, "seasonal_events").FirstOrDefault(x => (int)x["id"] == c.Int(0));
 				var reward = ev?["Rewards"]?.FirstOrDefault(r => (int)r["Target"] == c.Int(1));
@@ -88,9 +88,9 @@ namespace GameServerStub
 				Grant(c.Me, (string)reward["Reward"]);
 				return Buyable(ev);
 			});
-			_s.Register(E, "getCalendarEvents", c => Events(c.Me, "calendar_events"));
+			_server.Register(E, "getCalendarEvents", c => Events(c.Me, "calendar_events"));
 			// Opens an openable door: a "premium_later" door (a missed day) only with its price paid.
-			_s.Register(E, "openCalendarEntry", c =>
+			_server.Register(E, "openCalendarEntry", c =>
 			{
 				var calendar = Events(c.Me, "calendar_events").FirstOrDefault(x => x["Entries"].Any(en => (int)en["Id"] == c.Int(0)));
 				var entry = calendar?["Entries"].First(en => (int)en["Id"] == c.Int(0));
@@ -114,7 +114,7 @@ namespace GameServerStub
 			// The user's level challenge (user.getLevelChallenge): reach levelTarget before it runs out. Asked for at start and on
 			// each level-up; the level rise that reaches the target grants its rewards and notification 440
 			// tells the client.
-			_s.Register("user", "getLevelChallenge", c =>
+			_server.Register("user", "getLevelChallenge", c =>
 			{
 				var ch = (JObject)St.Game["level_challenge"];
 				int level = St.Level(c.Me);
@@ -146,8 +146,8 @@ namespace GameServerStub
 				St.Notify(u, 440, new JObject { ["challengeId"] = mine["challengeId"], ["rewards"] = rewards.DeepClone() });
 			};
 
-			_s.Register("social", "likeFacebookPage", c => !string.IsNullOrEmpty(c.Str(0)));
-			_s.Register("social", "uploadFacebookScreenshot", c => new JObject { ["result"] = !string.IsNullOrEmpty(c.Str(0)) });
+			_server.Register("social", "likeFacebookPage", c => !string.IsNullOrEmpty(c.Str(0)));
+			_server.Register("social", "uploadFacebookScreenshot", c => new JObject { ["result"] = !string.IsNullOrEmpty(c.Str(0)) });
 
 			// Voting rounds last "round" seconds from the server's start. Each voting call first ends a round
 			// whose time is up: the best screenshots win the premium of "rewards" (by place, notification
@@ -156,7 +156,7 @@ namespace GameServerStub
 			var voting = (JObject)St.Game["voting"];
 			voting["_end"] = State.Now + (long)voting["round"];
 			voting["_winners"] = new JArray();
-			void Register(string method, Func<Call, JToken> handler) => _s.Register(V, method, c => { EndVotingRound(voting); return handler(c); });
+			void Register(string method, Func<Call, JToken> handler) => _server.Register(V, method, c => { EndVotingRound(voting); return handler(c); });
 			Register("getTopList", c => Page(c, St.Users.SelectMany(u => u.Screenshots).OrderByDescending(x => (int)x["votes"])));
 			Register("getWinnersList", c => Page(c, voting["_winners"].Cast<JObject>()));
 			Register("getRandomScreenshots", c => new JArray(Others(c).OrderBy(_ => _random.Next()).Take(5).Select(x => Screenshot(c, x))));

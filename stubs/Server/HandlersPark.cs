@@ -9,10 +9,10 @@ namespace GameServerStub
 {
 	public class ParkHandler
 	{
-		private readonly GameServer _s;
-		private State St => _s.State;
+		private readonly GameServer _server;
+		private State St => _server.State;
 
-		public ParkHandler(GameServer server) { _s = server; }
+		public ParkHandler(GameServer server) { _server = server; }
 
 		/// <summary>Action suffix -> (park list, prototype list, template id field of the object).</summary>
 		private static readonly Dictionary<string, (string list, string protos, string idField)> Kinds = new Dictionary<string, (string, string, string)>
@@ -28,8 +28,8 @@ namespace GameServerStub
 		public void Register()
 		{
 			const string S = "park";
-			_s.Register(S, "getGamePrototypes", c => St.Prototypes);
-			_s.Register(S, "getCompleteParkOfUser", c =>
+			_server.Register(S, "getGamePrototypes", c => St.Prototypes);
+			_server.Register(S, "getCompleteParkOfUser", c =>
 			{
 				var u = c.P(0) == null ? c.Me : St.UserById(c.Int(0));
 				var o = new JObject { ["park"] = St.ParkOf(u), ["path"] = u.Park["path"] ?? new JObject() };
@@ -39,7 +39,7 @@ namespace GameServerStub
 					o[list] = new JArray(u.Objects[list].Select(x => Out(list, x)));
 				return o;
 			});
-			_s.Register(S, "getForeignParkState", c =>
+			_server.Register(S, "getForeignParkState", c =>
 			{
 				var u = c.P(0) == null ? c.Me : St.UserById(c.Int(0));
 				var (current, moods) = Visitors(u);
@@ -51,7 +51,7 @@ namespace GameServerStub
 					["visitors_sad"] = moods[3], ["visitors_angry"] = moods[4],
 				};
 			});
-			_s.Register(S, "getParkSimulation", c =>
+			_server.Register(S, "getParkSimulation", c =>
 			{
 				var u = c.Me;
 				var (current, moods) = Visitors(u);
@@ -69,14 +69,14 @@ namespace GameServerStub
 					o["coverage_" + need] = 100;
 				return o;
 			});
-			_s.Register(S, "executeBatch", c =>
+			_server.Register(S, "executeBatch", c =>
 			{
 				var results = new JArray();
 				foreach (JObject entry in c.P(0) as JArray ?? new JArray())
 					results.Add(Execute(c.Me, entry));
 				return new JObject { ["batch_id"] = c.P(2), ["batch"] = results };
 			});
-			_s.Register(S, "rechargeLandmark", c =>
+			_server.Register(S, "rechargeLandmark", c =>
 			{
 				var (_, lm) = St.FindObject(c.Me, c.Int(0));
 				var proto = St.Prototype("landmarks", (int)lm["landmark_id"]);

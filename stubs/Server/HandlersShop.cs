@@ -9,16 +9,16 @@ namespace GameServerStub
 {
 	public class ShopHandler
 	{
-		private readonly GameServer _s;
-		private State St => _s.State;
+		private readonly GameServer _server;
+		private State St => _server.State;
 
-		public ShopHandler(GameServer server) { _s = server; }
+		public ShopHandler(GameServer server) { _server = server; }
 
 		public void Register()
 		{
 			const string S = "Shop";
-			_s.Register(S, "getAllCards", c => new JObject { ["Cards"] = St.Cards });
-			_s.Register(S, "getLibraryCards", c => new JObject
+			_server.Register(S, "getAllCards", c => new JObject { ["Cards"] = St.Cards });
+			_server.Register(S, "getLibraryCards", c => new JObject
 			{
 				["Library"] = new JArray(c.Me.Library.Select(p => new JObject
 				{
@@ -28,14 +28,14 @@ namespace GameServerStub
 				})),
 				["unlocked_cards"] = new JArray(c.Me.UnlockedCards),
 			});
-			_s.Register(S, "sellCard", c => Remove(c, (card, amount) => c.Me.Money += (int)card["normalized"] * amount, false));
-			_s.Register(S, "releaseCard", c => Remove(c, null, true));
-			_s.Register(S, "trashCard", c =>
+			_server.Register(S, "sellCard", c => Remove(c, (card, amount) => c.Me.Money += (int)card["normalized"] * amount, false));
+			_server.Register(S, "releaseCard", c => Remove(c, null, true));
+			_server.Register(S, "trashCard", c =>
 			{
 				St.AddCards(c.Me, c.Int(0), -Math.Max(1, c.Int(1, 1)));
 				return St.CardState(c.Me, c.Int(0));
 			});
-			_s.Register(S, "getUnlockCardPrice", c => St.Game["unlock_card_price"]);
+			_server.Register(S, "getUnlockCardPrice", c => St.Game["unlock_card_price"]);
 		}
 
 		/// <summary>Sale or release: only cards the player holds leave the library.</summary>

@@ -20,34 +20,34 @@ namespace GameServerStub
 			public int Boosters;
 		}
 
-		private readonly GameServer _s;
+		private readonly GameServer _server;
 		private readonly JObject _data;
 		private readonly Dictionary<int, Progress> _players = new Dictionary<int, Progress>();
 		private int _nextTaskId = 1;
 
 		public TasksHandler(GameServer server)
 		{
-			_s = server;
+			_server = server;
 			_data = JObject.Parse(File.ReadAllText(Path.Combine(server.DataFolder, "tasks.json")));
 		}
 
 		public void Register()
 		{
-			_s.Register("Tasks", "getTasks", c => Public(_data["tasks"]));
-			_s.Register("Tasks", "getUserTasksAndProgress", c => new JArray(Of(c.Me).Tasks));
-			_s.Register("Tasks", "finishTask", c => Finish(c.Me, Of(c.Me).Tasks, "tasks", c.Int(0)));
-			_s.Register("StoryTasks", "getStoryTasksInfo", c => new JObject { ["Tasks"] = new JArray(Of(c.Me).StoryTasks) });
-			_s.Register("StoryTasks", "finishStoryTask", c => Finish(c.Me, Of(c.Me).StoryTasks, "story_tasks", c.Int(0)));
-			_s.Register("Achievements", "getAchievements", c => _data["achievements"]);
-			_s.Register("Achievements", "getUserAchievements", c => JObject.FromObject(Of(c.Me).Achievements));
-			_s.Register("Achievements", "reachAchievement", c =>
+			_server.Register("Tasks", "getTasks", c => Public(_data["tasks"]));
+			_server.Register("Tasks", "getUserTasksAndProgress", c => new JArray(Of(c.Me).Tasks));
+			_server.Register("Tasks", "finishTask", c => Finish(c.Me, Of(c.Me).Tasks, "tasks", c.Int(0)));
+			_server.Register("StoryTasks", "getStoryTasksInfo", c => new JObject { ["Tasks"] = new JArray(Of(c.Me).StoryTasks) });
+			_server.Register("StoryTasks", "finishStoryTask", c => Finish(c.Me, Of(c.Me).StoryTasks, "story_tasks", c.Int(0)));
+			_server.Register("Achievements", "getAchievements", c => _data["achievements"]);
+			_server.Register("Achievements", "getUserAchievements", c => JObject.FromObject(Of(c.Me).Achievements));
+			_server.Register("Achievements", "reachAchievement", c =>
 			{
 				var levels = Of(c.Me).Achievements;
 				levels[c.Int(0)] = System.Math.Max(levels.GetValueOrDefault(c.Int(0)), c.Int(1));
 				return true;
 			});
-			_s.Register("Tutorial", "getTutorialProgress", c => TutorialProgress(c.Me));
-			_s.Register("Booster", "getBoosterCount", c => new JObject { ["Count"] = Of(c.Me).Boosters });
+			_server.Register("Tutorial", "getTutorialProgress", c => TutorialProgress(c.Me));
+			_server.Register("Booster", "getBoosterCount", c => new JObject { ["Count"] = Of(c.Me).Boosters });
 		}
 
 		/// <summary>The catalog without the server-only keys (starting with "_").</summary>

@@ -13,15 +13,15 @@ namespace GameServerStub
 	/// </summary>
 	public class TradeHandler
 	{
-		private readonly GameServer _s;
-		private State St => _s.State;
+		private readonly GameServer _server;
+		private State St => _server.State;
 
-		public TradeHandler(GameServer server) { _s = server; }
+		public TradeHandler(GameServer server) { _server = server; }
 
 		public void Register()
 		{
-			_s.Register("trade", "getTradeSlots", c => new JArray(c.Me.TradeSlots.Select(Slot)));
-			_s.Register("trade", "getOffers", c =>
+			_server.Register("trade", "getTradeSlots", c => new JArray(c.Me.TradeSlots.Select(Slot)));
+			_server.Register("trade", "getOffers", c =>
 			{
 				var wanted = (c.P(3) as JArray)?.Select(t => (int)t).ToList();
 				var mine = (c.P(4) as JArray)?.Select(t => (int)t).ToList();
@@ -43,14 +43,14 @@ namespace GameServerStub
 					return entry;
 				}));
 			});
-			_s.Register("trade", "getInsertPrice", c => new JObject { ["Price"] = St.Game["trade_insert_price"], ["Identifier"] = St.Game["trade_insert_price"]["Identifier"] });
-			_s.Register("trade", "cancelOffer", c =>
+			_server.Register("trade", "getInsertPrice", c => new JObject { ["Price"] = St.Game["trade_insert_price"], ["Identifier"] = St.Game["trade_insert_price"]["Identifier"] });
+			_server.Register("trade", "cancelOffer", c =>
 			{
 				var offer = TakeOffer(c.Int(0), o => (int)o["user_id"] == c.Me.Id);
 				St.AddCards(c.Me, (int)offer["offer_card"], 1);
 				return St.CardState(c.Me, (int)offer["offer_card"]);
 			});
-			_s.Register("trade", "declineOffer", c =>
+			_server.Register("trade", "declineOffer", c =>
 			{
 				var offer = TakeOffer(c.Int(0), o => (int?)o["friend_id"] == c.Me.Id);
 				var owner = St.UserById((int)offer["user_id"]);
@@ -59,7 +59,7 @@ namespace GameServerStub
 				return true;
 			});
 
-			_s.Register("Payment", "insertTradeOffer", c =>
+			_server.Register("Payment", "insertTradeOffer", c =>
 			{
 				int offerCard = c.Int(0), requestCard = c.Int(1), friendId = c.Int(4, -1);
 				var u = c.Me;
@@ -87,7 +87,7 @@ namespace GameServerStub
 					St.Notify(St.UserById(friendId), 112, new JObject { ["offer_card"] = offerCard, ["request_card"] = requestCard, ["friend"] = new JObject { ["username"] = u.Username } });
 				return PaymentHandler.Answer(St, u, null, new JObject { ["Data"] = new JObject { ["traded"] = false, ["lost_card"] = St.CardState(u, offerCard) } });
 			});
-			_s.Register("Payment", "acceptTradeOffer", c =>
+			_server.Register("Payment", "acceptTradeOffer", c =>
 			{
 				var offer = St.Offers.FirstOrDefault(o => (int)o["Id"] == c.Int(0));
 				int give = offer == null ? 0 : offer["request_card"].Type == JTokenType.Null ? c.Int(2) : (int)offer["request_card"];
@@ -104,7 +104,7 @@ namespace GameServerStub
 				}
 				return Traded(c.Me, offer, give);
 			});
-			_s.Register("Payment", "accelerateTradeSlot", c =>
+			_server.Register("Payment", "accelerateTradeSlot", c =>
 			{
 				var slot = c.Me.TradeSlots.First(s => (int)s["Id"] == c.Int(0));
 				double minutes = Math.Ceiling(Math.Max(0, (long)slot["_busy_until"] - State.Now) / 60.0);

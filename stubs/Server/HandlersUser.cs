@@ -8,10 +8,10 @@ namespace GameServerStub
 {
 	public class UserHandler
 	{
-		private readonly GameServer _s;
-		private State St => _s.State;
+		private readonly GameServer _server;
+		private State St => _server.State;
 
-		public UserHandler(GameServer server) { _s = server; }
+		public UserHandler(GameServer server) { _server = server; }
 
 		/// <summary>getStartData keys ("Module_method") and the call that answers each; missing calls give the fallback.</summary>
 		private static readonly (string key, string source, string method, JToken fallback)[] StartData =
@@ -48,40 +48,40 @@ namespace GameServerStub
 		public void Register()
 		{
 			const string S = "user";
-			_s.Register(S, "loginAction", c =>
+			_server.Register(S, "loginAction", c =>
 			{
 				var user = St.UserOfDevice(c.Str(0) ?? "");
 				c.SessionId = St.OpenSession(user);
 				return 1;
 			});
-			_s.Register(S, "loginWithUserDataAction", c => LoginWithCredentials(c, true));
-			_s.Register(S, "validateLogin", c => LoginWithCredentials(c, true));
-			_s.Register(S, "validateVersion", c => c.Str(0) == (string)St.Game["client_version"]);
-			_s.Register(S, "getAppSettings", c => St.Game["app_settings"]);
-			_s.Register(S, "getContentLocation", c => new JObject { ["url"] = c.BaseUrl + "assets/" });
-			_s.Register(S, "getStartData", c =>
+			_server.Register(S, "loginWithUserDataAction", c => LoginWithCredentials(c, true));
+			_server.Register(S, "validateLogin", c => LoginWithCredentials(c, true));
+			_server.Register(S, "validateVersion", c => c.Str(0) == (string)St.Game["client_version"]);
+			_server.Register(S, "getAppSettings", c => St.Game["app_settings"]);
+			_server.Register(S, "getContentLocation", c => new JObject { ["url"] = c.BaseUrl + "assets/" });
+			_server.Register(S, "getStartData", c =>
 			{
 				var o = new JObject();
 				foreach (var (key, source, method, fallback) in StartData)
-					o[key] = _s.Has(source, method) ? _s.Invoke(source, method, c.Me, c.Me.Id) : fallback;
+					o[key] = _server.Has(source, method) ? _server.Invoke(source, method, c.Me, c.Me.Id) : fallback;
 				return o;
 			});
-			_s.Register(S, "getAccountSettings", c => new JObject
+			_server.Register(S, "getAccountSettings", c => new JObject
 			{
 				["Id"] = c.Me.Id, ["Username"] = c.Me.Username, ["Role"] = c.Me.Role,
 				["FriendFeatureEnabled"] = true, ["UsernameValidated"] = true,
 				["HasPaidPremium"] = c.Me.HasPaidPremium, ["VisitorCapLevel"] = "Full",
 			});
-			_s.Register(S, "getLevelInfo", c => St.LevelInfo(c.Me));
-			_s.Register(S, "getLevelUnlockRewards", c => new JObject
+			_server.Register(S, "getLevelInfo", c => St.LevelInfo(c.Me));
+			_server.Register(S, "getLevelUnlockRewards", c => new JObject
 			{
 				["OldLevel"] = St.Level(c.Me), ["NewLevel"] = St.Level(c.Me) + 1,
 				["Cards"] = new JArray(St.Cards.Where(k => (int)k["level"] == St.Level(c.Me) + 1).Select(k => new JObject { ["id"] = k["id"] })),
 				["Rewards"] = new JArray(St.LevelRewards(St.Level(c.Me) + 1)),
 			});
-			_s.Register(S, "getBalance", c => St.Balance(c.Me));
-			_s.Register(S, "getNotifications", c => new JArray(c.Me.Notifications));
-			_s.Register(S, "setNotificationFetched", c =>
+			_server.Register(S, "getBalance", c => St.Balance(c.Me));
+			_server.Register(S, "getNotifications", c => new JArray(c.Me.Notifications));
+			_server.Register(S, "setNotificationFetched", c =>
 			{
 				// A card choice gets its card: the level-up's (130) the offered card picked (params "card"),
 				// the friend star's (103) the first offered, which the client turns up as the pick.
@@ -95,14 +95,14 @@ namespace GameServerStub
 				// The client runs the popup's after-fetch step for the id answered.
 				return c.Int(0);
 			});
-			_s.Register(S, "getStatistics", c => JObject.FromObject(c.Me.Statistics));
-			_s.Register(S, "getStatistic", c =>
+			_server.Register(S, "getStatistics", c => JObject.FromObject(c.Me.Statistics));
+			_server.Register(S, "getStatistic", c =>
 			{
 				string name = c.Str(1) ?? c.Str(0);
 				return new JObject { ["Name"] = name, ["Value"] = c.Me.Statistics.TryGetValue(name, out var v) ? v : 0 };
 			});
-			_s.Register(S, "getAnimalActions", c => new JArray());
-			_s.Register(S, "changeUserName", c =>
+			_server.Register(S, "getAnimalActions", c => new JArray());
+			_server.Register(S, "changeUserName", c =>
 			{
 				string name = c.Str(0);
 				if (name == c.Me.Username)
@@ -112,7 +112,7 @@ namespace GameServerStub
 				c.Me.Username = name;
 				return new JObject { ["Username"] = name, ["Success"] = true, ["State"] = "ok" };
 			});
-			_s.Register(S, "changeLoginAndPassword", c =>
+			_server.Register(S, "changeLoginAndPassword", c =>
 			{
 				string login = c.Str(0), password = c.Str(1);
 				bool taken = St.Users.Any(u => u != c.Me && u.Login == login);
@@ -127,9 +127,9 @@ namespace GameServerStub
 					["password"] = new JObject { ["result"] = !taken },
 				};
 			});
-			_s.Register(S, "getPamyentConfig", c => St.Game["payment_config"]);
+			_server.Register(S, "getPamyentConfig", c => St.Game["payment_config"]);
 			// The first-payment offer is for players who never paid premium; others get one without cards.
-			_s.Register(S, "getPamyentOnceConfig", c => c.Me.HasPaidPremium
+			_server.Register(S, "getPamyentOnceConfig", c => c.Me.HasPaidPremium
 				? new JObject { ["Name"] = St.Game["payment_once_config"]["Name"], ["Coins"] = 0, ["Cards"] = new JArray() }
 				: St.Game["payment_once_config"]);
 		}
@@ -150,23 +150,23 @@ namespace GameServerStub
 
 	public class UtilHandler
 	{
-		private readonly GameServer _s;
-		private State St => _s.State;
+		private readonly GameServer _server;
+		private State St => _server.State;
 
-		public UtilHandler(GameServer server) { _s = server; }
+		public UtilHandler(GameServer server) { _server = server; }
 
 		public void Register()
 		{
-			_s.Register("util", "getLastRecacheDate", c => St.Game["recache_date"]);
-			_s.Register("util", "getLocalizationPart", c =>
+			_server.Register("util", "getLastRecacheDate", c => St.Game["recache_date"]);
+			_server.Register("util", "getLocalizationPart", c =>
 			{
 				int size = c.Int(0, 1000), offset = c.Int(1);
 				var part = new JObject(St.Loca.Properties().Skip(offset).Take(size).Select(p => new JProperty(p.Name, p.Value)));
 				return new JObject { ["Loca"] = part };
 			});
-			_s.Register("util", "getLocalization", c => new JObject { ["hash"] = c.Str(0), ["value"] = (string)St.Loca[c.Str(0) ?? ""] ?? c.Str(0) });
-			_s.Register("util", "getGameConstantsTable", c => St.Constants);
-			_s.Register("Util", "throwException", c =>
+			_server.Register("util", "getLocalization", c => new JObject { ["hash"] = c.Str(0), ["value"] = (string)St.Loca[c.Str(0) ?? ""] ?? c.Str(0) });
+			_server.Register("util", "getGameConstantsTable", c => St.Constants);
+			_server.Register("Util", "throwException", c =>
 			{
 				var report = new JObject { ["level"] = c.P(0), ["report"] = c.P(1), ["time"] = State.Now };
 				St.ErrorReports.Add(report);
