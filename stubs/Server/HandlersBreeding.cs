@@ -10,7 +10,7 @@ namespace GameServerStub
 	public class BreedingHandlers
 	{
 		private readonly GameServer _server;
-		private State St => _server.State;
+		private State State => _server.State;
 		/// <summary>Per user: the breeding task (server-only "_start_id": park objects above it count as new), breeding and employee slots.</summary>
 		private readonly Dictionary<int, JObject> _tasks = new Dictionary<int, JObject>();
 		private readonly Dictionary<int, JArray> _breedingSlots = new Dictionary<int, JArray>();
@@ -32,10 +32,10 @@ namespace GameServerStub
 			_server.Register(B, "restartBreedingTask", c =>
 			{
 				var task = Task(c.Me);
-				var option = St.BuyOption("reset_breeding_task");
-				if ((int)task["id"] > 0 && St.Pay(c.Me, (string)option["currency"], (int)option["price"]) == null)
+				var option = State.BuyOption("reset_breeding_task");
+				if ((int)task["id"] > 0 && State.Pay(c.Me, (string)option["currency"], (int)option["price"]) == null)
 					_tasks[c.Me.Id] = NewTask((int)task["difficulty"], (int)task["counter"] + 1);
-				return new JObject { ["balance"] = St.Balance(c.Me), ["data"] = Task(c.Me) };
+				return new JObject { ["balance"] = State.Balance(c.Me), ["data"] = Task(c.Me) };
 			});
 			_server.Register(B, "assumeBreedingTaskFinished", c =>
 			{
@@ -53,11 +53,11 @@ namespace GameServerStub
 			{
 				var task = Task(c.Me);
 				string[] names = { "easy", "medium", "hard" };
-				var option = St.BuyOption("change_breeding_task_reward_" + names[Math.Clamp((int)task["difficulty"], 1, 3) - 1]);
+				var option = State.BuyOption("change_breeding_task_reward_" + names[Math.Clamp((int)task["difficulty"], 1, 3) - 1]);
 				if ((bool)task["success"] && task["rewardCards"].Any(r => PartId((string)r) == c.Int(0))
-					&& St.Pay(c.Me, (string)option["currency"], (int)option["price"]) == null)
+					&& State.Pay(c.Me, (string)option["currency"], (int)option["price"]) == null)
 					_tasks[c.Me.Id]["success_card_id"] = c.Int(0);
-				return new JObject { ["Balance"] = St.Balance(c.Me) };
+				return new JObject { ["Balance"] = State.Balance(c.Me) };
 			});
 			_server.Register(B, "finishBreedingTask", c =>
 			{
@@ -65,8 +65,8 @@ namespace GameServerStub
 				if ((bool)task["success"])
 				{
 					int card = (int)task["success_card_id"];
-					St.AddCards(c.Me, card, 1);
-					St.GrantXp(c.Me, (int)task["reward_xp"]);
+					State.AddCards(c.Me, card, 1);
+					State.GrantXp(c.Me, (int)task["reward_xp"]);
 					task["receivedRewardCardId"] = card;
 				}
 				_tasks.Remove(c.Me.Id);
@@ -74,64 +74,64 @@ namespace GameServerStub
 			});
 
 			const string P = "CardParts";
-			_server.Register(P, "getCardParts", c => new JArray(Parts().Select(p => St.CardState(c.Me, (int)p["id"]))));
+			_server.Register(P, "getCardParts", c => new JArray(Parts().Select(p => State.CardState(c.Me, (int)p["id"]))));
 			_server.Register(P, "redeemCard", c =>
 			{
 				var part = Part(c.Int(0));
 				int id = (int)part["id"], parts = (int)part["parts"], target = (int)part["redeem_card_id"];
-				if (St.CountOf(c.Me, id) < parts)
-					return new JObject { ["part"] = St.CardState(c.Me, id) };
-				St.AddCards(c.Me, id, -parts);
-				St.AddCards(c.Me, target, 1);
-				return new JObject { ["part"] = St.CardState(c.Me, id), ["card"] = St.CardState(c.Me, target) };
+				if (State.CountOf(c.Me, id) < parts)
+					return new JObject { ["part"] = State.CardState(c.Me, id) };
+				State.AddCards(c.Me, id, -parts);
+				State.AddCards(c.Me, target, 1);
+				return new JObject { ["part"] = State.CardState(c.Me, id), ["card"] = State.CardState(c.Me, target) };
 			});
 			_server.Register(P, "completeCard", c =>
 			{
 				var part = Part(c.Int(0));
-				int id = (int)part["id"], missing = Math.Max(0, (int)part["parts"] - St.CountOf(c.Me, id));
-				var option = St.BuyOption("complete_card_part_" + (string)part["rarity"]);
-				string failure = missing == 0 ? "Invalid" : St.Pay(c.Me, (string)option["currency"], (int)option["price"] * missing);
+				int id = (int)part["id"], missing = Math.Max(0, (int)part["parts"] - State.CountOf(c.Me, id));
+				var option = State.BuyOption("complete_card_part_" + (string)part["rarity"]);
+				string failure = missing == 0 ? "Invalid" : State.Pay(c.Me, (string)option["currency"], (int)option["price"] * missing);
 				if (failure == null)
-					St.AddCards(c.Me, id, missing);
-				return PaymentHandler.Answer(St, c.Me, failure, new JObject { ["Data"] = St.CardState(c.Me, id) });
+					State.AddCards(c.Me, id, missing);
+				return PaymentHandler.Answer(State, c.Me, failure, new JObject { ["Data"] = State.CardState(c.Me, id) });
 			});
 
 			const string E = "Employees";
-			_server.Register(E, "getEmployees", c => St.Game["employees"]);
+			_server.Register(E, "getEmployees", c => State.Game["employees"]);
 			_server.Register(E, "getEmployeeSlots", c => Slots(_employeeSlots, c.Me, "employee_slots"));
 			_server.Register("Payment", "buyEmployeeSlot", c =>
 			{
 				var slot = EmployeeSlot(c.Me, c.Int(0));
-				string failure = !(bool)slot["Locked"] ? "Invalid" : St.Level(c.Me) < (int)slot["level"] ? "Level" : St.Pay(c.Me, (string)slot["Currency"], (int)slot["price"]);
+				string failure = !(bool)slot["Locked"] ? "Invalid" : State.Level(c.Me) < (int)slot["level"] ? "Level" : State.Pay(c.Me, (string)slot["Currency"], (int)slot["price"]);
 				if (failure == null)
 					slot["Locked"] = false;
-				return PaymentHandler.Answer(St, c.Me, failure, new JObject { ["Data"] = slot.DeepClone() });
+				return PaymentHandler.Answer(State, c.Me, failure, new JObject { ["Data"] = slot.DeepClone() });
 			});
 			_server.Register("Payment", "buyEmployee", c =>
 			{
 				var slot = EmployeeSlot(c.Me, c.Int(0));
-				var employee = St.Game["employees"].FirstOrDefault(e => (int)e["Id"] == c.Int(1));
-				string failure = employee == null || (bool)slot["Locked"] ? "Invalid" : St.Pay(c.Me, (string)employee["Currency"], (int)employee["price"]);
+				var employee = State.Game["employees"].FirstOrDefault(e => (int)e["Id"] == c.Int(1));
+				string failure = employee == null || (bool)slot["Locked"] ? "Invalid" : State.Pay(c.Me, (string)employee["Currency"], (int)employee["price"]);
 				if (failure == null)
 				{
 					slot["employee_id"] = employee["Id"];
 					slot["employee_delta_expires"] = (int)((float)employee["Duration"] * 86400);
 				}
-				return PaymentHandler.Answer(St, c.Me, failure, new JObject { ["Data"] = slot.DeepClone() });
+				return PaymentHandler.Answer(State, c.Me, failure, new JObject { ["Data"] = slot.DeepClone() });
 			});
 		}
 
 		private JArray Slots(Dictionary<int, JArray> slots, User u, string template)
 		{
 			if (!slots.TryGetValue(u.Id, out var list))
-				slots[u.Id] = list = (JArray)St.Game[template].DeepClone();
+				slots[u.Id] = list = (JArray)State.Game[template].DeepClone();
 			return list;
 		}
 
 		private JObject EmployeeSlot(User u, int id) =>
 			Slots(_employeeSlots, u, "employee_slots").Cast<JObject>().FirstOrDefault(s => (int)s["Id"] == id) ?? throw new RpcException(-32602, "no employee slot " + id);
 
-		private IEnumerable<JObject> Parts() => St.Cards.Cast<JObject>().Where(k => (string)k["type"] == "part");
+		private IEnumerable<JObject> Parts() => State.Cards.Cast<JObject>().Where(k => (string)k["type"] == "part");
 
 		/// <summary>The id of the card part a breeding task names as its reward.</summary>
 		private int PartId(string name) => (int)Parts().First(p => (string)p["name"] == name)["id"];
@@ -141,15 +141,15 @@ namespace GameServerStub
 		/// <summary>A new task of the difficulty from data (game.json breeding_tasks); it expires after its duration.</summary>
 		private JObject NewTask(int difficulty, int counter)
 		{
-			var template = St.Game["breeding_tasks"][Math.Clamp(difficulty, 1, 3).ToString()];
+			var template = State.Game["breeding_tasks"][Math.Clamp(difficulty, 1, 3).ToString()];
 			return new JObject
 			{
-				["id"] = St.NewId(), ["difficulty"] = difficulty, ["counter"] = counter, ["_start_id"] = St.NewId(),
+				["id"] = State.NewId(), ["difficulty"] = difficulty, ["counter"] = counter, ["_start_id"] = State.NewId(),
 				["_expires"] = State.Now + (long)template["duration"], ["rewardCards"] = template["rewardCards"].DeepClone(),
 				["reward_xp"] = template["reward_xp"], ["receivedRewardCardId"] = 0, ["success"] = false, ["success_card_id"] = null,
 				["subTasks"] = new JArray(template["subTasks"].Select(t =>
 				{
-					var animal = St.Prototype("animals", (int)t["animal_id"]);
+					var animal = State.Prototype("animals", (int)t["animal_id"]);
 					return new JObject { ["animal_id"] = t["animal_id"], ["amount"] = t["amount"], ["card_id"] = int.Parse((string)animal["card_id"]), ["game_object_type"] = animal["species"], ["progress"] = 0 };
 				})),
 			};

@@ -10,7 +10,7 @@ namespace GameServerStub
 	{
 		private readonly GameServer _server;
 		private readonly Random _random = new Random();
-		private State St => _server.State;
+		private State State => _server.State;
 		/// <summary>Per user: the seasonal events and calendars (game.json), with their progress and opened doors.</summary>
 		private readonly Dictionary<string, JArray> _events = new Dictionary<string, JArray>();
 		private readonly Dictionary<int, JObject> _challenges = new Dictionary<int, JObject>();
@@ -20,33 +20,33 @@ namespace GameServerStub
 		public void Register()
 		{
 			// Bargains follow each other for "duration" seconds from the server's start.
-			var bargain = (JObject)St.Game["bargain"];
+			var bargain = (JObject)State.Game["bargain"];
 			bargain["_epoch"] = State.Now;
 			bargain["_bought"] = new JObject();
 			_server.Register("bargain", "getCurrentBargain", c => Bargain(c.Me, bargain));
 			_server.Register("bargain", "buyBargain", c =>
 			{
-				var card = St.Card((int)bargain["card_id"]);
+				var card = State.Card((int)bargain["card_id"]);
 				int amount = Math.Max(1, c.Int(0, 1));
 				// Rounded as the client rounds the price it checks (to even).
 				int price = (int)Math.Round((int)card["price"] * amount * (float)bargain["faktor"]);
 				string period = BargainPeriod(bargain).ToString();
-				if (St.Pay(c.Me, (string)card["currency"], price) == null)
+				if (State.Pay(c.Me, (string)card["currency"], price) == null)
 				{
-					St.AddCards(c.Me, (int)card["id"], amount);
+					State.AddCards(c.Me, (int)card["id"], amount);
 					bargain["_bought"][c.Me.Id + "_" + period] = true;
 				}
-				return new JObject { ["balance"] = St.Balance(c.Me), ["data"] = St.OwnedCard(c.Me, (int)card["id"]) };
+				return new JObject { ["balance"] = State.Balance(c.Me), ["data"] = State.OwnedCard(c.Me, (int)card["id"]) };
 			});
 
 			// Mini events' times in data are seconds from the server's start; the current ones are sent
 			// with their start and end as deltas from now.
-			foreach (JObject ev in St.Game["mini_events"])
+			foreach (JObject ev in State.Game["mini_events"])
 			{
 				ev["_start"] = State.Now + (long)ev["start"];
 				ev["_end"] = State.Now + (long)ev["end"];
 			}
-			_server.Register("events", "getCurrentEvents", c => new JArray(CurrentMiniEvents(St).Select(ev => new JObject
+			_server.Register("events", "getCurrentEvents", c => new JArray(CurrentMiniEvents(State).Select(ev => new JObject
 			{
 				["Id"] = ev["Id"], ["Name"] = ev["Name"], ["Group"] = ev["Group"], ["Value"] = ev["Value"], ["Value2"] = ev["Value2"],
 				["StartDeltaTime"] = (long)ev["_start"] - State.Now, ["EndDeltaTime"] = (long)ev["_end"] - State.Now,
@@ -59,19 +59,19 @@ namespace GameServerStub
 			{
 				int cardId = c.Int(0), amount = Math.Max(1, c.Int(1, 1));
 				var ev = Events(c.Me, "seasonal_events").FirstOrDefault(x => x["buyable"].Any(b => (int)b["card_id"] == cardId)) ?? throw new RpcException(-32602, "card " + cardId + " is in no seasonal event");
-				var card = St.Card(cardId);
+				var card = State.Card(cardId);
 				var buyable = ev["buyable"].First(b => (int)b["card_id"] == cardId);
-				if ((int)buyable["buyed_total"] + amount <= (int)buyable["max_total"] && (int)buyable["buyed"] + amount <= (int)buyable["max"] && St.Pay(c.Me, (string)card["currency"], (int)card["price"] * amount) == null)
+				if ((int)buyable["buyed_total"] + amount <= (int)buyable["max_total"] && (int)buyable["buyed"] + amount <= (int)buyable["max"] && State.Pay(c.Me, (string)card["currency"], (int)card["price"] * amount) == null)
 				{
-					St.AddCards(c.Me, cardId, amount);
+					State.AddCards(c.Me, cardId, amount);
 					buyable["buyed"] = (int)buyable["buyed"] + amount;
 					buyable["buyed_total"] = (int)buyable["buyed_total"] + amount;
 					ev["progress"] = (int)ev["progress"] + amount * ev["Cards"].Where(x => (int)x["card_id"] == cardId).Sum(x => (int)x["Value"]);
 				}
-				return new JObject { ["data"] = new JObject { ["card"] = St.OwnedCard(c.Me, cardId), ["event"] = Buyable(ev) }, ["balance"] = St.Balance(c.Me) };
+				return new JObject { ["data"] = new JObject { ["card"] = State.OwnedCard(c.Me, cardId), ["event"] = Buyable(ev) }, ["balance"] = State.Balance(c.Me) };
 			});
 			// The sale's times in data are seconds from the server's start; they are kept as absolute times.
-			var sale = (JObject)St.Game["shop_day_event"];
+			var sale = (JObject)State.Game["shop_day_event"];
 			foreach (var key in new[] { "start", "end", "pay_start", "pay_end" })
 				sale["_" + key] = State.Now + (long)sale[key];
 			sale["_users"] = new JObject();
@@ -99,14 +99,14 @@ namespace GameServerStub
 				{
 					var price = (JObject)entry["open_price"];
 					bool priceUsed = c.P(1)?.Type == JTokenType.Boolean && (bool)c.P(1);
-					failure = !priceUsed ? "Invalid" : St.Pay(c.Me, ((string)price["Currency"]).ToLowerInvariant(), (int)price["Price"]);
+					failure = !priceUsed ? "Invalid" : State.Pay(c.Me, ((string)price["Currency"]).ToLowerInvariant(), (int)price["Price"]);
 				}
 				if (failure == null)
 				{
 					entry["Status"] = "opened";
 					Grant(c.Me, (string)entry["Content"]["Reward"]);
 				}
-				var answer = PaymentHandler.Answer(St, c.Me, failure);
+				var answer = PaymentHandler.Answer(State, c.Me, failure);
 				answer["Data"] = new JObject { ["calendar"] = calendar ?? new JObject { ["Id"] = 0, ["Entries"] = new JArray() } };
 				return answer;
 			});
@@ -116,15 +116,15 @@ namespace GameServerStub
 			// tells the client.
 			_server.Register("user", "getLevelChallenge", c =>
 			{
-				var ch = (JObject)St.Game["level_challenge"];
-				int level = St.Level(c.Me);
+				var ch = (JObject)State.Game["level_challenge"];
+				int level = State.Level(c.Me);
 				if (!_challenges.TryGetValue(c.Me.Id, out var mine) || (long)mine["_expires"] <= State.Now)
 				{
-					int target = Math.Min(level + (int)ch["levels"], St.LevelXp.Length);
+					int target = Math.Min(level + (int)ch["levels"], State.LevelXp.Length);
 					_challenges[c.Me.Id] = mine = new JObject
 					{
-						["challengeId"] = St.NewId(), ["levelStart"] = level, ["levelTarget"] = target,
-						["xpTarget"] = St.LevelXp[target - 1], ["_expires"] = State.Now + (long)ch["duration"], ["_done"] = false,
+						["challengeId"] = State.NewId(), ["levelStart"] = level, ["levelTarget"] = target,
+						["xpTarget"] = State.LevelXp[target - 1], ["_expires"] = State.Now + (long)ch["duration"], ["_done"] = false,
 					};
 				}
 				var answer = (JObject)mine.DeepClone();
@@ -134,16 +134,16 @@ namespace GameServerStub
 				answer.Remove("_done");
 				return answer;
 			});
-			St.LevelRose += u =>
+			State.LevelRose += u =>
 			{
-				if (!_challenges.TryGetValue(u.Id, out var mine) || (bool)mine["_done"] || (long)mine["_expires"] <= State.Now || St.Level(u) < (int)mine["levelTarget"])
+				if (!_challenges.TryGetValue(u.Id, out var mine) || (bool)mine["_done"] || (long)mine["_expires"] <= State.Now || State.Level(u) < (int)mine["levelTarget"])
 					return;
 				mine["_done"] = true;
-				var rewards = (JObject)St.Game["level_challenge"]["rewards"];
+				var rewards = (JObject)State.Game["level_challenge"]["rewards"];
 				u.Premium += (int)rewards["balance_premium_gain"];
 				foreach (var reward in rewards["rewards"])
-					St.AddCards(u, (int)reward["value"], (int)reward["amount"]);
-				St.Notify(u, 440, new JObject { ["challengeId"] = mine["challengeId"], ["rewards"] = rewards.DeepClone() });
+					State.AddCards(u, (int)reward["value"], (int)reward["amount"]);
+				State.Notify(u, 440, new JObject { ["challengeId"] = mine["challengeId"], ["rewards"] = rewards.DeepClone() });
 			};
 
 			_server.Register("social", "likeFacebookPage", c => !string.IsNullOrEmpty(c.Str(0)));
@@ -153,11 +153,11 @@ namespace GameServerStub
 			// whose time is up: the best screenshots win the premium of "rewards" (by place, notification
 			// 160), become the winners list, and a new round starts without screenshots.
 			const string V = "voting";
-			var voting = (JObject)St.Game["voting"];
+			var voting = (JObject)State.Game["voting"];
 			voting["_end"] = State.Now + (long)voting["round"];
 			voting["_winners"] = new JArray();
 			void Register(string method, Func<Call, JToken> handler) => _server.Register(V, method, c => { EndVotingRound(voting); return handler(c); });
-			Register("getTopList", c => Page(c, St.Users.SelectMany(u => u.Screenshots).OrderByDescending(x => (int)x["votes"])));
+			Register("getTopList", c => Page(c, State.Users.SelectMany(u => u.Screenshots).OrderByDescending(x => (int)x["votes"])));
 			Register("getWinnersList", c => Page(c, voting["_winners"].Cast<JObject>()));
 			Register("getRandomScreenshots", c => new JArray(Others(c).OrderBy(_ => _random.Next()).Take(5).Select(x => Screenshot(c, x))));
 			Register("getRandomScreenshot", c =>
@@ -167,7 +167,7 @@ namespace GameServerStub
 			});
 			Register("getScreenshot", c =>
 			{
-				var shot = St.UserById(c.Int(0)).Screenshots.LastOrDefault();
+				var shot = State.UserById(c.Int(0)).Screenshots.LastOrDefault();
 				return shot == null ? new JObject { ["user_id"] = 0 } : Screenshot(c, shot);
 			});
 			Register("uploadScreenshot", c =>
@@ -183,7 +183,7 @@ namespace GameServerStub
 			});
 			Register("voteScreenshot", c =>
 			{
-				var shot = St.UserById(c.Int(0)).Screenshots.LastOrDefault();
+				var shot = State.UserById(c.Int(0)).Screenshots.LastOrDefault();
 				if (shot != null && !shot["voters"].Any(v => (int)v == c.Me.Id))
 				{
 					shot["votes"] = (int)shot["votes"] + c.Int(1, 1);
@@ -221,7 +221,7 @@ namespace GameServerStub
 				if (back > 0)
 				{
 					u.Premium += back;
-					St.Notify(u, 236, new JObject { ["amount"] = back, ["type"] = sale["type"] });
+					State.Notify(u, 236, new JObject { ["amount"] = back, ["type"] = sale["type"] });
 				}
 			}
 			return new JObject
@@ -237,16 +237,16 @@ namespace GameServerStub
 		{
 			if (State.Now < (long)voting["_end"])
 				return;
-			var ranked = St.Users.SelectMany(u => u.Screenshots).Where(x => (int)x["votes"] > 0).OrderByDescending(x => (int)x["votes"]).ToList();
+			var ranked = State.Users.SelectMany(u => u.Screenshots).Where(x => (int)x["votes"] > 0).OrderByDescending(x => (int)x["votes"]).ToList();
 			var rewards = voting["rewards"].Select(r => (int)r).ToList();
 			for (int place = 0; place < ranked.Count && place < rewards.Count; place++)
 			{
-				var winner = St.UserById((int)ranked[place]["user_id"]);
+				var winner = State.UserById((int)ranked[place]["user_id"]);
 				winner.Premium += rewards[place];
-				St.Notify(winner, 160, new JObject { ["position"] = place + 1, ["amount"] = rewards[place] });
+				State.Notify(winner, 160, new JObject { ["position"] = place + 1, ["amount"] = rewards[place] });
 			}
 			voting["_winners"] = new JArray(ranked.Take(rewards.Count));
-			foreach (var u in St.Users)
+			foreach (var u in State.Users)
 				u.Screenshots.Clear();
 			while ((long)voting["_end"] <= State.Now)
 				voting["_end"] = (long)voting["_end"] + (long)voting["round"];
@@ -284,7 +284,7 @@ namespace GameServerStub
 		}
 
 		private IEnumerable<JObject> Others(Call c) =>
-			St.Users.Where(u => u != c.Me).SelectMany(u => u.Screenshots);
+			State.Users.Where(u => u != c.Me).SelectMany(u => u.Screenshots);
 
 		private JArray Page(Call c, IEnumerable<JObject> shots) =>
 			new JArray(shots.Skip(c.Int(0)).Take(c.Int(1, 20)).Select(x => Screenshot(c, x)));
@@ -306,7 +306,7 @@ namespace GameServerStub
 		{
 			string key = u.Id + list;
 			if (!_events.TryGetValue(key, out var events))
-				_events[key] = events = (JArray)St.Game[list].DeepClone();
+				_events[key] = events = (JArray)State.Game[list].DeepClone();
 			return events;
 		}
 
@@ -326,7 +326,7 @@ namespace GameServerStub
 			var parts = reward.Split(':');
 			int value = int.Parse(parts[1]);
 			if (parts[0] == "card")
-				St.AddCards(u, value, 1);
+				State.AddCards(u, value, 1);
 			else if (parts[0] == "money")
 				u.Money += value;
 			else if (parts[0] == "premium")

@@ -17,7 +17,7 @@ namespace GameServerStub
 	{
 		private const int JobsPerDay = 10;
 		private readonly GameServer _server;
-		private State St => _server.State;
+		private State State => _server.State;
 
 		/// <summary>{Id, from, to, State ("Invite"/"Accepted"), notes {userId: text}, Created}.</summary>
 		private readonly List<JObject> _friendships = new List<JObject>();
@@ -48,7 +48,7 @@ namespace GameServerStub
 			{
 				["friends"] = new JArray(Accepted(c.Me.Id).Select(f => Other(f, c.Me.Id)).Select(o => new JObject
 				{
-					["Id"] = o.Id, ["UserId"] = o.Id, ["Level"] = St.Level(o), ["trading_possible"] = true, ["username"] = o.Username, ["avatar_id"] = 0,
+					["Id"] = o.Id, ["UserId"] = o.Id, ["Level"] = State.Level(o), ["trading_possible"] = true, ["username"] = o.Username, ["avatar_id"] = 0,
 				})),
 			});
 			_server.Register(F, "getStars", c => c.Me.Statistics.GetValueOrDefault("friend_stars"));
@@ -62,10 +62,10 @@ namespace GameServerStub
 				var (state, other) = Validate(c.Me, c.Str(0));
 				if (state != "New" && state != "Deleted")
 					return false;
-				var f = new JObject { ["Id"] = St.NewId(), ["from"] = c.Me.Id, ["to"] = other.Id, ["State"] = "Invite", ["notes"] = new JObject(), ["Created"] = DateTime.UtcNow };
+				var f = new JObject { ["Id"] = State.NewId(), ["from"] = c.Me.Id, ["to"] = other.Id, ["State"] = "Invite", ["notes"] = new JObject(), ["Created"] = DateTime.UtcNow };
 				_friendships.Add(f);
 				_removed.Remove(Pair(c.Me.Id, other.Id));
-				St.Notify(other, 100, new JObject { ["username"] = c.Me.Username, ["user_level"] = St.Level(c.Me).ToString(), ["id"] = f["Id"] });
+				State.Notify(other, 100, new JObject { ["username"] = c.Me.Username, ["user_level"] = State.Level(c.Me).ToString(), ["id"] = f["Id"] });
 				return true;
 			});
 			_server.Register(F, "acceptInvite", c =>
@@ -76,7 +76,7 @@ namespace GameServerStub
 				if (Accepted(c.Me.Id).Count() >= MaxFriends)
 					return new JObject { ["Success"] = false, ["Reason"] = "Amount" };
 				f["State"] = "Accepted";
-				St.Notify(St.UserById((int)f["from"]), 101, new JObject { ["username"] = c.Me.Username });
+				State.Notify(State.UserById((int)f["from"]), 101, new JObject { ["username"] = c.Me.Username });
 				return new JObject { ["Success"] = true, ["Reason"] = "Accepted" };
 			});
 			_server.Register(F, "declineInvite", c =>
@@ -85,7 +85,7 @@ namespace GameServerStub
 				if (f == null)
 					return false;
 				_friendships.Remove(f);
-				St.Notify(St.UserById((int)f["from"]), 102, new JObject { ["username"] = c.Me.Username });
+				State.Notify(State.UserById((int)f["from"]), 102, new JObject { ["username"] = c.Me.Username });
 				return true;
 			});
 			_server.Register(F, "removeFriend", c =>
@@ -96,7 +96,7 @@ namespace GameServerStub
 				_friendships.Remove(f);
 				var other = Other(f, c.Me.Id);
 				_removed.Add(Pair(c.Me.Id, other.Id));
-				St.Notify(other, 105, new JObject { ["users"] = new JArray(c.Me.Username) });
+				State.Notify(other, 105, new JObject { ["users"] = new JArray(c.Me.Username) });
 				return true;
 			});
 			_server.Register(F, "updateNote", c =>
@@ -119,7 +119,7 @@ namespace GameServerStub
 			_server.Register(F, "createMessage", c => Send(c.Me, FindUser(c.Str(0)), c.Str(1), c.Str(2)));
 			_server.Register(F, "createMultiMessage", c =>
 			{
-				var results = ((JArray)c.P(0)).Select(id => Send(c.Me, St.Users.FirstOrDefault(u => u.Id == (int)id), c.Str(1), c.Str(2))).ToList();
+				var results = ((JArray)c.P(0)).Select(id => Send(c.Me, State.Users.FirstOrDefault(u => u.Id == (int)id), c.Str(1), c.Str(2))).ToList();
 				return results.FirstOrDefault(r => r != "SUCCESS") ?? "SUCCESS";
 			});
 			_server.Register(F, "deleteMessage", c => Delete(c.Me, c.Int(0)) ? c.Int(0) : 0);
@@ -127,21 +127,21 @@ namespace GameServerStub
 
 			_server.Register(F, "jobDone", c =>
 			{
-				var owner = St.UserById(c.Int(0));
+				var owner = State.UserById(c.Int(0));
 				if (!Accepted(c.Me.Id).Any(f => Other(f, c.Me.Id).Id == owner.Id))
 					throw new RpcException(-32602, "not a friend: " + owner.Id);
 				var entry = JobsToday(c.Me.Id, owner.Id);
 				int before = (int)entry["jobs_done"], done = Math.Min(JobsPerDay, Math.Max(before, c.Int(1)));
 				entry["jobs_done"] = done;
 				// The client takes granted_xp as the player's level data, so it is sent even when no XP is granted.
-				JToken xp = St.GrantXp(c.Me, (done - before) * (int)St.Game["friend_job_xp"]);
+				JToken xp = State.GrantXp(c.Me, (done - before) * (int)State.Game["friend_job_xp"]);
 				if (before < JobsPerDay && done >= JobsPerDay)
 				{
 					owner.Count("friend_stars", 1);
 					c.Me.Count("friend_stars_given", 1);
-					St.Notify(owner, 104, new JObject { ["users"] = new JArray(new JObject { ["username"] = c.Me.Username, ["count"] = 1 }) });
+					State.Notify(owner, 104, new JObject { ["users"] = new JArray(new JObject { ["username"] = c.Me.Username, ["count"] = 1 }) });
 					// The star lets the visitor choose a card (data/game.json "friend_star_cards").
-					St.Notify(c.Me, 103, new JObject { ["cards"] = St.Game["friend_star_cards"].DeepClone() });
+					State.Notify(c.Me, 103, new JObject { ["cards"] = State.Game["friend_star_cards"].DeepClone() });
 				}
 				return new JObject { ["jobs_open"] = JobsPerDay - done, ["jobs_done"] = done, ["granted_xp"] = xp };
 			});
@@ -151,20 +151,20 @@ namespace GameServerStub
 				.Select(j => new JObject { ["jobs_done"] = j["jobs_done"], ["date"] = j["date"], ["jobs_done_player"] = (int)j["visitor"] == c.Me.Id })));
 			_server.Register(F, "getFriendSuggestions", c => new JObject
 			{
-				["data"] = new JArray(St.Users.Where(u => u.Id != c.Me.Id && !_friendships.Any(f => Involves(f, c.Me.Id) && Involves(f, u.Id)) && !Blocked(c.Me.Id, u.Id))
-					.Select(u => new JObject { ["Id"] = u.Id, ["username"] = u.Username, ["Level"] = St.Level(u), ["avatar_id"] = 0 })),
+				["data"] = new JArray(State.Users.Where(u => u.Id != c.Me.Id && !_friendships.Any(f => Involves(f, c.Me.Id) && Involves(f, u.Id)) && !Blocked(c.Me.Id, u.Id))
+					.Select(u => new JObject { ["Id"] = u.Id, ["username"] = u.Username, ["Level"] = State.Level(u), ["avatar_id"] = 0 })),
 			});
 
 			const string I = "Ignore";
 			_server.Register(I, "getIgnores", c =>
 			{
-				var all = IgnoresOf(c.Me.Id).Select(St.UserById).ToList();
+				var all = IgnoresOf(c.Me.Id).Select(State.UserById).ToList();
 				int count = c.Int(0), offset = Math.Max(0, Math.Min(c.Int(1), Math.Max(0, all.Count - 1)));
 				var page = all.Skip(offset).Take(count > 0 ? count : all.Count);
 				return new JObject
 				{
 					["success"] = true, ["offset"] = offset, ["total"] = all.Count,
-					["data"] = new JArray(page.Select(u => new JObject { ["Id"] = u.Id, ["UserId"] = u.Id, ["username"] = u.Username, ["Level"] = St.Level(u) })),
+					["data"] = new JArray(page.Select(u => new JObject { ["Id"] = u.Id, ["UserId"] = u.Id, ["username"] = u.Username, ["Level"] = State.Level(u) })),
 				};
 			});
 			_server.Register(I, "createIgnoreByUsername", c =>
@@ -178,7 +178,7 @@ namespace GameServerStub
 			_server.Register(I, "removeIgnore", c => IgnoresOf(c.Me.Id).Remove(c.Int(0)));
 		}
 
-		private int MaxFriends => (int)St.Const("max_friend_amount");
+		private int MaxFriends => (int)State.Const("max_friend_amount");
 
 		private static bool Involves(JObject f, int userId) => (int)f["from"] == userId || (int)f["to"] == userId;
 
@@ -186,9 +186,9 @@ namespace GameServerStub
 
 		private IEnumerable<JObject> Accepted(int userId) => _friendships.Where(f => Involves(f, userId) && (string)f["State"] == "Accepted");
 
-		private User Other(JObject f, int userId) => St.UserById((int)f["from"] == userId ? (int)f["to"] : (int)f["from"]);
+		private User Other(JObject f, int userId) => State.UserById((int)f["from"] == userId ? (int)f["to"] : (int)f["from"]);
 
-		private User FindUser(string name) => name == null ? null : St.Users.FirstOrDefault(u => string.Equals(u.Username, name.Trim(), StringComparison.OrdinalIgnoreCase));
+		private User FindUser(string name) => name == null ? null : State.Users.FirstOrDefault(u => string.Equals(u.Username, name.Trim(), StringComparison.OrdinalIgnoreCase));
 
 		private List<int> IgnoresOf(int userId) => _ignores.TryGetValue(userId, out var l) ? l : _ignores[userId] = new List<int>();
 
@@ -229,7 +229,7 @@ namespace GameServerStub
 			var o = new JObject
 			{
 				["Id"] = f["Id"], ["State"] = f["State"], ["Note"] = f["notes"][me.Id.ToString()] ?? "", ["Occupied"] = false,
-				["jobs_done"] = done, ["jobs_open"] = JobsPerDay - done, ["UserId"] = other.Id, ["Level"] = St.Level(other),
+				["jobs_done"] = done, ["jobs_open"] = JobsPerDay - done, ["UserId"] = other.Id, ["Level"] = State.Level(other),
 				["ZooSize"] = (int?)other.Park?["Expansions"] ?? 0, ["trading_possible"] = true, ["username"] = other.Username, ["avatar_id"] = 0,
 				["Created"] = f["Created"], ["friend_collected_star"] = (int)JobsToday(other.Id, me.Id)["jobs_done"] >= JobsPerDay,
 			};
@@ -238,7 +238,7 @@ namespace GameServerStub
 					o[kind + "_" + rarity] = 0;
 			foreach (var animal in other.Objects.GetValueOrDefault("animals") ?? new List<JObject>())
 			{
-				var card = St.Card((int)animal["_card"]);
+				var card = State.Card((int)animal["_card"]);
 				string key = ((string)card["type"] == "baby" ? "baby_" : "animal_") + (string)card["rarity"];
 				if (o[key] != null)
 					o[key] = (int)o[key] + 1;
@@ -262,7 +262,7 @@ namespace GameServerStub
 
 		private JObject Mail(JObject m) => new JObject
 		{
-			["Id"] = m["Id"], ["Sender"] = St.UserById((int)m["from"]).Username, ["Receiver"] = St.UserById((int)m["to"]).Username,
+			["Id"] = m["Id"], ["Sender"] = State.UserById((int)m["from"]).Username, ["Receiver"] = State.UserById((int)m["to"]).Username,
 			["Type"] = (bool)m["read"] ? "Read" : "New", ["Created"] = m["Created"], ["Title"] = m["Title"], ["Data"] = m["Data"],
 		};
 
@@ -272,7 +272,7 @@ namespace GameServerStub
 				return "ERROR_UNKNOWN_RECIPIENT";
 			_mails.Add(new JObject
 			{
-				["Id"] = St.NewId(), ["from"] = me.Id, ["to"] = to.Id, ["Title"] = subject ?? "", ["Data"] = content ?? "", ["Created"] = DateTime.UtcNow,
+				["Id"] = State.NewId(), ["from"] = me.Id, ["to"] = to.Id, ["Title"] = subject ?? "", ["Data"] = content ?? "", ["Created"] = DateTime.UtcNow,
 				["read"] = false, ["deleted_from"] = false, ["deleted_to"] = false,
 			});
 			return "SUCCESS";

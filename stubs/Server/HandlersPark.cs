@@ -10,7 +10,7 @@ namespace GameServerStub
 	public class ParkHandler
 	{
 		private readonly GameServer _server;
-		private State St => _server.State;
+		private State State => _server.State;
 
 		public ParkHandler(GameServer server) { _server = server; }
 
@@ -28,11 +28,11 @@ namespace GameServerStub
 		public void Register()
 		{
 			const string S = "park";
-			_server.Register(S, "getGamePrototypes", c => St.Prototypes);
+			_server.Register(S, "getGamePrototypes", c => State.Prototypes);
 			_server.Register(S, "getCompleteParkOfUser", c =>
 			{
-				var u = c.P(0) == null ? c.Me : St.UserById(c.Int(0));
-				var o = new JObject { ["park"] = St.ParkOf(u), ["path"] = u.Park["path"] ?? new JObject() };
+				var u = c.P(0) == null ? c.Me : State.UserById(c.Int(0));
+				var o = new JObject { ["park"] = State.ParkOf(u), ["path"] = u.Park["path"] ?? new JObject() };
 				((JObject)o["park"]).Remove("path");
 				u.Objects["animals"].Concat(u.Objects["decorations"]).ToList().ForEach(Decay);
 				foreach (var list in State.ParkLists)
@@ -41,7 +41,7 @@ namespace GameServerStub
 			});
 			_server.Register(S, "getForeignParkState", c =>
 			{
-				var u = c.P(0) == null ? c.Me : St.UserById(c.Int(0));
+				var u = c.P(0) == null ? c.Me : State.UserById(c.Int(0));
 				var (current, moods) = Visitors(u);
 				return new JObject
 				{
@@ -58,8 +58,8 @@ namespace GameServerStub
 				var o = new JObject
 				{
 					["visitors"] = current, ["alltime_max_visitors"] = current, ["total_visitors"] = current, ["new_visitors"] = 0,
-					["income_modifier"] = 1.0, ["park_income"] = (int)St.Game["park_income_base"] + (int)St.Game["park_income_per_animal"] * u.Objects["animals"].Count,
-					["animal_need_modifier"] = 1.0, ["plant_decay"] = St.Game["plant_decay"], ["trash_in_park"] = 0.0, ["trash_fill_modifier"] = 1.0, ["trimness_factor"] = 1.0,
+					["income_modifier"] = 1.0, ["park_income"] = (int)State.Game["park_income_base"] + (int)State.Game["park_income_per_animal"] * u.Objects["animals"].Count,
+					["animal_need_modifier"] = 1.0, ["plant_decay"] = State.Game["plant_decay"], ["trash_in_park"] = 0.0, ["trash_fill_modifier"] = 1.0, ["trimness_factor"] = 1.0,
 					["absence_employee_work"] = new JObject(),
 					["happiness"] = new JObject { ["veryhappy"] = moods[0], ["happy"] = moods[1], ["neutral"] = moods[2], ["sad"] = moods[3], ["angry"] = moods[4] },
 				};
@@ -78,9 +78,9 @@ namespace GameServerStub
 			});
 			_server.Register(S, "rechargeLandmark", c =>
 			{
-				var (_, lm) = St.FindObject(c.Me, c.Int(0));
-				var proto = St.Prototype("landmarks", (int)lm["landmark_id"]);
-				if (St.Pay(c.Me, (string)proto["charge_currency"], (int)proto["charge_price"]) == null)
+				var (_, lm) = State.FindObject(c.Me, c.Int(0));
+				var proto = State.Prototype("landmarks", (int)lm["landmark_id"]);
+				if (State.Pay(c.Me, (string)proto["charge_currency"], (int)proto["charge_price"]) == null)
 					lm["charges_left"] = proto["charges"];
 				return new JObject { ["data"] = new JObject { ["id"] = lm["id"], ["charges_left"] = lm["charges_left"]?.ToString() ?? "" } };
 			});
@@ -114,30 +114,30 @@ namespace GameServerStub
 			{
 				if (verb == "create")
 				{
-					var proto = St.Prototype(kind.protos, (int)e["prototype_id"]);
-					var o = new JObject { ["id"] = St.NewId(), [kind.idField] = proto["id"] };
+					var proto = State.Prototype(kind.protos, (int)e["prototype_id"]);
+					var o = new JObject { ["id"] = State.NewId(), [kind.idField] = proto["id"] };
 					int cardId = (int)proto["card_id"];
 					o["_card"] = cardId;
 					Copy(e, o);
 					Init(u, kind.list, proto, o);
 					u.Objects[kind.list].Add(o);
-					if (St.CountOf(u, cardId) > 0)
-						St.AddCards(u, cardId, -1);
-					r["card"] = St.CardState(u, cardId);
-					r["granted_xp"] = St.GrantXp(u, (int)St.Card(cardId)["placement_xp"]);
+					if (State.CountOf(u, cardId) > 0)
+						State.AddCards(u, cardId, -1);
+					r["card"] = State.CardState(u, cardId);
+					r["granted_xp"] = State.GrantXp(u, (int)State.Card(cardId)["placement_xp"]);
 					r["data"] = Out(kind.list, o);
 				}
 				else
 				{
-					var (list, o) = St.FindObject(u, (int)e["id"]);
+					var (list, o) = State.FindObject(u, (int)e["id"]);
 					if (verb == "update")
 						Copy(e, o);
 					else
 					{
 						u.Objects[list].Remove(o);
 						int cardId = (int)o["_card"];
-						St.AddCards(u, cardId, 1);
-						r["card"] = St.CardState(u, cardId);
+						State.AddCards(u, cardId, 1);
+						r["card"] = State.CardState(u, cardId);
 					}
 					r["data"] = Out(list, o);
 				}
@@ -147,20 +147,20 @@ namespace GameServerStub
 			{
 				case "createEnclosureAttachement":
 				{
-					var (_, enclosure) = St.FindObject(u, (int)e["enclosure_id"]);
+					var (_, enclosure) = State.FindObject(u, (int)e["enclosure_id"]);
 					enclosure["attachement_count"] = e["attachement_count"];
 					u.Count("enclosure_extensions", 1);
 					enclosure["game_object_data"] = e["game_object_data"];
-					int cardId = (int)St.Prototype("attachments", (int)e["prototype_id"])["card_id"];
-					if (St.CountOf(u, cardId) > 0)
-						St.AddCards(u, cardId, -1);
-					r["card"] = St.CardState(u, cardId);
+					int cardId = (int)State.Prototype("attachments", (int)e["prototype_id"])["card_id"];
+					if (State.CountOf(u, cardId) > 0)
+						State.AddCards(u, cardId, -1);
+					r["card"] = State.CardState(u, cardId);
 					r["data"] = Out("enclosures", enclosure);
 					return r;
 				}
 				case "collectPark":
 				{
-					int money = St.ParkMoney(u);
+					int money = State.ParkMoney(u);
 					u.Money += money;
 					u.ParkMoneySince = State.Now;
 					u.Count("collected_money_park", 1);
@@ -169,8 +169,8 @@ namespace GameServerStub
 				}
 				case "collectLandmarkReward":
 				{
-					var (_, lm) = St.FindObject(u, (int)e["id"]);
-					var proto = St.Prototype("landmarks", (int)lm["landmark_id"]);
+					var (_, lm) = State.FindObject(u, (int)e["id"]);
+					var proto = State.Prototype("landmarks", (int)lm["landmark_id"]);
 					int? charges = (int?)lm["charges_left"];
 					if (charges == 0 || (long)lm["_reward_at"] > State.Now)
 						r["success"] = false;
@@ -187,27 +187,27 @@ namespace GameServerStub
 				case "addNpc":
 				{
 					int cardId = (int)e["card_id"];
-					var proto = St.Prototypes["Npcs"].Cast<JObject>().First(p => (int)p["card_id"] == cardId);
-					var npc = new JObject { ["id"] = St.NewId(), ["cell_x"] = 0, ["cell_y"] = 0, ["flipped"] = false, ["npc_id"] = proto["id"], ["_cooldown_at"] = 0L, ["_card"] = cardId };
+					var proto = State.Prototypes["Npcs"].Cast<JObject>().First(p => (int)p["card_id"] == cardId);
+					var npc = new JObject { ["id"] = State.NewId(), ["cell_x"] = 0, ["cell_y"] = 0, ["flipped"] = false, ["npc_id"] = proto["id"], ["_cooldown_at"] = 0L, ["_card"] = cardId };
 					u.Objects["Npcs"].Add(npc);
-					St.AddCards(u, cardId, -1);
-					r["card"] = St.OwnedCard(u, cardId);
+					State.AddCards(u, cardId, -1);
+					r["card"] = State.OwnedCard(u, cardId);
 					r["npc"] = Out("Npcs", npc);
 					return r;
 				}
 				case "removeNpc":
 				{
-					var (_, npc) = St.FindObject(u, (int)e["id"]);
+					var (_, npc) = State.FindObject(u, (int)e["id"]);
 					u.Objects["Npcs"].Remove(npc);
-					St.AddCards(u, (int)npc["_card"], 1);
-					r["card"] = St.CardState(u, (int)npc["_card"]);
+					State.AddCards(u, (int)npc["_card"], 1);
+					r["card"] = State.CardState(u, (int)npc["_card"]);
 					r["npc"] = Out("Npcs", npc);
 					return r;
 				}
 				case "useNpc":
 				{
-					var (_, npc) = St.FindObject(u, (int)e["id"]);
-					var proto = St.Prototype("Npcs", (int)npc["npc_id"]);
+					var (_, npc) = State.FindObject(u, (int)e["id"]);
+					var proto = State.Prototype("Npcs", (int)npc["npc_id"]);
 					if ((long)npc["_cooldown_at"] > State.Now)
 						r["success"] = false;
 					else
@@ -232,20 +232,20 @@ namespace GameServerStub
 					{
 						// XP as the client shows it: need_xp per point refilled, times the game's,
 						// the need's and the enclosure's factors (each at least 1).
-						var (_, animal) = St.FindObject(u, (int)instance["id"]);
+						var (_, animal) = State.FindObject(u, (int)instance["id"]);
 						Decay(animal);
 						float refilled = 100f - (float)animal["current_" + need];
 						animal["current_" + need] = 100.0;
 						var enclosure = u.Objects["enclosures"].FirstOrDefault(x => (int)x["id"] == ((int?)animal["enclosure_instance_id"] ?? 0));
-						float enclosureFactor = enclosure == null ? 1f : (float)St.Prototype("enclosures", (int)enclosure["enclosure_type_id"])["xp_factor"];
-						xp += (int)Math.Ceiling((float)St.Prototype("animals", (int)animal["animal_id"])["need_xp"] * refilled * St.Const("xp_animal_need_faktor")
-							* Math.Max(1f, St.Const("xp_animal_need_" + need + "_factor")) * Math.Max(1f, enclosureFactor) * EventHandlers.AnimalXpFactor(St, u, animal));
+						float enclosureFactor = enclosure == null ? 1f : (float)State.Prototype("enclosures", (int)enclosure["enclosure_type_id"])["xp_factor"];
+						xp += (int)Math.Ceiling((float)State.Prototype("animals", (int)animal["animal_id"])["need_xp"] * refilled * State.Const("xp_animal_need_faktor")
+							* Math.Max(1f, State.Const("xp_animal_need_" + need + "_factor")) * Math.Max(1f, enclosureFactor) * EventHandlers.AnimalXpFactor(State, u, animal));
 						changed.Add(Out("animals", animal));
 					}
 					string stat = need == "care" ? "animals_cleaned" : need == "food" ? "animals_fed" : "animals_entertained";
 					u.Count(stat, changed.Count);
 					r["objects"] = new JObject { ["animals"] = changed };
-					r["granted_xp"] = St.GrantXp(u, xp);
+					r["granted_xp"] = State.GrantXp(u, xp);
 					return r;
 				}
 				case "handleDecorations":
@@ -255,15 +255,15 @@ namespace GameServerStub
 					foreach (var instance in e["instances"] ?? new JArray())
 					{
 						// XP as the client shows it: half the plant's need_xp times the factor (if above 1).
-						var (_, deco) = St.FindObject(u, (int)instance["id"]);
+						var (_, deco) = State.FindObject(u, (int)instance["id"]);
 						Decay(deco);
 						deco["current_water"] = 100.0;
-						xp += (int)Math.Ceiling((float)St.Prototype("decorations", (int)deco["decoration_id"])["need_xp"] * Math.Max(1f, St.Const("xp_water_plants_factor")) / 2f);
+						xp += (int)Math.Ceiling((float)State.Prototype("decorations", (int)deco["decoration_id"])["need_xp"] * Math.Max(1f, State.Const("xp_water_plants_factor")) / 2f);
 						changed.Add(Out("decorations", deco));
 					}
 					u.Count("plants_watered", changed.Count);
 					r["objects"] = new JObject { ["decorations"] = changed };
-					r["granted_xp"] = St.GrantXp(u, xp);
+					r["granted_xp"] = State.GrantXp(u, xp);
 					return r;
 				}
 			}
@@ -282,10 +282,10 @@ namespace GameServerStub
 			o["_needs_at"] = at + minutes * 60;
 			if (o["animal_id"] == null)
 			{
-				o["current_water"] = Math.Max(0.0, (double)o["current_water"] - minutes * (double)St.Game["plant_decay"]);
+				o["current_water"] = Math.Max(0.0, (double)o["current_water"] - minutes * (double)State.Game["plant_decay"]);
 				return;
 			}
-			var proto = St.Prototype("animals", (int)o["animal_id"]);
+			var proto = State.Prototype("animals", (int)o["animal_id"]);
 			foreach (var need in new[] { "food", "fun", "care" })
 				o["current_" + need] = Math.Max(0.0, (double)o["current_" + need] - minutes * (double)proto["need_" + need]);
 		}
@@ -308,7 +308,7 @@ namespace GameServerStub
 				case "animals":
 					o["current_food"] = o["current_care"] = o["current_fun"] = 100.0;
 					o["_needs_at"] = State.Now;
-					o["name"] = St.Card((int)proto["card_id"])["name"];
+					o["name"] = State.Card((int)proto["card_id"])["name"];
 					o["gender"] ??= "male";
 					break;
 				case "decorations":

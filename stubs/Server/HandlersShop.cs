@@ -10,14 +10,14 @@ namespace GameServerStub
 	public class ShopHandler
 	{
 		private readonly GameServer _server;
-		private State St => _server.State;
+		private State State => _server.State;
 
 		public ShopHandler(GameServer server) { _server = server; }
 
 		public void Register()
 		{
 			const string S = "Shop";
-			_server.Register(S, "getAllCards", c => new JObject { ["Cards"] = St.Cards });
+			_server.Register(S, "getAllCards", c => new JObject { ["Cards"] = State.Cards });
 			_server.Register(S, "getLibraryCards", c => new JObject
 			{
 				["Library"] = new JArray(c.Me.Library.Select(p => new JObject
@@ -32,30 +32,30 @@ namespace GameServerStub
 			_server.Register(S, "releaseCard", c => Remove(c, null, true));
 			_server.Register(S, "trashCard", c =>
 			{
-				St.AddCards(c.Me, c.Int(0), -Math.Max(1, c.Int(1, 1)));
-				return St.CardState(c.Me, c.Int(0));
+				State.AddCards(c.Me, c.Int(0), -Math.Max(1, c.Int(1, 1)));
+				return State.CardState(c.Me, c.Int(0));
 			});
-			_server.Register(S, "getUnlockCardPrice", c => St.Game["unlock_card_price"]);
+			_server.Register(S, "getUnlockCardPrice", c => State.Game["unlock_card_price"]);
 		}
 
 		/// <summary>Sale or release: only cards the player holds leave the library.</summary>
 		private JToken Remove(Call c, Action<JObject, int> pay, bool release)
 		{
 			int cardId = c.Int(0), amount = Math.Max(1, c.Int(1, 1));
-			var card = St.Card(cardId);
-			bool ok = St.CountOf(c.Me, cardId) >= amount;
+			var card = State.Card(cardId);
+			bool ok = State.CountOf(c.Me, cardId) >= amount;
 			var answer = new JObject { ["Success"] = ok };
 			if (ok)
 			{
-				St.AddCards(c.Me, cardId, -amount);
+				State.AddCards(c.Me, cardId, -amount);
 				pay?.Invoke(card, amount);
 				if (release)
 				{
-					answer["granted_xp"] = St.GrantXp(c.Me, (int)card["placement_xp"] * amount);
+					answer["granted_xp"] = State.GrantXp(c.Me, (int)card["placement_xp"] * amount);
 					c.Me.Count("releases", amount);
 				}
 			}
-			answer["Card"] = St.CardState(c.Me, cardId);
+			answer["Card"] = State.CardState(c.Me, cardId);
 			return answer;
 		}
 	}

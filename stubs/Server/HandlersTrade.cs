@@ -14,7 +14,7 @@ namespace GameServerStub
 	public class TradeHandler
 	{
 		private readonly GameServer _server;
-		private State St => _server.State;
+		private State State => _server.State;
 
 		public TradeHandler(GameServer server) { _server = server; }
 
@@ -25,7 +25,7 @@ namespace GameServerStub
 			{
 				var wanted = (c.P(3) as JArray)?.Select(t => (int)t).ToList();
 				var mine = (c.P(4) as JArray)?.Select(t => (int)t).ToList();
-				var offers = St.Offers.Where(o => (int)o["user_id"] != c.Me.Id
+				var offers = State.Offers.Where(o => (int)o["user_id"] != c.Me.Id
 					&& ((int?)o["friend_id"] ?? -1) is var f && (f == -1 || f == c.Me.Id)
 					&& (wanted == null || wanted.Count == 0 || wanted.Contains((int)o["offer_card"]))
 					&& (mine == null || mine.Count == 0 || o["request_card"].Type == JTokenType.Null || mine.Contains((int)o["request_card"]))
@@ -43,19 +43,19 @@ namespace GameServerStub
 					return entry;
 				}));
 			});
-			_server.Register("trade", "getInsertPrice", c => new JObject { ["Price"] = St.Game["trade_insert_price"], ["Identifier"] = St.Game["trade_insert_price"]["Identifier"] });
+			_server.Register("trade", "getInsertPrice", c => new JObject { ["Price"] = State.Game["trade_insert_price"], ["Identifier"] = State.Game["trade_insert_price"]["Identifier"] });
 			_server.Register("trade", "cancelOffer", c =>
 			{
 				var offer = TakeOffer(c.Int(0), o => (int)o["user_id"] == c.Me.Id);
-				St.AddCards(c.Me, (int)offer["offer_card"], 1);
-				return St.CardState(c.Me, (int)offer["offer_card"]);
+				State.AddCards(c.Me, (int)offer["offer_card"], 1);
+				return State.CardState(c.Me, (int)offer["offer_card"]);
 			});
 			_server.Register("trade", "declineOffer", c =>
 			{
 				var offer = TakeOffer(c.Int(0), o => (int?)o["friend_id"] == c.Me.Id);
-				var owner = St.UserById((int)offer["user_id"]);
-				St.AddCards(owner, (int)offer["offer_card"], 1);
-				St.Notify(owner, 113, new JObject { ["offered_card"] = offer["offer_card"], ["requested_card"] = offer["request_card"], ["username"] = c.Me.Username });
+				var owner = State.UserById((int)offer["user_id"]);
+				State.AddCards(owner, (int)offer["offer_card"], 1);
+				State.Notify(owner, 113, new JObject { ["offered_card"] = offer["offer_card"], ["requested_card"] = offer["request_card"], ["username"] = c.Me.Username });
 				return true;
 			});
 
@@ -63,42 +63,42 @@ namespace GameServerStub
 			{
 				int offerCard = c.Int(0), requestCard = c.Int(1), friendId = c.Int(4, -1);
 				var u = c.Me;
-				var match = St.Offers.FirstOrDefault(o => (int)o["user_id"] != u.Id && (requestCard == 0 || (int)o["offer_card"] == requestCard)
+				var match = State.Offers.FirstOrDefault(o => (int)o["user_id"] != u.Id && (requestCard == 0 || (int)o["offer_card"] == requestCard)
 					&& (o["request_card"].Type == JTokenType.Null || (int)o["request_card"] == offerCard)
 					&& (friendId == -1 || (int)o["user_id"] == friendId));
 				var slot = u.TradeSlots.FirstOrDefault(s => (string)s["Identifier"] == c.Str(2) && s["offer_id"].Type == JTokenType.Null && (long)s["_busy_until"] <= State.Now)
 					?? u.TradeSlots.FirstOrDefault(s => s["offer_id"].Type == JTokenType.Null && (long)s["_busy_until"] <= State.Now);
-				string failure = St.CountOf(u, offerCard) < 1 || match == null && (slot == null || c.P(5)?.Value<bool>() == true) ? "Invalid" : null;
-				var price = St.Game["trade_insert_price"];
-				failure ??= St.Pay(u, ((string)price["Currency"]).ToLowerInvariant(), (int)price["Price"]);
+				string failure = State.CountOf(u, offerCard) < 1 || match == null && (slot == null || c.P(5)?.Value<bool>() == true) ? "Invalid" : null;
+				var price = State.Game["trade_insert_price"];
+				failure ??= State.Pay(u, ((string)price["Currency"]).ToLowerInvariant(), (int)price["Price"]);
 				if (failure != null)
-					return PaymentHandler.Answer(St, u, failure);
-				St.AddCards(u, offerCard, -1);
+					return PaymentHandler.Answer(State, u, failure);
+				State.AddCards(u, offerCard, -1);
 				if (match != null)
 				{
-					St.Offers.Remove(match);
+					State.Offers.Remove(match);
 					return Traded(u, match, offerCard);
 				}
-				var offer = new JObject { ["Id"] = St.NewId(), ["user_id"] = u.Id, ["offer_card"] = offerCard, ["friend_id"] = friendId };
+				var offer = new JObject { ["Id"] = State.NewId(), ["user_id"] = u.Id, ["offer_card"] = offerCard, ["friend_id"] = friendId };
 				offer["request_card"] = requestCard == 0 ? JValue.CreateNull() : requestCard;
-				St.Offers.Add(offer);
+				State.Offers.Add(offer);
 				slot["offer_id"] = offer["Id"];
 				if (friendId != -1)
-					St.Notify(St.UserById(friendId), 112, new JObject { ["offer_card"] = offerCard, ["request_card"] = requestCard, ["friend"] = new JObject { ["username"] = u.Username } });
-				return PaymentHandler.Answer(St, u, null, new JObject { ["Data"] = new JObject { ["traded"] = false, ["lost_card"] = St.CardState(u, offerCard) } });
+					State.Notify(State.UserById(friendId), 112, new JObject { ["offer_card"] = offerCard, ["request_card"] = requestCard, ["friend"] = new JObject { ["username"] = u.Username } });
+				return PaymentHandler.Answer(State, u, null, new JObject { ["Data"] = new JObject { ["traded"] = false, ["lost_card"] = State.CardState(u, offerCard) } });
 			});
 			_server.Register("Payment", "acceptTradeOffer", c =>
 			{
-				var offer = St.Offers.FirstOrDefault(o => (int)o["Id"] == c.Int(0));
+				var offer = State.Offers.FirstOrDefault(o => (int)o["Id"] == c.Int(0));
 				int give = offer == null ? 0 : offer["request_card"].Type == JTokenType.Null ? c.Int(2) : (int)offer["request_card"];
 				var slot = c.Me.TradeSlots.FirstOrDefault(s => (string)s["Identifier"] == c.Str(3)) ?? c.Me.TradeSlots.FirstOrDefault();
-				if (offer == null || St.CountOf(c.Me, give) < 1 || slot != null && (long)slot["_busy_until"] > State.Now)
-					return PaymentHandler.Answer(St, c.Me, "Invalid");
-				St.Offers.Remove(offer);
-				St.AddCards(c.Me, give, -1);
+				if (offer == null || State.CountOf(c.Me, give) < 1 || slot != null && (long)slot["_busy_until"] > State.Now)
+					return PaymentHandler.Answer(State, c.Me, "Invalid");
+				State.Offers.Remove(offer);
+				State.AddCards(c.Me, give, -1);
 				if (slot != null)
 				{
-					slot["_busy_until"] = State.Now + (int)St.Game["trade_slot_cooldown"];
+					slot["_busy_until"] = State.Now + (int)State.Game["trade_slot_cooldown"];
 					// The slot shows the trade it cools down from (state "accepted").
 					slot["_trade"] = new JObject { ["Id"] = offer["Id"], ["offer_card"] = give, ["request_card"] = offer["offer_card"], ["friend_id"] = -1, ["user_id"] = offer["user_id"], ["State"] = "accepted" };
 				}
@@ -108,35 +108,35 @@ namespace GameServerStub
 			{
 				var slot = c.Me.TradeSlots.First(s => (int)s["Id"] == c.Int(0));
 				double minutes = Math.Ceiling(Math.Max(0, (long)slot["_busy_until"] - State.Now) / 60.0);
-				int cost = (int)Math.Ceiling(St.Const("trade_slot_accelerate_fac") * Math.Pow(minutes, St.Const("trade_slot_accelerate_pow")));
-				string failure = St.Pay(c.Me, "premium", cost);
+				int cost = (int)Math.Ceiling(State.Const("trade_slot_accelerate_fac") * Math.Pow(minutes, State.Const("trade_slot_accelerate_pow")));
+				string failure = State.Pay(c.Me, "premium", cost);
 				if (failure == null)
 					slot["_busy_until"] = 0L;
-				return PaymentHandler.Answer(St, c.Me, failure, new JObject { ["Data"] = Slot(slot) });
+				return PaymentHandler.Answer(State, c.Me, failure, new JObject { ["Data"] = Slot(slot) });
 			});
 		}
 
 		/// <summary>The swap: the user already gave <paramref name="given"/>; the offer's owner gets it and the user gets the offered card.</summary>
 		private JObject Traded(User u, JObject offer, int given)
 		{
-			var owner = St.UserById((int)offer["user_id"]);
+			var owner = State.UserById((int)offer["user_id"]);
 			int gained = (int)offer["offer_card"];
-			St.AddCards(u, gained, 1);
-			St.AddCards(owner, given, 1);
+			State.AddCards(u, gained, 1);
+			State.AddCards(owner, given, 1);
 			foreach (var s in owner.TradeSlots.Where(s => (int?)s["offer_id"] == (int)offer["Id"]))
 				s["offer_id"] = JValue.CreateNull();
-			St.Notify(owner, 110, new JObject { ["lost_card"] = gained, ["gained_card"] = given, ["friend"] = new JObject { ["username"] = u.Username } });
+			State.Notify(owner, 110, new JObject { ["lost_card"] = gained, ["gained_card"] = given, ["friend"] = new JObject { ["username"] = u.Username } });
 			foreach (var trader in new[] { u, owner })
 				trader.Count("trades", 1);
-			var data = new JObject { ["traded"] = true, ["lost_card"] = St.OwnedCard(u, given), ["gained_card"] = St.OwnedCard(u, gained) };
-			return PaymentHandler.Answer(St, u, null, new JObject { ["Data"] = data });
+			var data = new JObject { ["traded"] = true, ["lost_card"] = State.OwnedCard(u, given), ["gained_card"] = State.OwnedCard(u, gained) };
+			return PaymentHandler.Answer(State, u, null, new JObject { ["Data"] = data });
 		}
 
 		private JObject TakeOffer(int id, Func<JObject, bool> allowed)
 		{
-			var offer = St.Offers.FirstOrDefault(o => (int)o["Id"] == id && allowed(o)) ?? throw new RpcException(-32602, "no such offer " + id);
-			St.Offers.Remove(offer);
-			foreach (var s in St.Users.SelectMany(u => u.TradeSlots).Where(s => (int?)s["offer_id"] == id))
+			var offer = State.Offers.FirstOrDefault(o => (int)o["Id"] == id && allowed(o)) ?? throw new RpcException(-32602, "no such offer " + id);
+			State.Offers.Remove(offer);
+			foreach (var s in State.Users.SelectMany(u => u.TradeSlots).Where(s => (int?)s["offer_id"] == id))
 				s["offer_id"] = JValue.CreateNull();
 			return offer;
 		}
@@ -144,7 +144,7 @@ namespace GameServerStub
 		/// <summary>An offer as getOffers lists it: trade_id is the offer, offer_id/request_id are card ids (request_id null = any card); State "new" while it waits.</summary>
 		private JObject Offer(JObject o)
 		{
-			var owner = St.UserById((int)o["user_id"]);
+			var owner = State.UserById((int)o["user_id"]);
 			return new JObject
 			{
 				["Id"] = o["Id"], ["trade_id"] = o["Id"], ["offer_id"] = o["offer_card"], ["request_id"] = o["request_card"], ["user_id"] = owner.Id,
@@ -157,10 +157,10 @@ namespace GameServerStub
 		{
 			var o = new JObject
 			{
-				["Id"] = s["Id"], ["Identifier"] = s["Identifier"], ["Price"] = St.Game["trade_insert_price"],
+				["Id"] = s["Id"], ["Identifier"] = s["Identifier"], ["Price"] = State.Game["trade_insert_price"],
 				["OccupiedDeltaTime"] = Math.Max(0, (long)s["_busy_until"] - State.Now),
 			};
-			var offer = St.Offers.FirstOrDefault(x => (int?)s["offer_id"] == (int)x["Id"])
+			var offer = State.Offers.FirstOrDefault(x => (int?)s["offer_id"] == (int)x["Id"])
 				?? ((long)s["_busy_until"] > State.Now ? s["_trade"] as JObject : null);
 			if (offer != null)
 			{
@@ -169,7 +169,7 @@ namespace GameServerStub
 				o["trade_id"] = offer["Id"];
 				o["State"] = offer["State"] ?? "new";
 				// The own offer names its partner: the friend it is made to, none for an offer to anyone.
-				o["Username"] = (int?)offer["friend_id"] > 0 ? St.UserById((int)offer["friend_id"]).Username : null;
+				o["Username"] = (int?)offer["friend_id"] > 0 ? State.UserById((int)offer["friend_id"]).Username : null;
 				o["offer_card"] = new JObject { ["card_id"] = offer["offer_card"] };
 				if (offer["request_card"].Type != JTokenType.Null)
 					o["request_card"] = new JObject { ["card_id"] = offer["request_card"] };

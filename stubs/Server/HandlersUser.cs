@@ -9,7 +9,7 @@ namespace GameServerStub
 	public class UserHandler
 	{
 		private readonly GameServer _server;
-		private State St => _server.State;
+		private State State => _server.State;
 
 		public UserHandler(GameServer server) { _server = server; }
 
@@ -50,14 +50,14 @@ namespace GameServerStub
 			const string S = "user";
 			_server.Register(S, "loginAction", c =>
 			{
-				var user = St.UserOfDevice(c.Str(0) ?? "");
-				c.SessionId = St.OpenSession(user);
+				var user = State.UserOfDevice(c.Str(0) ?? "");
+				c.SessionId = State.OpenSession(user);
 				return 1;
 			});
 			_server.Register(S, "loginWithUserDataAction", c => LoginWithCredentials(c, true));
 			_server.Register(S, "validateLogin", c => LoginWithCredentials(c, true));
-			_server.Register(S, "validateVersion", c => c.Str(0) == (string)St.Game["client_version"]);
-			_server.Register(S, "getAppSettings", c => St.Game["app_settings"]);
+			_server.Register(S, "validateVersion", c => c.Str(0) == (string)State.Game["client_version"]);
+			_server.Register(S, "getAppSettings", c => State.Game["app_settings"]);
 			_server.Register(S, "getContentLocation", c => new JObject { ["url"] = c.BaseUrl + "assets/" });
 			_server.Register(S, "getStartData", c =>
 			{
@@ -72,14 +72,14 @@ namespace GameServerStub
 				["FriendFeatureEnabled"] = true, ["UsernameValidated"] = true,
 				["HasPaidPremium"] = c.Me.HasPaidPremium, ["VisitorCapLevel"] = "Full",
 			});
-			_server.Register(S, "getLevelInfo", c => St.LevelInfo(c.Me));
+			_server.Register(S, "getLevelInfo", c => State.LevelInfo(c.Me));
 			_server.Register(S, "getLevelUnlockRewards", c => new JObject
 			{
-				["OldLevel"] = St.Level(c.Me), ["NewLevel"] = St.Level(c.Me) + 1,
-				["Cards"] = new JArray(St.Cards.Where(k => (int)k["level"] == St.Level(c.Me) + 1).Select(k => new JObject { ["id"] = k["id"] })),
-				["Rewards"] = new JArray(St.LevelRewards(St.Level(c.Me) + 1)),
+				["OldLevel"] = State.Level(c.Me), ["NewLevel"] = State.Level(c.Me) + 1,
+				["Cards"] = new JArray(State.Cards.Where(k => (int)k["level"] == State.Level(c.Me) + 1).Select(k => new JObject { ["id"] = k["id"] })),
+				["Rewards"] = new JArray(State.LevelRewards(State.Level(c.Me) + 1)),
 			});
-			_server.Register(S, "getBalance", c => St.Balance(c.Me));
+			_server.Register(S, "getBalance", c => State.Balance(c.Me));
 			_server.Register(S, "getNotifications", c => new JArray(c.Me.Notifications));
 			_server.Register(S, "setNotificationFetched", c =>
 			{
@@ -90,7 +90,7 @@ namespace GameServerStub
 				int type = (int?)n?["Type"] ?? 0;
 				int card = type == 130 ? (int?)(c.P(1) as JObject)?["card"] ?? 0 : type == 103 ? offered[0] : 0;
 				if (offered != null && offered.Contains(card))
-					St.AddCards(c.Me, card, 1);
+					State.AddCards(c.Me, card, 1);
 				c.Me.Notifications.Remove(n);
 				// The client runs the popup's after-fetch step for the id answered.
 				return c.Int(0);
@@ -107,7 +107,7 @@ namespace GameServerStub
 				string name = c.Str(0);
 				if (name == c.Me.Username)
 					return new JObject { ["Username"] = name, ["Success"] = true, ["State"] = "same_name" };
-				if (string.IsNullOrWhiteSpace(name) || St.Users.Any(u => u.Username == name))
+				if (string.IsNullOrWhiteSpace(name) || State.Users.Any(u => u.Username == name))
 					return new JObject { ["Username"] = c.Me.Username, ["Success"] = false, ["State"] = "user_exists" };
 				c.Me.Username = name;
 				return new JObject { ["Username"] = name, ["Success"] = true, ["State"] = "ok" };
@@ -115,7 +115,7 @@ namespace GameServerStub
 			_server.Register(S, "changeLoginAndPassword", c =>
 			{
 				string login = c.Str(0), password = c.Str(1);
-				bool taken = St.Users.Any(u => u != c.Me && u.Login == login);
+				bool taken = State.Users.Any(u => u != c.Me && u.Login == login);
 				if (!taken)
 				{
 					c.Me.Login = login;
@@ -127,23 +127,23 @@ namespace GameServerStub
 					["password"] = new JObject { ["result"] = !taken },
 				};
 			});
-			_server.Register(S, "getPamyentConfig", c => St.Game["payment_config"]);
+			_server.Register(S, "getPamyentConfig", c => State.Game["payment_config"]);
 			// The first-payment offer is for players who never paid premium; others get one without cards.
 			_server.Register(S, "getPamyentOnceConfig", c => c.Me.HasPaidPremium
-				? new JObject { ["Name"] = St.Game["payment_once_config"]["Name"], ["Coins"] = 0, ["Cards"] = new JArray() }
-				: St.Game["payment_once_config"]);
+				? new JObject { ["Name"] = State.Game["payment_once_config"]["Name"], ["Coins"] = 0, ["Cards"] = new JArray() }
+				: State.Game["payment_once_config"]);
 		}
 
 		/// <summary>Codes: 1 ok, -1 no such login, -3 wrong password.</summary>
 		private JToken LoginWithCredentials(Call c, bool openSession)
 		{
-			var user = St.Users.FirstOrDefault(u => u.Login != null && u.Login == c.Str(0));
+			var user = State.Users.FirstOrDefault(u => u.Login != null && u.Login == c.Str(0));
 			if (user == null)
 				return -1;
 			if (user.Password != c.Str(1))
 				return -3;
 			if (openSession)
-				c.SessionId = St.OpenSession(user);
+				c.SessionId = State.OpenSession(user);
 			return 1;
 		}
 	}
@@ -151,25 +151,25 @@ namespace GameServerStub
 	public class UtilHandler
 	{
 		private readonly GameServer _server;
-		private State St => _server.State;
+		private State State => _server.State;
 
 		public UtilHandler(GameServer server) { _server = server; }
 
 		public void Register()
 		{
-			_server.Register("util", "getLastRecacheDate", c => St.Game["recache_date"]);
+			_server.Register("util", "getLastRecacheDate", c => State.Game["recache_date"]);
 			_server.Register("util", "getLocalizationPart", c =>
 			{
 				int size = c.Int(0, 1000), offset = c.Int(1);
-				var part = new JObject(St.Loca.Properties().Skip(offset).Take(size).Select(p => new JProperty(p.Name, p.Value)));
+				var part = new JObject(State.Loca.Properties().Skip(offset).Take(size).Select(p => new JProperty(p.Name, p.Value)));
 				return new JObject { ["Loca"] = part };
 			});
-			_server.Register("util", "getLocalization", c => new JObject { ["hash"] = c.Str(0), ["value"] = (string)St.Loca[c.Str(0) ?? ""] ?? c.Str(0) });
-			_server.Register("util", "getGameConstantsTable", c => St.Constants);
+			_server.Register("util", "getLocalization", c => new JObject { ["hash"] = c.Str(0), ["value"] = (string)State.Loca[c.Str(0) ?? ""] ?? c.Str(0) });
+			_server.Register("util", "getGameConstantsTable", c => State.Constants);
 			_server.Register("Util", "throwException", c =>
 			{
 				var report = new JObject { ["level"] = c.P(0), ["report"] = c.P(1), ["time"] = State.Now };
-				St.ErrorReports.Add(report);
+				State.ErrorReports.Add(report);
 				Console.WriteLine("[client error] " + ((string)(c.P(1) as JObject)?["FullMessage"] ?? c.P(1)?.ToString()));
 				return true;
 			});
