@@ -26,9 +26,9 @@ namespace GameServerStub
 		public JArray Params = new JArray();
 		public User User;
 
-		public JToken P(int i) => i < Params.Count ? Params[i] : null;
-		public int Int(int i, int fallback = 0) => P(i) == null || P(i).Type == JTokenType.Null ? fallback : P(i).Value<int>();
-		public string Str(int i) => P(i) == null || P(i).Type == JTokenType.Null ? null : P(i).ToString();
+		public JToken Param(int i) => i < Params.Count ? Params[i] : null;
+		public int Int(int i, int fallback = 0) => Param(i) == null || Param(i).Type == JTokenType.Null ? fallback : Param(i).Value<int>();
+		public string Str(int i) => Param(i) == null || Param(i).Type == JTokenType.Null ? null : Param(i).ToString();
 		public User Me => User ?? throw new RpcException(-2, "not logged in");
 	}
 

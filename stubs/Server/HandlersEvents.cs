@@ -98,7 +98,7 @@ namespace GameServerStub
 				if (failure == null && (string)entry["open_status"] == "premium_later")
 				{
 					var price = (JObject)entry["open_price"];
-					bool priceUsed = c.P(1)?.Type == JTokenType.Boolean && (bool)c.P(1);
+					bool priceUsed = c.Param(1)?.Type == JTokenType.Boolean && (bool)c.Param(1);
 					failure = !priceUsed ? "Invalid" : State.Pay(c.Me, ((string)price["Currency"]).ToLowerInvariant(), (int)price["Price"]);
 				}
 				if (failure == null)

@@ -119,11 +119,11 @@ namespace GameServerStub
 			_server.Register(F, "createMessage", c => Send(c.Me, FindUser(c.Str(0)), c.Str(1), c.Str(2)));
 			_server.Register(F, "createMultiMessage", c =>
 			{
-				var results = ((JArray)c.P(0)).Select(id => Send(c.Me, State.Users.FirstOrDefault(u => u.Id == (int)id), c.Str(1), c.Str(2))).ToList();
+				var results = ((JArray)c.Param(0)).Select(id => Send(c.Me, State.Users.FirstOrDefault(u => u.Id == (int)id), c.Str(1), c.Str(2))).ToList();
 				return results.FirstOrDefault(r => r != "SUCCESS") ?? "SUCCESS";
 			});
 			_server.Register(F, "deleteMessage", c => Delete(c.Me, c.Int(0)) ? c.Int(0) : 0);
-			_server.Register(F, "deleteMessages", c => new JArray(((JArray)c.P(0)).Select(t => (int)t).Where(id => Delete(c.Me, id))));
+			_server.Register(F, "deleteMessages", c => new JArray(((JArray)c.Param(0)).Select(t => (int)t).Where(id => Delete(c.Me, id))));
 
 			_server.Register(F, "jobDone", c =>
 			{

@@ -31,7 +31,7 @@ namespace GameServerStub
 			_server.Register(S, "getGamePrototypes", c => State.Prototypes);
 			_server.Register(S, "getCompleteParkOfUser", c =>
 			{
-				var u = c.P(0) == null ? c.Me : State.UserById(c.Int(0));
+				var u = c.Param(0) == null ? c.Me : State.UserById(c.Int(0));
 				var o = new JObject { ["park"] = State.ParkOf(u), ["path"] = u.Park["path"] ?? new JObject() };
 				((JObject)o["park"]).Remove("path");
 				u.Objects["animals"].Concat(u.Objects["decorations"]).ToList().ForEach(Decay);
@@ -41,7 +41,7 @@ namespace GameServerStub
 			});
 			_server.Register(S, "getForeignParkState", c =>
 			{
-				var u = c.P(0) == null ? c.Me : State.UserById(c.Int(0));
+				var u = c.Param(0) == null ? c.Me : State.UserById(c.Int(0));
 				var (current, moods) = Visitors(u);
 				return new JObject
 				{
@@ -72,9 +72,9 @@ namespace GameServerStub
 			_server.Register(S, "executeBatch", c =>
 			{
 				var results = new JArray();
-				foreach (JObject entry in c.P(0) as JArray ?? new JArray())
+				foreach (JObject entry in c.Param(0) as JArray ?? new JArray())
 					results.Add(Execute(c.Me, entry));
-				return new JObject { ["batch_id"] = c.P(2), ["batch"] = results };
+				return new JObject { ["batch_id"] = c.Param(2), ["batch"] = results };
 			});
 			_server.Register(S, "rechargeLandmark", c =>
 			{

@@ -23,15 +23,15 @@ namespace GameServerStub
 			_server.Register("trade", "getTradeSlots", c => new JArray(c.Me.TradeSlots.Select(Slot)));
 			_server.Register("trade", "getOffers", c =>
 			{
-				var wanted = (c.P(3) as JArray)?.Select(t => (int)t).ToList();
-				var mine = (c.P(4) as JArray)?.Select(t => (int)t).ToList();
+				var wanted = (c.Param(3) as JArray)?.Select(t => (int)t).ToList();
+				var mine = (c.Param(4) as JArray)?.Select(t => (int)t).ToList();
 				var offers = State.Offers.Where(o => (int)o["user_id"] != c.Me.Id
 					&& ((int?)o["friend_id"] ?? -1) is var f && (f == -1 || f == c.Me.Id)
 					&& (wanted == null || wanted.Count == 0 || wanted.Contains((int)o["offer_card"]))
 					&& (mine == null || mine.Count == 0 || o["request_card"].Type == JTokenType.Null || mine.Contains((int)o["request_card"]))
-					&& (c.P(1)?.Value<bool>() != true || (int?)o["friend_id"] == c.Me.Id)
-					&& (c.P(2)?.Value<bool>() != true || o["request_card"].Type != JTokenType.Null));
-				if (c.P(0)?.Value<bool>() != true)
+					&& (c.Param(1)?.Value<bool>() != true || (int?)o["friend_id"] == c.Me.Id)
+					&& (c.Param(2)?.Value<bool>() != true || o["request_card"].Type != JTokenType.Null));
+				if (c.Param(0)?.Value<bool>() != true)
 					return new JArray(offers.Select(Offer));
 				// Group mode: one entry per offered/requested pair, without an offer id (trade_id 0).
 				return new JArray(offers.GroupBy(o => (string)o["offer_card"] + ":" + (string)o["request_card"]).Select(g =>
@@ -68,7 +68,7 @@ namespace GameServerStub
 					&& (friendId == -1 || (int)o["user_id"] == friendId));
 				var slot = u.TradeSlots.FirstOrDefault(s => (string)s["Identifier"] == c.Str(2) && s["offer_id"].Type == JTokenType.Null && (long)s["_busy_until"] <= State.Now)
 					?? u.TradeSlots.FirstOrDefault(s => s["offer_id"].Type == JTokenType.Null && (long)s["_busy_until"] <= State.Now);
-				string failure = State.CountOf(u, offerCard) < 1 || match == null && (slot == null || c.P(5)?.Value<bool>() == true) ? "Invalid" : null;
+				string failure = State.CountOf(u, offerCard) < 1 || match == null && (slot == null || c.Param(5)?.Value<bool>() == true) ? "Invalid" : null;
 				var price = State.Game["trade_insert_price"];
 				failure ??= State.Pay(u, ((string)price["Currency"]).ToLowerInvariant(), (int)price["Price"]);
 				if (failure != null)

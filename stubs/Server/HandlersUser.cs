@@ -88,7 +88,7 @@ namespace GameServerStub
 				var n = c.Me.Notifications.FirstOrDefault(x => (int)x["Id"] == c.Int(0));
 				var offered = n?["Params"]?["cards"]?.Select(t => (int)t).ToList();
 				int type = (int?)n?["Type"] ?? 0;
-				int card = type == 130 ? (int?)(c.P(1) as JObject)?["card"] ?? 0 : type == 103 ? offered[0] : 0;
+				int card = type == 130 ? (int?)(c.Param(1) as JObject)?["card"] ?? 0 : type == 103 ? offered[0] : 0;
 				if (offered != null && offered.Contains(card))
 					State.AddCards(c.Me, card, 1);
 				c.Me.Notifications.Remove(n);
@@ -168,9 +168,9 @@ namespace GameServerStub
 			_server.Register("util", "getGameConstantsTable", c => State.Constants);
 			_server.Register("Util", "throwException", c =>
 			{
-				var report = new JObject { ["level"] = c.P(0), ["report"] = c.P(1), ["time"] = State.Now };
+				var report = new JObject { ["level"] = c.Param(0), ["report"] = c.Param(1), ["time"] = State.Now };
 				State.ErrorReports.Add(report);
-				Console.WriteLine("[client error] " + ((string)(c.P(1) as JObject)?["FullMessage"] ?? c.P(1)?.ToString()));
+				Console.WriteLine("[client error] " + ((string)(c.Param(1) as JObject)?["FullMessage"] ?? c.Param(1)?.ToString()));
 				return true;
 			});
 		}

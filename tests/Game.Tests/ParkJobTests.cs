@@ -63,8 +63,8 @@ namespace Game.Tests
 			StartGame("park-refused");
 			_server.Register("park", "executeBatch", call => new JObject
 			{
-				["batch_id"] = call.P(2),
-				["batch"] = new JArray(((JArray)call.P(0)).Select(entry => new JObject { ["action"] = entry["action"], ["success"] = false })),
+				["batch_id"] = call.Param(2),
+				["batch"] = new JArray(((JArray)call.Param(0)).Select(entry => new JObject { ["action"] = entry["action"], ["success"] = false })),
 			});
 			var placement = new CardPlacementInputmode(Get<ICardManager>().GetCard(101), Get<IFactoryManager>(), false, false, true);
 			var inputs = Get<IInputManager>();
