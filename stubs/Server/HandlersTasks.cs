@@ -34,20 +34,20 @@ namespace GameServerStub
 		public void Register()
 		{
 			_server.Register("Tasks", "getTasks", c => Public(_data["tasks"]));
-			_server.Register("Tasks", "getUserTasksAndProgress", c => new JArray(Of(c.Me).Tasks));
-			_server.Register("Tasks", "finishTask", c => Finish(c.Me, Of(c.Me).Tasks, "tasks", c.Int(0)));
-			_server.Register("StoryTasks", "getStoryTasksInfo", c => new JObject { ["Tasks"] = new JArray(Of(c.Me).StoryTasks) });
-			_server.Register("StoryTasks", "finishStoryTask", c => Finish(c.Me, Of(c.Me).StoryTasks, "story_tasks", c.Int(0)));
+			_server.Register("Tasks", "getUserTasksAndProgress", c => new JArray(ProgressOf(c.Me).Tasks));
+			_server.Register("Tasks", "finishTask", c => Finish(c.Me, ProgressOf(c.Me).Tasks, "tasks", c.Int(0)));
+			_server.Register("StoryTasks", "getStoryTasksInfo", c => new JObject { ["Tasks"] = new JArray(ProgressOf(c.Me).StoryTasks) });
+			_server.Register("StoryTasks", "finishStoryTask", c => Finish(c.Me, ProgressOf(c.Me).StoryTasks, "story_tasks", c.Int(0)));
 			_server.Register("Achievements", "getAchievements", c => _data["achievements"]);
-			_server.Register("Achievements", "getUserAchievements", c => JObject.FromObject(Of(c.Me).Achievements));
+			_server.Register("Achievements", "getUserAchievements", c => JObject.FromObject(ProgressOf(c.Me).Achievements));
 			_server.Register("Achievements", "reachAchievement", c =>
 			{
-				var levels = Of(c.Me).Achievements;
+				var levels = ProgressOf(c.Me).Achievements;
 				levels[c.Int(0)] = System.Math.Max(levels.GetValueOrDefault(c.Int(0)), c.Int(1));
 				return true;
 			});
 			_server.Register("Tutorial", "getTutorialProgress", c => TutorialProgress(c.Me));
-			_server.Register("Booster", "getBoosterCount", c => new JObject { ["Count"] = Of(c.Me).Boosters });
+			_server.Register("Booster", "getBoosterCount", c => new JObject { ["Count"] = ProgressOf(c.Me).Boosters });
 		}
 
 		/// <summary>The catalog without the server-only keys (starting with "_").</summary>
@@ -56,7 +56,7 @@ namespace GameServerStub
 
 		private JObject Definition(string list, int id) => _data[list].Cast<JObject>().FirstOrDefault(o => (int)o["Id"] == id);
 
-		private Progress Of(User u)
+		private Progress ProgressOf(User u)
 		{
 			if (_players.TryGetValue(u.Id, out var p))
 				return p;
@@ -118,7 +118,7 @@ namespace GameServerStub
 
 		private JArray TutorialProgress(User u)
 		{
-			var steps = Of(u).TutorialSteps;
+			var steps = ProgressOf(u).TutorialSteps;
 			return new JArray(_data["tutorials"].Select(t =>
 			{
 				string id = (string)t["Id"];
