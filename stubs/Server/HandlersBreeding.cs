@@ -20,16 +20,16 @@ namespace GameServerStub
 
 		public void Register()
 		{
-			const string B = "Breeding";
-			_server.Register(B, "getBreedingSlots", c => Slots(_breedingSlots, c.Me, "breeding_slots"));
-			_server.Register(B, "getBreedingTask", c => Task(c.Me));
-			_server.Register(B, "startBreedingTask", c =>
+			const string BreedingService = "Breeding";
+			_server.Register(BreedingService, "getBreedingSlots", c => Slots(_breedingSlots, c.Me, "breeding_slots"));
+			_server.Register(BreedingService, "getBreedingTask", c => Task(c.Me));
+			_server.Register(BreedingService, "startBreedingTask", c =>
 			{
 				if ((int)Task(c.Me)["id"] <= 0)
 					_tasks[c.Me.Id] = NewTask(c.Int(0, 1), 0);
 				return Task(c.Me);
 			});
-			_server.Register(B, "restartBreedingTask", c =>
+			_server.Register(BreedingService, "restartBreedingTask", c =>
 			{
 				var task = Task(c.Me);
 				var option = State.BuyOption("reset_breeding_task");
@@ -37,7 +37,7 @@ namespace GameServerStub
 					_tasks[c.Me.Id] = NewTask((int)task["difficulty"], (int)task["counter"] + 1);
 				return new JObject { ["balance"] = State.Balance(c.Me), ["data"] = Task(c.Me) };
 			});
-			_server.Register(B, "assumeBreedingTaskFinished", c =>
+			_server.Register(BreedingService, "assumeBreedingTaskFinished", c =>
 			{
 				var task = Task(c.Me);
 				bool done = task["subTasks"].All(t => (int)t["progress"] >= (int)t["amount"]);
@@ -49,7 +49,7 @@ namespace GameServerStub
 				}
 				return Task(c.Me);
 			});
-			_server.Register(B, "changeBreedingTaskReward", c =>
+			_server.Register(BreedingService, "changeBreedingTaskReward", c =>
 			{
 				var task = Task(c.Me);
 				string[] names = { "easy", "medium", "hard" };
@@ -59,7 +59,7 @@ namespace GameServerStub
 					_tasks[c.Me.Id]["success_card_id"] = c.Int(0);
 				return new JObject { ["Balance"] = State.Balance(c.Me) };
 			});
-			_server.Register(B, "finishBreedingTask", c =>
+			_server.Register(BreedingService, "finishBreedingTask", c =>
 			{
 				var task = Task(c.Me);
 				if ((bool)task["success"])
@@ -73,9 +73,9 @@ namespace GameServerStub
 				return task;
 			});
 
-			const string P = "CardParts";
-			_server.Register(P, "getCardParts", c => new JArray(Parts().Select(p => State.CardState(c.Me, (int)p["id"]))));
-			_server.Register(P, "redeemCard", c =>
+			const string CardPartsService = "CardParts";
+			_server.Register(CardPartsService, "getCardParts", c => new JArray(Parts().Select(p => State.CardState(c.Me, (int)p["id"]))));
+			_server.Register(CardPartsService, "redeemCard", c =>
 			{
 				var part = Part(c.Int(0));
 				int id = (int)part["id"], parts = (int)part["parts"], target = (int)part["redeem_card_id"];
@@ -85,7 +85,7 @@ namespace GameServerStub
 				State.AddCards(c.Me, target, 1);
 				return new JObject { ["part"] = State.CardState(c.Me, id), ["card"] = State.CardState(c.Me, target) };
 			});
-			_server.Register(P, "completeCard", c =>
+			_server.Register(CardPartsService, "completeCard", c =>
 			{
 				var part = Part(c.Int(0));
 				int id = (int)part["id"], missing = Math.Max(0, (int)part["parts"] - State.CountOf(c.Me, id));
@@ -96,9 +96,9 @@ namespace GameServerStub
 				return PaymentHandler.Answer(State, c.Me, failure, new JObject { ["Data"] = State.CardState(c.Me, id) });
 			});
 
-			const string E = "Employees";
-			_server.Register(E, "getEmployees", c => State.Game["employees"]);
-			_server.Register(E, "getEmployeeSlots", c => Slots(_employeeSlots, c.Me, "employee_slots"));
+			const string EmployeesService = "Employees";
+			_server.Register(EmployeesService, "getEmployees", c => State.Game["employees"]);
+			_server.Register(EmployeesService, "getEmployeeSlots", c => Slots(_employeeSlots, c.Me, "employee_slots"));
 			_server.Register("Payment", "buyEmployeeSlot", c =>
 			{
 				var slot = EmployeeSlot(c.Me, c.Int(0));

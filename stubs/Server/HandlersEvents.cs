@@ -52,10 +52,10 @@ namespace GameServerStub
 				["StartDeltaTime"] = (long)ev["_start"] - State.Now, ["EndDeltaTime"] = (long)ev["_end"] - State.Now,
 			})));
 
-			const string E = "seasonalEvents";
-			_server.Register(E, "getSeasonalEvents", c => new JArray(Events(c.Me, "seasonal_events").Select(Buyable)));
-			_server.Register(E, "getSeasonalEventProgress", c => Buyable(Events(c.Me, "seasonal_events").FirstOrDefault()));
-			_server.Register(E, "buySeasonalEvent", c =>
+			const string SeasonalEventsService = "seasonalEvents";
+			_server.Register(SeasonalEventsService, "getSeasonalEvents", c => new JArray(Events(c.Me, "seasonal_events").Select(Buyable)));
+			_server.Register(SeasonalEventsService, "getSeasonalEventProgress", c => Buyable(Events(c.Me, "seasonal_events").FirstOrDefault()));
+			_server.Register(SeasonalEventsService, "buySeasonalEvent", c =>
 			{
 				int cardId = c.Int(0), amount = Math.Max(1, c.Int(1, 1));
 				var ev = Events(c.Me, "seasonal_events").FirstOrDefault(x => x["buyable"].Any(b => (int)b["card_id"] == cardId)) ?? throw new RpcException(-32602, "card " + cardId + " is in no seasonal event");
@@ -75,10 +75,10 @@ namespace GameServerStub
 			foreach (var key in new[] { "start", "end", "pay_start", "pay_end" })
 				sale["_" + key] = State.Now + (long)sale[key];
 			sale["_users"] = new JObject();
-			_server.Register(E, "getShopDayEvent", c => ShopDay(c.Me, sale));
+			_server.Register(SeasonalEventsService, "getShopDayEvent", c => ShopDay(c.Me, sale));
 			// Exchanges event currency for the reward of that target: the event after redeeming, or null when
 			// the progress is short or no reward has that target.
-			_server.Register(E, "redeemReward", c =>
+			_server.Register(SeasonalEventsService, "redeemReward", c =>
 			{
 				var ev = Events(c.Me, "seasonal_events").FirstOrDefault(x => (int)x["id"] == c.Int(0));
 				var reward = ev?["Rewards"]?.FirstOrDefault(r => (int)r["Target"] == c.Int(1));
@@ -88,9 +88,9 @@ namespace GameServerStub
 				Grant(c.Me, (string)reward["Reward"]);
 				return Buyable(ev);
 			});
-			_server.Register(E, "getCalendarEvents", c => Events(c.Me, "calendar_events"));
+			_server.Register(SeasonalEventsService, "getCalendarEvents", c => Events(c.Me, "calendar_events"));
 			// Opens an openable door: a "premium_later" door (a missed day) only with its price paid.
-			_server.Register(E, "openCalendarEntry", c =>
+			_server.Register(SeasonalEventsService, "openCalendarEntry", c =>
 			{
 				var calendar = Events(c.Me, "calendar_events").FirstOrDefault(x => x["Entries"].Any(en => (int)en["Id"] == c.Int(0)));
 				var entry = calendar?["Entries"].First(en => (int)en["Id"] == c.Int(0));
@@ -152,11 +152,11 @@ namespace GameServerStub
 			// Voting rounds last "round" seconds from the server's start. Each voting call first ends a round
 			// whose time is up: the best screenshots win the premium of "rewards" (by place, notification
 			// 160), become the winners list, and a new round starts without screenshots.
-			const string V = "voting";
+			const string VotingService = "voting";
 			var voting = (JObject)State.Game["voting"];
 			voting["_end"] = State.Now + (long)voting["round"];
 			voting["_winners"] = new JArray();
-			void Register(string method, Func<Call, JToken> handler) => _server.Register(V, method, c => { EndVotingRound(voting); return handler(c); });
+			void Register(string method, Func<Call, JToken> handler) => _server.Register(VotingService, method, c => { EndVotingRound(voting); return handler(c); });
 			Register("getTopList", c => Page(c, State.Users.SelectMany(u => u.Screenshots).OrderByDescending(x => (int)x["votes"])));
 			Register("getWinnersList", c => Page(c, voting["_winners"].Cast<JObject>()));
 			Register("getRandomScreenshots", c => new JArray(Others(c).OrderBy(_ => _random.Next()).Take(5).Select(x => Screenshot(c, x))));

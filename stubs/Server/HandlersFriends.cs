@@ -34,8 +34,8 @@ namespace GameServerStub
 
 		public void Register()
 		{
-			const string F = "Friends";
-			_server.Register(F, "getFriends", c =>
+			const string FriendsService = "Friends";
+			_server.Register(FriendsService, "getFriends", c =>
 			{
 				var list = _friendships.Where(f => Involves(f, c.Me.Id)).Select(f => Friend(c.Me, f)).ToList();
 				return new JObject
@@ -44,20 +44,20 @@ namespace GameServerStub
 					["data"] = new JArray(list),
 				};
 			});
-			_server.Register(F, "getBuddies", c => new JObject
+			_server.Register(FriendsService, "getBuddies", c => new JObject
 			{
 				["friends"] = new JArray(Accepted(c.Me.Id).Select(f => Other(f, c.Me.Id)).Select(o => new JObject
 				{
 					["Id"] = o.Id, ["UserId"] = o.Id, ["Level"] = State.Level(o), ["trading_possible"] = true, ["username"] = o.Username, ["avatar_id"] = 0,
 				})),
 			});
-			_server.Register(F, "getStars", c => c.Me.Statistics.GetValueOrDefault("friend_stars"));
-			_server.Register(F, "validateInvite", c =>
+			_server.Register(FriendsService, "getStars", c => c.Me.Statistics.GetValueOrDefault("friend_stars"));
+			_server.Register(FriendsService, "validateInvite", c =>
 			{
 				var (state, other) = Validate(c.Me, c.Str(0));
 				return new JObject { ["IsEmail"] = false, ["Username"] = other?.Username ?? c.Str(0), ["State"] = state, ["Email"] = "" };
 			});
-			_server.Register(F, "createInviteByUsername", c =>
+			_server.Register(FriendsService, "createInviteByUsername", c =>
 			{
 				var (state, other) = Validate(c.Me, c.Str(0));
 				if (state != "New" && state != "Deleted")
@@ -68,7 +68,7 @@ namespace GameServerStub
 				State.Notify(other, 100, new JObject { ["username"] = c.Me.Username, ["user_level"] = State.Level(c.Me).ToString(), ["id"] = f["Id"] });
 				return true;
 			});
-			_server.Register(F, "acceptInvite", c =>
+			_server.Register(FriendsService, "acceptInvite", c =>
 			{
 				var f = _friendships.FirstOrDefault(x => (int)x["Id"] == c.Int(0) && (int)x["to"] == c.Me.Id && (string)x["State"] == "Invite");
 				if (f == null)
@@ -79,7 +79,7 @@ namespace GameServerStub
 				State.Notify(State.UserById((int)f["from"]), 101, new JObject { ["username"] = c.Me.Username });
 				return new JObject { ["Success"] = true, ["Reason"] = "Accepted" };
 			});
-			_server.Register(F, "declineInvite", c =>
+			_server.Register(FriendsService, "declineInvite", c =>
 			{
 				var f = _friendships.FirstOrDefault(x => (int)x["Id"] == c.Int(0) && (int)x["to"] == c.Me.Id && (string)x["State"] == "Invite");
 				if (f == null)
@@ -88,7 +88,7 @@ namespace GameServerStub
 				State.Notify(State.UserById((int)f["from"]), 102, new JObject { ["username"] = c.Me.Username });
 				return true;
 			});
-			_server.Register(F, "removeFriend", c =>
+			_server.Register(FriendsService, "removeFriend", c =>
 			{
 				var f = _friendships.FirstOrDefault(x => (int)x["Id"] == c.Int(0) && Involves(x, c.Me.Id));
 				if (f == null)
@@ -99,33 +99,33 @@ namespace GameServerStub
 				State.Notify(other, 105, new JObject { ["users"] = new JArray(c.Me.Username) });
 				return true;
 			});
-			_server.Register(F, "updateNote", c =>
+			_server.Register(FriendsService, "updateNote", c =>
 			{
 				var f = _friendships.FirstOrDefault(x => (int)x["Id"] == c.Int(0) && Involves(x, c.Me.Id)) ?? throw new RpcException(-32602, "no friend " + c.Int(0));
 				f["notes"][c.Me.Id.ToString()] = c.Str(1) ?? "";
 				return new JObject { ["Id"] = f["Id"], ["Note"] = f["notes"][c.Me.Id.ToString()] };
 			});
 
-			_server.Register(F, "getUnreadMessageCount", c => _mails.Count(m => (int)m["to"] == c.Me.Id && !(bool)m["deleted_to"] && !(bool)m["read"]));
-			_server.Register(F, "getMessages", c => Box(c, "to", "deleted_to", true));
-			_server.Register(F, "getOutboxMessages", c => Box(c, "from", "deleted_from", false));
-			_server.Register(F, "getMessage", c =>
+			_server.Register(FriendsService, "getUnreadMessageCount", c => _mails.Count(m => (int)m["to"] == c.Me.Id && !(bool)m["deleted_to"] && !(bool)m["read"]));
+			_server.Register(FriendsService, "getMessages", c => Box(c, "to", "deleted_to", true));
+			_server.Register(FriendsService, "getOutboxMessages", c => Box(c, "from", "deleted_from", false));
+			_server.Register(FriendsService, "getMessage", c =>
 			{
 				var m = _mails.FirstOrDefault(x => (int)x["Id"] == c.Int(0) && ((int)x["to"] == c.Me.Id || (int)x["from"] == c.Me.Id)) ?? throw new RpcException(-32602, "no message " + c.Int(0));
 				if ((int)m["to"] == c.Me.Id)
 					m["read"] = true;
 				return Mail(m);
 			});
-			_server.Register(F, "createMessage", c => Send(c.Me, FindUser(c.Str(0)), c.Str(1), c.Str(2)));
-			_server.Register(F, "createMultiMessage", c =>
+			_server.Register(FriendsService, "createMessage", c => Send(c.Me, FindUser(c.Str(0)), c.Str(1), c.Str(2)));
+			_server.Register(FriendsService, "createMultiMessage", c =>
 			{
 				var results = ((JArray)c.Param(0)).Select(id => Send(c.Me, State.Users.FirstOrDefault(u => u.Id == (int)id), c.Str(1), c.Str(2))).ToList();
 				return results.FirstOrDefault(r => r != "SUCCESS") ?? "SUCCESS";
 			});
-			_server.Register(F, "deleteMessage", c => Delete(c.Me, c.Int(0)) ? c.Int(0) : 0);
-			_server.Register(F, "deleteMessages", c => new JArray(((JArray)c.Param(0)).Select(t => (int)t).Where(id => Delete(c.Me, id))));
+			_server.Register(FriendsService, "deleteMessage", c => Delete(c.Me, c.Int(0)) ? c.Int(0) : 0);
+			_server.Register(FriendsService, "deleteMessages", c => new JArray(((JArray)c.Param(0)).Select(t => (int)t).Where(id => Delete(c.Me, id))));
 
-			_server.Register(F, "jobDone", c =>
+			_server.Register(FriendsService, "jobDone", c =>
 			{
 				var owner = State.UserById(c.Int(0));
 				if (!Accepted(c.Me.Id).Any(f => Other(f, c.Me.Id).Id == owner.Id))
@@ -145,18 +145,18 @@ namespace GameServerStub
 				}
 				return new JObject { ["jobs_open"] = JobsPerDay - done, ["jobs_done"] = done, ["granted_xp"] = xp };
 			});
-			_server.Register(F, "getFriendJobs", c => new JArray(_jobs
+			_server.Register(FriendsService, "getFriendJobs", c => new JArray(_jobs
 				.Where(j => (int)j["visitor"] == c.Me.Id && (int)j["owner"] == c.Int(0) || (int)j["visitor"] == c.Int(0) && (int)j["owner"] == c.Me.Id)
 				.OrderByDescending(j => (string)j["date"])
 				.Select(j => new JObject { ["jobs_done"] = j["jobs_done"], ["date"] = j["date"], ["jobs_done_player"] = (int)j["visitor"] == c.Me.Id })));
-			_server.Register(F, "getFriendSuggestions", c => new JObject
+			_server.Register(FriendsService, "getFriendSuggestions", c => new JObject
 			{
 				["data"] = new JArray(State.Users.Where(u => u.Id != c.Me.Id && !_friendships.Any(f => Involves(f, c.Me.Id) && Involves(f, u.Id)) && !Blocked(c.Me.Id, u.Id))
 					.Select(u => new JObject { ["Id"] = u.Id, ["username"] = u.Username, ["Level"] = State.Level(u), ["avatar_id"] = 0 })),
 			});
 
-			const string I = "Ignore";
-			_server.Register(I, "getIgnores", c =>
+			const string IgnoreService = "Ignore";
+			_server.Register(IgnoreService, "getIgnores", c =>
 			{
 				var all = IgnoresOf(c.Me.Id).Select(State.UserById).ToList();
 				int count = c.Int(0), offset = Math.Max(0, Math.Min(c.Int(1), Math.Max(0, all.Count - 1)));
@@ -167,7 +167,7 @@ namespace GameServerStub
 					["data"] = new JArray(page.Select(u => new JObject { ["Id"] = u.Id, ["UserId"] = u.Id, ["username"] = u.Username, ["Level"] = State.Level(u) })),
 				};
 			});
-			_server.Register(I, "createIgnoreByUsername", c =>
+			_server.Register(IgnoreService, "createIgnoreByUsername", c =>
 			{
 				var u = FindUser(c.Str(0));
 				if (u == null || u.Id == c.Me.Id || IgnoresOf(c.Me.Id).Contains(u.Id))
@@ -175,7 +175,7 @@ namespace GameServerStub
 				IgnoresOf(c.Me.Id).Add(u.Id);
 				return true;
 			});
-			_server.Register(I, "removeIgnore", c => IgnoresOf(c.Me.Id).Remove(c.Int(0)));
+			_server.Register(IgnoreService, "removeIgnore", c => IgnoresOf(c.Me.Id).Remove(c.Int(0)));
 		}
 
 		private int MaxFriends => (int)State.Const("max_friend_amount");

@@ -27,9 +27,9 @@ namespace GameServerStub
 
 		public void Register()
 		{
-			const string S = "park";
-			_server.Register(S, "getGamePrototypes", c => State.Prototypes);
-			_server.Register(S, "getCompleteParkOfUser", c =>
+			const string Service = "park";
+			_server.Register(Service, "getGamePrototypes", c => State.Prototypes);
+			_server.Register(Service, "getCompleteParkOfUser", c =>
 			{
 				var u = c.Param(0) == null ? c.Me : State.UserById(c.Int(0));
 				var o = new JObject { ["park"] = State.ParkOf(u), ["path"] = u.Park["path"] ?? new JObject() };
@@ -39,7 +39,7 @@ namespace GameServerStub
 					o[list] = new JArray(u.Objects[list].Select(x => Out(list, x)));
 				return o;
 			});
-			_server.Register(S, "getForeignParkState", c =>
+			_server.Register(Service, "getForeignParkState", c =>
 			{
 				var u = c.Param(0) == null ? c.Me : State.UserById(c.Int(0));
 				var (current, moods) = Visitors(u);
@@ -51,7 +51,7 @@ namespace GameServerStub
 					["visitors_sad"] = moods[3], ["visitors_angry"] = moods[4],
 				};
 			});
-			_server.Register(S, "getParkSimulation", c =>
+			_server.Register(Service, "getParkSimulation", c =>
 			{
 				var u = c.Me;
 				var (current, moods) = Visitors(u);
@@ -69,14 +69,14 @@ namespace GameServerStub
 					o["coverage_" + need] = 100;
 				return o;
 			});
-			_server.Register(S, "executeBatch", c =>
+			_server.Register(Service, "executeBatch", c =>
 			{
 				var results = new JArray();
 				foreach (JObject entry in c.Param(0) as JArray ?? new JArray())
 					results.Add(Execute(c.Me, entry));
 				return new JObject { ["batch_id"] = c.Param(2), ["batch"] = results };
 			});
-			_server.Register(S, "rechargeLandmark", c =>
+			_server.Register(Service, "rechargeLandmark", c =>
 			{
 				var (_, lm) = State.FindObject(c.Me, c.Int(0));
 				var proto = State.Prototype("landmarks", (int)lm["landmark_id"]);

@@ -16,9 +16,9 @@ namespace GameServerStub
 
 		public void Register()
 		{
-			const string S = "Shop";
-			_server.Register(S, "getAllCards", c => new JObject { ["Cards"] = State.Cards });
-			_server.Register(S, "getLibraryCards", c => new JObject
+			const string Service = "Shop";
+			_server.Register(Service, "getAllCards", c => new JObject { ["Cards"] = State.Cards });
+			_server.Register(Service, "getLibraryCards", c => new JObject
 			{
 				["Library"] = new JArray(c.Me.Library.Select(p => new JObject
 				{
@@ -28,14 +28,14 @@ namespace GameServerStub
 				})),
 				["unlocked_cards"] = new JArray(c.Me.UnlockedCards),
 			});
-			_server.Register(S, "sellCard", c => Remove(c, (card, amount) => c.Me.Money += (int)card["normalized"] * amount, false));
-			_server.Register(S, "releaseCard", c => Remove(c, null, true));
-			_server.Register(S, "trashCard", c =>
+			_server.Register(Service, "sellCard", c => Remove(c, (card, amount) => c.Me.Money += (int)card["normalized"] * amount, false));
+			_server.Register(Service, "releaseCard", c => Remove(c, null, true));
+			_server.Register(Service, "trashCard", c =>
 			{
 				State.AddCards(c.Me, c.Int(0), -Math.Max(1, c.Int(1, 1)));
 				return State.CardState(c.Me, c.Int(0));
 			});
-			_server.Register(S, "getUnlockCardPrice", c => State.Game["unlock_card_price"]);
+			_server.Register(Service, "getUnlockCardPrice", c => State.Game["unlock_card_price"]);
 		}
 
 		/// <summary>Sale or release: only cards the player holds leave the library.</summary>

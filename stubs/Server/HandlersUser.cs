@@ -47,41 +47,41 @@ namespace GameServerStub
 
 		public void Register()
 		{
-			const string S = "user";
-			_server.Register(S, "loginAction", c =>
+			const string Service = "user";
+			_server.Register(Service, "loginAction", c =>
 			{
 				var user = State.UserOfDevice(c.Str(0) ?? "");
 				c.SessionId = State.OpenSession(user);
 				return 1;
 			});
-			_server.Register(S, "loginWithUserDataAction", c => LoginWithCredentials(c, true));
-			_server.Register(S, "validateLogin", c => LoginWithCredentials(c, true));
-			_server.Register(S, "validateVersion", c => c.Str(0) == (string)State.Game["client_version"]);
-			_server.Register(S, "getAppSettings", c => State.Game["app_settings"]);
-			_server.Register(S, "getContentLocation", c => new JObject { ["url"] = c.BaseUrl + "assets/" });
-			_server.Register(S, "getStartData", c =>
+			_server.Register(Service, "loginWithUserDataAction", c => LoginWithCredentials(c, true));
+			_server.Register(Service, "validateLogin", c => LoginWithCredentials(c, true));
+			_server.Register(Service, "validateVersion", c => c.Str(0) == (string)State.Game["client_version"]);
+			_server.Register(Service, "getAppSettings", c => State.Game["app_settings"]);
+			_server.Register(Service, "getContentLocation", c => new JObject { ["url"] = c.BaseUrl + "assets/" });
+			_server.Register(Service, "getStartData", c =>
 			{
 				var o = new JObject();
 				foreach (var (key, source, method, fallback) in StartData)
 					o[key] = _server.Has(source, method) ? _server.Invoke(source, method, c.Me, c.Me.Id) : fallback;
 				return o;
 			});
-			_server.Register(S, "getAccountSettings", c => new JObject
+			_server.Register(Service, "getAccountSettings", c => new JObject
 			{
 				["Id"] = c.Me.Id, ["Username"] = c.Me.Username, ["Role"] = c.Me.Role,
 				["FriendFeatureEnabled"] = true, ["UsernameValidated"] = true,
 				["HasPaidPremium"] = c.Me.HasPaidPremium, ["VisitorCapLevel"] = "Full",
 			});
-			_server.Register(S, "getLevelInfo", c => State.LevelInfo(c.Me));
-			_server.Register(S, "getLevelUnlockRewards", c => new JObject
+			_server.Register(Service, "getLevelInfo", c => State.LevelInfo(c.Me));
+			_server.Register(Service, "getLevelUnlockRewards", c => new JObject
 			{
 				["OldLevel"] = State.Level(c.Me), ["NewLevel"] = State.Level(c.Me) + 1,
 				["Cards"] = new JArray(State.Cards.Where(k => (int)k["level"] == State.Level(c.Me) + 1).Select(k => new JObject { ["id"] = k["id"] })),
 				["Rewards"] = new JArray(State.LevelRewards(State.Level(c.Me) + 1)),
 			});
-			_server.Register(S, "getBalance", c => State.Balance(c.Me));
-			_server.Register(S, "getNotifications", c => new JArray(c.Me.Notifications));
-			_server.Register(S, "setNotificationFetched", c =>
+			_server.Register(Service, "getBalance", c => State.Balance(c.Me));
+			_server.Register(Service, "getNotifications", c => new JArray(c.Me.Notifications));
+			_server.Register(Service, "setNotificationFetched", c =>
 			{
 				// A card choice gets its card: the level-up's (130) the offered card picked (params "card"),
 				// the friend star's (103) the first offered, which the client turns up as the pick.
@@ -95,14 +95,14 @@ namespace GameServerStub
 				// The client runs the popup's after-fetch step for the id answered.
 				return c.Int(0);
 			});
-			_server.Register(S, "getStatistics", c => JObject.FromObject(c.Me.Statistics));
-			_server.Register(S, "getStatistic", c =>
+			_server.Register(Service, "getStatistics", c => JObject.FromObject(c.Me.Statistics));
+			_server.Register(Service, "getStatistic", c =>
 			{
 				string name = c.Str(1) ?? c.Str(0);
 				return new JObject { ["Name"] = name, ["Value"] = c.Me.Statistics.TryGetValue(name, out var v) ? v : 0 };
 			});
-			_server.Register(S, "getAnimalActions", c => new JArray());
-			_server.Register(S, "changeUserName", c =>
+			_server.Register(Service, "getAnimalActions", c => new JArray());
+			_server.Register(Service, "changeUserName", c =>
 			{
 				string name = c.Str(0);
 				if (name == c.Me.Username)
@@ -112,7 +112,7 @@ namespace GameServerStub
 				c.Me.Username = name;
 				return new JObject { ["Username"] = name, ["Success"] = true, ["State"] = "ok" };
 			});
-			_server.Register(S, "changeLoginAndPassword", c =>
+			_server.Register(Service, "changeLoginAndPassword", c =>
 			{
 				string login = c.Str(0), password = c.Str(1);
 				bool taken = State.Users.Any(u => u != c.Me && u.Login == login);
@@ -127,9 +127,9 @@ namespace GameServerStub
 					["password"] = new JObject { ["result"] = !taken },
 				};
 			});
-			_server.Register(S, "getPamyentConfig", c => State.Game["payment_config"]);
+			_server.Register(Service, "getPamyentConfig", c => State.Game["payment_config"]);
 			// The first-payment offer is for players who never paid premium; others get one without cards.
-			_server.Register(S, "getPamyentOnceConfig", c => c.Me.HasPaidPremium
+			_server.Register(Service, "getPamyentOnceConfig", c => c.Me.HasPaidPremium
 				? new JObject { ["Name"] = State.Game["payment_once_config"]["Name"], ["Coins"] = 0, ["Cards"] = new JArray() }
 				: State.Game["payment_once_config"]);
 		}
