@@ -34,7 +34,7 @@ namespace GameServerStub
 
 	/// <summary>
 	/// The server. Methods are registered per "source.method" (one handler class per source, see
-	/// Handlers*.cs); a later issue adds a service by calling Register. Data is read from
+	/// Handlers*.cs); another service is added by calling Register. Data is read from
 	/// DataFolder and files are served from AssetsFolder (both copied beside the program).
 	/// </summary>
 	public class GameServer

@@ -1,5 +1,5 @@
 // Part of the UnityEngine stand-in: blank placeholders for art and prefabs that would come from the editor or
-// an asset bundle (see ARCHITECTURE.md "The engine stand-in").
+// an asset bundle.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 // The engine's frame loop (stands in for the Unity player): runs frames at Application.targetFrameRate,
 // calls the Unity messages and coroutines, and is the device: commands from stdin (tree, click, send,
-// type, key, tap, wait, pause/resume (the app goes to the background and back), quit). See CONTRACTS.md "Engine device loop".
+// type, key, tap, wait, pause/resume (the app goes to the background and back), quit). See the README's "Start the game".
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
