@@ -63,8 +63,8 @@ public class GameEntityPinComponent : MonoBehaviour
         {
             _subscriptions = new[]
             {
-                ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<ShowPinMessage>((Action<ShowPinMessage>) OnShowPin),
-                ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<HidePinMessage>((Action<HidePinMessage>) OnHidePin)
+                ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<ShowPinMessage>(OnShowPin),
+                ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<HidePinMessage>(OnHidePin)
             };
         }
 

@@ -76,7 +76,7 @@ public class ScreenshotRatingPopup : AbstractNotification<ScreenshotRatingData>,
     public void OnInfo()
     {
         Close();
-        manager.OnInfo((Data as ScreenshotRatingData).UserData);
+        manager.OnInfo(Data.UserData);
     }
 
     public void OnRandomScreenshot()
@@ -86,7 +86,7 @@ public class ScreenshotRatingPopup : AbstractNotification<ScreenshotRatingData>,
 
     public void OnShare()
     {
-        manager.Share((Data as ScreenshotRatingData).UserData.ShareUrl);
+        manager.Share(Data.UserData.ShareUrl);
     }
 
     public void OnTweenFinished()
@@ -124,16 +124,16 @@ public class ScreenshotRatingPopup : AbstractNotification<ScreenshotRatingData>,
     /// </summary>
     private void Vote(int points)
     {
-        if ((Data as ScreenshotRatingData).UserData.AlreadyVotet)
+        if (Data.UserData.AlreadyVotet)
         {
             return;
         }
 
-        (Data as ScreenshotRatingData).UserData.AlreadyVotet = true;
-        (Data as ScreenshotRatingData).UserData.Score += points;
+        Data.UserData.AlreadyVotet = true;
+        Data.UserData.Score += points;
         SetupVoting();
 
-        manager.Vote((Data as ScreenshotRatingData).UserData.UserId, points);
+        manager.Vote(Data.UserData.UserId, points);
     }
 
     public void Vote1()
@@ -171,14 +171,14 @@ public class ScreenshotRatingPopup : AbstractNotification<ScreenshotRatingData>,
         // The handler is detached in Close; without that, a closed popup would keep reacting to
         // random screenshot results.
         ServiceLocator.Instance.GetService<VotingService>().getRandomScreenshot.OnComplete += GetRandomScreenshotOnComplete;
-        manager.LoadImage((Data as ScreenshotRatingData).UserData.ScreenshotUrl, this);
+        manager.LoadImage(Data.UserData.ScreenshotUrl, this);
         SetupVoting();
     }
 
     void GetRandomScreenshotOnComplete(VotingUserData votingUserData)
     {
-        (Data as ScreenshotRatingData).UserData = votingUserData;
-        manager.LoadImage((Data as ScreenshotRatingData).UserData.ScreenshotUrl, this);
+        Data.UserData = votingUserData;
+        manager.LoadImage(Data.UserData.ScreenshotUrl, this);
         SetupVoting();
     }
 
@@ -223,23 +223,23 @@ public class ScreenshotRatingPopup : AbstractNotification<ScreenshotRatingData>,
 
     private void SetupVoting()
     {
-        UpperInfoLabel.text = Loca.Get("voting_numberofvotes").Replace("%%amount%%", (Data as ScreenshotRatingData).UserData.Score.ToString());
-        LowerInfoLabel.text = Loca.Get("voting_zooofplayer").Replace("%%user%%", (Data as ScreenshotRatingData).UserData.UserName);
+        UpperInfoLabel.text = Loca.Get("voting_numberofvotes").Replace("%%amount%%", Data.UserData.Score.ToString());
+        LowerInfoLabel.text = Loca.Get("voting_zooofplayer").Replace("%%user%%", Data.UserData.UserName);
 
-        MessageLabel.text = (Data as ScreenshotRatingData).UserData.Message;
+        MessageLabel.text = Data.UserData.Message;
         if (string.IsNullOrEmpty(MessageLabel.text))
         {
             MessageLabel.text = Loca.Get("voting_nomessage");
         }
 
-        if ((Data as ScreenshotRatingData).UserData.State == VotingHighscoreWindow.State.HallOfFame)
+        if (Data.UserData.State == VotingHighscoreWindow.State.HallOfFame)
         {
             VotingTitleLabel.text = Loca.Get("label_sharevotetitle");
             HallOfFameArea.SetActive(true);
             RatingArea.SetActive(false);
             GetRandomScreenshotButton.SetActive(false);
             // Date is given in seconds since the Unix epoch.
-            VotingTextLabel.text = Loca.Get("voting_halloffamedate").Replace("%%date%%", GalsaNia.Quatatia.Helper.DateUtils.DateOnlyString(new System.DateTime(1970, 1, 1).AddSeconds((Data as ScreenshotRatingData).UserData.Date)));
+            VotingTextLabel.text = Loca.Get("voting_halloffamedate").Replace("%%date%%", GalsaNia.Quatatia.Helper.DateUtils.DateOnlyString(new System.DateTime(1970, 1, 1).AddSeconds(Data.UserData.Date)));
             MessageBubble.gameObject.SetActive(false);
         }
         else
@@ -251,7 +251,7 @@ public class ScreenshotRatingPopup : AbstractNotification<ScreenshotRatingData>,
             GetRandomScreenshotButton.SetActive(true);
             VotingTextLabel.text = string.Empty;
 
-            if ((Data as ScreenshotRatingData).UserData.AlreadyVotet)
+            if (Data.UserData.AlreadyVotet)
             {
                 VotingTitleLabel.text = Loca.Get("voting_alreadydone");
                 for (int i = 0; i < 3; i++)
@@ -259,7 +259,7 @@ public class ScreenshotRatingPopup : AbstractNotification<ScreenshotRatingData>,
                     VoteButtons[i].isEnabled = false;
                 }
             }
-            else if ((Data as ScreenshotRatingData).UserData.UserId == ServiceLocator.Instance.GetService<IUserManager>().User.Id)
+            else if (Data.UserData.UserId == ServiceLocator.Instance.GetService<IUserManager>().User.Id)
             {
                 VotingTitleLabel.text = Loca.Get("voting_ownzoo");
                 for (int i = 0; i < 3; i++)

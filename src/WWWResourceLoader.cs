@@ -72,7 +72,7 @@ public class WWWResourceLoader : MonoBehaviour, IResourceLoader
         {
           foreach (var bytes in result)
           {
-            foreach (var each in HandleResult((object)bytes))
+            foreach (var each in HandleResult(bytes))
             {
               yield return each;
             }

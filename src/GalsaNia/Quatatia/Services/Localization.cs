@@ -224,7 +224,7 @@ namespace GalsaNia.Quatatia.Services
         public void GetStringLazyInit<T>(T outObj, Expression<Func<T, string>> outExpr, string key,
                                          Dictionary<string, string> tokens = null)
         {
-            MemberExpression member = (MemberExpression) ((LambdaExpression) outExpr).Body;
+            MemberExpression member = (MemberExpression) outExpr.Body;
             var prop = (PropertyInfo) member.Member;
 
             var lazyRef = new TranslationPropertyReference<T>(outObj, prop, key, tokens);

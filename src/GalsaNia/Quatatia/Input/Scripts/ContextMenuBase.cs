@@ -439,7 +439,7 @@ namespace Galsania.Quatatia.Input.Scripts
 			var provider =
 				_entity.GetModules<IGameEntityDataProvider>().FirstOrDefault();
 
-			var contextNameProvider = (IContextMenuNameProvider) _entity.GetModule<IContextMenuNameProvider>();
+			var contextNameProvider = _entity.GetModule<IContextMenuNameProvider>();
 			ICard card = null;
 			if (provider != null)
 			{

@@ -103,7 +103,7 @@ namespace GalsaNia.Quatatia.Modules.Trade {
 				var offer = _cardPartManager.GetCard(notification.Params.Value<int>("offer_card"));
 				// A request card id that is missing, null or zero means "any part" and shows a
 				// random card of the offered card's rarity instead.
-				var request = notification.Params.Value<int?>("request_card") > 0 ? _cardPartManager.GetCard(notification.Params.Value<int>("request_card")) as ICard : new VORandomCard("random_part_" + offer.rarity.ToString().ToLower(), offer.rarity);
+				var request = notification.Params.Value<int?>("request_card") > 0 ? _cardPartManager.GetCard(notification.Params.Value<int>("request_card")) : new VORandomCard("random_part_" + offer.rarity.ToString().ToLower(), offer.rarity);
 				var notificationConfig = new NotificationConfig(
 					typeof(TradeBackendNotification),
 					new NotificationButton[] {
@@ -127,7 +127,7 @@ namespace GalsaNia.Quatatia.Modules.Trade {
 				var offer = _cardPartManager.GetCard(notification.Params.Value<int>("offer_card"));
 				// Same fallback as for returned cards; the content text then switches to the "any"
 				// wording, which has no request name.
-				var request = notification.Params.Value<int?>("request_card") > 0 && notification.Params.Value<int>("request_card") > 0  ? _cardPartManager.GetCard(notification.Params.Value<int>("request_card")) : new VORandomCard("random_part_" + offer.rarity.ToString().ToLower(), offer.rarity) as ICard;
+				var request = notification.Params.Value<int?>("request_card") > 0 && notification.Params.Value<int>("request_card") > 0  ? _cardPartManager.GetCard(notification.Params.Value<int>("request_card")) : new VORandomCard("random_part_" + offer.rarity.ToString().ToLower(), offer.rarity);
 				var notificationConfig = new NotificationConfig(
 					typeof(TradeBackendNotification),
 					new NotificationButton[] {
@@ -151,7 +151,7 @@ namespace GalsaNia.Quatatia.Modules.Trade {
 				var offer = _cardPartManager.GetCard(notification.Params.Value<int>("offered_card"));
 				// Here only a missing or null requested_card falls back to a random card; a zero
 				// id is still looked up.
-				var request = notification.Params.Value<int?>("requested_card") != null  ? _cardPartManager.GetCard(notification.Params.Value<int>("requested_card")) : new VORandomCard("random_part_" + offer.rarity.ToString().ToLower(), offer.rarity) as ICard;
+				var request = notification.Params.Value<int?>("requested_card") != null  ? _cardPartManager.GetCard(notification.Params.Value<int>("requested_card")) : new VORandomCard("random_part_" + offer.rarity.ToString().ToLower(), offer.rarity);
 				// A non-empty username marks a friend trade and picks the wording that names the
 				// friend.
 				var friendTrade = notification.Params["username"] != null && notification.Params.Value<string>("username") != string.Empty;
@@ -177,7 +177,7 @@ namespace GalsaNia.Quatatia.Modules.Trade {
 
 			_notifications.AddNotificationHandler(EN_NOTIFICATION_TYPE_TRADE_OFFER_CANCELED, (notification) => {
 				var offer = _cardPartManager.GetCard(notification.Params.Value<int>("offered_card"));
-				var request = notification.Params.Value<int?>("requested_card") != null ? _cardPartManager.GetCard(notification.Params.Value<int>("requested_card")) : new VORandomCard("random_part_" + offer.rarity.ToString().ToLower(), offer.rarity) as ICard;
+				var request = notification.Params.Value<int?>("requested_card") != null ? _cardPartManager.GetCard(notification.Params.Value<int>("requested_card")) : new VORandomCard("random_part_" + offer.rarity.ToString().ToLower(), offer.rarity);
 				var notificationConfig = new NotificationConfig(
 					typeof(TradeBackendNotification),
 					new NotificationButton[] {

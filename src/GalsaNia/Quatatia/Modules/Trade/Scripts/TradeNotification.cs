@@ -73,11 +73,11 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
             this.AdvisorTitle.text = data.Title;
             this.AdvisorContent.text = data.Content;
             // A null card leaves the previously shown card in place instead of clearing it.
-            if (data.Offer as ICard != null)
+            if (data.Offer != null)
             {
                 this.OfferedCard.Card = data.Offer;
             }
-            if (data.Request as ICard != null)
+            if (data.Request != null)
             {
                 this.RequestedCard.Card = data.Request;
             }

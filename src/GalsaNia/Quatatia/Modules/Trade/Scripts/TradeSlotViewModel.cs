@@ -145,8 +145,8 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
                 {
                     // Card parts are shown as the card they redeem into; any other tradable is
                     // shown as it is.
-                    this.OfferCardImage.Card = TradeSlot.Offer.Offer.HasCardInfo<GalsaNia.Quatatia.CardParts.CardPartInfo>() ? TradeSlot.Offer.Offer.GetCardInfo<GalsaNia.Quatatia.CardParts.CardPartInfo>().RedeemCard : (ICard)TradeSlot.Offer.Offer;
-                    this.RequestCardImage.Card = TradeSlot.Offer.Request.HasCardInfo<GalsaNia.Quatatia.CardParts.CardPartInfo>() ? TradeSlot.Offer.Request.GetCardInfo<GalsaNia.Quatatia.CardParts.CardPartInfo>().RedeemCard : (ICard)TradeSlot.Offer.Request;
+                    this.OfferCardImage.Card = TradeSlot.Offer.Offer.HasCardInfo<GalsaNia.Quatatia.CardParts.CardPartInfo>() ? TradeSlot.Offer.Offer.GetCardInfo<GalsaNia.Quatatia.CardParts.CardPartInfo>().RedeemCard : TradeSlot.Offer.Offer;
+                    this.RequestCardImage.Card = TradeSlot.Offer.Request.HasCardInfo<GalsaNia.Quatatia.CardParts.CardPartInfo>() ? TradeSlot.Offer.Request.GetCardInfo<GalsaNia.Quatatia.CardParts.CardPartInfo>().RedeemCard : TradeSlot.Offer.Request;
                     // A null Username means the offer is open to any player rather than to a named
                     // partner.
                     this.TradeType.text = TradeSlot.Offer.Username != null ? this._loca.GetString("trade_slot_partner", new string[] { "name", TradeSlot.Offer.Username }) : this._loca.GetString("trade_slot_partner_any");
