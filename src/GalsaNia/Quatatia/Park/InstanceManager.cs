@@ -85,8 +85,7 @@ namespace GalsaNia.Quatatia.Park
 				? new GalsaNia.Quatatia.Games.ZooMobile.ZooMobileParkManager(factory, messageBus, parkService, entityManager, userManager, pathManager) 
 				    : new GalsaNia.Quatatia.Games.ZooMobile.FriendParkManager(factory, messageBus, parkService, entityManager, userManager, pathManager, parkId);
 
-            Instance instance = new Instance(entityManager, parkManager, pathManager, pathNetwork, isOwn);
-            return instance;
+            return new Instance(entityManager, parkManager, pathManager, pathNetwork, isOwn);
             
         }
 

@@ -264,8 +264,7 @@ namespace GalsaNia.Quatatia.Modules.Cards
 
         public ICard GetCardByNameAndType(string cardName, CardType type)
         {
-            ICard targetCard = _allCards.Find((c)=> c.name == cardName && c.type == type);
-            return targetCard;
+            return _allCards.Find((c)=> c.name == cardName && c.type == type);
         }
 
         public void SellCard(ICard card)

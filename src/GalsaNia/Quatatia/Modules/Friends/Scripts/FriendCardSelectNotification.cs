@@ -137,8 +137,7 @@ namespace Galsania.Quatatia.Modules.Friends.Scripts {
 		private ICard BuildDisplayableCard(ICard fullCard)
 		{
 			if (fullCard.HasCardInfo<CardPartInfo>()) {
-				ICard card = fullCard.GetCardInfo<CardPartInfo>().RedeemCard;
-				return card;
+				return fullCard.GetCardInfo<CardPartInfo>().RedeemCard;
 			} else {
 				return fullCard;
 			}
