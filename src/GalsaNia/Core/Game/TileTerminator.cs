@@ -2,8 +2,8 @@ namespace GalsaNia.Core.Game
 {
 	/// <summary>
 	/// Tile types of a TileChunk: one bit per open side of a cell (edges), two neighbouring
-	/// bits for an outer corner (tips), and one bit each for the inner corners, whose raw values
-	/// 16, 32, 64 and 128 FenceComponentFactory compares directly. 0 is a cell with no open side.
+	/// bits for an outer corner (tips), and one bit each for the inner corners. 0 is a cell
+	/// with no open side.
 	/// </summary>
 	public static class TileTerminator
 	{

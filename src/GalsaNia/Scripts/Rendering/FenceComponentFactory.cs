@@ -141,20 +141,20 @@ namespace GalsaNia.Scripts.Rendering
 				createFenceSection(gameObject, _component, componentRef, "outer_corner_s", tile.x, tile.y - 1, chunk);
 			}
 			// This is a separate if chain, so one tile type can only match a tip or an inner
-			// corner. The raw values 16, 32, 64 and 128 are compared directly.
-			if (tile.type == 16) // Inner Corner S
+			// corner.
+			if (tile.type == TileTerminator.INNER_S) // Inner Corner S
 			{
 				createFenceSection(gameObject, _component, componentRef, "inner_corner_s", tile.x, tile.y - 2, chunk);
 			}
-			else if (tile.type == 32) // Inner Corner W
+			else if (tile.type == TileTerminator.INNER_W) // Inner Corner W
 			{
 				createFenceSection(gameObject, _component, componentRef, "inner_corner_w", tile.x + 2, tile.y, chunk);
 			}
-			else if (tile.type == 128) // Inner Corner E
+			else if (tile.type == TileTerminator.INNER_E) // Inner Corner E
 			{
 				createFenceSection(gameObject, _component, componentRef, "inner_corner_e", tile.x - 2, tile.y, chunk);
 			}
-			else if (tile.type == 64) // Inner Corner N
+			else if (tile.type == TileTerminator.INNER_N) // Inner Corner N
 			{
 				createFenceSection(gameObject, _component, componentRef, "inner_corner_n", tile.x, tile.y + 2, chunk);
 			}
