@@ -73,16 +73,15 @@ public class LandmarkDataProvider : ParkObjectDataProvider<VOLandmarkTemplate, V
 		}
 		// An empty or missing charges_left means the landmark has unlimited charges, which
 		// SetupState treats as always ready.
-		string text = (string)response["data"]["charges_left"];
+		string chargesLeft = (string)response["data"]["charges_left"];
 		int? charges;
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(chargesLeft))
 		{
-			charges = int.Parse(text);
+			charges = int.Parse(chargesLeft);
 		}
 		else
 		{
-			int? num = null;
-			charges = num;
+			charges = null;
 		}
 		data.Charges = charges;
 		ServiceLocator.Instance.GetService<IBalanceProvider>().RefreshBalance();
@@ -99,38 +98,37 @@ public class LandmarkDataProvider : ParkObjectDataProvider<VOLandmarkTemplate, V
 		// Rounded up, so a cooldown of 12.3 seconds becomes 13 and the landmark never turns ready
 		// early.
 		int rewardDeltaTime = Mathf.CeilToInt(float.Parse((string)result.data["reward_delta_time"], CultureInfo.InvariantCulture));
-		string text = (string)result.data["charges_left"];
+		string chargesLeft = (string)result.data["charges_left"];
 		int? charges;
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(chargesLeft))
 		{
-			charges = int.Parse(text);
+			charges = int.Parse(chargesLeft);
 		}
 		else
 		{
-			int? num = null;
-			charges = num;
+			charges = null;
 		}
 		data.RewardDeltaTime = rewardDeltaTime;
 		data.Charges = charges;
 		// Only a successful collect carries rewards to show; every other result just refreshes the
 		// state.
-		if (result.action != "collectLandmarkReward" || !result.success)
+		if (result.action != UseAction || !result.success)
 		{
 			SetupState();
 			return;
 		}
 		try
 		{
-			JToken[] array = result.rewards["rewards"].ToArray();
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			for (int i = 0; i < array.Length; i++)
+			JToken[] rewards = result.rewards["rewards"].ToArray();
+			Dictionary<string, object> rewardValues = new Dictionary<string, object>();
+			for (int i = 0; i < rewards.Length; i++)
 			{
-				JToken jToken = array[i];
+				JToken reward = rewards[i];
 				// A reward type that appears twice makes Add throw, and the catch below then drops
 				// all reward effects for this result.
-				dictionary.Add(jToken["type"].ToString(), jToken["value"]);
+				rewardValues.Add(reward["type"].ToString(), reward["value"]);
 			}
-			OnShowReward(dictionary);
+			OnShowReward(rewardValues);
 		}
 		catch (Exception)
 		{
@@ -248,7 +246,7 @@ public class LandmarkDataProvider : ParkObjectDataProvider<VOLandmarkTemplate, V
 	{
 		Dictionary<string, object> actions = new Dictionary<string, object>
 		{
-			{ "action", "collectLandmarkReward" },
+			{ "action", UseAction },
 			{ "id", _data.id }
 		};
 		// The batch action is queued per entity at its cell; the server reply comes back through
