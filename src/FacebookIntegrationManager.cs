@@ -94,7 +94,7 @@ public class FacebookIntegrationManager : InitializableService, IScreenshotReciv
     {
         // The like popup stays hidden only once the flag is exactly 1, which
         // LikeFacebookPageOnComplete writes after a finished like call.
-        if (!PlayerPrefs.HasKey("ZooM_DisableFBLike") || PlayerPrefs.GetInt("ZooM_DisableFBLike") != 1)
+        if (!PlayerPrefs.HasKey(PlayerPrefsDisableLikeKey) || PlayerPrefs.GetInt(PlayerPrefsDisableLikeKey) != 1)
         {
             ServiceLocator.Instance.GetService<IMessageBus>().Publish<ShowPopupMessage>(new ShowPopupMessage(this, new NotificationConfig(typeof(FacebookLikePopup), new NotificationButton[]
 			{
@@ -213,7 +213,7 @@ public class FacebookIntegrationManager : InitializableService, IScreenshotReciv
 
     private void LikeFacebookPageOnComplete(Newtonsoft.Json.Linq.JToken response)
     {
-        PlayerPrefs.SetInt("ZooM_DisableFBLike", 1);
+        PlayerPrefs.SetInt(PlayerPrefsDisableLikeKey, 1);
     }
 
     private void OnInitComplete()
@@ -228,8 +228,8 @@ public class FacebookIntegrationManager : InitializableService, IScreenshotReciv
     {
         // Reads "result" as a bool; a missing or non-boolean value throws here and skips the
         // balance refresh below.
-        bool flag = (bool)response["result"];
-        if (flag)
+        bool success = (bool)response["result"];
+        if (success)
         {
             // Reward is "type:amount", for example "premium:50" adds 50 to the premium balance;
             // any other type grants nothing but still shows the popup with an empty amount.
@@ -237,7 +237,7 @@ public class FacebookIntegrationManager : InitializableService, IScreenshotReciv
 			{
 				':'
 			});
-            string text = string.Empty;
+            string rewardText = string.Empty;
             IBalanceProvider service = ServiceLocator.Instance.GetService<IBalanceProvider>();
             string rewardType;
             if ((rewardType = rewardArg[0]) != null)
@@ -246,7 +246,7 @@ public class FacebookIntegrationManager : InitializableService, IScreenshotReciv
                 {
                     if (rewardType == "ingame")
                     {
-                        text = Loca.Get("label_ingame_amount").Replace("%%amount%%", rewardArg[1]);
+                        rewardText = Loca.Get("label_ingame_amount").Replace("%%amount%%", rewardArg[1]);
                         // Balance is raised locally right away so the UI moves before the delayed
                         // server refresh.
                         service.Balance.UpdateBalance(Currency.Default, service.Balance.GetBalance(Currency.Default) + int.Parse(rewardArg[1]));
@@ -254,7 +254,7 @@ public class FacebookIntegrationManager : InitializableService, IScreenshotReciv
                 }
                 else
                 {
-                    text = Loca.Get("label_premium_amount").Replace("%%amount%%", rewardArg[1]);
+                    rewardText = Loca.Get("label_premium_amount").Replace("%%amount%%", rewardArg[1]);
                     service.Balance.UpdateBalance(Currency.Premium, service.Balance.GetBalance(Currency.Premium) + int.Parse(rewardArg[1]));
                 }
             }
@@ -265,7 +265,7 @@ public class FacebookIntegrationManager : InitializableService, IScreenshotReciv
 			}, new StandardNotificationData
 			{
 				Title = Loca.Get("title_taskcomplete"),
-				Content = Loca.Get("label_sharegotreward").Replace("%%reward%%", text),
+				Content = Loca.Get("label_sharegotreward").Replace("%%reward%%", rewardText),
 				Icon = "icon_diamond"
 			})));
         }

@@ -60,7 +60,7 @@ public class FacebookSharePopup : AbstractNotification<StandardNotificationData>
 		{
 			':'
 		});
-        string text = string.Empty;
+        string rewardText = string.Empty;
         string rewardType;
         if ((rewardType = rewardArg[0]) != null)
         {
@@ -68,14 +68,14 @@ public class FacebookSharePopup : AbstractNotification<StandardNotificationData>
             {
                 if (rewardType == "ingame")
                 {
-                    text = Loca.Get("label_ingame_amount").Replace("%%amount%%", rewardArg[1]);
+                    rewardText = Loca.Get("label_ingame_amount").Replace("%%amount%%", rewardArg[1]);
                 }
             }
             else
             {
-                text = Loca.Get("label_premium_amount").Replace("%%amount%%", rewardArg[1]);
+                rewardText = Loca.Get("label_premium_amount").Replace("%%amount%%", rewardArg[1]);
             }
         }
-        this.RewardLabel.text = Loca.Get("label_sharereward").Replace("%%reward%%", text);
+        this.RewardLabel.text = Loca.Get("label_sharereward").Replace("%%reward%%", rewardText);
     }
 }
