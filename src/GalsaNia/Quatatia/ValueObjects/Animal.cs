@@ -169,7 +169,7 @@ namespace GalsaNia.Quatatia.ValueObjects
         {
             var data = new VOAnimal();
 
-            var tmp = string.Empty;
+            var propertyName = string.Empty;
 
             while (reader.Read())
             {
@@ -179,150 +179,150 @@ namespace GalsaNia.Quatatia.ValueObjects
                     // to the matching field.
                     if (reader.TokenType == JsonToken.PropertyName)
                     {
-                        tmp = reader.Value.ToString();
+                        propertyName = reader.Value.ToString();
                     }
 
                     // Numbers may arrive quoted as strings; the parsing here uses the invariant
                     // culture and throws on text that is not a number.
                     if(reader.TokenType == JsonToken.String)
                     {
-                        if (tmp == "id")
+                        if (propertyName == "id")
                         {
                             data.id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "cell_x")
+                        else if (propertyName == "cell_x")
                         {
                             data.cell_x = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "cell_y")
+                        else if (propertyName == "cell_y")
                         {
                             data.cell_y = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "flipped")
+                        else if (propertyName == "flipped")
                         {
                             // A string flag counts as true only when it equals "1".
                             data.flipped = reader.Value.ToString() == "1";
                         }  
-                        else if (tmp == "animal_id")
+                        else if (propertyName == "animal_id")
                         {
                             data.animal_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "enclosure_instance_id")
+                        else if (propertyName == "enclosure_instance_id")
                         {
                             data.enclosure_instance_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "current_food")
+                        else if (propertyName == "current_food")
                         {
                             data.current_food = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "current_care")
+                        else if (propertyName == "current_care")
                         {
                             data.current_care = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "current_fun")
+                        else if (propertyName == "current_fun")
                         {
                             data.current_fun = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "adult_date")
+                        else if (propertyName == "adult_date")
                         {
                             data.AdultDate = DateTime.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "adult_date_delta")
+                        else if (propertyName == "adult_date_delta")
                         {
                             data.adult_date_delta = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "born")
+                        else if (propertyName == "born")
                         {
                             data.born = DateTime.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "gender")
+                        else if (propertyName == "gender")
                         {
                             data.gender_server = reader.Value.ToString();
                         }
-                        else if (tmp == "name")
+                        else if (propertyName == "name")
                         {
                             data.name = reader.Value.ToString();
                         }
-                        else if (tmp == "enclosure_building_instance_id")
+                        else if (propertyName == "enclosure_building_instance_id")
                         {
                             data.enclosure_building_instance_id = int.Parse(reader.Value.ToString());
                         }                        
                     }
                     else if (reader.TokenType == JsonToken.Integer)
                     {
-                        if (tmp == "id")
+                        if (propertyName == "id")
                         {
                             data.id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "cell_x")
+                        else if (propertyName == "cell_x")
                         {
                             data.cell_x = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "cell_y")
+                        else if (propertyName == "cell_y")
                         {
                             data.cell_y = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "flipped")
+                        else if (propertyName == "flipped")
                         {
                             data.flipped = reader.Value.ToString() == "1";
                         }
-                        else if (tmp == "animal_id")
+                        else if (propertyName == "animal_id")
                         {
                             data.animal_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "enclosure_instance_id")
+                        else if (propertyName == "enclosure_instance_id")
                         {
                             data.enclosure_instance_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "current_food")
+                        else if (propertyName == "current_food")
                         {
                             data.current_food = Convert.ToSingle(reader.Value);
                         }
-                        else if (tmp == "current_care")
+                        else if (propertyName == "current_care")
                         {
                             data.current_care = Convert.ToSingle(reader.Value);
                         }
-                        else if (tmp == "current_fun")
+                        else if (propertyName == "current_fun")
                         {
                             data.current_fun = Convert.ToSingle(reader.Value);
                         }
-                        else if (tmp == "adult_date")
+                        else if (propertyName == "adult_date")
                         {
                             // A date in an Integer token is passed to DateTime.Parse as its digit
                             // text.
                             data.AdultDate = DateTime.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "adult_date_delta")
+                        else if (propertyName == "adult_date_delta")
                         {
                             data.adult_date_delta = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "born")
+                        else if (propertyName == "born")
                         {
                             data.born = DateTime.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "enclosure_building_instance_id")
+                        else if (propertyName == "enclosure_building_instance_id")
                         {
                             data.enclosure_building_instance_id = int.Parse(reader.Value.ToString());
                         }
                     }
                     else if (reader.TokenType == JsonToken.Float)
                     {
-                        if (tmp == "current_food")
+                        if (propertyName == "current_food")
                         {
                             data.current_food = float.Parse(reader.Value.ToString());
                         }
-                        if (tmp == "current_care")
+                        if (propertyName == "current_care")
                         {
                             data.current_care = float.Parse(reader.Value.ToString());
                         }
-                        if (tmp == "current_fun")
+                        if (propertyName == "current_fun")
                         {
                             data.current_fun = float.Parse(reader.Value.ToString());
                         }
                     }
                     else if (reader.TokenType == JsonToken.Boolean)
                     {
-                        if (tmp == "flipped")
+                        if (propertyName == "flipped")
                         {
                             data.flipped = bool.Parse(reader.Value.ToString());
                         }

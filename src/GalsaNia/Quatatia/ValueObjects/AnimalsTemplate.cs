@@ -57,196 +57,196 @@ namespace GalsaNia.Quatatia.ValueObjects
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             var data = new VOAnimalsTemplate();
-            var tmp = string.Empty;
+            var propertyName = string.Empty;
             while (reader.Read())
             {
                 if (reader.Value != null)
                 {
                     if (reader.TokenType == JsonToken.PropertyName)
                     {
-                        tmp = reader.Value.ToString();
+                        propertyName = reader.Value.ToString();
                     }
 
                     // Every field is accepted as a quoted string; game_object_type, species,
                     // favored_by and grow_stage are read only from this branch.
                     if (reader.TokenType == JsonToken.String)
                     {
-                        if (tmp == "id")
+                        if (propertyName == "id")
                         {
                             data.id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "card_id")
+                        else if (propertyName == "card_id")
                         {
                             data.card_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "game_object_type")
+                        else if (propertyName == "game_object_type")
                         {
                             data.game_object_type = reader.Value.ToString();
                         }
-                        else if (tmp == "animal_id")
+                        else if (propertyName == "animal_id")
                         {
                             data.animal_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "need_food")
+                        else if (propertyName == "need_food")
                         {
                             data.need_food = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "need_fun")
+                        else if (propertyName == "need_fun")
                         {
                             data.need_fun = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "need_care")
+                        else if (propertyName == "need_care")
                         {
                             data.need_care = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "need_xp")
+                        else if (propertyName == "need_xp")
                         {
                             data.need_xp = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "species")
+                        else if (propertyName == "species")
                         {
                             data.species = reader.Value.ToString();
                         }
-                        else if (tmp == "allowed_enclosure_types")
+                        else if (propertyName == "allowed_enclosure_types")
                         {
                             data.allowed_enclosure_types = uint.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "allowed_guild_enclosure_types")
+                        else if (propertyName == "allowed_guild_enclosure_types")
                         {
                             data.allowed_guild_enclosure_types = uint.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "required_space")
+                        else if (propertyName == "required_space")
                         {
                             data.required_space = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "max_roommates")
+                        else if (propertyName == "max_roommates")
                         {
                             data.max_roommates = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "breeding_prob")
+                        else if (propertyName == "breeding_prob")
                         {
                             data.breeding_prob = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "breeding_duration")
+                        else if (propertyName == "breeding_duration")
                         {
                             data.breeding_duration = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "breeding_price")
+                        else if (propertyName == "breeding_price")
                         {
                             data.breeding_price = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "breeding_fodder_premium")
+                        else if (propertyName == "breeding_fodder_premium")
                         {
                             data.breeding_fodder_premium = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "popularity")
+                        else if (propertyName == "popularity")
                         {
                             data.popularity = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "favored_by")
+                        else if (propertyName == "favored_by")
                         {
                             data.favored_by = reader.Value.ToString();
                         }
-                        else if (tmp == "parent_id")
+                        else if (propertyName == "parent_id")
                         {
                             data.parent_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "grow_to_id")
+                        else if (propertyName == "grow_to_id")
                         {
                             data.grow_to_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "grow_stage")
+                        else if (propertyName == "grow_stage")
                         {
                             data.grow_stage = reader.Value.ToString();
                         }
-                        else if (tmp == "grow_up_time")
+                        else if (propertyName == "grow_up_time")
                         {
                             data.grow_up_time = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "allowed_enclosure_building_types")
+                        else if (propertyName == "allowed_enclosure_building_types")
                         {
                             data.allowed_enclosure_building_types = uint.Parse(reader.Value.ToString());
                         }
                     }
                     else if (reader.TokenType == JsonToken.Integer)
                     {
-                        if (tmp == "id")
+                        if (propertyName == "id")
                         {
                             data.id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "card_id")
+                        else if (propertyName == "card_id")
                         {
                             data.card_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "animal_id")
+                        else if (propertyName == "animal_id")
                         {
                             data.animal_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "need_food")
+                        else if (propertyName == "need_food")
                         {
                             data.need_food = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "need_fun")
+                        else if (propertyName == "need_fun")
                         {
                             data.need_fun = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "need_care")
+                        else if (propertyName == "need_care")
                         {
                             data.need_care = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "need_xp")
+                        else if (propertyName == "need_xp")
                         {
                             data.need_xp = float.Parse(reader.Value.ToString(), CultureInfo.InvariantCulture);
                         }
-                        else if (tmp == "allowed_enclosure_types")
+                        else if (propertyName == "allowed_enclosure_types")
                         {
                             data.allowed_enclosure_types = uint.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "allowed_guild_enclosure_types")
+                        else if (propertyName == "allowed_guild_enclosure_types")
                         {
                             data.allowed_guild_enclosure_types = uint.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "required_space")
+                        else if (propertyName == "required_space")
                         {
                             data.required_space = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "max_roommates")
+                        else if (propertyName == "max_roommates")
                         {
                             data.max_roommates = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "breeding_prob")
+                        else if (propertyName == "breeding_prob")
                         {
                             data.breeding_prob = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "breeding_duration")
+                        else if (propertyName == "breeding_duration")
                         {
                             data.breeding_duration = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "breeding_price")
+                        else if (propertyName == "breeding_price")
                         {
                             data.breeding_price = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "breeding_fodder_premium")
+                        else if (propertyName == "breeding_fodder_premium")
                         {
                             data.breeding_fodder_premium = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "popularity")
+                        else if (propertyName == "popularity")
                         {
                             data.popularity = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "parent_id")
+                        else if (propertyName == "parent_id")
                         {
                             data.parent_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "grow_to_id")
+                        else if (propertyName == "grow_to_id")
                         {
                             data.grow_to_id = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "grow_up_time")
+                        else if (propertyName == "grow_up_time")
                         {
                             data.grow_up_time = int.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "allowed_enclosure_building_types")
+                        else if (propertyName == "allowed_enclosure_building_types")
                         {
                             data.allowed_enclosure_building_types = uint.Parse(reader.Value.ToString());
                         }
@@ -255,19 +255,19 @@ namespace GalsaNia.Quatatia.ValueObjects
                     {
                         // Unlike the animal converter's Float branch, this one uses else-if, so at
                         // most one field is set per token.
-                        if (tmp == "need_food")
+                        if (propertyName == "need_food")
                         {
                             data.need_food = float.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "need_fun")
+                        else if (propertyName == "need_fun")
                         {
                             data.need_fun = float.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "need_care")
+                        else if (propertyName == "need_care")
                         {
                             data.need_care = float.Parse(reader.Value.ToString());
                         }
-                        else if (tmp == "need_xp")
+                        else if (propertyName == "need_xp")
                         {
                             data.need_xp = float.Parse(reader.Value.ToString());
                         }
