@@ -723,7 +723,7 @@ namespace GalsaNia.Quatatia.Park
 		{
 			List<ContextMenuBaseButtonConfig> baseButtonConfigs = new List<ContextMenuBaseButtonConfig>();
 
-			bool enclosureContainsPartner = false;
+			bool notYetAdult = false;
 			bool enclosureIsBreeding = false;
 			bool containsMale = false;
 			bool containsFemale = false;
@@ -759,12 +759,12 @@ namespace GalsaNia.Quatatia.Park
 					}
 				}
 
-				enclosureContainsPartner = false;
-				// Despite its name, this flag is true while adult_date_delta still lies in the
-				// future relative to realtimeSinceStartup.
+				notYetAdult = false;
+				// True while adult_date_delta still lies in the future relative to
+				// realtimeSinceStartup, that is, while this animal has not grown up yet.
 				if (data.adult_date_delta != null && data.adult_date_delta - Time.realtimeSinceStartup > 0)
 				{
-					enclosureContainsPartner = true;
+					notYetAdult = true;
 				}
 			}
 
@@ -773,8 +773,8 @@ namespace GalsaNia.Quatatia.Park
 			// adult female remain, and it is also blocked while the flag above is set. The tooltip
 			// suffix names the reason.
 			baseButtonConfigs.Add(new ContextMenuBaseButtonConfig(ContextMenuBaseButtonConfig.BaseButtonType.Inventory,
-				"tt_context_menu_animal_inventory" + (enclosureIsBreeding && (!containsMale || !containsFemale) ? "_disabled_breeding" : (enclosureContainsPartner ? "_disabled_baby" : "")), 
-				(!enclosureIsBreeding || (containsMale && containsFemale)) && !enclosureContainsPartner,
+				"tt_context_menu_animal_inventory" + (enclosureIsBreeding && (!containsMale || !containsFemale) ? "_disabled_breeding" : (notYetAdult ? "_disabled_baby" : "")), 
+				(!enclosureIsBreeding || (containsMale && containsFemale)) && !notYetAdult,
 				OnRemoveBreedingClicked, false, string.Empty));
 			
 			baseButtonConfigs.Add(new ContextMenuBaseButtonConfig(ContextMenuBaseButtonConfig.BaseButtonType.Move,
