@@ -64,10 +64,10 @@ namespace GalsaNia.Quatatia.Services
 
             if (DBCache.Instance.CheckVersion())
             {
-                bool stale;
+                bool cached;
                 List<GetGameConstantsTableResponse> cachedValues =
-                    DBCache.Instance.Fetch<GetGameConstantsTableResponse>(DBCache.Table.GameContants, out stale);
-                if (stale)
+                    DBCache.Instance.Fetch<GetGameConstantsTableResponse>(DBCache.Table.GameContants, out cached);
+                if (cached)
                 {
                     Process(cachedValues.First());
                 }
