@@ -49,12 +49,12 @@ namespace GalsaNia.Quatatia.Helper
             }
 
             // Worked example: 3725 gives seconds 5, minutes 2, hours 1, printed as "01:02:05".
-            var midres = seconds % 60;
-            var res = (seconds - midres) / 60;
-            var midres2 = res % 60;
-            var res2 = (res - midres2) / 60;
+            var secondsPart = seconds % 60;
+            var totalMinutes = (seconds - secondsPart) / 60;
+            var minutesPart = totalMinutes % 60;
+            var hours = (totalMinutes - minutesPart) / 60;
 
-            return TwoDigits(res2) + ":" + TwoDigits(midres2) + ":" + TwoDigits(midres);
+            return TwoDigits(hours) + ":" + TwoDigits(minutesPart) + ":" + TwoDigits(secondsPart);
         }
 
         /// <summary>
@@ -73,11 +73,11 @@ namespace GalsaNia.Quatatia.Helper
                 seconds = (float)Math.Floor(seconds) + 1;
             }
 
-            var midres = seconds % 60;
-            var res = (seconds - midres) / 60;
-            var midres2 = res % 60;
+            var secondsPart = seconds % 60;
+            var totalMinutes = (seconds - secondsPart) / 60;
+            var minutesPart = totalMinutes % 60;
 
-            return TwoDigits(midres2) + ":" + TwoDigits(midres);
+            return TwoDigits(minutesPart) + ":" + TwoDigits(secondsPart);
         }
 
         /// <summary>
@@ -96,12 +96,12 @@ namespace GalsaNia.Quatatia.Helper
                 seconds = (float)Math.Floor(seconds) + 1;
             }
 
-            var midres = seconds % 60;
-            var res = (seconds - midres) / 60;
-            var midres2 = res % 60;
-            var res2 = (res - midres2) / 60;
+            var secondsPart = seconds % 60;
+            var totalMinutes = (seconds - secondsPart) / 60;
+            var minutesPart = totalMinutes % 60;
+            var hours = (totalMinutes - minutesPart) / 60;
 
-            return TwoDigits(res2) + ":" + TwoDigits(midres2);
+            return TwoDigits(hours) + ":" + TwoDigits(minutesPart);
         }
 
         /// <summary>
