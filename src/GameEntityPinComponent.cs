@@ -261,14 +261,14 @@ public class GameEntityPinComponent : MonoBehaviour
         {
             // Offset in cells from the entity's own cell to the pin's cell; grid Y maps to
             // negative local Z.
-            var vector3 = new Vector3((pinProvider.GetPinCell().X - pinProvider.Entity.Spatial.Cell.X), 0, (-pinProvider.GetPinCell().Y + pinProvider.Entity.Spatial.Cell.Y));
+            var pinPosition = new Vector3((pinProvider.GetPinCell().X - pinProvider.Entity.Spatial.Cell.X), 0, (-pinProvider.GetPinCell().Y + pinProvider.Entity.Spatial.Cell.Y));
             // Pixel offsets are divided by 25; the extra 1 lifts the backdrop one unit.
-            var vector32 = new Vector3(pinProvider.GetOffsetX() / 25f, -pinProvider.GetOffsetY() / 25f + 1, 0);
+            var rotatedPosition = new Vector3(pinProvider.GetOffsetX() / 25f, -pinProvider.GetOffsetY() / 25f + 1, 0);
             RepositionPin(transform, pinProvider, Vector3.zero, Vector3.zero, .0465f * 5, false);
             // Moves the icon a little toward the camera, in its local space, so it draws in front
             // of its backdrop.
             transform.Translate(0, 0, -.1f);
-            RepositionPin(BaseRenderer.transform, pinProvider, vector3, vector32, 0f, true);
+            RepositionPin(BaseRenderer.transform, pinProvider, pinPosition, rotatedPosition, 0f, true);
         }
     }
 

@@ -31,14 +31,14 @@ public class MiscUtils : MonoBehaviour
     public static Texture2D CaptureImage(Camera camera, int width, int height)
     {
         // Reads from the camera's target texture, so width and height must fit inside it.
-        var temp = new Texture2D(width, height);
+        var texture = new Texture2D(width, height);
         camera.Render();
         RenderTexture.active = camera.targetTexture;
-        temp.ReadPixels(new Rect(0, 0, width, height), 0, 0);
-        temp.Apply();
+        texture.ReadPixels(new Rect(0, 0, width, height), 0, 0);
+        texture.Apply();
         // The active render texture is reset so later rendering is not redirected.
         RenderTexture.active = null;
-        return temp;
+        return texture;
     }
 
     public static string GetSha1Hash(string rawData)

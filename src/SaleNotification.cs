@@ -247,12 +247,12 @@ public class SaleNotification : AbstractNotification<BlackFridayNotificationData
             }
             else
             {
-                GameObject tmp = Instantiate(PayoutEntryPrefab);
-                tmp.transform.parent = ProgressbarEntryBase.transform;
-                tmp.transform.localScale = Vector3.one;
-                tmp.transform.localPosition = new Vector3(0, i * (offset), 0);
-                tmp.GetComponent<SalesPaybackEntry>().Payback = saleData.Payback[i];
-                contentList.Add(tmp);
+                GameObject payoutEntry = Instantiate(PayoutEntryPrefab);
+                payoutEntry.transform.parent = ProgressbarEntryBase.transform;
+                payoutEntry.transform.localScale = Vector3.one;
+                payoutEntry.transform.localPosition = new Vector3(0, i * (offset), 0);
+                payoutEntry.GetComponent<SalesPaybackEntry>().Payback = saleData.Payback[i];
+                contentList.Add(payoutEntry);
             }
         }
         // Each reached tier adds one equal share; the loop stops at the first tier not yet

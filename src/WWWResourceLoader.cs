@@ -212,17 +212,17 @@ public class WWWResourceLoader : MonoBehaviour, IResourceLoader
       {
         return 100f;
       }
-      float num = 0f;
+      float progress = 0f;
       int i = 0;
       int count = _loading.Count;
       while (i < count)
       {
-        num += _loading[i].Progress;
+        progress += _loading[i].Progress;
         i++;
       }
       // The average of the active items, so downloads at 40 and 80 give 60.
-      num /= (float)_loading.Count;
-      return num;
+      progress /= (float)_loading.Count;
+      return progress;
     }
   }
 

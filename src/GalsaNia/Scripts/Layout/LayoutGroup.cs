@@ -148,14 +148,14 @@ namespace GalsaNia.Scripts.Layout
 			for (int i = 0, imax = childrenCount; i < imax; ++i)
 			{
 				var child = children[i];
-				Bounds bounds2 = NGUIMath.CalculateRelativeWidgetBounds(child);
+				Bounds childBounds = NGUIMath.CalculateRelativeWidgetBounds(child);
 				Vector3 localScale = child.localScale;
                 // Bounds are scaled by the child's own localScale, so a child at scale 0.5 takes
                 // up half its widget size.
-                bounds2.min = Vector3.Scale(bounds2.min, localScale);
-                bounds2.max = Vector3.Scale(bounds2.max, localScale);
-				bounds[i].Encapsulate(bounds2);
-				bounds[i] = bounds2;
+                childBounds.min = Vector3.Scale(childBounds.min, localScale);
+                childBounds.max = Vector3.Scale(childBounds.max, localScale);
+				bounds[i].Encapsulate(childBounds);
+				bounds[i] = childBounds;
 				
 				if (layoutDirection == LayoutDirection.Horizontal)
 				{

@@ -80,8 +80,8 @@ namespace GalsaNia.Quatatia.Modules.Rewards
         }
       }
 
-      var comps2 = RewardGroup.GetComponentsInChildren<RewardViewModel>();
-      foreach (var component in comps2)
+      var rewardViewModels = RewardGroup.GetComponentsInChildren<RewardViewModel>();
+      foreach (var component in rewardViewModels)
       {
         if (component.Card != null)
         {

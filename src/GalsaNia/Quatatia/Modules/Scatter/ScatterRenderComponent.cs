@@ -230,9 +230,9 @@ namespace GalsaNia.Quatatia.Modules.Scatter
             // pooled one is reactivated and moved.
             if (!this._unusedGameObjectsByBrush.ContainsKey(brush) || this._unusedGameObjectsByBrush[brush].Count == 0)
             {
-                var step1 = this._gameComponentRepo.GetEntry(brush);
-                var step2 = new GameObjectComponentRef { id = "scatter", compref = brush, resourcePack = ResourcePack, skin = brush, type = "object" };
-                child = this._objectFactory.BuildObject(this.gameObject, false, step1, step2, cell);
+                var componentDefinition = this._gameComponentRepo.GetEntry(brush);
+                var componentRef = new GameObjectComponentRef { id = "scatter", compref = brush, resourcePack = ResourcePack, skin = brush, type = "object" };
+                child = this._objectFactory.BuildObject(this.gameObject, false, componentDefinition, componentRef, cell);
                 isCreated = true;
                 this._newGameObjects++;
             }
