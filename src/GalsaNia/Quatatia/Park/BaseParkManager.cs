@@ -114,9 +114,9 @@ namespace GalsaNia.Quatatia.Park
             
                 if (DBCache.Instance.CheckVersion() && !Application.isEditor)
                 {
-                    bool mostRecent;
-                    var response = DBCache.Instance.Fetch<GetGamePrototypesResponse>(DBCache.Table.Prototypes, out mostRecent);
-                    if (mostRecent)
+                    bool cached;
+                    var response = DBCache.Instance.Fetch<GetGamePrototypesResponse>(DBCache.Table.Prototypes, out cached);
+                    if (cached)
                     {
                         // A cached response is not written back to the cache; only server results
                         // are inserted.

@@ -102,10 +102,10 @@ namespace GalsaNia.Quatatia.Services
             if (!UnityEngine.Application.isEditor && UnityEngine.Application.isMobilePlatform &&
                 !UnityEngine.Application.isEditor && DBCache.Instance.CheckVersion())
             {
-                bool stale;
+                bool cached;
                 List<GetLocalizationTableResponse> cachedValues =
-                    DBCache.Instance.Fetch<GetLocalizationTableResponse>(DBCache.Table.LocaParts, out stale);
-                if (stale)
+                    DBCache.Instance.Fetch<GetLocalizationTableResponse>(DBCache.Table.LocaParts, out cached);
+                if (cached)
                 {
                     foreach (GetLocalizationTableResponse r in cachedValues)
                     {
