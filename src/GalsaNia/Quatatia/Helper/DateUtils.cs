@@ -178,17 +178,17 @@ namespace GalsaNia.Quatatia.Helper
             }
 
             // more than a day
-            var hoursOstrich = hours % 24;
+            var hoursOfDay = hours % 24;
             // Worked example: 90000 seconds gives 25 hours, which prints as "1d 1h".
-            var days = (hours - hoursOstrich) / 24;
+            var days = (hours - hoursOfDay) / 24;
 
             // force seconds
             if (forceSec)
             {
-                return string.Format("{0}d {1}h {2}m {3}s", (int)days, (int)hoursOstrich, (int)minutes, (int)secs);
+                return string.Format("{0}d {1}h {2}m {3}s", (int)days, (int)hoursOfDay, (int)minutes, (int)secs);
             }
 
-            return string.Format("{0}d {1}h", (int)days, (int)hoursOstrich);
+            return string.Format("{0}d {1}h", (int)days, (int)hoursOfDay);
         }
     }
 }
