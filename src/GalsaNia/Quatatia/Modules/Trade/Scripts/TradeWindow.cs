@@ -274,7 +274,7 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
             this.ShowTradeOffersSelection();
         }
 
-        public void CreateTradeConfirm(ICard card1, ICard card2)
+        public void CreateTradeConfirm(ICard ownCard, ICard requestedCard)
         {
             // Needs SelectedTradeSlot to be set, because the popup shows that slot's price.
             ServiceLocator.Instance.GetService<Core.Messages.IMessageBus>().Publish(
@@ -285,8 +285,8 @@ namespace GalsaNia.Quatatia.Modules.Trade.Scripts
                 },
                     new CreateTradeNotificationData()
                     {
-                        Card = card1,
-                        Card2 = card2,
+                        Card = ownCard,
+                        Card2 = requestedCard,
                         Price = SelectedTradeSlot.Price
                     })));
         }
