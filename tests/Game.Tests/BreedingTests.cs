@@ -24,7 +24,7 @@ using Xunit;
 public class BreedingTests : JobTest
 {
 	/// <summary>
-	/// Job 22: choose a task in the window, restart it (paid confirmation), have its animals, see
+	/// Choose a task in the window, restart it (paid confirmation), have its animals, see
 	/// it done, change the reward (paid) and collect it.
 	/// </summary>
 	[Fact]
@@ -71,7 +71,7 @@ public class BreedingTests : JobTest
 	}
 
 	/// <summary>
-	/// Job 23: the breed button of an animal's context menu opens the breeding window for the
+	/// The breed button of an animal's context menu opens the breeding window for the
 	/// animal's enclosure; the breeding slots come with the start data.
 	/// </summary>
 	[Fact]
@@ -116,7 +116,7 @@ public class BreedingTests : JobTest
 	}
 
 	/// <summary>
-	/// Job 30: a locked employee slot is bought for its price (from its level on), then an employee
+	/// A locked employee slot is bought for its price (from its level on), then an employee
 	/// is hired into a free slot; the manager takes over the changed slots.
 	/// </summary>
 	[Fact]
@@ -144,7 +144,7 @@ public class BreedingTests : JobTest
 	}
 
 	/// <summary>
-	/// Job 21 through the parts overview of the trade window: the missing parts of a set are
+	/// Through the parts overview of the trade window: the missing parts of a set are
 	/// bought, the full set is redeemed for its card, and parts are thrown away.
 	/// </summary>
 	[Fact]

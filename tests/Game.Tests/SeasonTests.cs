@@ -18,7 +18,7 @@ using Xunit;
 public class SeasonTests : JobTest
 {
 	/// <summary>
-	/// Job 36: the HUD button opens the buy popup while event cards are left to buy (five a
+	/// The HUD button opens the buy popup while event cards are left to buy (five a
 	/// day); each brings event currency. Then the button opens the event's popup, whose reward
 	/// choice exchanges the currency for a reward card.
 	/// </summary>
@@ -54,7 +54,7 @@ public class SeasonTests : JobTest
 	}
 
 	/// <summary>
-	/// Job 37: today's door opens for free and gives its card; a missed day's door asks for its
+	/// Today's door opens for free and gives its card; a missed day's door asks for its
 	/// premium price first; a door of a later day stays shut.
 	/// </summary>
 	[Fact]
@@ -117,7 +117,7 @@ public class SeasonTests : JobTest
 	}
 
 	/// <summary>
-	/// Job 38: a level-up from level_challenge_min_level on brings the challenge (popup, HUD
+	/// A level-up from level_challenge_min_level on brings the challenge (popup, HUD
 	/// button); reaching its target level grants its rewards and shows the success popup.
 	/// </summary>
 	[Fact]

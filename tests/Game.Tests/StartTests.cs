@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 1 and 2: the host's scene, the admin panel pointed at the server stand-in, and the whole start
+/// The host's scene, the admin panel pointed at the server stand-in, and the whole start
 /// chain up to the player's park and balance.
 /// </summary>
 public class StartTests : JobTest
