@@ -98,7 +98,8 @@ namespace GalsaNia.Quatatia.Modules.Npcs
 
         public void ActionFailed(ExecutionBatchResult result)
         {
-            // No generic error handling here.
+            // Only a failed use is handled: its helper leaves the queue, so the next reward goes
+            // to the helper used after it.
             if (result.action == "useNpc" && usedNpcs.Count > 0)
             {
                 usedNpcs.RemoveFirst();
