@@ -37,7 +37,11 @@ public class EventTests : JobTest
 		// Releasing a lion (20 XP) crosses into level 3, the treasure chest's level.
 		((CardManager)Get<ICardManager>()).ReleaseCard(Get<ICardManager>().GetCard(101), 1);
 
-		WaitForPopup<LevelUpNotification>().Close();
+		// The end of its open animation sets off the fireworks the reward asks for.
+		var levelUp = WaitForPopup<LevelUpNotification>();
+		levelUp.GetComponent<UIPlayAnimation>().Play(true);
+		Assert.True(Player.RunUntil(() => Player.Execute("tree").Contains("PopupManager/LevelUpNotification/Firework(Clone)"), 2));
+		levelUp.Close();
 		Assert.Equal(3, Get<IUserLevelProvider>().Level.Level);
 		Assert.Equal(money + 300, user.Money);
 		Assert.True(Player.RunUntil(() => user.Notifications.Count == 0 && Get<IBalanceProvider>().Balance.GetBalance(Currency.Default) == user.Money, 10));

@@ -53,6 +53,7 @@ namespace GalsaNia.Quatatia.Modules.Rewards
     protected override void ProcessData(LevelUpNotificationData data)
     {
       base.ProcessData(data);
+      _fireFirework = data.ShowFireworks;
 
       Config.TitleLabel.text = Loca.Get("popup_levelup_headline");
       Config.NextLevelLabel.text = Loca.Get("level_up_popup_new_level_title") + ": " + data.LevelRewards.NewLevel;
