@@ -153,6 +153,13 @@ public class AccountTests : JobTest
 
 		InSettings("type @/NameInput Renamed", "send @ OnChangeName");
 		Assert.True(Player.RunUntil(() => own.Username == "Renamed" && Get<IUserManager>().User.Username == "Renamed", 5));
+
+		// A rename the server fails with an error leaves the name unvalidated.
+		FailOnce("user", "changeUserName", 500, "server says no");
+		InSettings("type @/NameInput Again", "send @ OnChangeName");
+		Assert.True(Player.RunUntil(() => Shows<GalsaNia.Quatatia.Modules.Error.ErrorNotification>(), 10));
+		var settings = Get<GalsaNia.Quatatia.Modules.Settings.ISettingsManager>().Settings;
+		Assert.False(settings.UsernameValidated || settings.FriendFeatureEnabled);
 		Assert.Empty(_server.State.ErrorReports);
 	}
 
