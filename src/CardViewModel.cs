@@ -223,8 +223,8 @@ public class CardViewModel : ViewModelBehavior
         {
             Lock.Locked = Locked;
             Lock.MayUnlock = MayUnlock;
-            // Dereferences Price even though it may be null, as logged above.
-            Lock.MinLevel = Card.Price.MinLevel;
+            // A missing price, logged above, shows no level.
+            Lock.MinLevel = Card.Price != null ? Card.Price.MinLevel : 0;
         }
 
         if (Background != null)
