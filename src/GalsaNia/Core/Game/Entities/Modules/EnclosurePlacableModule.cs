@@ -16,10 +16,13 @@ namespace GalsaNia.Core.Game.Entities.Modules
         {
         }
 
-        protected override System.Collections.Generic.IEnumerable<Cell> FindInvalidCells()
+        protected override System.Collections.Generic.IEnumerable<Cell> FindInvalidCells(Cell pos = null)
         {
-            // Always tests the current occupied cells, with no shift.
-            return _entity.Spatial.OccupiedCells.Where(
+            // The occupied cells are shifted by the move to the given cell (none for the current one).
+            if (pos == null) pos = _entity.Spatial.Cell;
+            int cellMovementX = pos.X - _entity.Spatial.Cell.X;
+            int cellMovementY = pos.Y - _entity.Spatial.Cell.Y;
+            return _entity.Spatial.OccupiedCells.Select(each => each.Translated(cellMovementX, cellMovementY)).Where(
                 each =>
                 PathManager.IsBlocked(each)
                 || _entity.EntityManager.GetNonGroundEntitiesAt(each)

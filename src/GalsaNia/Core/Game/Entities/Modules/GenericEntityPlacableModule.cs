@@ -45,9 +45,9 @@ namespace GalsaNia.Core.Game.Entities.Modules
             return _invalidCells;
         }
 
-        protected virtual IEnumerable<Cell> FindInvalidCells()
+        protected virtual IEnumerable<Cell> FindInvalidCells(Cell pos = null)
         {
-            return GetInvalidCells(null);
+            return GetInvalidCells(pos);
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace GalsaNia.Core.Game.Entities.Modules
         /// </summary>
         public bool AnyInvalidCellsAt(Cell cell)
         {
-            return GetInvalidCells(cell).Count() > 0;
+            return FindInvalidCells(cell).Count() > 0;
         }
         
         /// <summary>
