@@ -312,8 +312,8 @@ namespace GalsaNia.Quatatia.Park
         }
 
         /// <summary>
-        /// Guarded so repeated calls do nothing; the subscription token is released only on an
-        /// explicit call, not from the finalizer.
+        /// Guarded so repeated calls do nothing; the subscription token and the simulation listener
+        /// are released only on an explicit call, not from the finalizer.
         /// </summary>
         public void Dispose(bool explicitCall)
         {
@@ -325,6 +325,7 @@ namespace GalsaNia.Quatatia.Park
             if (explicitCall)
             {
                 _token.Dispose();
+                ServiceLocator.Instance.GetService<ParkSimulator>().DeregisterSimulationListener(this);
             }
 
             _disposed = true;
